@@ -1,0 +1,9 @@
+namespace BelriVo.Core.Common.Contacts {
+	/// <summary>
+	/// Event kind for contact cache updates.
+	/// </summary>
+	public enum ContactsEventType
+	{
+		UpdateContactsCache,
+	}
+}

@@ -1,0 +1,19 @@
+namespace BelriVo.Core.DataStore
+{
+    /// <summary>
+    /// Whether stored message UIDs are cleared.
+    /// </summary>
+    public enum ClearUidFlag
+    {
+
+        /// <summary>
+        /// クリアする
+        /// </summary>
+        Clear,
+
+        /// <summary>
+        /// クリアしない
+        /// </summary>
+        NotClear
+    }
+}

@@ -1,0 +1,29 @@
+namespace BelriVo.Core.Notification {
+	/// <summary>
+	/// Members without an explicit value count on from the previous one, so UpdateNotify is 6,
+	/// VMessage 7, IgnoringBatteryOptimizations 8, WapPush 11, UpdateMessage 12 and AutoSend 13; a
+	/// new member must not collide with these.
+	/// </summary>
+	public enum NotificationType {
+		SentFail,
+		ReceivedFail,
+		DirectBoot,
+		SentFailByCommunicationRestriction,
+		ReceivedFailByCommunicationRestriction,
+		/// <summary>
+		/// ReceivedFailByNotProvisioned is 14, which sits after AutoSend at 13, and
+		/// ReceivedFailByServerConnection is 9, so declaration order does not match numeric order.
+		/// </summary>
+		ReceivedFailByNotProvisioned = 14,
+		ReceivedFailByServerConnection = 9,
+		NewMessage = 5,
+		UpdateNotify,
+		VMessage,
+		IgnoringBatteryOptimizations,
+		RestartApp = 10,
+		WapPush,
+		UpdateMessage,
+		AutoSend,
+		FullStorage = 15,
+	}
+}

@@ -1,0 +1,6 @@
+namespace BelriVo.Core.Protocol {
+	public enum AdditionalErrorDetailType {
+		WithReason,
+		WithResult,
+	}
+}

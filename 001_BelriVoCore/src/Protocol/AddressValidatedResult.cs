@@ -1,0 +1,9 @@
+namespace BelriVo.Core.Protocol {
+	public enum AddressValidatedResult {
+		Valid,
+		Blank,
+		OverMaxLength,
+		MisMatchAddressPattern,
+		MisMatchDomainPattern,
+	}
+}

@@ -1,0 +1,7 @@
+namespace BelriVo.Core.Protocol {
+	public enum BelriVoFolderAccess {
+		None,
+		ReadOnly,
+		ReadWrite
+	}
+}

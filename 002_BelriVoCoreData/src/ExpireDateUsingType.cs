@@ -1,0 +1,12 @@
+namespace BelriVo.Core.Data
+{
+    /// <summary>
+    /// Passed to GetMessageListRxByExpireDays, where Normal is the default.
+    /// </summary>
+    public enum ExpireDateUsingType
+    {
+        Normal,
+        MoveToTrash,
+    }
+
+}

@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace BelriVo.Core.UI.Views
+{
+    [XamlFilePath("Views/AgreementPageResources.xaml")]
+    public partial class AgreementPageResources : ResourceDictionary
+    {
+        public AgreementPageResources()
+        {
+            // Loads the XAML converters and AgreeTemplate; without this the dictionary stays
+            // empty.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.CodeDom.Compiler;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace BelriVo.Core.UI.Views
+{
+	[XamlFilePath("Views/MailComposerPageResources.xaml")]
+	public partial class MailComposerPageResources : ResourceDictionary
+	{
+		public MailComposerPageResources ()
+		{
+			// Loads the XAML; without it this dictionary holds no template.
+			InitializeComponent ();
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using BelriVo.Core.UI.Controls;
+using BelriVo.Core.UI.Converters;
+using BelriVo.Core.UI.ViewModels;
+using Xamarin.Forms;
+
+namespace BelriVo.Core.UI.Views {
+	public partial class MailDetailPageResources : ResourceDictionary {
+		public MailDetailPageResources() {
+			InitializeComponent ();
+		}
+		/// <summary>
+		/// Keys must stay unique, since Add throws on a duplicate key.
+		/// </summary>
+		void InitializeComponent() {
+			Add ("flagStatusToIconConverter", new FlagStatusToIconConverter ());
+			Add ("InvertBoolConverter", new InvertBoolConverter ());
+			Add ("StringIsNotEmptyConverter", new StringIsNotEmptyConverter ());
+			Add ("MessageKindToTextColorConverter", new MessageKindToTextColorConverter ());
+			Add ("MailDetailHeaderTemplate", new ControlTemplate (typeof (CustomHeader)));
+			Add ("attachmentTemplate", new DataTemplate (typeof (AttachmentCell)));
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace DRARINIX.Dependency
+{
+    public interface IDebugUpdateMessageWorkerStarter
+    {
+        void StartWorker(long delay);
+    }
+}

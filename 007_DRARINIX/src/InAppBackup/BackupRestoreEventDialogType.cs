@@ -1,0 +1,7 @@
+namespace DRARINIX.InAppBackup
+{
+    public enum BackupRestoreEventDialogType
+    {
+        None, Ok, OkCancel
+    }
+}

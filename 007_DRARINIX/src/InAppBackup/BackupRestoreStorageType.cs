@@ -1,0 +1,7 @@
+namespace DRARINIX.InAppBackup
+{
+    public enum BackupRestoreStorageType
+    {
+        SdCard, GoogleDrive
+    }
+}

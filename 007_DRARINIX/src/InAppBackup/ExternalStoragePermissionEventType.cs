@@ -1,0 +1,7 @@
+namespace DRARINIX.InAppBackup
+{
+    public enum ExternalStoragePermissionEventType
+    {
+        Granted, Canceled
+    }
+}

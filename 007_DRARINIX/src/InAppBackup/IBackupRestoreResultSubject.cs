@@ -1,0 +1,9 @@
+using System.Reactive.Subjects;
+
+namespace DRARINIX.InAppBackup
+{
+    public interface IBackupRestoreResultSubject
+    {
+        Subject<BackupRestoreArg> Subject { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Reactive.Subjects;
+
+namespace DRARINIX.InAppBackup
+{
+    public interface IBackupRestoreServiceSubject
+    {
+        IBackupRestoreEventSubject SubjectFromWorker { get; }
+        BehaviorSubject<InAppBackupRestoreEvent> SubjectToWorker { get; }
+        void ClearCancelState();
+    }
+}

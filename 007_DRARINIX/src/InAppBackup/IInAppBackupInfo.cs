@@ -1,0 +1,7 @@
+namespace DRARINIX.InAppBackup
+{
+    public interface IInAppBackupInfo
+    {
+        bool IsLaunchFromNotification();
+    }
+}

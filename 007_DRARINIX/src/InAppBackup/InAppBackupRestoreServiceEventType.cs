@@ -1,0 +1,8 @@
+namespace DRARINIX.InAppBackup
+{
+    public enum InAppBackupRestoreServiceEventType
+    {
+        Cancel,
+        Init
+    }
+}

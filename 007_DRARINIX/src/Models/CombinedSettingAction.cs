@@ -1,0 +1,9 @@
+namespace DRARINIX.Models
+{
+    public enum CombinedSettingAction
+    {
+        Continue,
+        SwitchLine,
+        LoginWithOtherId,
+    }
+}

@@ -1,0 +1,8 @@
+namespace DRARINIX.Models
+{
+    public enum CopyLocalMessagesResultCode
+    {
+        Ok = 0,
+        Error = 200001
+    }
+}

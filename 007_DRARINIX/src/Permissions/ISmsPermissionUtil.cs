@@ -1,0 +1,8 @@
+namespace DRARINIX.Permissions
+{
+    public interface ISmsPermissionUtil
+    {
+        bool IsReceiveSmsPermissionGranted();
+        bool IsReadSmsPermissionGranted();
+    }
+}

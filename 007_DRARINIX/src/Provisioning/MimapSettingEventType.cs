@@ -1,0 +1,7 @@
+namespace DRARINIX.Provisioning
+{
+    public enum MimapSettingEventType
+    {
+        Finished, Canceled, NoUim, PermissionDenial
+    }
+}

@@ -1,0 +1,11 @@
+namespace DRARINIX
+{
+    /// <summary>
+    /// Queueing means a backup request is waiting to run.
+    /// </summary>
+    public enum RequestBackupState
+    {
+        None,
+        Queueing,
+    }
+}

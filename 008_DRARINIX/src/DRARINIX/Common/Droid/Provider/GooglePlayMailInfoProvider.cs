@@ -1,0 +1,64 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using DRARINIX.Common.Droid.Security;
+using System.Linq;
+
+namespace DRARINIX.Common.Droid.Provider
+{
+    /// <summary>
+    /// GooglePlay用メール情報のContentProvider.
+    /// </summary>
+    public class GooglePlayMailInfoProvider : MailInfoProvider
+    {
+        const string LOG_TAG = nameof(GooglePlayMailInfoProvider);
+
+        /// <summary>
+        /// Provider用のAuthority.
+        /// </summary>
+        public override string AUTHRITY => "com.drarinix.android.aumail.provider.mailinfo";
+
+        /// <summary>
+        /// Process IDからPackage名を取得する
+        /// </summary>
+        /// <param name="context">コンテキスト</param>
+        /// <param name="pid">Process ID</param>
+        /// <returns>Package名</returns>
+        static string GetPackageNameFromPid(Context context, int pid)
+        {
+            // The matching process name is used as the package name; this matches only a process
+            // running under its default name.
+            var activityManager = (ActivityManager)context.GetSystemService(Context.ActivityService);
+            return activityManager.RunningAppProcesses.Where(info => info.Pid == pid)
+                                                      .Select(info => info.ProcessName)
+                                                      .FirstOrDefault();
+        }
+
+        /// <summary>
+        /// 自分自身(同一SingnaureのApk)に定義されたパーミッションかどうか判定する.
+        /// </summary>
+        /// <param name="packageManager">パッケージマネージャー</param>
+        /// <param name="signatureHashArray">署名ハッシュ値のリスト</param>
+        /// <returns></returns>
+        internal override bool IsPermissionDefinedByMySelf(BelriVo.Core.Droid.Content.IPackageManagerWrapper packageManager, string[] signatureHashArray)
+        {
+            // Checks the calling package's signature instead of the permission definer, so the
+            // hash list it receives is not used here.
+            Logger.Debug(LOG_TAG, "Query() Signature check Start");
+
+            // CallingPid is valid only while handling a binder call; it is read synchronously
+            // inside the query path.
+            var packageName = GetPackageNameFromPid(Context, Binder.CallingPid);
+            var isPublisherSignatureValid = SignatureChecker.IsValidSignature(Context, packageName);
+
+            Logger.Debug(LOG_TAG, string.Format("Query() Signature check result = {0}", isPublisherSignatureValid));
+
+            return isPublisherSignatureValid;
+        }
+
+        /// <summary>
+        /// SignatureCheckerのプロパティ
+        /// </summary>
+        internal ISignatureChecker SignatureChecker { private get; set; } = new SignatureCheckerImp();
+    }
+}

@@ -1,0 +1,70 @@
+using Android.Content;
+using Java.IO;
+using Java.Util;
+using DRARINIX.Common.Droid.InAppBackup;
+using DRARINIX.InAppBackup;
+
+namespace DRARINIX.GooglePlay.InAppBackup
+{
+	public class InAppBackupAction : IInAppBackupAction
+	{
+		Context Context { get; }
+
+		public InAppBackupAction()
+		{
+			Context = Android.App.Application.Context;
+		}
+
+		public void StartBackup()
+		{
+			var intent = new Intent();
+			intent.SetAction("com.drarinix.android.elralio.export_request");
+			intent.SetComponent(
+				new ComponentName(
+					"com.drarinix.android.elralio",
+					"com.drarinix.android.elralio.Backup")
+			);
+			intent.PutExtra(
+				"calling_package",
+				"com.drarinix.android.elralio"
+			);
+			intent.PutExtra(
+				"calling_class",
+				"com.drarinix.android.quabetro.backup.InAppBackupReceiver"
+			);
+			var file = new File(Context.FilesDir.CanonicalPath, "backup");
+			intent.PutExtra("path", file.AbsolutePath);
+			intent.PutExtra(
+				"InAppBackup",
+				true
+			);
+			Context.SendBroadcast(intent);
+		}
+
+		public void Cancel()
+		{
+			var intent = new Intent();
+			intent.SetAction("com.drarinix.android.elralio.export_cancel");
+			intent.SetComponent(
+				new ComponentName(
+					"com.drarinix.android.elralio",
+					"com.drarinix.android.elralio.Backup"
+				)
+			);
+			intent.PutExtra(
+				"calling_package",
+				"com.drarinix.android.elralio"
+			);
+			intent.PutExtra(
+				"calling_class",
+				"com.drarinix.android.quabetro.backup.InAppBackupReceiver"
+			);
+			Context.SendBroadcast(intent);
+		}
+
+		public void StartService(BackupRestoreStorageType type, string filename, double elapsedTime)
+		{
+			InAppBackupRequestWorker.StartBackup(Context, type, filename, elapsedTime);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace DRARINIX.GooglePlay.Utility
+{
+	public interface IAppIsInUseCheck
+	{
+		bool HasUserStartedUsing();
+	}
+}
