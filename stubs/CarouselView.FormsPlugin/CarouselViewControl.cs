@@ -1,0 +1,129 @@
+// Stand-in for CarouselView.FormsPlugin.Abstractions (CarouselViewControl): not the real library; shows the
+// item at Position through ItemTemplate, one page at a time; a swipe along Orientation moves to the next or
+// previous item and updates Position.
+using System.Collections;
+using System.Collections.Specialized;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace CarouselView.FormsPlugin.Abstractions
+{
+    public enum CarouselViewOrientation
+    {
+        Horizontal,
+        Vertical,
+    }
+
+    public class CarouselViewControl : ContentView
+    {
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(CarouselViewControl),
+            propertyChanged: (b, o, n) => ((CarouselViewControl)b).OnItemsSourceChanged(o, n));
+
+        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(CarouselViewControl),
+            propertyChanged: (b, o, n) => ((CarouselViewControl)b).ShowPosition(true));
+
+        public static readonly BindableProperty PositionProperty = BindableProperty.Create(nameof(Position), typeof(int), typeof(CarouselViewControl), 0, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((CarouselViewControl)b).ShowPosition());
+
+        public static readonly BindableProperty OrientationProperty = BindableProperty.Create(nameof(Orientation), typeof(CarouselViewOrientation), typeof(CarouselViewControl), CarouselViewOrientation.Horizontal,
+            propertyChanged: (b, o, n) => ((CarouselViewControl)b).UpdateSwipes());
+
+        public static readonly BindableProperty InterPageSpacingProperty = BindableProperty.Create(nameof(InterPageSpacing), typeof(int), typeof(CarouselViewControl), 0);
+
+        public static readonly BindableProperty ShowArrowsProperty = BindableProperty.Create(nameof(ShowArrows), typeof(bool), typeof(CarouselViewControl), false);
+
+        object _shownItem;
+
+        public CarouselViewControl()
+        {
+            UpdateSwipes();
+        }
+
+        public IEnumerable ItemsSource
+        {
+            get { return (IEnumerable)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        public DataTemplate ItemTemplate
+        {
+            get { return (DataTemplate)GetValue(ItemTemplateProperty); }
+            set { SetValue(ItemTemplateProperty, value); }
+        }
+
+        public int Position
+        {
+            get { return (int)GetValue(PositionProperty); }
+            set { SetValue(PositionProperty, value); }
+        }
+
+        public CarouselViewOrientation Orientation
+        {
+            get { return (CarouselViewOrientation)GetValue(OrientationProperty); }
+            set { SetValue(OrientationProperty, value); }
+        }
+
+        public int InterPageSpacing
+        {
+            get { return (int)GetValue(InterPageSpacingProperty); }
+            set { SetValue(InterPageSpacingProperty, value); }
+        }
+
+        public bool ShowArrows
+        {
+            get { return (bool)GetValue(ShowArrowsProperty); }
+            set { SetValue(ShowArrowsProperty, value); }
+        }
+
+        void OnItemsSourceChanged(object oldValue, object newValue)
+        {
+            if (oldValue is INotifyCollectionChanged oldCollection)
+                oldCollection.CollectionChanged -= OnCollectionChanged;
+            if (newValue is INotifyCollectionChanged newCollection)
+                newCollection.CollectionChanged += OnCollectionChanged;
+            ShowPosition();
+        }
+
+        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => ShowPosition();
+
+        void ShowPosition(bool templateChanged = false)
+        {
+            var items = ItemsSource?.Cast<object>().ToList();
+            var item = items != null && Position >= 0 && Position < items.Count ? items[Position] : null;
+            if (!templateChanged && item != null && ReferenceEquals(item, _shownItem) && Content != null)
+                return;
+            _shownItem = item;
+            if (item == null || ItemTemplate == null)
+            {
+                Content = null;
+                return;
+            }
+            var template = ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, this) : ItemTemplate;
+            var view = template.CreateContent() as View;
+            if (view != null)
+                view.BindingContext = item;
+            Content = view;
+        }
+
+        void UpdateSwipes()
+        {
+            GestureRecognizers.Clear();
+            var horizontal = Orientation == CarouselViewOrientation.Horizontal;
+            AddSwipe(horizontal ? SwipeDirection.Left : SwipeDirection.Up, 1);
+            AddSwipe(horizontal ? SwipeDirection.Right : SwipeDirection.Down, -1);
+        }
+
+        void AddSwipe(SwipeDirection direction, int step)
+        {
+            var swipe = new SwipeGestureRecognizer { Direction = direction };
+            swipe.Swiped += (s, e) =>
+            {
+                var count = ItemsSource?.Cast<object>().Count() ?? 0;
+                var next = Position + step;
+                if (next >= 0 && next < count)
+                    Position = next;
+            };
+            GestureRecognizers.Add(swipe);
+        }
+    }
+}
