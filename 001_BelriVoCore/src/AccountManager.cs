@@ -12,7 +12,6 @@ using BelriVo.Core.Datastore;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.Notification;
 using BelriVo.Core.Protocol;
-using BelriVo.Core.Push;
 using Unity;
 
 namespace BelriVo.Core

@@ -1,9 +1,5 @@
-using BelriVo.Core.Data.ID;
 using BelriVo.Core.Data.Models;
 using BelriVo.Core.Data.Models.Data;
-using BelriVo.Core.Data.Models.Setting;
-using BelriVo.Core.Data.Models.Settings;
-using BelriVo.Core.Data.Setting;
 using BelriVo.Core.Utility;
 using Realms;
 using System;

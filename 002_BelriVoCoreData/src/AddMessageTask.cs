@@ -1,8 +1,5 @@
-using BelriVo.Core.Data.ID;
 using BelriVo.Core.Data.Models;
 using BelriVo.Core.Data.Models.Data;
-using BelriVo.Core.Data.Models.Search;
-using BelriVo.Core.Data.Models.Settings;
 using Realms;
 using System;
 using System.Collections.Generic;

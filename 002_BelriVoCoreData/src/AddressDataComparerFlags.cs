@@ -12,6 +12,7 @@ namespace BelriVo.Core.Data
     [Flags]
     public enum AddressDataComparerFlags
     {
+        NONE = 0,
         /// <summary>
         /// Each member takes its own bit so that members can be combined, for example ADDRESS |
         /// DISPLAY_NAME == 6.

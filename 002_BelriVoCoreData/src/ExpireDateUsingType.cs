@@ -7,6 +7,7 @@ namespace BelriVo.Core.Data
     {
         Normal,
         MoveToTrash,
+        None,
     }
 
 }

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BelriVo.Core.Data.Models;
-using Unity.Attributes;
+using Unity;
 
 namespace BelriVo.Core.Data
 {

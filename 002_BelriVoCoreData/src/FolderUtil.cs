@@ -6,7 +6,7 @@ namespace BelriVo.Core.Data
     /// Utilが使われているが、MOVE_MESSAGEだけ2つの方向性で使われているので、
     /// やむを得ずPCL内にこのEnumだけ複製を作った。
     /// </summary>
-    public enum FolderTypeToMoveMessageTask : int
+    public enum MoveMessageFolderType : int
     {
         NONE = 0,
         INBOX = 1,
@@ -32,8 +32,8 @@ namespace BelriVo.Core.Data
             // The range check assumes the members run without gaps from NONE to USE_READ_MAIL. A
             // new member after USE_READ_MAIL needs the upper bound changed here and in
             // FromFolderType.
-            if (value < (int)FolderTypeToMoveMessageTask.NONE ||
-                value > (int)FolderTypeToMoveMessageTask.USE_READ_MAIL)
+            if (value < (int)MoveMessageFolderType.NONE ||
+                value > (int)MoveMessageFolderType.USE_READ_MAIL)
             {
                 throw new ArgumentException();
             }
@@ -46,8 +46,8 @@ namespace BelriVo.Core.Data
             int tmp = (int)value;
             // A cast can put any int into an enum variable, so the value is checked again on the
             // way out.
-            if (tmp < (int)FolderTypeToMoveMessageTask.NONE ||
-                tmp > (int)FolderTypeToMoveMessageTask.USE_READ_MAIL)
+            if (tmp < (int)MoveMessageFolderType.NONE ||
+                tmp > (int)MoveMessageFolderType.USE_READ_MAIL)
             {
                 throw new ArgumentException();
             }

@@ -1,5 +1,4 @@
 using BelriVo.Core.Data.Models;
-using BelriVo.Core.Data.ID;
 using System;
 using System.Collections.Generic;
 using System.Linq;

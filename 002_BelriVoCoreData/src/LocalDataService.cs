@@ -931,7 +931,7 @@ namespace BelriVo.Core.Data
         /// <param name="sourceFolders">Folders to target for distribution</param>
         /// <param name="cancellationToken">CancellationToken</param>
         /// <returns>DistributionResultStatus</returns>
-        public IObservable<(MessageData messageData, DistributionResultData distributionResultData)> DistributeFolderRx(IList<long> sourceFolders, CancellationToken cancellationToken)
+        public IObservable<(MessageData Message, DistributionResultData Result)> DistributeFolderRx(IList<long> sourceFolders, CancellationToken cancellationToken)
         {
             var task = new DistributeFolderTask(sourceFolders, cancellationToken);
             return task.ExecuteRx();

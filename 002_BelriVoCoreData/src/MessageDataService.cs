@@ -236,6 +236,11 @@ namespace BelriVo.Core.Data
 
     public class MessageData
     {
+        /// <summary>Values of ContentType: 0 plain text, 1 HTML.</summary>
+        public enum MessageContentType { Text, Html }
+
+        public enum ContentTypes { Text, Html }
+
         public long MessageId { get; set; }
 
         public long FolderId { get; set; }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BelriVo.Core.Data.Models;
 using BelriVo.Core.Data.Models.Data;
-using BelriVo.Core.Utility.Logging;
 using Realms;
 
 namespace BelriVo.Core.Data

@@ -1,6 +1,5 @@
 using System.Linq;
 using BelriVo.Core.Data.Models;
-using BelriVo.Core.Utility.Logging;
 
 namespace BelriVo.Core.Data
 {

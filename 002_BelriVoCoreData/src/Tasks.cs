@@ -8,7 +8,6 @@ using BelriVo.Core.Data.Models.Data;
 using BelriVo.Core.Data.Models.Tasks;
 using BelriVo.Core.Utility;
 using System.Text;
-using BelriVo.Core.Data.Models.Framework;
 
 namespace BelriVo.Core.Data
 {
@@ -707,7 +706,7 @@ namespace BelriVo.Core.Data
 
                             // For HTML the stored body is stripped and turned into plain text
                             // before indexing; other types index the body text as stored.
-                            if(msg.ContentType == (int)ContentType.Html){
+                            if(msg.ContentType == (int)MessageData.ContentTypes.Html){
                                 var strippedHtmlBody = MessageBodyUtility.StripHtmlBody(LocalStorageUtility.GetString(msg.BodyDataUrl));
 
                                 searchText = _htmlUtilProxy.ConvertHtmlToPlainText(strippedHtmlBody);

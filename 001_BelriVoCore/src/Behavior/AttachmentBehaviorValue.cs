@@ -3,7 +3,6 @@ using Unity.Injection;
 using System.Reactive.Linq;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Common.Extensions;
-using BelriVo.Core.Common.CommonLog;
 using BelriVo.Core.Common.Utility;
 using System.Reactive.Disposables;
 using System.Collections.Concurrent;

@@ -1,5 +1,4 @@
 using BelriVo.Core.Protocol;
-using BelriVo.Core.Store;
 
 namespace BelriVo.Core.Behavior
 {
@@ -12,7 +11,7 @@ namespace BelriVo.Core.Behavior
         { }
 
         public CheckMainPageAppearedSyncFinishNotification(SyncBehavior behavior, ISyncTargetFoldersProvider syncTargetFolders)
-            : base(behavior, TriggerType.ApplicationOperation)
+            : base(behavior, Protocol.TriggerType.ApplicationOperation)
         {
             _syncTargetFolders = syncTargetFolders;
         }

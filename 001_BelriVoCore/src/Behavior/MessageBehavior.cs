@@ -189,7 +189,7 @@ namespace BelriVo.Core.Behavior
         // found.
         if (trashFolderId > 0)
         {
-          var deleteMessages = _store.GetMessageRxByExpireDays(account, numOfExpireDay, trashFolderId, ExpireDateUsingType.Trash).ToEnumerable().ToList();
+          var deleteMessages = _store.GetMessageRxByExpireDays(account, numOfExpireDay, trashFolderId, ExpireDateUsingType.MoveToTrash).ToEnumerable().ToList();
           await DeleteMessagesAsync(account, deleteMessages);
         }
       });

@@ -10,7 +10,7 @@ namespace BelriVo.Core.Behavior
     public class ReceiveOldMessageFinishNotification : SyncBehaviorNotification
     {
         #region Constructors
-        public ReceiveOldMessageFinishNotification(SyncBehavior behavior) : base(behavior, TriggerType.UserOperation)
+        public ReceiveOldMessageFinishNotification(SyncBehavior behavior) : base(behavior, Protocol.TriggerType.UserOperation)
         {
         }
         #endregion

@@ -9,6 +9,7 @@ namespace BelriVo.Core.DataStore
         /// 旗アリ状態
         /// </summary>
         IsFlaged,
+        IsFlagged = IsFlaged,
 
         /// <summary>
         /// 未読状態

@@ -18,8 +18,6 @@ using BelriVo.Core.Data.Models.Data;
 using BelriVo.Core.Data.Models.SyncOperation;
 using BelriVo.Core.Datastore;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Extensions;
-using BelriVo.Core.Noti;
 using Unity;
 using DistributionData = BelriVo.Core.Data.DistributionData;
 
@@ -124,7 +122,7 @@ namespace BelriVo.Core.DataStore
             return folder != null ? await _accountManager.GetAccount(folder.AccountId) : default(IAccount);
         }
 
-        public async Task<IList<(IList<long> FolderIds, IAccount Account)>> GetAccountAndFolderIdList(IList<long> folderIds)
+        public async Task<IList<(IList<long> folderIds, IAccount account)>> GetAccountAndFolderIdList(IList<long> folderIds)
         {
             // Folders are grouped by owning account, so each account is looked up once per group.
             // Ids with no stored folder do not appear in the result.

@@ -1,7 +1,5 @@
 using System;
 using BelriVo.Core.Data;
-using BelriVo.Core.DataStore.Model;
-using BelriVo.Core.DataStore.Repositories;
 using BelriVo.Core.Utility;
 
 namespace BelriVo.Core.DataStore

@@ -22,5 +22,9 @@ namespace BelriVo.Core.DataStore
         /// </summary>
         DRAFT = 3,
 
+        ReceivedMail = RECEIVED,
+        SentMail = SENT,
+        Mixed = RECEIVED,
+
     }
 }

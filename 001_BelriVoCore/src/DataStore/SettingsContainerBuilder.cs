@@ -1,6 +1,4 @@
 using BelriVo.Core.Data;
-using BelriVo.Core.DataStore.Model;
-using BelriVo.Core.DataStore.Repositories;
 using BelriVo.Core.Utility;
 
 namespace BelriVo.Core.DataStore

@@ -1,3 +1,4 @@
+using Unity;
 using System;
 using System.Diagnostics;
 using BelriVo.Core.Dependency;

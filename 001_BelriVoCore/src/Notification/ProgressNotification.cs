@@ -1,3 +1,4 @@
+using Unity;
 using System;
 using BelriVo.Core.Common;
 using BelriVo.Core.Dependency;

@@ -4,6 +4,9 @@ namespace BelriVo.Core.Protocol
 {
     public class BelriVoImapException : Exception
     {
+        public BelriVoImapException(string message) : base(message)
+        { }
+
         public BelriVoImapException(string message, Exception innerException) : base(message, innerException)
         { }
 

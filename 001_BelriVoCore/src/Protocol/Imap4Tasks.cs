@@ -10,7 +10,6 @@ using BelriVo.Core.Common.DataStore;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Protocol.Behavior;
 using BelriVo.Core.Resources;
 using BelriVo.Core.Utility;
 using Unity;

@@ -39,7 +39,7 @@ namespace BelriVo.Core.Protocol
                     (await store.GetFolderUpdateContainerBuilderAsync(folder.FolderId)) as FolderUpdateContainerBuilder;
 
                     folderUpdater.UidValidity(mailFolder.UidValidity);
-                    await store.UpdateFolderAsync(folderUpdater.Build());
+                    await store.UpdateFolderAsync(new[] { folderUpdater.Build() });
                 }
 
                 return true;

@@ -923,7 +923,7 @@ namespace BelriVo.Core.Protocol
                 // list wins.
                 foreach (var summary in resultSummaries.FindAll(arg => uids.Any(arg2 => arg.Uid.ToString() == arg2)))
                 {
-                    if (op.Flags.HasFlag(Flags.Status))
+                    if (op.Flags.HasFlag(Flags.Flagged))
                     {
                         summary.Flag = op.Value;
                     }

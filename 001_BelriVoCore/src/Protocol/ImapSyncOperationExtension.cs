@@ -14,19 +14,19 @@ namespace BelriVo.Core.Protocol
             // its own case.
             switch (self.Type)
             {
-                case SyncType.ADD_MESSAGE:
+                case SyncType.AddMessage:
                     return new ImapAddMessageOperation(self.AccountId, self.Id, self.Tags, self.Args);
-                case SyncType.MOVE_MESSAGE:
+                case SyncType.MoveMessage:
                     return new ImapMoveMessageOperation(self.AccountId, self.Id, self.Tags, self.Args);
-                case SyncType.DELETE_MESSAGE:
+                case SyncType.DeleteMessage:
                     return new ImapDeleteMessageOperation(self.AccountId, self.Id, self.Tags, self.Args);
-                case SyncType.ADD_FOLDER:
+                case SyncType.AddFolder:
                     return new ImapAddFolderOperation(self.AccountId, self.Id, self.Tags, self.Args);
-                case SyncType.MOVE_FOLDER:
+                case SyncType.MoveFolder:
                     return new ImapMoveFolderOperation(self.AccountId, self.Id, self.Tags, self.Args);
-                case SyncType.DELETE_FOLDER:
+                case SyncType.DeleteFolder:
                     return new ImapDeleteFolderOperation(self.AccountId, self.Id, self.Tags, self.Args);
-                case SyncType.SET_FLAG:
+                case SyncType.SetFlag:
                     return new ImapSetFlagOperation(self.AccountId, self.Id, self.Tags, self.Args);
                 default:
                     // Unknown types fail loudly instead of being ignored.

@@ -17,7 +17,7 @@ namespace BelriVo.Core.Protocol
         /// <param name="level"><see cref="ErrorLevel" /></param>
         /// <param name="e"><see cref="System.Exception" /></param>
         /// <returns></returns>
-        public static IErrorData GetErrorData(this MailAddressErrorCodes code, ErrorLevel level, System.Exception e)
+        public static IErrorData GetErrorData(this MailAddressErrorCodes code, ErrorLevel level, System.Exception e = null)
         {
             // The enum value becomes the numeric error code under the MailAddressError type.
             return new BaseErrorData(ErrorType.MailAddressError, level, (int)code, e);

@@ -8,7 +8,7 @@ namespace BelriVo.Core.Protocol
         /// Wraps the code as a protocol error, storing its numeric value so the error data does not
         /// depend on the enum type.
         /// </summary>
-        public static IErrorData GetErrorData(this ProtocolErrorCodes code, ErrorLevel level, System.Exception e) =>
+        public static IErrorData GetErrorData(this ProtocolErrorCodes code, ErrorLevel level, System.Exception e = null) =>
             new BaseErrorData(ErrorType.ProtocolError, level, (int) code, e);
 
         /// <summary>

@@ -6,6 +6,7 @@ namespace BelriVo.Core.Protocol {
 	/// </summary>
 	public enum ProtocolErrorCodes {
 		OK = 0,
+		NONE = OK,
 
 		/// <summary>
 		/// The 3001 to 3010 codes describe session states and limits, not network failures.

@@ -2,7 +2,6 @@ using BelriVo.Core.Common.Utility;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.Error;
-using BelriVo.Core.Policy;
 using BelriVo.Core.Utility;
 using Unity;
 

@@ -3,7 +3,6 @@ using BelriVo.Core.Common.Utility;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.Error;
-using BelriVo.Core.Policy;
 using Unity;
 
 namespace BelriVo.Core.Protocol

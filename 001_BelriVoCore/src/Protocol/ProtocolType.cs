@@ -10,6 +10,7 @@ namespace BelriVo.Core.Protocol {
 		EXCHANGE,
 		MMS,
 		SMS,
-		ARCHIVED
+		ARCHIVED,
+		IMAP = IMAP_SMTP
 	}
 }

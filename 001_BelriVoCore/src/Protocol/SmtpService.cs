@@ -1,7 +1,6 @@
 using BelriVo.Core.Common.Protocol.Smtp;
 using BelriVo.Core.Common.Protocol.Smtp.Interfaces;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.IO;
 using BelriVo.Core.Data;
 
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
 
@@ -7,7 +8,7 @@ namespace BelriVo.Core.Utility
     /// Times a block of work in DEBUG and TESTING builds only; in other builds the compiler drops
     /// every call to Start, Stop and SetTask, so their arguments are not even evaluated.
     /// </summary>
-    public class CustomStopwatch
+    public class CustomStopwatch : IDisposable
     {
         readonly Stopwatch _sw = new Stopwatch();
 
@@ -28,6 +29,17 @@ namespace BelriVo.Core.Utility
 
         [Conditional("DEBUG"), Conditional("TESTING")]
         public void Stop()
+        {
+            _sw.Stop();
+        }
+
+        [Conditional("DEBUG"), Conditional("TESTING")]
+        public void Stop(string message)
+        {
+            _sw.Stop();
+        }
+
+        public void Dispose()
         {
             _sw.Stop();
         }

@@ -1,6 +1,3 @@
-using BelriVo.Core.Data.Models.Dependency;
-using BelriVo.Core.Utility.Model;
-using BelriVo.Core.Utility.Types;
 using Realms;
 using Realms.Exceptions;
 using System;
@@ -89,7 +86,7 @@ namespace BelriVo.Core.Data.Models
             }
             catch (DatabaseFullStorageException e) when (e.InnerException is RealmFileAccessErrorException fileAccessError)
             {
-                var recoverer = BelriVo.Core.Data.Models.Dependency.DependencyManager.Instance.Container.Resolve<IAccountRecoverer>();
+                var recoverer = BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<IAccountRecoverer>();
                 if (!recoverer.CanRecoverAccounts(fileAccessError))
                 {
                     // Rethrows the original exception when the recoverer declines.
@@ -189,7 +186,7 @@ namespace BelriVo.Core.Data.Models
                 {
                     // IMAP accounts keep their user id as login name; others use the mail address.
                     // One old password fills both directions.
-                    if (newObject.ProtocolType == (int)ProtocolType.IMAP)
+                    if (newObject.ProtocolType == (int)BelriVo.Core.Protocol.ProtocolType.IMAP)
                     {
                         var userId = oldObject.UserId;
                         newObject.ReceiveUserName = userId;

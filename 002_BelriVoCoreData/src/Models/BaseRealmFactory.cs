@@ -1,6 +1,3 @@
-using BelriVo.Core.Data.Models.Dependency;
-using BelriVo.Core.Utility.Model;
-using BelriVo.Core.Utility.Types;
 using Realms;
 using Realms.Exceptions;
 using System;
@@ -86,7 +83,7 @@ namespace BelriVo.Core.Data.Models
             {
                 try
                 {
-                    using (var stream = (await LocalStorage.GetFileAsync(config.DatabasePath, isMaybeNoFile: false)).Open(System.IO.FileAccess.Read))
+                    using (var stream = (await LocalStorage.GetFileAsync(config.DatabasePath, createIfNotExists: false)).Open(System.IO.FileAccess.Read))
                     {
                         return stream.Length;
                     }
@@ -107,7 +104,7 @@ namespace BelriVo.Core.Data.Models
 
         private ulong GetDiskSpace()
         {
-            var coreDataStorageUtil = BelriVo.Core.Data.Models.Dependency.DependencyManager.Instance.Container.Resolve<ICoreDataStorageUtil>();
+            var coreDataStorageUtil = BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<ICoreDataStorageUtil>();
             return coreDataStorageUtil.AvailableDiskSpaceBytes();
         }
 

@@ -88,7 +88,7 @@ namespace BelriVo.Core.Data.Models
 			} );
 		}
 
-		public RealmObject Add( RealmObject obj, bool update = false )
+		public T Add<T>( T obj, bool update = false ) where T : RealmObject
 		{
 			return RealmExceptionHandler.Do( "Can't add data.", () => _realm.Add( obj, update ) );
 		}

@@ -7,7 +7,6 @@ using Unity;
 
 using BelriVo.Core.Common.Contacts;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Network;
 
 namespace BelriVo.Core.Common.AutoComplete
 {

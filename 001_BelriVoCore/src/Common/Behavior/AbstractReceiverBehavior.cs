@@ -7,6 +7,7 @@ using BelriVo.Core.Protocol;
 
 namespace BelriVo.Core.Common.Behavior
 {
+    using DataStore = BelriVo.Core.DataStore;
     /// <summary>
     /// Tracks loading per message id. Each entry holds a BehaviorSubject that is true while a
     /// receive runs, and a notification that is non-null while a receive is pending.

@@ -2,7 +2,6 @@ using System;
 using BelriVo.Core.Data;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Protocol;
-using BelriVo.Core.Common.Behavior.Checker;
 using System.Threading.Tasks;
 using BelriVo.Core.Dependency;
 

@@ -1,5 +1,4 @@
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Model;
 using System;
 using System.Threading.Tasks;
 

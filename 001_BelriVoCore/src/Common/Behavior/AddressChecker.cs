@@ -1,4 +1,3 @@
-using BelriVo.Core.Common.Behavior.Checker;
 using BelriVo.Core.Protocol;
 using System.Linq;
 using System.Threading.Tasks;
@@ -18,12 +17,12 @@ namespace BelriVo.Core.Common.Behavior
             ProtocolType = type;
         }
 
-        public Task<ISentMailInputCheckResult> CheckAsync(DataStore.IMessage message)
+        public Task<ISentMailInputCheckResult> CheckAsync(Core.DataStore.IMessage message)
         {
             // Null To, Cc or Bcc lists count as empty.
-            var address = (message.To ?? Enumerable.Empty<DataStore.IAddress>())
-                                .Concat(message.Cc ?? Enumerable.Empty<DataStore.IAddress>())
-                                .Concat(message.Bcc ?? Enumerable.Empty<DataStore.IAddress>());
+            var address = (message.To ?? Enumerable.Empty<Core.DataStore.IAddress>())
+                                .Concat(message.Cc ?? Enumerable.Empty<Core.DataStore.IAddress>())
+                                .Concat(message.Bcc ?? Enumerable.Empty<Core.DataStore.IAddress>());
 
             var validator = AddressValidatorFactory.Instance.Get(ProtocolType);
 

@@ -1,6 +1,4 @@
 using Prism.Events;
-using BelriVo.Core.Common.Behavior.Checker;
-using BelriVo.Core.Common.Messaging;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
 using System.Linq;

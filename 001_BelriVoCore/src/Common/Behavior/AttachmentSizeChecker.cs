@@ -1,5 +1,3 @@
-using PME.MailComposer.Addresses;
-using BelriVo.Core.Common.Behavior.Checker;
 using BelriVo.Core.DataStore;
 using System.Threading.Tasks;
 

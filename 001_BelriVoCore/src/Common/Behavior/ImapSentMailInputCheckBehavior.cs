@@ -1,4 +1,3 @@
-using PME.MailComposer.Addresses;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.Data;
 using BelriVo.Core.DataStore;

@@ -1,5 +1,4 @@
 using BelriVo.Core.Error;
-using BelriVo.Core.Error.Converter;
 using System;
 
 namespace BelriVo.Core.Common.Behavior

@@ -1,8 +1,6 @@
 using BelriVo.Core.Data;
 using BelriVo.Core.Error;
-using BelriVo.Core.Error.Converter;
 using BelriVo.Core.Resources;
-using System.Net.Mail.Utility.MimeKit;
 
 namespace BelriVo.Core.Common.Behavior
 {

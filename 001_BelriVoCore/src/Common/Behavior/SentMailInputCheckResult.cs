@@ -1,4 +1,3 @@
-using BelriVo.Core.Common.Behavior.Checker;
 
 namespace BelriVo.Core.Common.Behavior
 {

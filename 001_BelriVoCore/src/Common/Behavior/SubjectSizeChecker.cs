@@ -1,4 +1,3 @@
-using BelriVo.Core.Common.Behavior.Checker;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;

@@ -1,5 +1,4 @@
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Model;
 
 namespace BelriVo.Core.Common.Behavior
 {

@@ -4,6 +4,7 @@ namespace BelriVo.Core.Common.DataStore {
 	/// </summary>
 	public enum DistributionResult {
 		Success,        // 通常分類はここで終了
+		NoError = Success,
 		Error,          // 例外発生
 		NoTargetFolder, // 移動先なし
 		NoMessage,      // グループモードに変化がなかった

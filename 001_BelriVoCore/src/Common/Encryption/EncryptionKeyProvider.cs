@@ -12,6 +12,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace BelriVo.Core.Common.Encryption
 {
+    using Account = Xamarin.Auth.Account;
     /// <summary>
     /// Keeps one 64-byte key in the platform account store under a fixed service id, generating and
     /// storing it when absent or the wrong length.

@@ -5,6 +5,7 @@ using Xamarin.Auth;
 
 namespace BelriVo.Core.Common.OAuth2
 {
+    using Account = Xamarin.Auth.Account;
     /// <summary>
     /// OAuth2 クライアントインタフェース
     /// </summary>

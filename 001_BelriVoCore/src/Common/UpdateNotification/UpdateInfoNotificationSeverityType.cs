@@ -23,6 +23,11 @@ namespace BelriVo.Core.Common.UpdateNotification
         /// <summary>
         /// notify after detected updated the app, and once only for each of them at startup, but no notify to day by day.
         /// </summary>
-        OneByDay = 5
+        OneByDay = 5,
+
+        EXPRIRED = NotNotify,
+        NOTIFY_ONE_TIME = OneTime,
+        NOTIFY_EVERYTIME = EveryTime,
+        NOTIFY_EVERY_DAY = OneByDay
     }
 }

@@ -1,3 +1,4 @@
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -222,16 +223,16 @@ namespace BelriVo.Core.Common.UpdateNotification
 
             if (notification.GetNotifyCondition(settings).ShouldShowUpdateInformationNotification())
             {
-                var platformNotificationService = DependencyManager.Instance.Container.Resolve<Notification.IPlatformNotificationService>();
+                var platformNotificationService = DependencyManager.Instance.Container.Resolve<Core.Notification.IPlatformNotificationService>();
                 var htmlUtil = DependencyManager.Instance.Container.Resolve<IHtmlUtil>();
                 var message = AppCoreResources.UpdateNotificationLocale == "Jp" ? notification.MessageJp : notification.MessageEn;
                                 
-                var builder = new Notification.NotificationContainerBuilder(Notification.NotificationType.UpdateNotify)
+                var builder = new Core.Notification.NotificationContainerBuilder(Core.Notification.NotificationType.UpdateNotify)
                     .Title(htmlUtil.ConvertHtmlToPlainText(message))
                     .SubInfo(notification.Url)
                     .AutoCancel(true)
                     .IsNotErasable(notification.KeepNotifying)
-                    .Priority(Notification.NotificationPriority.High);
+                    .Priority(Core.Notification.NotificationPriority.High);
 
                 platformNotificationService.Show(builder.Build());
                 

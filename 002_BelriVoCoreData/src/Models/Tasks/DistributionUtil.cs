@@ -6,13 +6,13 @@ namespace BelriVo.Core.Data.Models.Tasks
 {
     internal static class DistributionUtil
     {
-        internal static bool IsMatchAddress(string[] addresses, HashSet<string> ruleAddresses)
+        internal static bool IsMatchAddress(this string[] addresses, HashSet<string> ruleAddresses)
         {
             return addresses
                     .Any(ruleAddresses.Contains);
         }
 
-        internal static bool IsMatchDomain(string[] addresses, string[] ruleDomains)
+        internal static bool IsMatchDomain(this string[] addresses, string[] ruleDomains)
         {
             return addresses
                     .Any(address => ruleDomains

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using BelriVo.Core.Data.Models.Data;
 using BelriVo.Core.Data.Models.Objects;
-using BelriVo.Core.Data.Models.Objects.Extensions;
 
 namespace BelriVo.Core.Data.Models.Tasks
 {

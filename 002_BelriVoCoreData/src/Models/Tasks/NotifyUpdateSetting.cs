@@ -46,7 +46,7 @@ namespace BelriVo.Core.Data.Models.Tasks
                         realmWrapper.Add(setting, update: false);
                     }
                     // コンテナに値があれば更新する
-                    if (_container.DateWhenDialogWasLastDisplayed != null) setting.DateWhenDialogWasLastDisplayed = (DateTime)_container.DateWhenDialogWasLastDisplayed;
+                    if (_container.DateWhenDialogWasLastDisplayed != null) setting.DateWhenDialogWasLastDisplayed = (long)_container.DateWhenDialogWasLastDisplayed;
                     if (_container.IsNotifiedByNotification != null) setting.IsNotifiedByNotification = (bool)_container.IsNotifiedByNotification;
                     if (_container.IsNotifiedByDialog != null) setting.IsNotifiedByDialog = (bool)_container.IsNotifiedByDialog;
                     if (_container.IsOkButtonPressed != null) setting.IsOkButtonPressed = (bool)_container.IsOkButtonPressed;

@@ -5,12 +5,12 @@ using System.Threading.Tasks;
 
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Network;
 using BelriVo.Core.Protocol;
 using BelriVo.Core.Utility;
 
 namespace BelriVo.Core.Common.Behavior.ProtocolSyncActionBehavior
 {
+    using Behavior = BelriVo.Core.Behavior;
     /// <summary>
     /// Default sync policy for an IMAP account: which folders are synced, and which protocol tasks
     /// each trigger (start, pull-down, push, new account) queues. Members are virtual so subclasses

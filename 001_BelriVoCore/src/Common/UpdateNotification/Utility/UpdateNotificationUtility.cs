@@ -1,3 +1,4 @@
+using Unity;
 using BelriVo.Core.Common.Behavior;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.Dependency;

@@ -1,0 +1,6 @@
+namespace BelriVo.Core.Common.OAuth2
+{
+    public class OAuth2UserInfoResponse
+    {
+    }
+}

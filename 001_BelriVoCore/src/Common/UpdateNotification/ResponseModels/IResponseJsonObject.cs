@@ -1,0 +1,6 @@
+namespace BelriVo.Core.Common.UpdateNotification.ResponseModels
+{
+    public interface IResponseJsonObject
+    {
+    }
+}
