@@ -238,6 +238,8 @@ namespace Realms
                 throw new RealmException("Cannot add an object that is already managed by a realm or was removed from it.");
             }
             var meta = Meta.For(obj.GetType());
+            // A constructor may have put a plain list into a list property after the base constructor ran.
+            meta.Init(obj);
             lock (Sync)
             {
                 object key = null;
