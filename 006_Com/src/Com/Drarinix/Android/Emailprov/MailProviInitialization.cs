@@ -19,7 +19,7 @@ namespace Com.Drarinix.Android.Emailprov
 	/// Java name must match the Java side exactly.
 	/// </summary>
 	[Register("com/drarinix/android/emailprov/MailProviInitialization", DoNotGenerateAcw = true)]
-	public class MailProviInitialization : Activity
+	public class MailProviInitialization : global::Android.App.Activity
 	{
 		/// <summary>
 		/// Every member lookup below goes through this object, so the class name here must match

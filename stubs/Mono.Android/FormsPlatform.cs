@@ -1,0 +1,581 @@
+// Stand-in for Android (Mono.Android): not the real Mono.Android (nor the real Xamarin.Forms.Platform.Android).
+// Forms.Init gives Xamarin.Forms its platform services so pages and view models run; the activity
+// base classes load the Forms application; the renderer base classes keep their element and control.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Xamarin.Forms.Internals;
+using AView = Android.Views.View;
+
+namespace Xamarin.Forms
+{
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportRendererAttribute : HandlerAttribute
+    {
+        public ExportRendererAttribute(Type handler, Type target) : base(handler, target) { }
+        public ExportRendererAttribute(Type handler, Type target, Type[] supportedVisuals) : base(handler, target, supportedVisuals) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportCellAttribute : HandlerAttribute
+    {
+        public ExportCellAttribute(Type handler, Type target) : base(handler, target) { }
+    }
+
+    /// <summary>Xamarin.Forms on Android: Init sets the platform services.</summary>
+    public static class Forms
+    {
+        public static bool IsInitialized { get; private set; }
+        public static Context Context { get; private set; }
+
+        public static void Init(Context activity, Bundle bundle) => Init(activity, bundle, null);
+
+        public static void Init(Context activity, Bundle bundle, Assembly resourceAssembly)
+        {
+            Context = activity;
+            if (IsInitialized)
+                return;
+            Device.PlatformServices = new Platform.Android.AndroidPlatformServices(activity);
+            Device.Info = new Platform.Android.AndroidDeviceInfo(activity);
+            Device.SetIdiom(TargetIdiom.Phone);
+            Device.SetFlowDirection(FlowDirection.LeftToRight);
+            DependencyService.Register<ISystemResourcesProvider, Platform.Android.ResourcesProvider>();
+            IsInitialized = true;
+        }
+
+        public static void SetFlags(params string[] flags) => Device.SetFlags(flags);
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android
+{
+    internal sealed class AndroidDeviceInfo : DeviceInfo
+    {
+        public AndroidDeviceInfo(Context context)
+        {
+            var m = context.Resources.DisplayMetrics;
+            ScalingFactor = m.Density;
+            PixelScreenSize = new Size(m.WidthPixels, m.HeightPixels);
+            ScaledScreenSize = new Size(m.WidthPixels / m.Density, m.HeightPixels / m.Density);
+            CurrentOrientation = DeviceOrientation.Portrait;
+        }
+        public override Size PixelScreenSize { get; }
+        public override Size ScaledScreenSize { get; }
+        public override double ScalingFactor { get; }
+    }
+
+    /// <summary>The system styles Forms asks for (Device.Styles).</summary>
+    public sealed class ResourcesProvider : ISystemResourcesProvider
+    {
+        private ResourceDictionary dictionary;
+        public IResourceDictionary GetSystemResources()
+        {
+            if (dictionary != null) return dictionary;
+            dictionary = new ResourceDictionary();
+            void Add(string key, double size) =>
+                dictionary[key] = new Style(typeof(Label)) { Setters = { new Setter { Property = Label.FontSizeProperty, Value = size } } };
+            Add(Device.Styles.TitleStyleKey, 24);
+            Add(Device.Styles.SubtitleStyleKey, 16);
+            Add(Device.Styles.BodyStyleKey, 16);
+            Add(Device.Styles.CaptionStyleKey, 12);
+            Add(Device.Styles.ListItemTextStyleKey, 16);
+            Add(Device.Styles.ListItemDetailTextStyleKey, 14);
+            return dictionary;
+        }
+    }
+
+    /// <summary>What Forms needs of the platform: the main thread is the caller's, timers on the thread pool.</summary>
+    public sealed class AndroidPlatformServices : IPlatformServices
+    {
+        private readonly Context context;
+        public AndroidPlatformServices(Context context) { this.context = context; }
+        public bool IsInvokeRequired => false;
+        public OSAppTheme RequestedTheme => OSAppTheme.Light;
+        public string RuntimePlatform => Device.Android;
+        public void BeginInvokeOnMainThread(Action action) => action();
+        public Ticker CreateTicker() => new TimerTicker();
+        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+        public string GetHash(string input) => GetMD5Hash(input);
+        public string GetMD5Hash(string input) => Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(input))).ToLowerInvariant();
+        public Color GetNamedColor(string name) => Color.Default;
+
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10,
+            NamedSize.Small => 14,
+            NamedSize.Medium => 17,
+            NamedSize.Large => 22,
+            NamedSize.Body => 16,
+            NamedSize.Caption => 12,
+            NamedSize.Header => 96,
+            NamedSize.Subtitle => 16,
+            NamedSize.Title => 24,
+            _ => typeof(Button).IsAssignableFrom(targetElementType) || typeof(Label).IsAssignableFrom(targetElementType) ? 14 : 18,
+        };
+
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
+        {
+            var text = (view as Label)?.Text ?? (view as Button)?.Text ?? (view as Entry)?.Text ?? "";
+            var fontSize = (view as Label)?.FontSize ?? 14;
+            var width = Math.Min(double.IsInfinity(widthConstraint) ? double.MaxValue : widthConstraint, text.Length * fontSize * 0.5);
+            var lines = width <= 0 ? 1 : Math.Max(1, Math.Ceiling(text.Length * fontSize * 0.5 / Math.Max(1, width)));
+            return new SizeRequest(new Size(width, lines * fontSize * 1.2));
+        }
+
+        public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
+        {
+            using var client = new System.Net.Http.HttpClient();
+            var response = await client.GetAsync(uri, cancellationToken).ConfigureAwait(false);
+            return response.IsSuccessStatusCode ? await response.Content.ReadAsStreamAsync().ConfigureAwait(false) : null;
+        }
+
+        public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStorage(Path.Combine(context.FilesDir.Path, ".isolated"));
+        public void OpenUriAction(Uri uri) => context.StartActivity(new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(uri.ToString())).AddFlags(ActivityFlags.NewTask));
+        public void QuitApplication() => (global::Android.App.Activity.Current)?.Finish();
+
+        public void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            Timer timer = null;
+            timer = new Timer(_ =>
+            {
+                if (!callback())
+                    timer.Dispose();
+            }, null, interval, interval);
+        }
+
+        private sealed class TimerTicker : Ticker
+        {
+            private Timer timer;
+            protected override void DisableTimer() { timer?.Dispose(); timer = null; }
+            protected override void EnableTimer() => timer ??= new Timer(_ => SendSignals(), null, 16, 16);
+        }
+
+        private sealed class IsolatedStorage : IIsolatedStorageFile
+        {
+            private readonly string root;
+            public IsolatedStorage(string root) { this.root = root; Directory.CreateDirectory(root); }
+            private string P(string path) => Path.Combine(root, path);
+            public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(P(path)); return Task.CompletedTask; }
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(P(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(P(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(P(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(File.Open(P(path), mode, access));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(File.Open(P(path), mode, access, share));
+        }
+    }
+
+    public static class ContextExtensions
+    {
+        public static float ToPixels(this Context self, double dp) => (float)(dp * self.Resources.DisplayMetrics.Density);
+        public static double FromPixels(this Context self, double pixels) => pixels / self.Resources.DisplayMetrics.Density;
+        public static void HideKeyboard(this Context self, AView view)
+        {
+            var service = (global::Android.Views.InputMethods.InputMethodManager)self.GetSystemService(Context.InputMethodService);
+            service?.HideSoftInputFromWindow(view?.WindowToken, global::Android.Views.InputMethods.HideSoftInputFlags.None);
+        }
+        public static void ShowKeyboard(this Context self, AView view)
+        {
+            var service = (global::Android.Views.InputMethods.InputMethodManager)self.GetSystemService(Context.InputMethodService);
+            service?.ShowSoftInput(view, global::Android.Views.InputMethods.ShowFlags.Implicit);
+        }
+    }
+
+    public static class ColorExtensions
+    {
+        public static global::Android.Graphics.Color ToAndroid(this Color self) =>
+            self.IsDefault ? global::Android.Graphics.Color.Transparent : new global::Android.Graphics.Color((int)(self.R * 255), (int)(self.G * 255), (int)(self.B * 255), (int)(self.A * 255));
+        public static global::Android.Graphics.Color ToAndroid(this Color self, Color defaultColor) => self.IsDefault ? defaultColor.ToAndroid() : self.ToAndroid();
+        public static global::Android.Content.Res.ColorStateList ToAndroidPreserveDisabled(this Color color, global::Android.Content.Res.ColorStateList defaults) =>
+            color.IsDefault ? defaults : global::Android.Content.Res.ColorStateList.ValueOf(color.ToAndroid());
+        public static Color ToColor(this global::Android.Graphics.Color color) => Color.FromRgba(color.R, color.G, color.B, color.A);
+    }
+
+    public static class KeyboardExtensions
+    {
+        public static global::Android.Text.InputTypes ToInputType(this Keyboard self) =>
+            self == Keyboard.Email ? global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextVariationEmailAddress
+            : self == Keyboard.Numeric ? global::Android.Text.InputTypes.ClassNumber
+            : self == Keyboard.Telephone ? global::Android.Text.InputTypes.ClassPhone
+            : self == Keyboard.Url ? global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextVariationUri
+            : global::Android.Text.InputTypes.ClassText;
+    }
+
+    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
+    {
+        public ElementChangedEventArgs(TElement oldElement, TElement newElement) { OldElement = oldElement; NewElement = newElement; }
+        public TElement OldElement { get; }
+        public TElement NewElement { get; }
+    }
+
+    public class VisualElementChangedEventArgs : ElementChangedEventArgs<VisualElement>
+    {
+        public VisualElementChangedEventArgs(VisualElement oldElement, VisualElement newElement) : base(oldElement, newElement) { }
+    }
+
+    public interface IVisualElementRenderer : IDisposable
+    {
+        VisualElement Element { get; }
+        AView View { get; }
+        VisualElementTracker Tracker { get; }
+        event EventHandler<VisualElementChangedEventArgs> ElementChanged;
+        void SetElement(VisualElement element);
+        SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint);
+        void SetLabelFor(int? id);
+        void UpdateLayout();
+    }
+
+    public class VisualElementTracker : IDisposable
+    {
+        public VisualElementTracker(IVisualElementRenderer renderer) { }
+        public void UpdateLayout() { }
+        public void Dispose() { }
+    }
+
+    /// <summary>Creates and finds renderers for Forms elements (those named with ExportRenderer, else the base renderers here).</summary>
+    public static class Platform
+    {
+        private static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
+
+        public static IVisualElementRenderer GetRenderer(VisualElement bindable) => (IVisualElementRenderer)bindable?.GetValue(RendererProperty);
+        public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value) => bindable.SetValue(RendererProperty, value);
+
+        public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
+        {
+            var type = global::Android.App.AndroidHost.AppTypes
+                .SelectMany(t => t.Assembly.GetCustomAttributes<ExportRendererAttribute>()).Distinct()
+                .Where(a => a.Target().IsAssignableFrom(element.GetType())).Select(a => a.Handler()).FirstOrDefault();
+            IVisualElementRenderer renderer = type == null ? new DefaultRenderer(context)
+                : (IVisualElementRenderer)Activator.CreateInstance(type, context);
+            renderer.SetElement(element);
+            SetRenderer(element, renderer);
+            return renderer;
+        }
+
+        private sealed class DefaultRenderer : VisualElementRenderer<VisualElement>
+        {
+            public DefaultRenderer(Context context) : base(context) { }
+        }
+
+        private static Type Target(this HandlerAttribute a) => (Type)typeof(HandlerAttribute).GetProperty("TargetType", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(a)
+            ?? (Type)typeof(HandlerAttribute).GetField("<TargetType>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(a) ?? typeof(void);
+        private static Type Handler(this HandlerAttribute a) => (Type)typeof(HandlerAttribute).GetProperty("HandlerType", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(a)
+            ?? (Type)typeof(HandlerAttribute).GetField("<HandlerType>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(a);
+    }
+
+    public static class ViewExtensions
+    {
+        public static IVisualElementRenderer GetRenderer(this VisualElement self) => Platform.GetRenderer(self);
+    }
+
+    /// <summary>The base of the renderers: keeps the element, tells OnElementChanged and OnElementPropertyChanged.</summary>
+    public class VisualElementRenderer<TElement> : global::Android.Widget.FrameLayout, IVisualElementRenderer where TElement : VisualElement
+    {
+        public VisualElementRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public VisualElementRenderer() : base(Forms.Context) { }
+        public TElement Element { get; private set; }
+        VisualElement IVisualElementRenderer.Element => Element;
+        public AView View => this;
+        public VisualElementTracker Tracker { get; } = null;
+        public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
+        public event EventHandler<PropertyChangedEventArgs> ElementPropertyChanged;
+
+        public void SetElement(TElement element)
+        {
+            var old = Element;
+            if (old != null) old.PropertyChanged -= OnElementPropertyChangedHandler;
+            Element = element;
+            if (element != null)
+            {
+                element.PropertyChanged += OnElementPropertyChangedHandler;
+                Platform.SetRenderer(element, this);
+            }
+            OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
+            ElementChanged?.Invoke(this, new VisualElementChangedEventArgs(old, element));
+        }
+
+        void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TElement)element);
+
+        private void OnElementPropertyChangedHandler(object sender, PropertyChangedEventArgs e)
+        {
+            OnElementPropertyChanged(sender, e);
+            ElementPropertyChanged?.Invoke(this, e);
+        }
+
+        protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
+        protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
+        protected virtual void UpdateBackgroundColor() { }
+        public virtual SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint) => new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
+        public void SetLabelFor(int? id) { }
+        public void UpdateLayout() { }
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+            {
+                Element.PropertyChanged -= OnElementPropertyChangedHandler;
+                Platform.SetRenderer(Element, null);
+            }
+            base.Dispose(disposing);
+        }
+    }
+
+    public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
+    {
+        protected ViewRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        protected ViewRenderer() : base(Forms.Context) { }
+        public TNativeView Control { get; private set; }
+        protected virtual TNativeView CreateNativeControl() => default;
+        protected void SetNativeControl(TNativeView control)
+        {
+            if (Control != null) RemoveView(Control);
+            Control = control;
+            if (control != null) AddView(control);
+        }
+        protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement != null && Control == null && CreateNativeControl() is TNativeView c)
+                SetNativeControl(c);
+        }
+    }
+
+    public abstract class ViewRenderer : ViewRenderer<View, AView>
+    {
+        protected ViewRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        protected ViewRenderer() : base(Forms.Context) { }
+    }
+
+    public class FormsEditText : global::Android.Widget.EditText
+    {
+        public FormsEditText(Context context) : base(context) { }
+    }
+
+    public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
+    {
+        public EntryRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public EntryRenderer() : base(Forms.Context) { }
+        protected override FormsEditText CreateNativeControl() => new FormsEditText(Context) { Text = Element?.Text };
+    }
+
+    public class EditorRenderer : ViewRenderer<Editor, FormsEditText>
+    {
+        public EditorRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public EditorRenderer() : base(Forms.Context) { }
+        protected override FormsEditText CreateNativeControl() => new FormsEditText(Context) { Text = Element?.Text };
+    }
+
+    public class LabelRenderer : ViewRenderer<Label, global::Android.Widget.TextView>
+    {
+        public LabelRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public LabelRenderer() : base(Forms.Context) { }
+        protected override global::Android.Widget.TextView CreateNativeControl() => new global::Android.Widget.TextView(Context) { Text = Element?.Text };
+    }
+
+    public class ButtonRenderer : ViewRenderer<Button, global::AndroidX.AppCompat.Widget.AppCompatButton>
+    {
+        public ButtonRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public ButtonRenderer() : base(Forms.Context) { }
+        protected override global::AndroidX.AppCompat.Widget.AppCompatButton CreateNativeControl() => new global::AndroidX.AppCompat.Widget.AppCompatButton(Context) { Text = Element?.Text };
+    }
+
+    public class CheckBoxRenderer : ViewRenderer<CheckBox, global::AndroidX.AppCompat.Widget.AppCompatCheckBox>
+    {
+        public CheckBoxRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public CheckBoxRenderer() : base(Forms.Context) { }
+        protected override global::AndroidX.AppCompat.Widget.AppCompatCheckBox CreateNativeControl() => new global::AndroidX.AppCompat.Widget.AppCompatCheckBox(Context) { Checked = Element?.IsChecked ?? false };
+    }
+
+    public class FrameRenderer : VisualElementRenderer<Frame>
+    {
+        public FrameRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public FrameRenderer() : base(Forms.Context) { }
+    }
+
+    public class WebViewRenderer : ViewRenderer<WebView, global::Android.Webkit.WebView>
+    {
+        public WebViewRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public WebViewRenderer() : base(Forms.Context) { }
+        protected override global::Android.Webkit.WebView CreateNativeControl() => new global::Android.Webkit.WebView(Context);
+        protected virtual global::Android.Webkit.WebViewClient GetWebViewClient() => new global::Android.Webkit.WebViewClient();
+        protected virtual global::Android.Webkit.WebChromeClient GetFormsWebChromeClient() => new global::Android.Webkit.WebChromeClient();
+    }
+
+    public class ListViewRenderer : ViewRenderer<ListView, global::Android.Widget.ListView>
+    {
+        public ListViewRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public ListViewRenderer() : base(Forms.Context) { }
+        protected override global::Android.Widget.ListView CreateNativeControl() => new global::Android.Widget.ListView(Context);
+    }
+
+    public class ScrollViewRenderer : global::AndroidX.Core.Widget.NestedScrollView, IVisualElementRenderer
+    {
+        public ScrollViewRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public ScrollViewRenderer() : base(Forms.Context) { }
+        public VisualElement Element { get; private set; }
+        public AView View => this;
+        public VisualElementTracker Tracker => null;
+        public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
+        public void SetElement(VisualElement element)
+        {
+            var old = Element;
+            Element = element;
+            OnElementChanged(new VisualElementChangedEventArgs(old, element));
+            ElementChanged?.Invoke(this, new VisualElementChangedEventArgs(old, element));
+        }
+        protected virtual void OnElementChanged(VisualElementChangedEventArgs e) { }
+        public SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint) => new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
+        public void SetLabelFor(int? id) { }
+        public void UpdateLayout() { }
+    }
+
+    /// <summary>Xamarin.Forms.Platform.Android.PlatformEffect: an effect on an Android view.</summary>
+    public abstract class PlatformEffect : PlatformEffect<global::Android.Views.ViewGroup, AView>
+    {
+    }
+
+    /// <summary>The activity that hosts a Forms application: LoadApplication makes it the current one and starts it.</summary>
+    public class FormsAppCompatActivity : global::AndroidX.AppCompat.App.AppCompatActivity
+    {
+        public static int TabLayoutResource { get; set; }
+        public static int ToolbarResource { get; set; }
+        private Application application;
+
+        public FormsAppCompatActivity() { }
+        protected FormsAppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        /// <summary>The Forms application this activity shows.</summary>
+        public Application FormsApplication => application;
+
+        protected void LoadApplication(Application application)
+        {
+            if (!Forms.IsInitialized)
+                throw new InvalidOperationException("Call Forms.Init (Activity, Bundle) before LoadApplication.");
+            this.application = application ?? throw new ArgumentNullException(nameof(application));
+            Xamarin.Forms.Application.Current = application;
+        }
+
+        protected internal override void OnStart()
+        {
+            base.OnStart();
+            application?.SendStart();
+        }
+
+        protected internal override void OnResume()
+        {
+            base.OnResume();
+            application?.SendResume();
+        }
+
+        protected internal override void OnPause()
+        {
+            base.OnPause();
+            application?.SendSleep();
+        }
+
+        public override void OnBackPressed()
+        {
+            var page = application?.MainPage;
+            if (page != null && page.SendBackButtonPressed())
+                return;
+            base.OnBackPressed();
+        }
+
+        protected virtual void OnCreate(Bundle savedInstanceState, ActivationFlags flags) => OnCreate(savedInstanceState);
+    }
+
+    [Flags]
+    public enum ActivationFlags : long { DisableSetStatusBarColor = 1 }
+
+    public class FormsApplicationActivity : global::Android.App.Activity
+    {
+        private Application application;
+        protected void LoadApplication(Application application) { this.application = application; Xamarin.Forms.Application.Current = application; }
+        protected internal override void OnStart() { base.OnStart(); application?.SendStart(); }
+        protected internal override void OnResume() { base.OnResume(); application?.SendResume(); }
+        protected internal override void OnPause() { base.OnPause(); application?.SendSleep(); }
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android.AppCompat
+{
+    public class NavigationPageRenderer : VisualElementRenderer<NavigationPage>
+    {
+        public NavigationPageRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public NavigationPageRenderer() : base(Forms.Context) { }
+        protected virtual Task<bool> OnPushAsync(Page view, bool animated) => Task.FromResult(true);
+        protected virtual Task<bool> OnPopViewAsync(Page page, bool animated) => Task.FromResult(true);
+        protected virtual Task<bool> OnPopToRootAsync(Page page, bool animated) => Task.FromResult(true);
+    }
+
+    /// <summary>The renderer of a MasterDetailPage: a drawer whose open state follows IsPresented.</summary>
+    public class MasterDetailPageRenderer : global::AndroidX.DrawerLayout.Widget.DrawerLayout, IVisualElementRenderer
+    {
+        public MasterDetailPageRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public MasterDetailPageRenderer() : base(Forms.Context) { }
+        public VisualElement Element { get; private set; }
+        public AView View => this;
+        public VisualElementTracker Tracker => null;
+        public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
+        public void SetElement(VisualElement element)
+        {
+            var old = Element;
+            Element = element;
+            OnElementChanged(old, element);
+            ElementChanged?.Invoke(this, new VisualElementChangedEventArgs(old, element));
+        }
+        protected virtual void OnElementChanged(VisualElement oldElement, VisualElement newElement) { }
+        public SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint) => new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
+        public void SetLabelFor(int? id) { }
+        public void UpdateLayout() { }
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android.FastRenderers
+{
+    public class ImageRenderer : global::AndroidX.AppCompat.Widget.AppCompatImageView, IVisualElementRenderer
+    {
+        public ImageRenderer(Context context) : base(context) { }
+        [Obsolete("Use the constructor that takes a Context")]
+        public ImageRenderer() : base(Forms.Context) { }
+        public VisualElement Element { get; private set; }
+        public AView View => this;
+        public VisualElementTracker Tracker => null;
+        public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
+        public void SetElement(VisualElement element)
+        {
+            var old = Element;
+            Element = element;
+            if (old != null) old.PropertyChanged -= Changed;
+            if (element != null) element.PropertyChanged += Changed;
+            OnElementChanged(new ElementChangedEventArgs<Image>(old as Image, element as Image));
+            ElementChanged?.Invoke(this, new VisualElementChangedEventArgs(old, element));
+        }
+        private void Changed(object sender, PropertyChangedEventArgs e) => OnElementPropertyChanged(sender, e);
+        protected virtual void OnElementChanged(ElementChangedEventArgs<Image> e) { }
+        protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
+        public SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint) => new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
+        public void SetLabelFor(int? id) { }
+        public void UpdateLayout() { }
+    }
+}
