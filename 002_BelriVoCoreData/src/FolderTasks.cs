@@ -26,10 +26,12 @@ namespace BelriVo.Core.Data
                 using (var realm = new DefaultRealmFactory().GetInstance())
                 using (var transaction = realm.BeginWrite())
                 {
-                    var ids = DatabaseManager.GetNextFolderId(realm, _folders.Count);
-                    for (int i = 0; i < _folders.Count; i++)
+                    // A folder whose key (account and folder name) is already there is not created again.
+                    var folders = _folders.Where(f => !realm.All<FolderObject>().Any(o => o.AccountId == f.AccountId && o.FolderName == f.FolderName)).ToList();
+                    var ids = DatabaseManager.GetNextFolderId(realm, folders.Count);
+                    for (int i = 0; i < folders.Count; i++)
                     {
-                        var obj = new FolderObject(_folders[i]) { FolderId = ids[i] };
+                        var obj = new FolderObject(folders[i]) { FolderId = ids[i] };
                         realm.Add(obj, false);
                         result.Add(obj.ToFolderData());
                     }

@@ -17,8 +17,11 @@ namespace BelriVo.Core.Data
         [Preserve]
         internal long MessageId { get; set; }
 
-        [Preserve]
-        internal long FolderId { get; set; }
+        private long _folderId;
+
+        /// <summary>The folder that holds the message: a move changes the holder, not this value.</summary>
+        [Ignored]
+        internal long FolderId { get => Owners?.FirstOrDefault()?.FolderId ?? _folderId; set => _folderId = value; }
 
         [Preserve]
         internal long Date { get; set; }

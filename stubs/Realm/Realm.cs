@@ -16,7 +16,8 @@ namespace Realms
         /// <summary>Relative paths are taken under the personal folder, as Realm does.</summary>
         public RealmConfiguration(string optionalPath = null)
         {
-            var folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            var folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
+            if (folder.Length == 0) folder = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
             DatabasePath = Path.GetFullPath(Path.Combine(folder, optionalPath ?? "default.realm"));
         }
 

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using BelriVo.Core.Data;
+using BelriVo.Core.Data.Models.Data;
+using Xunit;
+
+namespace DRARINIX.Tests
+{
+    public class LocalDataServiceTests : IClassFixture<CoreEnvironment>
+    {
+        private readonly CoreEnvironment _env;
+        private readonly LocalDataService _service = CoreEnvironment.NewLocalDataService();
+
+        public LocalDataServiceTests(CoreEnvironment env) { _env = env; }
+
+        private static FilterConditionContainer NoFilters(params long[] folders) => new FilterConditionContainer
+        {
+            SearchTargetFolderIds = folders, RegisterdAddresses = new string[0], FromAddresses = new string[0],
+        };
+
+        private static MessageData Message(long folderId, int accountId, string subject, string from, bool read = false)
+        {
+            var m = new MessageData
+            {
+                FolderId = folderId, AccountId = accountId, Subject = subject, Read = read, Date = 1700000000000,
+                From = new AddressData { Address = from, DisplayName = "Sender" }, BodyData = "Body of " + subject,
+            };
+            m.To.Add(new AddressData { Address = "test@localhost" });
+            return m;
+        }
+
+        /// <summary>A store that finds its file changed on disk reloads it: the next open reads the file afresh.</summary>
+        private void MakeStoresReloadFromFile()
+        {
+            var files = Directory.GetFiles(_env.Home, "*.realm", SearchOption.AllDirectories);
+            Assert.Contains(files, f => Path.GetFileName(f) == "account.realm");
+            foreach (var file in files)
+                File.SetLastWriteTimeUtc(file, File.GetLastWriteTimeUtc(file).AddMinutes(-5));
+        }
+
+        [Fact]
+        public async Task AccountFolderAndMessage_AreReadBack_AlsoFromTheFileAfterReopen()
+        {
+            var account = await _service.CreateAccountAsync(new AccountData { AccountName = "Test", MailAddress = "test@localhost", ReceiveServerAddress = "127.0.0.1", ReceivePort = 10143 });
+            var folders = await _service.CreateFolderAsync(new List<FolderData> { new FolderData { AccountId = account.AccountId, FolderName = "INBOX", FolderType = 1 } });
+            var inbox = folders.Single().FolderId;
+            var added = await _service.AddMessageRx(new List<MessageData> { Message(inbox, account.AccountId, "Hello", "a@example.com") }, NoFilters(inbox)).ToList();
+            var messageId = added.Single().MessageId;
+
+            Assert.Equal("INBOX", (await _service.GetFolderAsync(inbox)).FolderName);
+            Assert.Equal("Hello", (await _service.GetMessageRx(new List<long> { messageId }, null).ToList()).Single().Subject);
+
+            MakeStoresReloadFromFile();
+
+            var stored = (await _service.GetAccountListAsync()).Single(a => a.AccountId == account.AccountId);
+            Assert.Equal(("Test", "test@localhost", 10143), (stored.AccountName, stored.MailAddress, stored.ReceivePort));
+            Assert.Equal(new[] { "INBOX" }, (await _service.GetFolderListAsync(account.AccountId)).Select(f => f.FolderName));
+            var read = (await _service.GetMessageRx(new List<long> { messageId }, new MessageLoadOptionData { LoadBodyData = true }).ToList()).Single();
+            Assert.Equal(("Hello", "a@example.com", inbox), (read.Subject, read.From.Address, read.FolderId));
+            Assert.Equal("Body of Hello", await _service.GetMessageBodyDataAsync(read));
+        }
+
+        private async Task<long> NewFolderAsync(int accountId, string name)
+            => (await _service.CreateFolderAsync(new List<FolderData> { new FolderData { AccountId = accountId, FolderName = name, FolderType = 0 } })).Single().FolderId;
+
+        [Fact]
+        public async Task CreateFolderAsync_SameKeyTwice_KeepsOneFolder()
+        {
+            // ILocalDataService: a folder whose key (account, parent, server name) exists is not created again.
+            var folder = new FolderData { AccountId = 901, FolderName = "Work" };
+            await _service.CreateFolderAsync(new List<FolderData> { folder });
+            await _service.CreateFolderAsync(new List<FolderData> { new FolderData { AccountId = 901, FolderName = "Work" } });
+
+            Assert.Single(await _service.GetFolderListAsync(901));
+        }
+
+        [Fact]
+        public async Task UpdateAccountAsync_StoresTheNewSettings_AndAnswersNullForAnUnknownAccount()
+        {
+            var account = await _service.CreateAccountAsync(new AccountData { AccountName = "Before", MailAddress = "test@localhost", ReceivePort = 143 });
+            account.AccountName = "After";
+            account.ReceivePort = 10143;
+            account.PollingInterval = 15;
+            await _service.UpdateAccountAsync(account);
+
+            var stored = (await _service.GetAccountListAsync()).Single(a => a.AccountId == account.AccountId);
+            Assert.Equal(("After", 10143, 15L), (stored.AccountName, stored.ReceivePort, stored.PollingInterval));
+            Assert.Null(await _service.UpdateAccountAsync(new AccountData { AccountId = 987654, AccountName = "Nobody" }));
+        }
+
+        [Fact]
+        public async Task DeleteAccountAsync_RemovesTheAccount_AndAnswersMinusOneForAnUnknownId()
+        {
+            var account = await _service.CreateAccountAsync(new AccountData { AccountName = "Gone", MailAddress = "gone@localhost" });
+
+            Assert.Equal(account.AccountId, await _service.DeleteAccountAsync(account.AccountId));
+            Assert.Equal(-1, await _service.DeleteAccountAsync(account.AccountId));
+            Assert.DoesNotContain(await _service.GetAccountListAsync(), a => a.AccountId == account.AccountId);
+        }
+
+        [Fact]
+        public async Task AddMessageRx_SkipsAMessageWhoseFolderIsMissing()
+        {
+            var folder = await NewFolderAsync(902, "Unread");
+            var added = await _service.AddMessageRx(new List<MessageData>
+            {
+                Message(folder, 902, "Unread one", "a@example.com"),
+                Message(folder, 902, "Read one", "a@example.com", read: true),
+                Message(987654, 902, "No folder", "a@example.com"),
+            }, NoFilters(folder)).ToList();
+
+            Assert.Equal(new[] { "Unread one", "Read one" }, added.Select(m => m.Subject));
+            Assert.Equal(2, await _service.GetMessageCountAsync(folder));
+        }
+
+        [Fact]
+        public async Task Filter_TakesMatchingMessagesOnAdd_AndDropsOneMarkedRead()
+        {
+            var folder = await NewFolderAsync(903, "Filtered");
+            var condition = new OperateConditionData { OperateType = (int)RealmOperateType.And };
+            condition.FieldConditionList.Add(new FieldConditionData { FieldType = (int)RealmFieldType.IsUnread });
+            condition.FieldConditionList.Add(new FieldConditionData { FieldType = (int)RealmFieldType.Subject, stringValue = "Invoice" });
+            var filter = await _service.CreateFilterAsync(new FilterData { FilterName = "Unread invoices", OperateCondition = condition });
+
+            var added = await _service.AddMessageRx(new List<MessageData>
+            {
+                Message(folder, 903, "Invoice 1", "a@example.com"),
+                Message(folder, 903, "Invoice 2", "a@example.com"),
+                Message(folder, 903, "Hello", "a@example.com"),
+            }, NoFilters(folder)).ToList();
+            await _service.UpdateMessageFlagsRx(new List<FlagsContainer> { new FlagsContainer(903, added[0].MessageId, folder) { Read = true } }, NoFilters(folder)).ToList();
+
+            var inFilter = await _service.GetMessageListByFilterIdRx(filter.FilterId, 10, null, null, 0).ToList();
+            Assert.Equal(new[] { "Invoice 2" }, inFilter.Select(m => m.Subject));
+        }
+
+        [Fact]
+        public async Task SearchMessageRx_Keyword_FindsBodyText_InTargetFoldersOnly()
+        {
+            var searched = await NewFolderAsync(904, "Searched");
+            var other = await NewFolderAsync(904, "Other");
+            var target = Message(searched, 904, "Report", "b@example.com");
+            target.BodyData = "The quarterly budget is attached.";
+            var elsewhere = Message(other, 904, "Report", "b@example.com");
+            elsewhere.BodyData = "The quarterly budget is attached.";
+            await _service.AddMessageRx(new List<MessageData> { target, Message(searched, 904, "Lunch", "c@example.com") }, NoFilters(searched)).ToList();
+            await _service.AddMessageRx(new List<MessageData> { elsewhere }, NoFilters(other)).ToList();
+
+            var condition = new OperateConditionData();
+            condition.FieldConditionList.Add(new FieldConditionData { FieldType = (int)RealmFieldType.Keyword, stringValue = "budget" });
+            var found = await _service.SearchMessageRx(condition, NoFilters(searched), 10, null, null).ToList();
+
+            Assert.Equal(new[] { (searched, "Report") }, found.Select(m => (m.FolderId, m.Subject)));
+        }
+
+        [Fact]
+        public async Task UpdateSettingsDataAsync_StoresGivenValues_AndLeavesUnsetOnesAlone()
+        {
+            await _service.UpdateSettingsDataAsync(new SettingsContainer { SignatureText = "-- Test", IsUseSignature = true });
+            await _service.UpdateSettingsDataAsync(new SettingsContainer { IsShowAds = false });
+
+            var settings = await _service.GetSettingsDataAsync();
+            Assert.Equal(("-- Test", true, false), (settings.SignatureText, settings.IsUseSignature, settings.IsShowAds));
+        }
+
+        [Fact]
+        public async Task MoveMessageAsync_MovesToTheDestination_AndClearsTheUidWhenAsked()
+        {
+            var inbox = await NewFolderAsync(905, "Move from");
+            var trash = await NewFolderAsync(905, "Move to");
+            var message = Message(inbox, 905, "Old", "a@example.com");
+            message.Uid = 42;
+            var id = (await _service.AddMessageRx(new List<MessageData> { message }, NoFilters(inbox)).ToList()).Single().MessageId;
+
+            var moved = (await _service.MoveMessageAsync(new List<long> { id }, trash, true, NoFilters(inbox, trash))).Single();
+
+            Assert.Equal((trash, -1L), (moved.FolderId, moved.Uid)); // -1: no UID in the new folder
+            Assert.Equal((0, 1), (await _service.GetMessageCountAsync(inbox), await _service.GetMessageCountAsync(trash)));
+        }
+
+        [Fact]
+        public async Task DeleteMessagesAsync_ReturnsOnlyTheIdsItDeleted()
+        {
+            var folder = await NewFolderAsync(906, "Delete");
+            var id = (await _service.AddMessageRx(new List<MessageData> { Message(folder, 906, "Bye", "a@example.com") }, NoFilters(folder)).ToList()).Single().MessageId;
+
+            Assert.Equal(new[] { id }, await _service.DeleteMessagesAsync(new List<long> { id, 987654 }));
+            Assert.Empty(await _service.GetMessageRx(new List<long> { id }, null).ToList());
+            Assert.Equal(0, await _service.GetMessageCountAsync(folder));
+        }
+    }
+}
