@@ -4,15 +4,12 @@ using System.Threading.Tasks;
 using BelriVo.Core.Common.Settings;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Network;
-using BelriVo.Core.Network.MobileNetwork;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Models;
 using BelriVo.Core.Utility;
 using Prism.Navigation;
 using Unity;
 using BelriVo.Core.Common.Utility;
-using BelriVo.Core.Network.Twitter;
 
 namespace BelriVo.Core.UI
 {

@@ -8,9 +8,9 @@ namespace BelriVo.Core.UI
         /// <summary>
         /// Wraps the code as a data store error, storing the enum as its integer value.
         /// </summary>
-        public static IErrorData GetErrorData(this DataStoreErrorCode code, ErrorLevel level, Exception e)
+        public static IErrorData GetErrorData(this DataStoreErrorCode code, ErrorLevel level = default, Exception e = null)
         {
-            return new BaseErrorData(ErrorType.DataStore, level, (int) code, e);
+            return new BaseErrorData(ErrorType.DataStoreError, level, (int) code, e);
         }
     }
 }

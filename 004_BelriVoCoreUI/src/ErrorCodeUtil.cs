@@ -8,7 +8,7 @@ namespace BelriVo.Core.UI
     /// </summary>
     public static class ErrorCodeUtil
     {
-        public static string CreateErrorTextWithCode(string baseErrorContext, IErrorData errorData)
+        public static string CreateErrorTextWithCode(this string baseErrorContext, IErrorData errorData)
         {
             if (errorData is null)
             {

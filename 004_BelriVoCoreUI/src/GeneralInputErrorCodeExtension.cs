@@ -9,9 +9,9 @@ namespace BelriVo.Core.UI
         /// Wraps the code as a general input validation error, storing the enum as its integer
         /// value.
         /// </summary>
-        public static IErrorData GetErrorData(this GeneralInputErrorCode code, ErrorLevel level, Exception e)
+        public static IErrorData GetErrorData(this GeneralInputErrorCode code, ErrorLevel level = default, Exception e = null)
         {
-            return new BaseErrorData(ErrorType.GeneralInputValidation, level, (int) code, e);
+            return new BaseErrorData(ErrorType.GeneralInputError, level, (int) code, e);
         }
     }
 }

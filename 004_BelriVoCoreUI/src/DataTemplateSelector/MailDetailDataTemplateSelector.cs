@@ -17,7 +17,7 @@ namespace BelriVo.Core.UI.DataTemplateSelector
             // The cast throws if the item is not a MailDetailItem.
             switch (((MailDetailItem)item).DataTemplateType)
             {
-                case Models.MailDetailItemDataTemplateType.Attachment:
+                case MailDetailDataTemplateType.ATTACHMENT:
                     ret = AttachmentTemplate;
                     break;
             }

@@ -14,7 +14,6 @@ using BelriVo.Core.Common.Provider;
 using BelriVo.Core.Logging;
 using BelriVo.Core.Protocol;
 using BelriVo.Core.Resources;
-using BelriVo.Core.UI.Exceptions;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.Utility;
@@ -44,7 +43,7 @@ namespace BelriVo.Core.UI.Models
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public AccountCreatePageModel() : this(new AccountManager(), Dependency.DependencyManager.Instance.Container.Resolve<ISyncBehavior>())
+        public AccountCreatePageModel() : this(new AccountManager(), BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<ISyncBehavior>())
         {
         }
 
@@ -103,18 +102,18 @@ namespace BelriVo.Core.UI.Models
         /// </summary>
         /// <param name="serviceType">サービスタイプ</param>
         /// <returns>(OAuth2クライアント, logindResult, エラーメッセージ)</returns>
-        public virtual async Task<(IOAuth2Client, OAuth2LoginResponse, string oAuthErrorMessage)> AuthenticateByOAuth2(string serviceType)
+        public virtual async Task<(IOAuth2Client, OAuth2LoginResponse, string)> AuthenticateByOAuth2(string serviceType)
         {
             // The client is chosen by serviceType and returned to the caller, so the same instance
             // that logged in also fetches user info later.
-            var oAuth2Client = Dependency.DependencyManager.Instance.Container.Resolve<OAuth2ClientFactoryContainer>().GetOAuth2Client(serviceType);
+            var oAuth2Client = BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<OAuth2ClientFactoryContainer>().GetOAuth2Client(serviceType);
             string oAuthErrorMessage = null;
 
             // アカウント登録ページから呼び出すときは常に入力画面で認証する
             OAuth2LoginResponse result = await oAuth2Client.LoginAsync();
             // Both Done codes count as success; every other result code yields an error message
             // while the client and response are still returned.
-            if (result.ResultCode != OAuth2ResponseCode.Done && result.ResultCode != OAuth2ResponseCode.DoneWithoutShowingCompletionPage)
+            if (result.ResultCode != OAuth2ResponseCode.Success && result.ResultCode != OAuth2ResponseCode.Success)
             {
                 Logging.Logging.Error(LogTag, $"OAuth2 Authentication flow of google account failed:{result.ErrorMessage}");
                 oAuthErrorMessage = ErrorCodeUtil.CreateErrorTextWithCode(AppResources.OAuth2AuthenticatorFailedCommonMessage,
@@ -135,7 +134,7 @@ namespace BelriVo.Core.UI.Models
         /// <param name="domain">ドメイン情報</param>
         /// <param name="cancellationToken">cancellationToken</param>
         /// <returns></returns>
-        public virtual async Task<(bool registerSuccess, string errorMessage)> RegisterAccountByOAuth2(
+        public virtual async Task<(bool IsSuccess, string Message)> RegisterAccountByOAuth2(
             IOAuth2Client oAuth2Client,
             OAuth2LoginResponse loginResult,
             string serviceType,
@@ -151,8 +150,8 @@ namespace BelriVo.Core.UI.Models
             string accessToken = loginResult.OAuth2Account.Properties["access_token"];
             string refreshToken = loginResult.OAuth2Account.Properties["refresh_token"];
             // OAuth2認証の場合、パスワードはRefresh Tokenを設定
-            IAccount account = Dependency.DependencyManager.Instance.Container.Resolve<IMessageServiceProviderResolver>()
-                .Resolve(domain, ProtocolType.MessageServiceProvider)
+            IAccount account = BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<IMessageServiceProviderResolver>()
+                .Resolve(domain, ProtocolType.IMAP)
                 .MailAddress(emailAddress)
                 .RefreshToken(refreshToken)
                 .AuthenticationType(AccountAuthenticationType.OAuth2)
@@ -240,7 +239,7 @@ namespace BelriVo.Core.UI.Models
                 // and dropped.
                 var separateTextStream = new SeparateTextStream("\r\n");
                 separateTextStream.Handler += (separatedText) => { /* do nothing */ };
-                using (var belrivoImapClient = Dependency.DependencyManager.Instance.Container.Resolve<IBelriVoImapFactory>().GetClient(separateTextStream))
+                using (var belrivoImapClient = BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<IBelriVoImapFactory>().GetClient(separateTextStream))
                 {
                     // Connect and Disconnect run synchronously; the returned Task is already
                     // complete, so callers awaiting it block until the server answers.
@@ -255,7 +254,7 @@ namespace BelriVo.Core.UI.Models
 
                 // Any exception, including cancellation, becomes a user-facing IMAP error message
                 // rather than being rethrown.
-                return Task.FromResult(Dependency.DependencyManager.Instance.Container.Resolve<IPlatformImapHandleExceptionService>().ConvertException(ex).GetErrorMessage(SessionType.Imap));
+                return Task.FromResult(BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<IPlatformImapHandleExceptionService>().ConvertException(ex).GetErrorMessage(SessionType.RECEIVE_CHECK_CONNECTION));
             }
         }
 
@@ -271,7 +270,7 @@ namespace BelriVo.Core.UI.Models
             {
                 var separateTextStream = new SeparateTextStream("\r\n");
                 separateTextStream.Handler += (separatedText) => { /* do nothing */ };
-                using (var belriVoSmtpClient = Dependency.DependencyManager.Instance.Container.Resolve<IBelriVoSmtpFactory>().GetClient(separateTextStream))
+                using (var belriVoSmtpClient = BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<IBelriVoSmtpFactory>().GetClient(separateTextStream))
                 {
                     SmtpService.Connect(belriVoSmtpClient, connectionInfo, cancellationToken);
                     belriVoSmtpClient.Disconnect(true, cancellationToken);
@@ -284,7 +283,7 @@ namespace BelriVo.Core.UI.Models
 
                 // As with IMAP, every exception becomes an SMTP error message, so a failure never
                 // propagates out of the check.
-                return Task.FromResult(Dependency.DependencyManager.Instance.Container.Resolve<IPlatformSmtpHandleExceptionService>().ConvertException(ex).GetErrorMessage(SessionType.Smtp));
+                return Task.FromResult(BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<IPlatformSmtpHandleExceptionService>().ConvertException(ex).GetErrorMessage(SessionType.SEND_CHECK_CONNECTION));
             }
         }
 

@@ -4,7 +4,6 @@ using BelriVo.Core.Common.Contacts;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.Protocol;
-using BelriVo.Core.UI.ProfileIcon.Mail;
 using BelriVo.Core.UI.Extensions;
 using Unity;
 using Xamarin.Forms;

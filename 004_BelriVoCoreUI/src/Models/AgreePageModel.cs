@@ -2,7 +2,6 @@ using Prism.Navigation;
 using Reactive.Bindings;
 using System;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.UI.Exceptions;
 using BelriVo.Core.UI.Extensions;
 
 namespace BelriVo.Core.UI.Models

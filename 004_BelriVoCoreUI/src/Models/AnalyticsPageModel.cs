@@ -2,7 +2,6 @@ using Prism.Navigation;
 using System.Threading.Tasks;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Logging;
-using BelriVo.Core.UI.Exceptions;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.Utility;
 

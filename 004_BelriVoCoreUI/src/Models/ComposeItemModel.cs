@@ -159,7 +159,7 @@ namespace BelriVo.Core.UI.Models
             foreach (var attachment in attachments)
             {
                 // Attachments of type behind get no item and take no index.
-                if (attachment.Attachment.Type != AttachmentType.behind)
+                if (attachment.Attachment.Type != AttachmentType.INLINE)
                 {
                     var composeItemModel = new ComposeItemModel(parent){
                         Account = account,

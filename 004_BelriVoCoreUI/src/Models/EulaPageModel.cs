@@ -1,5 +1,4 @@
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Utility.Logger;
 using System;
 using System.Threading.Tasks;
 

@@ -1,6 +1,5 @@
 using BelriVo.Core.DataStore;
 using BelriVo.Core.UI.Resources;
-using BelriVo.Core.Utility.Extension;
 using Prism.Common;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

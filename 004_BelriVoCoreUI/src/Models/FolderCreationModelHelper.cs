@@ -39,12 +39,12 @@ namespace BelriVo.Core.UI.Models
             var result = await _folderValidatorFactory.GetFolderNameValidator(account, folderName).ValidateAsync();
             if (!result.IsValid)
             {
-                return (null, result.ToErrorMessage());
+                return (null, result.Message);
             }
 
             var folder = _dataStore.GetFolderBuilder(account)
                 .FolderName(folderName)
-                .FolderType(FolderType.USER_FOLDER)
+                .FolderType(FolderType.UserMade)
                 .Build();
 
             folder = (await _dataStore.CreateFolderAsync(account, new[] { folder }, true)).FirstOrDefault();

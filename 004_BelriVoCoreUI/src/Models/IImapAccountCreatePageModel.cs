@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Prism.Navigation;
 using BelriVo.Core.Data;
-using LegacyAccount = BelriVo.Core.Data.MutableAccount;
 using Reactive.Bindings;
 using BelriVo.Core.DataStore;
 

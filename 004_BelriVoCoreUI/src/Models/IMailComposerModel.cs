@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using BelriVo.Core.Common.AutoComplete;
 using BelriVo.Core.Protocol;
 using Reactive.Bindings;
-using BelriVo.Core.UI.ErrorHandle;
 using Prism.Navigation;
 using Prism.Services;
 using BelriVo.Core.DataStore;

@@ -51,7 +51,7 @@ namespace BelriVo.Core.UI.Models
         /// <summary>
         /// Returns whether the current edit is valid, and a message that goes with the result.
         /// </summary>
-        Task<(bool, string)> CheckEditingValidationAsync();
+        Task<(bool IsSuccess, string Message)> CheckEditingValidationAsync();
 
         /// <summary>
         /// Can be cancelled through the token.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using BelriVo.Core.UI.ContextMenuAction;
 using BelriVo.Core.DataStore;
 using Reactive.Bindings;
 using System.Collections.ObjectModel;

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using BelriVo.Core.Common.MailComposer;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Extensions;
 using BelriVo.Core.UI.Models.MailList;
 using BelriVo.Core.UI.Views;
 using Prism.Navigation;

@@ -9,12 +9,9 @@ using System.IO;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Data.Sqlite;
+using JetBrains.Annotations;
 using BelriVo.Core.Protocol;
-using BelriVo.Core.Protocol.Imap;
 using BelriVo.Core.Utility;
-using BelriVo.Core.Utility.File;
-using BelriVo.Core.Utility.Media;
 using Xamarin.Forms;
 using BelriVo.Core.Common.AutoComplete;
 using BelriVo.Core.UI.Models.MailComposer;
@@ -29,11 +26,9 @@ using BelriVo.Core.Common.Protocol;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.UI.ProfileIcon;
 using BelriVo.Core.Common.Behavior;
-using BelriVo.Core.Common.Core;
 using BelriVo.Core.Common.DataStore;
 using BelriVo.Core.Common.Files;
 using BelriVo.Core.UI.Models.Attachments;
-using BelriVo.Core.UI.Models.MailComposer.Mock;
 using BelriVo.Core.Error;
 using Reactive.Bindings;
 using BelriVo.Core.UI.Extensions;
@@ -232,7 +227,7 @@ namespace BelriVo.Core.UI.Models
 
             foreach (var acc in accounts)
             {
-                if (!(await dataStore.GetFolderListAsync(acc)).Where(a => a.FolderType == Core.DataStore.FolderType.Draft).Any())
+                if (!(await dataStore.GetFolderListAsync(acc)).Where(a => a.FolderType == Core.DataStore.FolderType.Drafts).Any())
                 {
                     return false;
                 }
@@ -354,28 +349,28 @@ namespace BelriVo.Core.UI.Models
                 .Date(DateTimeUtil.ConvertDateTimeToUnixTimeMilliseconds(DateTime.Now))
                 .HeaderMessageId(MessageIdGenerator.GenerateMessageId(account));
 
-            toDestinations.ForEach(arg => messageBuilder.AddTo(GetAddress(AddressType.To, arg.Address)));
-            ccDestinations.ForEach(arg => messageBuilder.AddCc(GetAddress(AddressType.Cc, arg.Address)));
-            bccDestinations.ForEach(arg => messageBuilder.AddBcc(GetAddress(AddressType.Bcc, arg.Address)));
+            toDestinations.ForEach(arg => messageBuilder.AddTo(GetAddress(AddressType.TO, arg.Address)));
+            ccDestinations.ForEach(arg => messageBuilder.AddCc(GetAddress(AddressType.CC, arg.Address)));
+            bccDestinations.ForEach(arg => messageBuilder.AddBcc(GetAddress(AddressType.BCC, arg.Address)));
 
             if (!string.IsNullOrEmpty(from))
             {
-                messageBuilder.From(GetAddress(AddressType.From, from));
+                messageBuilder.From(GetAddress(AddressType.FROM, from));
             }
 
             // Text still in an input field is added as one more address, as typed, without
             // validation.
             if (!string.IsNullOrEmpty(toEditable))
             {
-                messageBuilder.AddTo(GetAddress(AddressType.To, toEditable));
+                messageBuilder.AddTo(GetAddress(AddressType.TO, toEditable));
             }
             if (!string.IsNullOrEmpty(ccEditable))
             {
-                messageBuilder.AddCc(GetAddress(AddressType.Cc, ccEditable));
+                messageBuilder.AddCc(GetAddress(AddressType.CC, ccEditable));
             }
             if (!string.IsNullOrEmpty(bccEditable))
             {
-                messageBuilder.AddBcc(GetAddress(AddressType.Bcc, bccEditable));
+                messageBuilder.AddBcc(GetAddress(AddressType.BCC, bccEditable));
             }
 
             messageBuilder
@@ -386,9 +381,9 @@ namespace BelriVo.Core.UI.Models
             var bodyData = Encoding.UTF8.GetBytes(bodyMessage ?? "");
             messageBuilder
                 .BodyData(bodyMessage)
-                .BodyEncoding(TransferEncoding.EightBit)
-                .Charset(Charset.Utf8)
-                .ContentType(ContentType.Text)
+                .BodyEncoding(TransferEncoding.ENCODING_8BIT)
+                .Charset(Charset.UTF_8)
+                .ContentType(ContentType.TEXT_PLAIN)
                 .BodyLocation(Encoding.UTF8.GetBytes(""))
                 .BodySize(bodyData.Length)
                 .IsBodyBroken(false).IsBodyBrokenTail(false).IsBodyReceived(true).IsNewArrival(false).IsRemoved(false).Read(true)
@@ -398,7 +393,7 @@ namespace BelriVo.Core.UI.Models
             // source message.
             if (ComposerType.IsReply())
             {
-                messageBuilder.Status(MessageStatus.Replied);
+                messageBuilder.Status(MessageStatus.REPLY);
                 messageBuilder.ReferMessageId(_originalMessage.CachedMessage.MessageId);
                 messageBuilder.HeaderInReplyTo(_originalMessage.CachedMessage.HeaderMessageId);
                 // References is the parent's Message-Id followed by the parent's References;
@@ -409,7 +404,7 @@ namespace BelriVo.Core.UI.Models
             else if (ComposerType.IsForward())
             {
                 // A forward keeps References but sets no In-Reply-To.
-                messageBuilder.Status(MessageStatus.Forwarded);
+                messageBuilder.Status(MessageStatus.FORWARD);
                 messageBuilder.ReferMessageId(_originalMessage.CachedMessage.MessageId);
                 messageBuilder.HeaderReferences(_originalMessage.CachedMessage.HeaderMessageId + " " + _originalMessage.CachedMessage.HeaderReferences);
             }
@@ -439,7 +434,7 @@ namespace BelriVo.Core.UI.Models
         {
             var addressModel = CreateAddressModelFromText(input, name);
             // Invalid input gives null, not a model that carries the error.
-            if (addressModel == null || addressModel.ValidatedResult != AddressValidatedResult.OK)
+            if (addressModel == null || addressModel.ValidatedResult != AddressValidatedResult.Valid)
             {
                 return null;
             }
@@ -554,7 +549,7 @@ namespace BelriVo.Core.UI.Models
             // through Account.
             var validity = AddressValidator.ValidateAddress(addressText?.Trim());
 
-            return validity != AddressValidatedResult.OK
+            return validity != AddressValidatedResult.Valid
                 ? new AddressModel(validity, this)
                 : new AddressModel(validity, this, nameText, addressText, new ProfileIconProvider());
         }
@@ -611,7 +606,7 @@ namespace BelriVo.Core.UI.Models
             // Accounts of the cosmo protocol are never offered as sender. The current account
             // stays in the list; choosing it returns early in ChangeAccountToSendMail.
             var filteredProtocolAccount = allAccount
-                .Where(arg => arg.ProtocolType != ProtocolType.cosmo);
+                .Where(arg => arg.ProtocolType != ProtocolType.ARCHIVED);
 
             var actionSheetButtons = new List<IActionSheetButton>();
             foreach (var account in filteredProtocolAccount)
@@ -848,7 +843,7 @@ namespace BelriVo.Core.UI.Models
         {
             // A denied storage permission on any picked file gives one notice. Address errors give
             // one notice listing their distinct codes.
-            if (errorPackage.errorPickedFile.Any(arg => arg.ResultCode == FilePickResultCode.PermissionDeny))
+            if (errorPackage.errorPickedFile.Any(arg => arg.ResultCode == FilePickResultCode.PermissionDenial))
             {
                 ErrorNotifyEvent.Publish<AttachmentNotifyEvent>(new EventResultMessage(EventResult.ERROR, AppResources.NeedStoragePermissionForAttachment));
             }
@@ -907,8 +902,8 @@ namespace BelriVo.Core.UI.Models
                     // Failed picks go to the error package; only successful picks become
                     // attachments.
                     var pickResultList = messageHolder?.ExtractAttachments().ToList() ?? new List<FilePickResult>();
-                    errorPackage.errorPickedFile.AddRange(pickResultList.Where(arg => arg.ResultCode != FilePickResultCode.Success));
-                    info.Attachments = pickResultList.Where(arg => arg.ResultCode == FilePickResultCode.Success)
+                    errorPackage.errorPickedFile.AddRange(pickResultList.Where(arg => arg.ResultCode != FilePickResultCode.Ok));
+                    info.Attachments = pickResultList.Where(arg => arg.ResultCode == FilePickResultCode.Ok)
                         .Select(arg => PickedAttachmentHolder.NewAttachmentHolder(dataStore, account, arg)) // MailToで保持した添付ファイルを再利用して新規添付ファイルを作成する。
                         .ToList();
                     break;
@@ -916,14 +911,14 @@ namespace BelriVo.Core.UI.Models
                     // Edit keeps attachments that are not yet received. Forward and CopyEdit take
                     // only received ones.
                     info.Attachments = message?.Attachment
-                        .Where(arg => arg.Type != AttachmentType.InternalMessage) // メール内部形式のものは削除する。
+                        .Where(arg => arg.Type != AttachmentType.INLINE) // メール内部形式のものは削除する。
                         .Select(arg => SavedAttachmentHolder.NewAttachmentHolder(arg))
                         ;
                     break;
                 case MailComposerType.Forward:
                 case MailComposerType.CopyEdit:
                     info.Attachments = message?.Attachment
-                        .Where(arg => arg.Type != AttachmentType.InternalMessage) // メール内部形式は削除する。
+                        .Where(arg => arg.Type != AttachmentType.INLINE) // メール内部形式は削除する。
                         .Where(arg => arg.IsReceived)
                         .Select(arg => ForwardedAttachmentHolder.NewAttachmentHolder(arg))
                         ;
@@ -1113,7 +1108,7 @@ namespace BelriVo.Core.UI.Models
                     // back into the input field as raw text, and each later invalid address
                     // overwrites the previous one. In other types, it goes to the error list for
                     // that field.
-                    if (addressModel.ValidatedResult == AddressValidatedResult.OK)
+                    if (addressModel.ValidatedResult == AddressValidatedResult.Valid)
                     {
                         GetDestination(type).Add(addressModel);
                     }
@@ -1289,7 +1284,7 @@ namespace BelriVo.Core.UI.Models
                 // checks apply.
                 if (messageId != null)
                 {
-                    var sentMailInputBehaviorResolver = Unity.UnityContainerExtensions.Resolve<IAccountBehaviorResolver>(Dependency.DependencyManager.Instance.Container);
+                    var sentMailInputBehaviorResolver = Unity.UnityContainerExtensions.Resolve<IAccountBehaviorResolver>(BelriVo.Core.Dependency.DependencyManager.Instance.Container);
 
                     var draftMessage = await dataStore.GetMessageRx(new List<long>() { messageId.Value });
 
@@ -1297,9 +1292,9 @@ namespace BelriVo.Core.UI.Models
                     var result = await sentMailInputBehaviorResolver.Resolve(Account)
                                             .SentMailInputCheckBehavior.CheckSentMailInputAsync(draftMessage);
 
-                    if (result.ErrorCode != SentMailInputErrorCode.Ok)
+                    if (result.ErrorCode != SentMailInputErrorCode.OK)
                     {
-                        var errorData = result.ErrorCode.GetErrorData();
+                        var errorData = result.ErrorCode.GetErrorData(ErrorLevel.FATAL, null);
                         return new EventResultMessage(EventResult.ERROR, result.ErrorText.CreateErrorTextWithCode(errorData));
                     }
 
@@ -1327,11 +1322,11 @@ namespace BelriVo.Core.UI.Models
             {
                 baseMessage = AppResources.MailComposerNotCompleteInputDestinations;
             }
-            else if (firstError.IsSameErrorData(MailAddressErrorCodes.NoEntryDestinations.GetErrorData()))
+            else if (firstError.IsSameErrorData(MailAddressErrorCodes.MailAddressBlankError.GetErrorData(ErrorLevel.FATAL, null)))
             {
                 baseMessage = AppResources.MailComposerNotSetDestination;
             }
-            else if (firstError.IsSameErrorData(SentMailInputErrorCode.AddressOverLimit.GetErrorData()))
+            else if (firstError.IsSameErrorData(SentMailInputErrorCode.AddressCountOver.GetErrorData(ErrorLevel.FATAL, null)))
             {
                 // The limit is shown as byte text.
                 baseMessage = string.Format(AppCoreResources.MailComposerAddressInputSizeOverAlertDialogText, ((ulong)AddressValidator.MaxAddressBytes).GetByteText());
@@ -1356,11 +1351,11 @@ namespace BelriVo.Core.UI.Models
             {
                 var result = AddressValidator.ValidateAddress(editableValue);
                 // NotCompletelyEntered is reported as AddressOverLimit.
-                if (result == AddressValidatedResult.NotCompletelyEntered)
+                if (result == AddressValidatedResult.Blank)
                 {
-                    if (!errorData.Any(e => e.IsSameErrorData(SentMailInputErrorCode.AddressOverLimit.GetErrorData())))
+                    if (!errorData.Any(e => e.IsSameErrorData(SentMailInputErrorCode.AddressCountOver.GetErrorData(ErrorLevel.FATAL, null))))
                     {
-                        errorData.Add(SentMailInputErrorCode.AddressOverLimit.GetErrorData());
+                        errorData.Add(SentMailInputErrorCode.AddressCountOver.GetErrorData(ErrorLevel.FATAL, null));
                     }
                 }
 
@@ -1379,7 +1374,7 @@ namespace BelriVo.Core.UI.Models
             // Only committed destinations count; text in the input fields does not meet this rule.
             if (!new List<AddressModel>().Concat(toDestinationList).Concat(ccDestinationList).Concat(bccDestinationList).Any())
             {
-                errorData.Add(MailAddressErrorCodes.NoEntryDestinations.GetErrorData());
+                errorData.Add(MailAddressErrorCodes.MailAddressBlankError.GetErrorData(ErrorLevel.FATAL, null));
             }
 
             return errorData;
@@ -1428,7 +1423,7 @@ namespace BelriVo.Core.UI.Models
                 var isSuccess = false;
                 switch (data.ResultCode)
                 {
-                    case FilePickResultCode.Success:
+                    case FilePickResultCode.Ok:
                         // A zero-size file is rejected and its pick result disposed.
                         if (data.Size == 0)
                         {
@@ -1442,15 +1437,15 @@ namespace BelriVo.Core.UI.Models
                             isSuccess = true;
                         }
                         break;
-                    case FilePickResultCode.FileFormatError:
+                    case FilePickResultCode.InvalidContent:
                         errorMessage = AppResources.AttachResultInvalidContent;
                         break;
                     case FilePickResultCode.SizeOver:
                         errorMessage = AppResources.AttachResultSizeOver;
                         break;
-                    case FilePickResultCode.UnexpectedError:
+                    case FilePickResultCode.IoError:
                     // Both codes show the same I/O message.
-                    case FilePickResultCode.PermissionDeny:
+                    case FilePickResultCode.PermissionDenial:
                         errorMessage = AppResources.AttachResultIoError;
                         break;
                     // Any other code gives IsOk false with no message.
@@ -1478,7 +1473,7 @@ namespace BelriVo.Core.UI.Models
             await SaveDraftAsync(_saveManager, Account, false);
 
             ISelectedAttachmentProvider provider =
-                Unity.UnityContainerExtensions.Resolve<ISelectedAttachmentProvider>(Dependency.DependencyManager.Instance.Container);
+                Unity.UnityContainerExtensions.Resolve<ISelectedAttachmentProvider>(BelriVo.Core.Dependency.DependencyManager.Instance.Container);
             try
             {
                 //本メソッドでのtry~catch削除の場合、テスト実行用アプリが異常終了する事象が発生するので暫定対応として残しておく

@@ -5,7 +5,7 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using BelriVo.Core.Behavior;
-using BelriVo.Core.Common.DataStore.JmapStore;
+using Reactive.Bindings.Extensions;
 using BelriVo.Core.Common.DataStore.LocalStore;
 using BelriVo.Core.Common.Files;
 using BelriVo.Core.Common.Utility;
@@ -17,7 +17,6 @@ using BelriVo.Core.UI.DataTemplateSelector;
 using BelriVo.Core.UI.Models;
 using BelriVo.Core.UI.Models.Attachments;
 using BelriVo.Core.UI.Utility;
-using BelriVo.Core.UI.Workers;
 using Prism.Logging;
 using Reactive.Bindings;
 using Unity;
@@ -85,7 +84,7 @@ namespace BelriVo.Core.UI.Models
             {
                 IAttachment attachment = message.Attachment[i];
                 // レンダリング用結果用ファイルを除いたファイルを比較
-                if (AttachmentType.ATTACHMENT_RENDER_RESULT != attachment.Type)
+                if (AttachmentType.INLINE != attachment.Type)
                 {
                     // 未受信の添付ファイルがあったら予めすべて受信しておく
                     if (!attachment.IsReceived)
@@ -184,10 +183,10 @@ namespace BelriVo.Core.UI.Models
                 try
                 {
                     result = await storageUtil.SaveToDownloadDirectory(
-                        srcPath: path,
+                        sourcePath: path,
                         fileName: fileName,
                         mimeType: Attachment.MimeType,
-                        fileSize: (ulong?)Attachment.SourceSize);
+                        sourceSize: (ulong?)Attachment.SourceSize);
                 }
                 catch (Exception)
                 {

@@ -30,7 +30,6 @@ using Prism.Navigation;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Unity;
-using Unity.Attributes;
 using Xamarin.Forms;
 using ContentType = BelriVo.Core.DataStore.ContentType;
 
@@ -58,7 +57,7 @@ namespace BelriVo.Core.UI.Models
 
         public bool? IsRead { get; set; }
 
-        [Dependency]
+        [Unity.Dependency]
         public IFolderDisplayResolver FolderDisplayResolver { get; set; }
 
         /// <summary>
@@ -218,7 +217,7 @@ namespace BelriVo.Core.UI.Models
 
             switch (e.EventType)
             {
-                case DataStoreEventType.Updated:
+                case DataStoreEventType.UpdateMessages:
                 {
 #pragma warning disable 4014
                     // Not awaited, so the messaging callback returns at once. Only Updated events
@@ -275,7 +274,7 @@ namespace BelriVo.Core.UI.Models
         /// <returns></returns>
         public async Task Initialize()
         {
-            Debug.WriteLine(this.GetType().Name + "#Initialize");
+            System.Diagnostics.Debug.WriteLine(this.GetType().Name + "#Initialize");
 
             var watch = new Stopwatch();
             watch.Start();
@@ -294,7 +293,7 @@ namespace BelriVo.Core.UI.Models
             _messagingCenter.Subscribe(HandleDataStoreEvent);
 
             watch.Stop();
-            Debug.WriteLine(this.GetType().Name + "#Initialize:" + watch.ElapsedMilliseconds);
+            System.Diagnostics.Debug.WriteLine(this.GetType().Name + "#Initialize:" + watch.ElapsedMilliseconds);
         }
 
         /// <summary>
@@ -463,7 +462,7 @@ namespace BelriVo.Core.UI.Models
                 string bodyDataString = "";
                 if (!string.IsNullOrEmpty(BodyText))
                 {
-                    if (ContentType == ContentType.TextHtml)
+                    if (ContentType == ContentType.TEXT_HTML)
                     {
                         // If original document has viewport information, there is an error in rendering. 
                         // So deleting it.
@@ -500,8 +499,8 @@ namespace BelriVo.Core.UI.Models
                 // Error text precedence: missing body (removed on the server, or not received)
                 // comes first, then a broken body, then a broken tail. The body is still read in
                 // every case.
-                if ((message.MessageKind == MessageKind.Undownloaded
-                     || message.MessageKind == MessageKind.Error)
+                if ((message.MessageKind == MessageKind.RECEIVED
+                     || message.MessageKind == MessageKind.RECEIVED)
                     && !message.IsBodyReceived)
                 {
                     if (message.IsRemoved)
@@ -562,7 +561,7 @@ namespace BelriVo.Core.UI.Models
             var body = bodyData.Item1.GetHtmlData();
 
             watch.Stop();
-            Debug.WriteLine("MailDetailPageModel#Load:" + watch.ElapsedMilliseconds);
+            System.Diagnostics.Debug.WriteLine("MailDetailPageModel#Load:" + watch.ElapsedMilliseconds);
 
             var settings = await DataStore.GetSettingsDataAsync();
             WebViewSettings.Value = new MessageBodyWebViewSettings
@@ -640,7 +639,7 @@ namespace BelriVo.Core.UI.Models
                             var folder = folders?.FirstOrDefault(arg => arg.FolderId == self.Message.FolderId);
                             if (folder != null)
                             {
-                                behavior.GetMessageBody(self.Account, folder, self.Message);
+                                behavior.GetMessageBody(self.Account, folder, self.Message, null);
                             }
                         }
                     }
@@ -841,6 +840,19 @@ namespace BelriVo.Core.UI.Models
     public partial class MailDetailPageModel
     {
         /// <summary>
+        /// The standard edition has no junk report.
+        /// </summary>
+        public virtual bool CanReportJunkMessage()
+        {
+            return false;
+        }
+
+        public virtual void ReportJunkMessage()
+        {
+            throw new NotSupportedException("標準版ではサポートしない。");
+        }
+
+        /// <summary>
         /// Determine whether message can be saved.
         /// </summary>
         /// <returns>True if message can be saved.</returns>
@@ -958,7 +970,7 @@ namespace BelriVo.Core.UI.Models
             // For IMAP with a server UID whose structure is not yet stored, the structure is
             // fetched first. Inline parts are then requested once it arrives. Every other case
             // fetches inline parts directly.
-            if (Account.ProtocolType == ProtocolType.IMAP4 && !Message.IsBodyStructureReceived && Message.Uid > 0)
+            if (Account.ProtocolType == ProtocolType.IMAP && !Message.IsBodyStructureReceived && Message.Uid > 0)
             {
                 ReceiveBodyStructureInternal();
             }
@@ -1015,7 +1027,7 @@ namespace BelriVo.Core.UI.Models
                         }
 
                         var folder = await self.DataStore.GetFolderAsync(self.Message.FolderId);
-                        behavior.GetMessageStructure(self.Account, folder, self.Message);
+                        behavior.GetMessageStructure(self.Account, folder, self.Message, null);
                     }
                 }).AddTo(_disposable);
         }
@@ -1039,7 +1051,7 @@ namespace BelriVo.Core.UI.Models
             {
                 var attachment = Message.Attachment[i];
 
-                if (attachment.Type == AttachmentType.Inline && !attachment.IsReceived)
+                if (attachment.Type == AttachmentType.INLINE && !attachment.IsReceived)
                 {
                     // Each inline part tracks its own loading state, so the shared counter goes up
                     // once on each false-to-true change and down once on each true-to-false

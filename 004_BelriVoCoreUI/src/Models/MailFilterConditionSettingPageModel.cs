@@ -5,8 +5,8 @@ using System.Reactive.Disposables;
 using BelriVo.Core.Common.DataStore.LocalStore;
 using BelriVo.Core.DataStore;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using Unity;
-using Unity.Attributes;
 
 namespace BelriVo.Core.UI.Models
 {
@@ -123,13 +123,13 @@ namespace BelriVo.Core.UI.Models
                     // Field types other than ANY, SENDER and SUBJECT are skipped.
                     switch (condition.FieldTypeValue)
                     {
-                        case FieldType.ANY:
+                        case FieldType.Keyword:
                             AddKeywordItem(condition.Value, CategoryType.All);
                             break;
-                        case FieldType.SENDER:
+                        case FieldType.FromAddress:
                             AddKeywordItem(condition.Value, CategoryType.Contact);
                             break;
-                        case FieldType.SUBJECT:
+                        case FieldType.Subject:
                             AddKeywordItem(condition.Value, CategoryType.Subject);
                             break;
                     }

@@ -7,14 +7,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Disposables;
 using System.Threading.Tasks;
-using Unity.Attributes;
+using Unity;
 
 namespace BelriVo.Core.UI.Models
 {
     public class MailFilterListPageModel : IMailFilterListPageModel, IDisposable
     {
         internal CommonDataStore DataStore { get; set; }
-        [Dependency]
+        [Unity.Dependency]
         public IFilterDisplayResolver FilterDisplayResolver { get; set; }
 
         public async Task Initialize(CommonDataStore dataStore)

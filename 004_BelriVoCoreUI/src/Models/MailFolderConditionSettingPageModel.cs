@@ -13,6 +13,7 @@ using BelriVo.Core.Dependency;
 using BelriVo.Core.UI.Extensions;
 using Prism.Navigation;
 using Reactive.Bindings;
+using Unity;
 
 namespace BelriVo.Core.UI.Models
 {
@@ -219,10 +220,10 @@ namespace BelriVo.Core.UI.Models
         {
             switch (type)
             {
-                case FieldType.AnyMailAddress:
+                case FieldType.MailAddress:
                     AddKeywordItem(text, CategoryType.MailAddress);
                     break;
-                case FieldType.AnyDomain:
+                case FieldType.Domain:
                     AddKeywordItem(text, CategoryType.Domain);
                     break;
                 case FieldType.Subject:
@@ -243,7 +244,7 @@ namespace BelriVo.Core.UI.Models
             return folderList.Any(folder => folder.FolderId == FolderId);
         }
 
-        public async Task<(bool IsValid, string ErrorMessage)> CheckEditingValidationAsync()
+        public async Task<(bool IsSuccess, string Message)> CheckEditingValidationAsync()
         {
             // The conditions are kept for UpdateFolderConditionAsync, which saves what was last
             // validated. Edits made after this call are not saved until it runs again.
@@ -279,14 +280,14 @@ namespace BelriVo.Core.UI.Models
                     case CategoryType.MailAddress:
                         condition = new FieldConditionData
                         {
-                            FieldType = FieldTypeUtil.FromFieldType(FieldType.AnyMailAddress),
+                            FieldType = FieldTypeUtil.FromFieldType(FieldType.MailAddress),
                             stringValue = item.Keyword.Value,
                         };
                         break;
                     case CategoryType.Domain:
                         condition = new FieldConditionData
                         {
-                            FieldType = FieldTypeUtil.FromFieldType(FieldType.AnyDomain),
+                            FieldType = FieldTypeUtil.FromFieldType(FieldType.Domain),
                             stringValue = item.Keyword.Value,
                         };
                         break;
@@ -312,7 +313,7 @@ namespace BelriVo.Core.UI.Models
         {
             //対象フォルダ：受信箱と通常メールフォルダ
             var targetFolders = (await DataStore.GetFolderListAsync(Account)).Where(f =>
-                    f.FolderType == FolderType.Inbox || f.FolderType == FolderType.Normal)
+                    f.FolderType == FolderType.Inbox || f.FolderType == FolderType.UserMade)
                 .Select(f => f.FolderId).ToList();
             await DataStore.DistributeFolderAsync(Account, targetFolders, 100, cancellationToken);
         }

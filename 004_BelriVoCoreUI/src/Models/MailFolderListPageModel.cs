@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using BelriVo.Core.Common.Entities;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.UI.Dependency;
 using BelriVo.Core.Common.Utility;
@@ -11,7 +10,6 @@ using BelriVo.Core.UI.Extensions;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System.Reactive.Linq;
-using BelriVo.Core.UI.Validator;
 using System.Threading;
 using BelriVo.Core.Utility;
 using Unity;
@@ -40,7 +38,7 @@ namespace BelriVo.Core.UI.Models
 
         internal IAccount _account { get; set; }
 
-        [Unity.Attributes.Dependency]
+        [Unity.Dependency]
         public IFolderDisplayResolver FolderDisplayResolver { get; set; }
 
         private ReactiveProperty<bool> _isEmpty { get; set; }
@@ -109,7 +107,7 @@ namespace BelriVo.Core.UI.Models
                         FolderItemModel folderItemModel = new FolderItemModel(f, FolderDisplayResolver.GetDisplayName(_account, f));
                         // Only user-made folders are listed. System folders are used only for
                         // ordering and display names here.
-                        if (f.FolderType == FolderType.Usermade)
+                        if (f.FolderType == FolderType.UserMade)
                         {
                             _userMadeFolderGroup.Add(folderItemModel);
                         }
@@ -166,7 +164,7 @@ namespace BelriVo.Core.UI.Models
                             _userMadeFolderGroup.Remove(folderModel);
                         }
                     }
-                    return new DeleteFolderOperationResult(DeleteFolderOperationStatus.Success);
+                    return new DeleteFolderOperationResult(DeleteFolderOperationResult.Success);
                 }
 
                 var list = GetDeleteFolderList(folder);
@@ -181,7 +179,7 @@ namespace BelriVo.Core.UI.Models
                     {
                         if (trashFolder == null)
                         {
-                            return new DeleteFolderOperationResult(DeleteFolderOperationStatus.TrashNotFound);
+                            return new DeleteFolderOperationResult(DeleteFolderOperationResult.TrashFoldlerNotFoundError);
                         }
                         // Moves the messages in batches of GetBufferSize. With 250 messages that
                         // is 100, 100, then 50. Cancelling the read ends the stream quietly, and
@@ -189,7 +187,7 @@ namespace BelriVo.Core.UI.Models
                         await _dataStore.GetMessageRx(_account, f.FolderId, int.MaxValue, null, null, 0, token).Catch<IMessage, OperationCanceledException>(e => Observable.Empty<IMessage>())
                             .Buffer(GetBufferSize()).SelectMany(messages => 
                                 Observable.FromAsync(async () => {
-                                    if(!token.IsCancellationRequested) await _dataStore.MoveMessageAsync(_account, messages, trashFolder, true, ClearUidFlag.Standard, container); }
+                                    if(!token.IsCancellationRequested) await _dataStore.MoveMessageAsync(_account, messages, trashFolder, true, ClearUidFlag.Clear, container); }
                                 )
                             ).GetAwaiter();
                     }
@@ -197,14 +195,14 @@ namespace BelriVo.Core.UI.Models
                     // were not moved.
                     if (token.IsCancellationRequested)
                     {
-                        return new DeleteFolderOperationResult(DeleteFolderOperationStatus.Cancelled);
+                        return new DeleteFolderOperationResult(DeleteFolderOperationResult.Cancel);
                     }
                     // Counts again so that a partial move is never followed by a folder delete.
                     // The folders already removed are still reported.
                     count = await _dataStore.GetMessageCountAsync(_account, f.FolderId);
                     if (0 < count)
                     {
-                        return new DeleteFolderOperationResult(DeleteFolderOperationStatus.DeleteFailed, deleteResult);
+                        return new DeleteFolderOperationResult(DeleteFolderOperationResult.InCompletedMovingMessagesToTrashError, deleteResult);
                     }
                     await _dataStore.DeleteFolderAsync(_account, new List<long>() { f.FolderId }, true);
 
@@ -220,7 +218,7 @@ namespace BelriVo.Core.UI.Models
                     deleteResult.Add(f);
 
                 }
-                return new DeleteFolderOperationResult(DeleteFolderOperationStatus.Success, deleteResult);
+                return new DeleteFolderOperationResult(DeleteFolderOperationResult.Success, deleteResult);
             });
         }
 

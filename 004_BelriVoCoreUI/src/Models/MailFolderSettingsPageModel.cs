@@ -37,7 +37,7 @@ namespace BelriVo.Core.UI.Models
     public ReactiveProperty<string> Notification { get; } = new ReactiveProperty<string>();
     public ReactiveProperty<bool> IsConditionExists { get; } = new ReactiveProperty<bool>();
     public ReactiveProperty<bool> IsFolderDeleted { get; } = new ReactiveProperty<bool>();
-    public ObservableCollection<(FieldType type, string text)> Conditions { get; } = new ObservableCollection<(FieldType, string)>();
+    public ObservableCollection<(FieldType, string)> Conditions { get; } = new ObservableCollection<(FieldType, string)>();
 
     public MailFolderSettingsPageModel() : this(new CommonDataStore())
     {
@@ -135,9 +135,9 @@ namespace BelriVo.Core.UI.Models
       // Only From, Subject and To/Cc conditions are listed; any other field type is dropped.
       switch (type)
       {
-        case FieldType.From:
+        case FieldType.FromAddress:
         case FieldType.Subject:
-        case FieldType.ToCc:
+        case FieldType.MailAddress:
           Conditions.Add((type, text));
           break;
       }
@@ -156,7 +156,7 @@ namespace BelriVo.Core.UI.Models
       var validateResult = await _folderValidatorFactory.GetFolderNameValidator(_account, folderName).ValidateAsync();
       if (!validateResult.IsValid)
       {
-        return validateResult.ToErrorMessage();
+        return validateResult.Message;
       }
 
       await _dataStore.RenameFolderAsync(_account, _folder, folderName, true);
@@ -209,7 +209,7 @@ namespace BelriVo.Core.UI.Models
     {
       switch (e.EventType)
       {
-        case DataStoreEventType.FolderDeleted:
+        case DataStoreEventType.DeleteFolders:
           // A deletion only raises the flag; the page decides how to react.
           if (e.FolderIds?.Contains(_folder.FolderId) == true)
           {
@@ -217,7 +217,7 @@ namespace BelriVo.Core.UI.Models
           }
           return;
 
-        case DataStoreEventType.FolderUpdated:
+        case DataStoreEventType.UpdateFolders:
           // Reloads the name and resets IsFolderDeleted to false for the matching folder.
           var updateFolder = e.Folders?.FirstOrDefault(f => f.FolderId == _folder.FolderId);
           if (updateFolder != null)

@@ -1,6 +1,5 @@
 using System.Reactive.Linq;
 using Acr.UserDialogs;
-using BelriVo.Core.UI.Models.Common;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.Utility;

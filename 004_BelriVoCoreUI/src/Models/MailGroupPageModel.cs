@@ -225,16 +225,16 @@ namespace BelriVo.Core.UI.Models
             // scheduler captured at construction. Event types not listed here are ignored.
             switch (e.EventType)
             {
-                case DataStoreEventType.MessageAdded:
+                case DataStoreEventType.AddMessages:
                     _taskFactory.StartNew(() => AddMessages(e.Messages));
                     break;
-                case DataStoreEventType.MessageUpdated:
+                case DataStoreEventType.UpdateMessages:
                     _taskFactory.StartNew(() => UpdateMessages(e.Messages));
                     break;
-                case DataStoreEventType.MessageRemoved:
+                case DataStoreEventType.DeleteMessages:
                     _taskFactory.StartNew(() => RemoveMessages(e.MessageIds));
                     break;
-                case DataStoreEventType.MessageMoved:
+                case DataStoreEventType.MoveMessages:
                     _taskFactory.StartNew(() => MoveMessages(e.Messages));
                     break;
             }
@@ -242,12 +242,12 @@ namespace BelriVo.Core.UI.Models
 
         public void OnSubscribe()
         {
-            _messagingCenter.Subscribe<DataStoreEventValue>(HandleDataStoreEvent);
+            _messagingCenter.Subscribe(HandleDataStoreEvent);
         }
 
         public void OnUnsubscribe()
         {
-            _messagingCenter.Unsubscribe<DataStoreEventValue>(HandleDataStoreEvent);
+            _messagingCenter.Unsubscribe(HandleDataStoreEvent);
         }
 
         public Task AddMessages(IList<IMessage> messages)
@@ -913,7 +913,7 @@ namespace BelriVo.Core.UI.Models
             if (disposing)
             {
                 _timer.Stop();
-                _messagingCenter.Unsubscribe<DataStoreEventValue>(HandleDataStoreEvent);
+                _messagingCenter.Unsubscribe(HandleDataStoreEvent);
 
                 _disposable.Dispose();
 

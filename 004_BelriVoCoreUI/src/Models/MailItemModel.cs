@@ -82,7 +82,7 @@ public class MailItemModel : IDisposable
         model.IsAttachmentReceived = message.Attachment.All(attachment =>
             attachment.IsReceived);
         model.IsHtmlMail.AddTo(model._disposable);
-        model.IsHtmlMail.Value = message.ContentType == ContentType.Html;
+        model.IsHtmlMail.Value = message.ContentType == ContentType.TEXT_HTML;
 
         var myAddress = "";
         // When the list is not empty, First throws InvalidOperationException if no account has the

@@ -1,8 +1,6 @@
-using BelriVo.Core.Common.Exceptions;
 using BelriVo.Core.Common.MailComposer;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Entities;
 using BelriVo.Core.UI.Models.MailList;
 using BelriVo.Core.UI.ProfileIcon;
 using BelriVo.Core.UI.Resources;
@@ -256,19 +254,19 @@ namespace BelriVo.Core.UI.Models
             // asynchronously and are not awaited. A null event falls to the default case.
             switch (e?.EventType)
             {
-                case DataStoreEventType.Added:
+                case DataStoreEventType.AddMessages:
                     Accessor?.NotifyAddMessages(DataStore, e.Messages);
                     AddMailItemsAsync(e.Messages);
                     break;
-                case DataStoreEventType.Deleted:
+                case DataStoreEventType.DeleteMessages:
                     Accessor?.NotifyDeleteMessages(e.MessageIds);
                     RemoveMailItemsAsync(e.MessageIds);
                     break;
-                case DataStoreEventType.Updated:
+                case DataStoreEventType.UpdateMessages:
                     Accessor?.NotifyUpdateMessages(DataStore, e.Messages);
                     UpdateMailItemsAsync(e.Messages);
                     break;
-                case DataStoreEventType.Moved:
+                case DataStoreEventType.MoveMessages:
                     Accessor?.NotifyMoveMessages(DataStore, e.Messages);
                     MoveMailItemsAsync(e.Messages);
                     break;
@@ -799,7 +797,7 @@ namespace BelriVo.Core.UI.Models
                     {
                         MailItems[oldObject.index].BodyPreview.Value = bodyPreview;
                     }
-                    var isHtmlMail = (message.ContentType == ContentType.Html);
+                    var isHtmlMail = (message.ContentType == ContentType.TEXT_HTML);
                     if (oldItem.IsHtmlMail.Value != isHtmlMail)
                     {
                         MailItems[oldObject.index].IsHtmlMail.Value = isHtmlMail;
@@ -1317,7 +1315,7 @@ namespace BelriVo.Core.UI.Models
         {
             var folders = await DataStore.GetFolderListAsync(account);
             // Returns null when the account has no Saved folder.
-            var savedFolder = folders.FirstOrDefault(arg => arg.FolderType == FolderType.Saved);
+            var savedFolder = folders.FirstOrDefault(arg => arg.FolderType == FolderType.Drafts);
             if (savedFolder != null)
             {
                 var messages = DataStore.GetMessageRx(messageIds).ToEnumerable().ToList();

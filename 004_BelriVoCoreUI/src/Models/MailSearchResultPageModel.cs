@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using BelriVo.Core.Data;
 using BelriVo.Core.Error;
-using BelriVo.Core.UI.Mail;
 using BelriVo.Core.UI.Models.MailSearchResult;
 using BelriVo.Core.UI.Resources;
 using Reactive.Bindings;
@@ -67,7 +66,7 @@ namespace BelriVo.Core.UI.Models {
             }
             else
             {
-                return DataStoreErrorCode.UnExpectedError.GetErrorData(ErrorLevel.Error);
+                return DataStoreErrorCode.UnExpectedError.GetErrorData(ErrorLevel.FATAL);
             }
         }
     }

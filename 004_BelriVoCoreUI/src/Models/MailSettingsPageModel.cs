@@ -8,7 +8,7 @@ using BelriVo.Core.Dependency;
 using BelriVo.Core.Notification;
 using BelriVo.Core.UI.Models.Setting;
 using BelriVo.Core.UI.Resources;
-using BelriVo.Core.UI.Setting.MailUtility;
+using BelriVo.Core.UI.Views;
 using Prism.Services;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
@@ -102,7 +102,7 @@ public class MailSettingsPageModel : IMailSettingsPageModel, IDisposable
 
     protected internal async Task<string> GetSignatureItemDetail()
     {
-        CommonSettingsData settingsData = await _datastore.GetSettingsDataAsync();
+        ISettings settingsData = await _datastore.GetSettingsDataAsync();
         return settingsData.IsUseSignature
             ? AppResources.SignatureSettingDetailUse
             : AppResources.SignatureSettingDetailUnUse;

@@ -23,7 +23,7 @@ namespace BelriVo.Core.UI.Models
         /// <summary>
         /// True only for accounts of the ARCHIVE protocol type.
         /// </summary>
-        public bool Archived => _model.AccountProtocolType == ProtocolType.ARCHIVE;
+        public bool Archived => _model.AccountProtocolType == ProtocolType.ARCHIVED;
         public MainPageGroupType GroupType => _model.GroupType;
         public ReactiveProperty<MainPageGroupLevel> GroupLevel => _model.GroupLevel.AddTo(_disposable);
         public ReactiveProperty<string> Title => _model.Title.AddTo(_disposable);

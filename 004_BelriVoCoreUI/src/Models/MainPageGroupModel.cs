@@ -1,9 +1,6 @@
-using BelriVo.Core.Collection;
 using BelriVo.Core.Protocol;
 using BelriVo.Core.UI.Dependency;
 using BelriVo.Core.UI.Extensions;
-using BelriVo.Core.UI.Models.MainPage;
-using BelriVo.Core.UI.Models.MainPage.Comparer;
 using BelriVo.Core.UI.ViewModels;
 using BelriVo.Core.Utility;
 using Reactive.Bindings;
@@ -69,7 +66,7 @@ namespace BelriVo.Core.UI.Models
         /// </summary>
         public void UpdateArchived()
         {
-            AccountProtocolType = ProtocolType.ExchangeActiveSync;
+            AccountProtocolType = ProtocolType.ARCHIVED;
         }
 
         #endregion

@@ -16,7 +16,7 @@ using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Models.Main;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using Unity.Attributes;
+using Unity;
 
 namespace BelriVo.Core.UI.Models
 {
@@ -33,17 +33,17 @@ namespace BelriVo.Core.UI.Models
         protected internal CommonDataStore DataStore { get; private set; }
         protected internal List<IAccount> AccountList { get; set; }
 
-        [Dependency]
+        [Unity.Dependency]
         public IFolderDisplayResolver FolderDisplayResolver { get; set; }
 
-        [Dependency]
+        [Unity.Dependency]
         public IFilterDisplayResolver FilterDisplayResolver { get; set; }
-        [Dependency]
+        [Unity.Dependency]
         public IMainPageItemController ItemController { get; set; }
         public IAccountBehaviorResolver BehaviorResolver { get; set; }
         public ISyncBehavior FolderBehavior { get; set; }
 
-        [Dependency]
+        [Unity.Dependency]
         public INotificationCountUpdater NotificationCountUpdater { get; set; }
 
         #endregion
@@ -140,17 +140,17 @@ namespace BelriVo.Core.UI.Models
         {
             switch (e.Type)
             {
-                case AccountEventType.EventAdd:
+                case AccountEventType.AddAccount:
                 {
                     _taskFactory.StartNew(() => AddAccountList(e.Account));
                 }
                     break;
-                case AccountEventType.EventUpdate:
+                case AccountEventType.UpdateAccount:
                 {
                     _taskFactory.StartNew(() => UpdateAccountList(e.Account));
                 }
                     break;
-                case AccountEventType.EventDelete:
+                case AccountEventType.DeleteAccount:
                 {
                     _taskFactory.StartNew(() => DeleteAccountList(e.Account));
                 }
@@ -342,7 +342,7 @@ namespace BelriVo.Core.UI.Models
             _taskFactory.StartNew(() => FolderBehavior.CheckNewMessageOnMainPageAppeared(AccountList));
         }
 
-        public Task<(IFolder folder, string iconPath)> CreateFolderAsync(IAccount account, string folderName)
+        public Task<(IFolder, string)> CreateFolderAsync(IAccount account, string folderName)
         {
             return _folderCreation.CreateUserFolderAsync(account, folderName);
         }

@@ -1,4 +1,3 @@
-using BelriVo.Core.UI.Models.Common;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.UI.Resources;
 using Prism.Navigation;

@@ -4,7 +4,6 @@ using System.Text;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Util;
 using Unity;
 
 namespace BelriVo.Core.UI.ProfileIcon
@@ -52,8 +51,8 @@ namespace BelriVo.Core.UI.ProfileIcon
             bool isCallFromGroup = false)
         {
             var list = new List<IAddress>();
-            if (isCallFromGroup || message.MessageKind == MessageKind.Packaged ||
-                message.MessageKind == MessageKind.PGPJack)
+            if (isCallFromGroup || message.MessageKind == MessageKind.SENT ||
+                message.MessageKind == MessageKind.SENT)
             {
                 if (isCallFromGroup) list.Add(message.From);
                 foreach (var item in message.To) list.Add(item);

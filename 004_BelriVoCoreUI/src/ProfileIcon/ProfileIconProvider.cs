@@ -6,7 +6,6 @@ using BelriVo.Core.Common.Contacts;
 using BelriVo.Core.Common.UpdateNotification.DefinedProfileIcon;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Log;
 using Xamarin.Forms;
 
 namespace BelriVo.Core.UI.ProfileIcon

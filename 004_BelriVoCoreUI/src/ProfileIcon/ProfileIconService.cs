@@ -90,7 +90,7 @@ namespace BelriVo.Core.UI.ProfileIcon
         internal virtual IconDrawer CreateIconDrawer(IAddress address)
         {
             var cache = DependencyManager.Instance.Container.Resolve<ContactsCache>();
-            var contact = address.AddressFormat == AddressFormat.DisplayAndAddress
+            var contact = address.AddressFormat == AddressFormat.MAIL_ADDRESS
                 ? cache.FindContactByMailAddress(address.FormattedAddress)
                 : null;
 
@@ -100,7 +100,7 @@ namespace BelriVo.Core.UI.ProfileIcon
                     return new BitmapDrawer(ReadFromStream(photoStream));
             }
 
-            if (address.AddressFormat == AddressFormat.DisplayAndAddress)
+            if (address.AddressFormat == AddressFormat.MAIL_ADDRESS)
             {
                 // Waits synchronously on the async lookup.
                 var file = DefinedProfileIconService

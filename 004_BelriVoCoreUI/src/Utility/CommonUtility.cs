@@ -3,12 +3,8 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using System.Web;
-using BelriVo.Core.Analytics;
 
-using BelriVo.Core.Data.ImageTools;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Extensions;
-using BelriVo.Core.Log;
 using BelriVo.Core.Notification;
 using BelriVo.Core.UI.Models;
 using Plugin.Permissions.Abstractions;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Prism.Navigation;
 
 using Prism.Services;
-using BelriVo.Core.Contacts;
 
 namespace BelriVo.Core.UI.Utility
 {

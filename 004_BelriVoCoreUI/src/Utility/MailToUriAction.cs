@@ -53,7 +53,7 @@ namespace BelriVo.Core.UI.Utility
         /// </summary>
         protected virtual async Task ComposeMessageWithAddress(INavigationService navigationService, IEnumerable<string> addresses)
         {
-            var p = MailComposerPageViewModelHelper.GetMailComposerParameters(MailComposerType.New);
+            var p = MailComposerPageViewModelHelper.GetMailComposerParameters(MailComposerType.New, null, null);
             p.SetMailToListAddress(addresses.ToList());
             await navigationService.NavigateAsync("MailComposerPage", p);
         }
@@ -63,7 +63,7 @@ namespace BelriVo.Core.UI.Utility
         {
             var adder = new ContactAdder();
             // Only the address is passed, and the first argument stays null.
-            adder.AddContact(null, address);
+            adder.AddContact(null, address, null);
         }
     }
 }

@@ -31,8 +31,8 @@ namespace BelriVo.Core.UI.Utility
             // Group-style messages and group callers list every participant; plain messages show
             // only the sender.
             if (isCallFromGroup ||
-                message.MessageKind == MessageKind.v2Conversation ||
-                message.MessageKind == MessageKind.Group)
+                message.MessageKind == MessageKind.SENT ||
+                message.MessageKind == MessageKind.SENT)
             {
                 var prefix = new List<string>();
                 // Only with isCallFromGroup is the sender listed and the own address left out;
@@ -295,10 +295,10 @@ namespace BelriVo.Core.UI.Utility
         {
             switch (contentType)
             {
-                case ContentType.PlainText:
+                case ContentType.TEXT_PLAIN:
                     return "text/plain";
-                case ContentType.Html:
-                case ContentType.UnsecureHtml:
+                case ContentType.TEXT_HTML:
+                case ContentType.OTHER:
                     return "text/html";
                 default:
                     return "text/html";
@@ -342,7 +342,7 @@ namespace BelriVo.Core.UI.Utility
         {
             //REPLY
             if (message.Status.HasFlag(MessageStatus.REPLY) ||
-                message.Status.HasFlag(MessageStatus.REPLY_ALL))
+                message.Status.HasFlag(MessageStatus.REPLY))
             {
                 return "ic_status_reply";
             }
@@ -357,7 +357,7 @@ namespace BelriVo.Core.UI.Utility
         public static string GetAttachmentIcon(this IMessage message)
         {
             // Only File attachments count, so other attachment types show no clip icon.
-            if (message.Attachment.Any(attachment => attachment.Type == AttachmentType.File))
+            if (message.Attachment.Any(attachment => attachment.Type == AttachmentType.NORMAL))
             {
                 return "ic_status_attachment";
             }
@@ -454,7 +454,7 @@ namespace BelriVo.Core.UI.Utility
             {
                 body = await messageHolder.GetBodyAsync();
                 // Only plain Html is converted to text; UnsecureHtml is passed on as it is.
-                if (ContentType.Html == messageHolder.CachedMessage.ContentType &&
+                if (ContentType.TEXT_HTML == messageHolder.CachedMessage.ContentType &&
                     !string.IsNullOrEmpty(body))
                 {
                     var strippedBody = MessageBodyUtility.StripHtmlBody(body);
@@ -480,7 +480,7 @@ namespace BelriVo.Core.UI.Utility
             if (messageHolder.CachedMessage.IsBodyReceived)
             {
                 body = await messageHolder.GetBodyAsync();
-                if (ContentType.Html == messageHolder.CachedMessage.ContentType &&
+                if (ContentType.TEXT_HTML == messageHolder.CachedMessage.ContentType &&
                     !string.IsNullOrEmpty(body))
                 {
                     var strippedBody = MessageBodyUtility.StripHtmlBody(body);

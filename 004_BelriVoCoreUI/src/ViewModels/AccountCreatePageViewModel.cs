@@ -90,7 +90,7 @@ namespace BelriVo.Core.UI.ViewModels
             }
 
             // Any code other than OK stops here, and nothing is registered.
-            if (loginResult.ResultCode != OAuth2ResponseCode.OK)
+            if (loginResult.ResultCode != OAuth2ResponseCode.Success)
             {
                 return;
             }

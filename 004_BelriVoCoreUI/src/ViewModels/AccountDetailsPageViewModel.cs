@@ -9,15 +9,12 @@ using System;
 using System.Linq;
 using System.Reactive.Disposables;
 using System.Threading.Tasks;
-using BelriVo.Core.Common.Email;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.Common.Extensions;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Utility.Spotlight;
 using SkiaSharp;
 using Xamarin.Forms;
 using Color = Xamarin.Forms.Color;
-using BelriVo.Core.Config;
 using Prism.AppModel;
 
 namespace BelriVo.Core.UI.ViewModels

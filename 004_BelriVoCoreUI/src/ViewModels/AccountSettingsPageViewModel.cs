@@ -1,4 +1,3 @@
-using BelriVo.Core.Common.Email;
 using BelriVo.Core.UI.Models;
 using BelriVo.Core.UI.Models.Setting;
 using Prism.Navigation;

@@ -1,6 +1,5 @@
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Extensions;
 using BelriVo.Core.UI.Models;
 using BelriVo.Core.UI.Utility;
 using Prism.Navigation;

@@ -22,7 +22,7 @@ namespace BelriVo.Core.UI.ViewModels
                 case FieldType.Subject:
                     ConditionFieldType = AppResources.FolderDistributionSubjectLabel;
                     break;
-                case FieldType.Address:
+                case FieldType.MailAddress:
                     ConditionFieldType = AppResources.FolderDistributionAddressLabel;
                     break;
             }

@@ -2,11 +2,9 @@ using Prism.Commands;
 using Prism.Navigation;
 using System.Linq;
 using BelriVo.Core.UI.Models;
-using BelriVo.Core.Net;
 using BelriVo.Core.DataStore;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using BelriVo.Core.DataStore.Extensions;
 using Prism.Services;
 using BelriVo.Core.Utility;
 

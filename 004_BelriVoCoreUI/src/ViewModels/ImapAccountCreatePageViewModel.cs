@@ -98,7 +98,7 @@ namespace BelriVo.Core.UI.ViewModels
                               SmtpServerAddress.Value = BaseAccount.SendServerAddress;
                               SmtpServerPort.Value    = BaseAccount.SendPort.ToString();
 
-                              IsDrarinixService.Value     = BaseAccount.ServiceType == AccountServiceType.DRARINIX;
+                              IsDrarinixService.Value     = BaseAccount.ServiceType == AccountServiceType.Drarinix_Imap;
                           }
                       }
                     );
@@ -191,20 +191,20 @@ namespace BelriVo.Core.UI.ViewModels
             // Any account not flagged DRARINIX is stored as Docomomail.
             if (IsDrarinixService.Value == true)
             {
-                builder.ServiceType(AccountServiceType.DRARINIX);
+                builder.ServiceType(AccountServiceType.Drarinix_Imap);
             }
             else
             {
-                builder.ServiceType(AccountServiceType.Docomomail);
+                builder.ServiceType(AccountServiceType.DocomoMail);
             }
 
             // Authentication and SSL settings are fixed here for both directions, not taken from
             // the form.
-            builder.SendAuthentication(AccountAuthenticationType.Plane);
-            builder.SendSecurity(AccountSecureSocketOptions.SSL);
+            builder.SendAuthentication(AccountAuthenticationType.UserNamePassword);
+            builder.SendSecurity(AccountSecureSocketOptions.SslOnConnect);
 
-            builder.ReceiveAuthentication(AccountAuthenticationType.Plane);
-            builder.ReceiveSecurity(AccountSecureSocketOptions.SSL);
+            builder.ReceiveAuthentication(AccountAuthenticationType.UserNamePassword);
+            builder.ReceiveSecurity(AccountSecureSocketOptions.SslOnConnect);
 
             builder.PushAccountId("aaafeefw");
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Reactive.Bindings;
+using Unity;
 using System.Collections.Specialized;
 using Prism.Commands;
 using Prism.Events;
@@ -17,7 +18,7 @@ using BelriVo.Core.UI.Models;
 using BelriVo.Core.UI.Utility;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.UI.Models.MailComposer;
-using BelriVo.Core.UI.Models.Validator;
+using Reactive.Bindings.Extensions;
 using BelriVo.Core.Common.Files;
 using BelriVo.Core.Common.Contacts;
 using Prism.AppModel;
@@ -617,7 +618,7 @@ namespace BelriVo.Core.UI.ViewModels
             // order, and each failure shows its own dialog.
             foreach (var n in e)
             {
-                if (n.Type == FilePickEventType.Success)
+                if (n.Type == FilePickEventType.Picked)
                 {
                     var result = await _model.AttachFileAsync(n.Result);
                     if (!result.IsOk)

@@ -293,7 +293,7 @@ namespace BelriVo.Core.UI.ViewModels
                 {
                     bool foundCenter = false;
 
-                        Accessor.GetMessagesRx(DataStore, int.MaxValue, new HashSet<long>(), buildQs: true)
+                        Accessor.GetMessagesRx(DataStore, int.MaxValue, new HashSet<long>())
                         .Buffer(FetchUnit)
                         .TakeWhile(_ => !foundCenter)
                         .Subscribe(messages => {
@@ -369,7 +369,7 @@ namespace BelriVo.Core.UI.ViewModels
                     }
                 }
 
-                this.Accessor.GetMessagesRx(this.DataStore, knownMessageIds.Count + FetchUnit, knownMessageIds, buildQs: false)
+                this.Accessor.GetMessagesRx(this.DataStore, knownMessageIds.Count + FetchUnit, knownMessageIds)
                 .Buffer(FetchUnit)
                 .Subscribe(messages => {
                     // Callbacks after disposal leave the lists and flags untouched.
@@ -477,22 +477,22 @@ namespace BelriVo.Core.UI.ViewModels
             switch (e.EventType)
             {
                 // in folderPageModel cases
-                case DataStoreEventType.Added:
+                case DataStoreEventType.AddMessages:
                     this.Accessor.NotifyAddMessages(this.DataStore, e.Messages);
                     addedMessages = e.Messages.Where(msg => this.Accessor.HasMessage(this.DataStore, msg)).ToList();
                     break;
-                case DataStoreEventType.Updated:
+                case DataStoreEventType.UpdateMessages:
                     this.Accessor.NotifyUpdateMessages(this.DataStore, e.Messages);
                     break;
 
                 // in both cases
-                case DataStoreEventType.Deleted:
+                case DataStoreEventType.DeleteMessages:
                     this.Accessor.NotifyDeleteMessages(e.MessageIds);
                     removedMessageIds = e.MessageIds;
                     break;
 
                 // only in folderPageModel
-                case DataStoreEventType.Moved:
+                case DataStoreEventType.MoveMessages:
                     this.Accessor.NotifyMoveMessages(this.DataStore, e.Messages);
                     // After a move, messages the accessor still holds are treated as added and the
                     // rest as removed.

@@ -1,7 +1,6 @@
 using System;
 using System.Reactive.Disposables;
 using System.Threading.Tasks;
-using BelriVo.Core.Common.Message;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.UI.Models;
 using BelriVo.Core.UI.Resources;

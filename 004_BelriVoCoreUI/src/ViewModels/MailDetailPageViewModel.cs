@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Log;
 using BelriVo.Core.Utility;
 using BelriVo.Core.UI.CustomViews;
 using BelriVo.Core.UI.Extensions;
@@ -22,7 +21,6 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Unity;
 using Xamarin.Forms;
-using static BelriVo.Core.Utility.RuntimeChecker;
 
 namespace BelriVo.Core.UI.ViewModels
 {
@@ -339,7 +337,7 @@ namespace BelriVo.Core.UI.ViewModels
         {
             // The requested state is the opposite of Flagged. When the model refuses the change,
             // nothing is stored and no message is shown.
-            if (Model.SetFlagStatus(!Flagged.Value))
+            if (Model.SetFlagStatus(!Flagged.Value, null))
             {
                 Model.UpdateFlagStatusOnDataStore();
                 // The message follows the model's state after the change, not the requested value.

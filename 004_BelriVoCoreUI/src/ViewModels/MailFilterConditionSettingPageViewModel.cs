@@ -20,12 +20,8 @@ using BelriVo.Core.Utility;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Common.DataStore.LocalStore;
-using BelriVo.Core.DataStore.SimpleStore;
-using BelriVo.Core.UI.Factories;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Utility;
-using BelriVo.Core.UI.ViewModels.Folder;
-using BelriVo.Core.DataStore.LocalStore;
 using BelriVo.Core.UI.Models.MailSearchResult;
 
 namespace BelriVo.Core.UI.ViewModels

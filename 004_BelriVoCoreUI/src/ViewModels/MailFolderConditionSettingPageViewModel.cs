@@ -23,7 +23,6 @@ using Xamarin.Forms;
 using DLToolkit.Forms.Controls;
 using Unity;
 using BelriVo.Core.UI.Services;
-using BelriVo.Core.Settings.V2;
 
 namespace BelriVo.Core.UI.ViewModels
 {

@@ -7,7 +7,6 @@ using System.Reactive.Disposables;
 using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using BelriVo.Core.MailImport;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Models;
 using BelriVo.Core.DataStore;
@@ -24,8 +23,7 @@ using Prism.Navigation;
 using Prism.Services;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using Reactive.Bindings.ObjectExtensions;
-using Unity.Attributes;
+using Unity;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -38,7 +36,7 @@ namespace BelriVo.Core.UI.ViewModels
 
         private IPageDialogService _pageDialogService { get; }
 
-        [Dependency]
+        [Unity.Dependency]
         public IEntryAlertService EntryAlertService { get; set; }
         public Page Page { get; private set; }
 
@@ -335,8 +333,8 @@ namespace BelriVo.Core.UI.ViewModels
                     // Canceled close quietly.
                     switch (delempResult.ErrorId)
                     {
-                        case DeleteFolderOperationResult.DeletionIsAlreadyInProgress:
-                        case DeleteFolderOperationResult.DeleteFailure:
+                        case DeleteFolderOperationResult.TrashFoldlerNotFoundError:
+                        case DeleteFolderOperationResult.InCompletedMovingMessagesToTrashError:
                             await _pageDialogService.DisplayAlertAsync(
                                     AppResources.FailedDeleteFolder,
                                     delempResult.Message,
@@ -346,7 +344,7 @@ namespace BelriVo.Core.UI.ViewModels
                         case DeleteFolderOperationResult.Success:
                             break;
 
-                        case DeleteFolderOperationResult.Canceled:
+                        case DeleteFolderOperationResult.Cancel:
                             break;
                     }
 

@@ -14,7 +14,6 @@ using Prism.Services;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Unity;
-using Unity.Attributes;
 using Xamarin.Forms;
 using BelriVo.Core.Common.Utility;
 using System.Reactive.Disposables;
@@ -48,7 +47,7 @@ namespace BelriVo.Core.UI.ViewModels
         public ReactiveProperty<bool> IsFolderDeleted
             => _model.IsFolderDeleted.AddTo(_disposable);
 
-        [Dependency]
+        [Unity.Dependency]
         public IEntryAlertService EntryAlertService { get; set; }
 
         public Page Page { get; private set; }

@@ -17,19 +17,12 @@ using Prism.Services;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Unity;
-using Unity.Attributes;
 using Unity.Resolution;
 
 using BelriVo.Core.Common.AnalyticsService.Interfaces;
 using BelriVo.Core.Data;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.DataStore.Local;
-using BelriVo.Core.DataStore.Local.Cacher;
-using BelriVo.Core.DataStore.Local.Entity;
-using BelriVo.Core.DataStore.Local.Executor;
-using BelriVo.Core.DataStore.Parser;
-using BelriVo.Core.Logger;
 using BelriVo.Core.Protocol;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Models;
@@ -39,7 +32,6 @@ using BelriVo.Core.UI.Utility;
 using BelriVo.Core.UI.Views;
 using BelriVo.Core.Utility;
 
-using JALTELIO.Mobile.Xamarin.Cache;
 
 
 
@@ -100,7 +92,7 @@ namespace BelriVo.Core.UI.ViewModels
         /// Unity sets this by property injection after the constructor returns, so it is still null
         /// inside both constructors.
         /// </summary>
-        [Dependency]
+        [Unity.Dependency]
         public IEntryAlertService EntryAlertService { get; set; }
         #endregion
 
@@ -354,7 +346,7 @@ namespace BelriVo.Core.UI.ViewModels
 
             // Only a draft that is in a Draft folder opens the composer. A draft found in any
             // other folder opens the detail view like an ordinary message.
-            if (tappedItem.MessageKind == MessageKind.Draft && folder.FolderType == FolderType.Draft)
+            if (tappedItem.MessageKind == MessageKind.DRAFT && folder.FolderType == FolderType.Drafts)
             {
                 await ShowComposerPageForEditAsync(tappedItem);
             }

@@ -104,19 +104,19 @@ namespace BelriVo.Core.UI.ViewModels
             // Matching includes ErrorLevel.Error. An unmatched error, or a known code at another
             // level, shows an empty message with only its code.
             string errorMessage = "";
-            if (error.IsSameErrorData(GeneralInputErrorCodeExtension.GetErrorData(GeneralInputErrorCode.EntryOverlapping,ErrorLevel.Error)))
+            if (error.IsSameErrorData(GeneralInputErrorCodeExtension.GetErrorData(GeneralInputErrorCode.EntryOverlapping,ErrorLevel.FATAL)))
             {
                 errorMessage = AppResources.ErrorOverLappingFilter;
             }
-            else if (error.IsSameErrorData(GeneralInputErrorCodeExtension.GetErrorData(GeneralInputErrorCode.EntryProhibitedCharacters,ErrorLevel.Error)))
+            else if (error.IsSameErrorData(GeneralInputErrorCodeExtension.GetErrorData(GeneralInputErrorCode.EntryProhibitedCharacters,ErrorLevel.FATAL)))
             {
                 errorMessage = AppResources.ErrorProhibitedCharactersFilter;
             }
-            else if (error.IsSameErrorData(GeneralInputErrorCodeExtension.GetErrorData(GeneralInputErrorCode.EntryEmpty, ErrorLevel.Error)))
+            else if (error.IsSameErrorData(GeneralInputErrorCodeExtension.GetErrorData(GeneralInputErrorCode.EntryEmpty, ErrorLevel.FATAL)))
             {
                 errorMessage = AppResources.ErrorEntryEmptyFilter;
             }
-            else if (error.IsSameErrorData(DataStoreErrorCodeExtension.GetErrorData(DataStoreErrorCode.SaveFilterFailure, ErrorLevel.Error)))
+            else if (error.IsSameErrorData(DataStoreErrorCodeExtension.GetErrorData(DataStoreErrorCode.SaveFilterFailure, ErrorLevel.FATAL)))
             {
                 errorMessage = AppResources.ErrorSaveFilter;
             }

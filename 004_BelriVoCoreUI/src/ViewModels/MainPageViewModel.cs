@@ -6,16 +6,9 @@ using BelriVo.Core.Logging;
 using BelriVo.Core.UI.Dependency;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Models;
-using BelriVo.Core.UI.Models.Api;
-using BelriVo.Core.UI.Models.Notifications;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.UI.Services;
-using BelriVo.Core.UI.Services.Navigation;
-using BelriVo.Core.UI.ViewModels.Api;
-using BelriVo.Core.UI.ViewModels.Notifications;
 using BelriVo.Core.UI.Views;
-using BelriVo.Core.UI.Views.Notifications;
-using BelriVo.Core.UI.Views.Search;
 using BelriVo.Core.Utility;
 using Prism.AppModel;
 using Prism.Commands;
@@ -31,7 +24,6 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Unity;
-using Unity.Attributes;
 using System.Collections.Specialized;
 
 #pragma warning disable CA1063 // CA1063 の修正を実装する
@@ -70,7 +62,7 @@ namespace BelriVo.Core.UI.ViewModels
 
         #region public properties
 
-        [Dependency]
+        [Unity.Dependency]
         public IEntryAlertService EntryAlertService { get; set; }
 
         public Page Page { get; private set; }

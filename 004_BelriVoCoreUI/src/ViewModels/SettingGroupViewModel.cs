@@ -1,6 +1,5 @@
 using System.Reactive.Linq;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.IdentityProvider;
 using BelriVo.Core.Logging;
 using BelriVo.Core.Utility;
 using BelriVo.Core.Data;
@@ -14,7 +13,6 @@ using System.Linq;
 using DLToolkit.Forms.Controls;
 
 using BelriVo.Core.UI.Models.Setting;
-using BelriVo.Core.UI.Settings;
 using BelriVo.Core.UI.Utility;
 using BelriVo.Core.UI.Behaviors;
 
@@ -38,7 +36,7 @@ namespace BelriVo.Core.UI.ViewModels
             Model = model;
             // Items added later to the model are not reflected here; the list is built only at
             // construction.
-            AddRange(model.Select(m => new SettingItemViewModel(m)));
+            this.AddRange(model.Select(m => new SettingItemViewModel(m)));
         }
     }
 }

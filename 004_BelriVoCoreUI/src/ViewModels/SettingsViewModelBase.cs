@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Unity.Attributes;
+using Unity;
 using Prism.Navigation;
 using Prism.Services;
 using BelriVo.Core.UI.Models.Setting;
@@ -19,7 +19,7 @@ namespace BelriVo.Core.UI.ViewModels
         /// Filled by Unity property injection after construction, so it is null inside any
         /// constructor.
         /// </summary>
-        [Dependency]
+        [Unity.Dependency]
         protected IEditorAlertService EditorAlertService { get; set; }
 
         /// <summary>

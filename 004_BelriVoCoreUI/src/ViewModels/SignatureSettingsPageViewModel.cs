@@ -1,6 +1,5 @@
 using System;
 using System.Reactive.Disposables;
-using BelriVo.Core.UI.Messages;
 using BelriVo.Core.UI.Models;
 using Prism.Navigation;
 using Prism.Services;

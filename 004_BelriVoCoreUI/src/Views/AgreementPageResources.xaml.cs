@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BelriVo.Core.UI.Views
 {
-    [XamlFilePath("Views/AgreementPageResources.xaml")]
     public partial class AgreementPageResources : ResourceDictionary
     {
         public AgreementPageResources()

@@ -5,7 +5,6 @@ using BelriVo.Core.UI.CustomViews;
 
 namespace BelriVo.Core.UI.Views
 {
-    [XamlFilePath("Views/AnalyticsPage.xaml")]
     public partial class AnalyticsPage : ContentPage
     {
         public AnalyticsPage()

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BelriVo.Core.UI.Views
 {
-	[XamlFilePath("Views/MailComposerPageResources.xaml")]
 	public partial class MailComposerPageResources : ResourceDictionary
 	{
 		public MailComposerPageResources ()

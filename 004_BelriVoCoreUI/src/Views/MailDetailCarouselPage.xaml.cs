@@ -12,7 +12,7 @@ namespace BelriVo.Core.UI.Views {
 		/// <summary>
 		/// Also bound as the page's AutomationId in XAML.
 		/// </summary>
-		const string LogTag = "MailDetailCarouselPage";
+		internal const string LogTag = "MailDetailCarouselPage";
 		bool _disposed { get; set; }
 
 		public MailDetailCarouselPage() {

@@ -9,10 +9,6 @@ namespace BelriVo.Core.UI.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MailDetailPageResources : ResourceDictionary
     {
-        public MailDetailPageResources()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds one attachment row as a ViewCell. Each call returns a new view tree, so every

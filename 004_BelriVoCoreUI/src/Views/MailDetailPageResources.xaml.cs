@@ -1,4 +1,3 @@
-using BelriVo.Core.UI.Controls;
 using BelriVo.Core.UI.Converters;
 using BelriVo.Core.UI.ViewModels;
 using Xamarin.Forms;
@@ -16,8 +15,8 @@ namespace BelriVo.Core.UI.Views {
 			Add ("InvertBoolConverter", new InvertBoolConverter ());
 			Add ("StringIsNotEmptyConverter", new StringIsNotEmptyConverter ());
 			Add ("MessageKindToTextColorConverter", new MessageKindToTextColorConverter ());
-			Add ("MailDetailHeaderTemplate", new ControlTemplate (typeof (CustomHeader)));
-			Add ("attachmentTemplate", new DataTemplate (typeof (AttachmentCell)));
+			Add ("MailDetailHeaderTemplate", new ControlTemplate (() => new MailHeaderTemplate { parentValues = new object[] { this } }.LoadDataTemplate ()));
+			Add ("attachmentTemplate", new DataTemplate (LoadAttachmentCell));
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using BelriVo.Core.Utility.Messenger;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

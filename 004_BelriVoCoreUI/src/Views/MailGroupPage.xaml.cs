@@ -12,9 +12,6 @@ namespace BelriVo.Core.UI.Views {
 
 		public ITabbedPageChild SiblingPage { get; set; }
 
-		public MailGroupPage() {
-			InitializeComponent();
-		}
 
 		PageChangedHandlerHelper _pageChangedHandlerHelper = new PageChangedHandlerHelper();
 

@@ -1,4 +1,3 @@
-using BelriVo.Core.UI.Events;
 using BelriVo.Core.UI.Utility;
 using Prism.Mvvm;
 using Prism.Navigation;

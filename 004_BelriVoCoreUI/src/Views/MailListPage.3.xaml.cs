@@ -4,7 +4,7 @@ using BelriVo.Core.UI.CustomViews;
 using BelriVo.Core.UI.Triggers;
 
 namespace BelriVo.Core.UI.Views {
-	public partial class MailListPage : global::Xamarin.Forms.ContentPage, global::Prism.Navigation.IDestructible, global::BelriVo.Core.UI.Views.INavigateUpHandler, global::BelriVo.Core.UI.Views.IPageChangedHandler, global::System.IDisposable, global::BelriVo.Core.Utility.Mvvm.ITabbedPageChild, global::Prism.Navigation.INavigationAware, global::Prism.Navigation.INavigatedAware, global::Prism.Navigation.INavigatingAware {
+	public partial class MailListPage : global::Xamarin.Forms.ContentPage, global::Prism.Navigation.IDestructible, global::BelriVo.Core.UI.Views.INavigateUpHandler, global::BelriVo.Core.UI.Views.IPageChangedHandler, global::System.IDisposable, global::BelriVo.Core.UI.Views.ITabbedPageChild, global::Prism.Navigation.INavigationAware, global::Prism.Navigation.INavigatedAware, global::Prism.Navigation.INavigatingAware {
 
 		private sealed partial class bh {
 			internal object LoadDataTemplate ()

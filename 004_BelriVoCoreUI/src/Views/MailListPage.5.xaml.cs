@@ -2,11 +2,9 @@ using System;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using BelriVo.Core.Data.Enums;
 using BelriVo.Core.UI.CustomViews;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Services;
-using BelriVo.Core.UI.Services.Interfaces;
 using BelriVo.Core.UI.Triggers;
 using BelriVo.Core.UI.ViewModels;
 using FFImageLoading.Forms;
@@ -18,7 +16,6 @@ using SwipeView = BelriVo.Core.UI.CustomViews.SwipeView;
 
 namespace BelriVo.Core.UI.Views
 {
-    [XamlFilePath("Views/MailListPage.xaml")]
     public partial class MailListPage : ContentPage, ITabbedPageChild, IDestructible, INavigateUpHandler, IPageChangedHandler, IDisposable, INavigationAware
     {
         private const string SelectionModePath = "BindingContext.IsSelectionMode.Value";

@@ -9,7 +9,6 @@ using BelriVo.Core.UI.Utility;
 
 namespace BelriVo.Core.UI.Views
 {
-    [XamlFilePath("Views/MailListPage.xaml")]
     public partial class MailListPage : ContentPage, IDestructible, INavigateUpHandler, IPageChangedHandler, IDisposable, ITabbedPageChild, INavigationAware
     {
         private bool _disposed { get; set; }

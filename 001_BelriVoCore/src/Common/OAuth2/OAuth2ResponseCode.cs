@@ -44,5 +44,10 @@ namespace BelriVo.Core.Common.OAuth2
         /// 想定外のエラー発生
         /// </summary>
         UnKnownError = 99,
+
+        /// <summary>
+        /// 認証失敗
+        /// </summary>
+        Fail,
     }
 }

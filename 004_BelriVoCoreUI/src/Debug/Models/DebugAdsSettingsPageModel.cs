@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using BelriVo.Core.Common.Logging;
 using BelriVo.Core.DataStore;
 using Reactive.Bindings;
 

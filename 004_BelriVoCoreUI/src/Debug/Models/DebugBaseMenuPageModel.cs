@@ -1,7 +1,6 @@
 using Prism.Navigation;
 using Reactive.Bindings;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.UI.Common;
 using BelriVo.Core.UI.Models.Setting;
 using BelriVo.Core.Dependency;
 

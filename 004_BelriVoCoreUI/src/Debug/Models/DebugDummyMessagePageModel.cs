@@ -1,4 +1,3 @@
-using BelriVo.Core.Common.Models;
 using BelriVo.Core.Common.Protocol;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.UI.Dependency;
@@ -143,15 +142,15 @@ namespace BelriVo.Core.UI.Debug.Models
 			switch (folder.FolderType)
 			{
 				case FolderType.Trash:
-					kind = MessageKind.Deleted;
+					kind = MessageKind.RECEIVED;
 					break;
 
 				case FolderType.Sent:
-					kind = MessageKind.Sent;
+					kind = MessageKind.SENT;
 					break;
 
 				default:
-					kind = MessageKind.Normal;
+					kind = MessageKind.RECEIVED;
 					break;
 			}
 
@@ -185,7 +184,7 @@ namespace BelriVo.Core.UI.Debug.Models
 						return _dataStore.GetMessageBuilder(account)
 										 .Subject($"Dummy message {arg}")
 										 .BodyData(bodyData)
-										 .ContentType(IsHtml.Value ? ContentType.Html : ContentType.Text)
+										 .ContentType(IsHtml.Value ? ContentType.TEXT_HTML : ContentType.TEXT_PLAIN)
 										 .IsBodyReceived(true)
 										 .IsBodyStructureReceived(true)
 										 .Date(date++)

@@ -30,11 +30,11 @@ namespace BelriVo.Core.UI.Debug.Models
 			// nested menu asks for them, not when this page sets up its items.
 			Items.AddRange(
 				SettingItemModel.NestedItems(
-					name: "Open Folder List Page",
-					itemsAsync: () => this.CreateFolderSettingsAccountItems()),
+					title: "Open Folder List Page",
+					childItems: () => this.CreateFolderSettingsAccountItems()),
 				SettingItemModel.NestedItems(
-					name: "Open Folder Condition Setting Page",
-					itemsAsync: () => this.CreateFolderSettingsFolderItems())
+					title: "Open Folder Condition Setting Page",
+					childItems: () => this.CreateFolderSettingsFolderItems())
 			);
 		}
 
@@ -46,9 +46,9 @@ namespace BelriVo.Core.UI.Debug.Models
 				.Select(account =>
 				{
 					return SettingItemModel.NavigationItem(
-						name: $"[{account.AccountId}] {account.MailAddress}",
-						pageName: "MailFolderListPage",
-						param: () => new Prism.Navigation.NavigationParameters().SetAccount(account));
+						title: $"[{account.AccountId}] {account.MailAddress}",
+						page: "MailFolderListPage",
+						navigationParams: () => new Prism.Navigation.NavigationParameters().SetAccount(account));
 				})
 				.ToList();
 		}
@@ -69,9 +69,9 @@ namespace BelriVo.Core.UI.Debug.Models
 					// lambda navigates to its own folder.
 					items.Add(
 						SettingItemModel.NavigationItem(
-							name: $"[{folder.FolderId}] {folder.FolderName}",
-							pageName: "MailFolderConditionSettingPage",
-							param: () => new Prism.Navigation.NavigationParameters().SetAccount(account).SetFolderId(folder.FolderId)));
+							title: $"[{folder.FolderId}] {folder.FolderName}",
+							page: "MailFolderConditionSettingPage",
+							navigationParams: () => new Prism.Navigation.NavigationParameters().SetAccount(account).SetFolderId(folder.FolderId)));
 				}
 			}
 

@@ -1,4 +1,3 @@
-using BelriVo.Core.Common.Models;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.UI.Dependency;
 using BelriVo.Core.UI.Models.MailList;
@@ -133,7 +132,7 @@ namespace BelriVo.Core.UI.Debug.Models
 
 				// Reads every local message of the folder by blocking on the observable, then
 				// deletes them in one call; messages on the server stay.
-				var messages = _dataStore.GetMessageRx(account, folder.FolderId).ToEnumerable().ToList();
+				var messages = _dataStore.GetMessageRx(account, folder.FolderId, int.MaxValue).ToEnumerable().ToList();
 				await _dataStore.DeleteMessagesAsync(account, messages);
 
 				QLMessage.Show($"「{folder.FolderName}」フォルダーのローカルのメッセージをすべて削除しました。サーバーのメッセージは削除されません。");
@@ -247,16 +246,16 @@ namespace BelriVo.Core.UI.Debug.Models
 		{
 			switch (type)
 			{
-				case DataStoreEventType.AddedMessage:
+				case DataStoreEventType.AddMessages:
 					return "ADD";
 
-				case DataStoreEventType.DeletedMessage:
+				case DataStoreEventType.DeleteMessages:
 					return "DELETE";
 
-				case DataStoreEventType.UpdatedMessage:
+				case DataStoreEventType.UpdateMessages:
 					return "UPDATE";
 
-				case DataStoreEventType.MovedMessage:
+				case DataStoreEventType.MoveMessages:
 					return "MOVE";
 
 				// Event types not listed show an empty name.

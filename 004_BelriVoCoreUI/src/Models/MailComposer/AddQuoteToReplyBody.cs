@@ -1,6 +1,5 @@
 using BelriVo.Core.Common.MailComposer;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Log;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.Utility;
 using System.Threading.Tasks;
@@ -16,7 +15,7 @@ namespace BelriVo.Core.UI.Models.MailComposer
         public static async Task<string> GetReplyBodyAsync(IComposerMessageHolder messageHolder)
         {
             // MIME text messages get no quote at all, even before the body is loaded.
-            if (ContentType.MimeText == messageHolder.CachedMessage.ContentType)
+            if (ContentType.OTHER == messageHolder.CachedMessage.ContentType)
             {
                 return "";
             }
@@ -25,7 +24,7 @@ namespace BelriVo.Core.UI.Models.MailComposer
 
             // HTML bodies are stripped and converted to plain text before quoting, so the quote
             // never contains markup.
-            if (ContentType.Html == messageHolder.CachedMessage.ContentType && !string.IsNullOrEmpty(body))
+            if (ContentType.TEXT_HTML == messageHolder.CachedMessage.ContentType && !string.IsNullOrEmpty(body))
             {
                 var normalizedHtml = MessageBodyUtility.StripHtmlBody(body);
                 body = DependencyManager.Instance.Container.Resolve<IHtmlUtil>().ConvertHtmlToPlainText(normalizedHtml);

@@ -114,7 +114,7 @@ namespace BelriVo.Core.UI.Models.MailComposer
 		{
 			var result = await this.DataStore.GetFolderListAsync(this._account);
 			// This is null when the account has no Draft folder.
-			this.DraftFolder = result.FirstOrDefault(arg => arg.FolderType == FolderType.Draft);
+			this.DraftFolder = result.FirstOrDefault(arg => arg.FolderType == FolderType.Drafts);
 		}
 
 		/// <summary>
@@ -136,8 +136,8 @@ namespace BelriVo.Core.UI.Models.MailComposer
 			// Uid -1.
 			bool flag = this.LatestMessage?.Flag ?? false;
 			bool isProtected = this.LatestMessage?.Protected ?? false;
-			MessageType messageType = this.LatestMessage?.MessageType ?? MessageType.None;
-			MessageKind messageKind = this.LatestMessage?.MessageKind ?? MessageKind.Draft;
+			MessageType messageType = this.LatestMessage?.MessageType ?? MessageType.NORMAL;
+			MessageKind messageKind = this.LatestMessage?.MessageKind ?? MessageKind.DRAFT;
 			long uid = this.LatestMessage?.Uid ?? -1;
 			builder.Flag(flag)
 				.Protected(isProtected)

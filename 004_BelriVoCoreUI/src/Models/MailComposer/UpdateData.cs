@@ -1,6 +1,5 @@
 using BelriVo.Core.Common.MailComposer;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Log;
 using BelriVo.Core.UI.Dependency;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.UI.Extensions;

@@ -1,6 +1,4 @@
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Extensions;
-using BelriVo.Core.Log;
 using BelriVo.Core.Protocol;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Models.MailList;
@@ -40,7 +38,7 @@ namespace BelriVo.Core.UI.Models.MailGroup
             => AccountBehavior.SyncActionBehavior.FetchMessagesPeriodDays;
 
         public override int SyncPeriod
-            => AccountBehavior.SyncActionBehavior.SyncPeriod();
+            => AccountBehavior.SyncActionBehavior.SyncPeriod(TriggerType.UserOperation);
 
         public override DateTime FetchOldMessagesThresholdDate
             => AccountBehavior.SyncActionBehavior.FetchOldMessagesThresholdDate;
@@ -135,7 +133,7 @@ namespace BelriVo.Core.UI.Models.MailGroup
         public override NavigationParameters SetComposerParameter(NavigationParameters parameter)
         {
             // Messaging accounts do not preset the sender account in the composer.
-            if (Account == null || Account.ProtocolType == ProtocolType.Messaging)
+            if (Account == null || Account.ProtocolType == ProtocolType.ARCHIVED)
             {
                 return parameter;
             }
@@ -255,7 +253,7 @@ namespace BelriVo.Core.UI.Models.MailGroup
         {
             // Only the outbox can hold messages being sent; every other folder answers false
             // without a query.
-            if (Folder.FolderType == FolderType.Outbox)
+            if (Folder.FolderType == FolderType.Drafts)
             {
                 // Checking the group's representative message first avoids loading the whole group
                 // in the common case.
@@ -276,7 +274,7 @@ namespace BelriVo.Core.UI.Models.MailGroup
         /// <summary>
         /// Outbox groups cannot be moved, presumably because they may still be sending.
         /// </summary>
-        public override bool CanMoveToOtherFolder => (Folder.FolderType != FolderType.Outbox);
+        public override bool CanMoveToOtherFolder => (Folder.FolderType != FolderType.Drafts);
 
         public override async Task<IList<Tuple<string, IFolder>>> GetMovableFoldersAsync()
         {

@@ -43,7 +43,7 @@ namespace BelriVo.Core.UI.Models.MailList
                 addressHash: this.AddressHash,
                 num: num,
                 messageIdFilter: messageIdFilter,
-                messageLoadOption: option,
+                option: option,
                 olderTo: olderToInt);
         }
 

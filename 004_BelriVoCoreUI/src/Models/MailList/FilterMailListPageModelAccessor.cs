@@ -81,7 +81,7 @@ namespace BelriVo.Core.UI.Models.MailList
                                 .Build();
             // olderTo is sent as Unix milliseconds; the default DateTime is converted like any
             // other value, so the store decides what that value means.
-            return dataStore.GetMessageByFilterIdRx(filterId, num, messageIdFilter, loadOption, olderTo.ConvertDateTimeToUnixTimeMilliseconds());
+            return dataStore.GetMessageByFilterIdRx(filterId, num, messageIdFilter, loadOption, DateTimeUtil.ConvertDateTimeToUnixTimeMilliseconds(olderTo));
         }
 
         public override bool HasMessage(CommonDataStore dataStore, IMessage message)

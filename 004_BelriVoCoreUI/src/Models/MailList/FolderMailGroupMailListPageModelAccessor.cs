@@ -39,7 +39,7 @@ namespace BelriVo.Core.UI.Models.MailList
                                 .Build();
             // Same paging contract as the plain folder query, but restricted to messages whose
             // group matches AddressHash.
-            return dataStore.GetMessageListInMailGroupRx(account, folderId, AddressHash, num, messageIdFilter, loadOption, olderTo.ConvertDateTimeToUnixTimeMilliseconds());
+            return dataStore.GetMessageListInMailGroupRx(account, folderId, AddressHash, num, messageIdFilter, loadOption, DateTimeUtil.ConvertDateTimeToUnixTimeMilliseconds(olderTo));
         }
 
         public override bool HasMessage(CommonDataStore dataStore, IMessage message)

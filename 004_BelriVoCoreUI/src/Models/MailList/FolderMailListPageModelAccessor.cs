@@ -43,7 +43,7 @@ namespace BelriVo.Core.UI.Models.MailList
 
         public IAccountBehavior AccountBehavior { get; }
 
-        public override int SyncPeriod => AccountBehavior.SyncActionBehavior.SyncPeriod();
+        public override int SyncPeriod => AccountBehavior.SyncActionBehavior.SyncPeriod(TriggerType.UserOperation);
 
         public override int FetchMessagesPeriodDays => AccountBehavior.SyncActionBehavior.FetchMessagesPeriodDays;
 
@@ -103,7 +103,7 @@ namespace BelriVo.Core.UI.Models.MailList
             var loadOption = new MessageLoadOptionBuilder()
                                 .MinimumLoad(loadMinimum)
                                 .Build();
-            return dataStore.GetMessageRx(account, folderId, num, messageIdFilter, loadOption, olderTo.ConvertDateTimeToUnixTimeMilliseconds(), token);
+            return dataStore.GetMessageRx(account, folderId, num, messageIdFilter, loadOption, DateTimeUtil.ConvertDateTimeToUnixTimeMilliseconds(olderTo), token);
         }
 
         public override bool HasMessage(CommonDataStore dataStore, IMessage message)
@@ -117,7 +117,7 @@ namespace BelriVo.Core.UI.Models.MailList
         {
             // Accounts of the EmptyMail protocol are not attached to the composer, so the
             // parameter is returned unchanged.
-            if (Account == null || Account.ProtocolType == ProtocolType.EmptyMail)
+            if (Account == null || Account.ProtocolType == ProtocolType.ARCHIVED)
             {
                 return parameter;
             }

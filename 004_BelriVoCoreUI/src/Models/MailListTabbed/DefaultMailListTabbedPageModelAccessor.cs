@@ -39,18 +39,18 @@ namespace BelriVo.Core.UI.Models.MailListTabbed
         {
             // 送信したのにSendフォルダに移動できなかったものと
             // 送信したのにSendフォルダから移動したことを確認できないお知らせを消す
-            if (Folder.FolderType == FolderType.Send)
+            if (Folder.FolderType == FolderType.Sent)
             {
                 var notificationService = DependencyManager.Instance.Container.Resolve<IPlatformNotificationService>();
                 // Each notice is identified by its type and account, so only this account's
                 // notices are cancelled.
-                var sentByOtherFolderNotification = new NotificationContainerBuilder(NotificationType.SentByOtherDevice)
+                var sentByOtherFolderNotification = new NotificationContainerBuilder(NotificationType.SentFail)
                     .Account(Account)
                     .Build();
                 notificationService.Cancel(sentByOtherFolderNotification);
 
 
-                var noMoveSentMarkFolderNotification = new NotificationContainerBuilder(NotificationType.NoMoveSentMarkFolder)
+                var noMoveSentMarkFolderNotification = new NotificationContainerBuilder(NotificationType.SentFail)
                     .Account(Account)
                     .Build();
                 notificationService.Cancel(noMoveSentMarkFolderNotification);

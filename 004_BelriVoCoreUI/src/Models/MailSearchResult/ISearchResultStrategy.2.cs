@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 
-using BelriVo.Core.Analytics;
 using BelriVo.Core.DataStore;
 
 namespace BelriVo.Core.UI.Models.MailSearchResult

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using BelriVo.Core.BackgroundService;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Error;
 using BelriVo.Core.UI.Models.MailList;
-using BelriVo.Core.UI.Models.Menu;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.UI.Utility;
 using Prism.Navigation;
@@ -113,7 +111,7 @@ namespace BelriVo.Core.UI.Models.MailSearchResult
                 return DataStoreErrorCode.SaveFilterFailure.GetErrorData();
             }
 
-            return DataStoreErrorCode.OK.GetErrorData(ErrorLevel.None);
+            return DataStoreErrorCode.OK.GetErrorData(ErrorLevel.NOT_ERROR);
         }
 
         public override async Task<IErrorData> ValidationEntryFilterNameAsync(CommonDataStore dataStore, string filterName)
@@ -134,7 +132,7 @@ namespace BelriVo.Core.UI.Models.MailSearchResult
                 return GeneralInputErrorCode.EntryOverlapping.GetErrorData();
             }
 
-            return GeneralInputErrorCode.OK.GetErrorData(ErrorLevel.None);
+            return GeneralInputErrorCode.OK.GetErrorData(ErrorLevel.NOT_ERROR);
         }
 
         public override NavigationParameters SetComposerParameter(NavigationParameters parameter)

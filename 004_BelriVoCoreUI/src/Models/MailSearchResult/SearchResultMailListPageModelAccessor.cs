@@ -1,6 +1,4 @@
 using BelriVo.Core.DataStore;
-using BelriVo.Core.DataStore.Webmail;
-using BelriVo.Core.DataStore.Webmail.Error;
 using BelriVo.Core.Error;
 using Prism.Navigation;
 using Reactive.Bindings;
@@ -48,7 +46,7 @@ namespace BelriVo.Core.UI.Models.MailSearchResult
             var validationResult = await ValidationEntryFilterNameAsync(dataStore, filterName);
             // Compared against an OK code of level Error, while validation returns OK at level
             // Info, so this relies on IsSameErrorData matching on the code.
-            if (!validationResult.IsSameErrorData(GeneralInputErrorCode.OK.GetErrorData(ErrorLevel.Error)))
+            if (!validationResult.IsSameErrorData(GeneralInputErrorCode.OK.GetErrorData(ErrorLevel.FATAL)))
             {
                 return validationResult;
             }
@@ -65,11 +63,11 @@ namespace BelriVo.Core.UI.Models.MailSearchResult
             // A null result from CreateFilterAsync is treated as a failed save.
             if (filter != null)
             {
-                return DataStoreErrorCode.OK.GetErrorData(ErrorLevel.Info);
+                return DataStoreErrorCode.OK.GetErrorData(ErrorLevel.NOT_ERROR);
             }
             else
             {
-                return DataStoreErrorCode.SaveFilterFailure.GetErrorData(ErrorLevel.Error);
+                return DataStoreErrorCode.SaveFilterFailure.GetErrorData(ErrorLevel.FATAL);
             }
         }
 
@@ -78,7 +76,7 @@ namespace BelriVo.Core.UI.Models.MailSearchResult
             // Null, empty or whitespace-only names are all rejected as empty.
             if (string.IsNullOrEmpty(filterName) || string.IsNullOrWhiteSpace(filterName))
             {
-                return GeneralInputErrorCode.EntryEmpty.GetErrorData(ErrorLevel.Error);
+                return GeneralInputErrorCode.EntryEmpty.GetErrorData(ErrorLevel.FATAL);
             }
 
             // フィルター名の重複チェック.
@@ -88,10 +86,10 @@ namespace BelriVo.Core.UI.Models.MailSearchResult
             IFilter existsFilter = filterList?.FirstOrDefault(arg => arg.FilterName.Equals(filterName));
             if (existsFilter != null)
             {
-                return GeneralInputErrorCode.EntryOverlapping.GetErrorData(ErrorLevel.Error);
+                return GeneralInputErrorCode.EntryOverlapping.GetErrorData(ErrorLevel.FATAL);
             }
 
-            return GeneralInputErrorCode.OK.GetErrorData(ErrorLevel.Info);
+            return GeneralInputErrorCode.OK.GetErrorData(ErrorLevel.NOT_ERROR);
         }
 
         /// <summary>

@@ -137,7 +137,7 @@ namespace BelriVo.Core.UI.Models.Main
 
             // Each item's Archived flag is set again here, so it follows the current protocol type
             // of the group.
-            var archived = Target.AccountProtocolType == ProtocolType.BelriVo;
+            var archived = Target.AccountProtocolType == ProtocolType.ARCHIVED;
             foreach (var itemModel in Target)
             {
                 itemModel.Archived = archived;
@@ -189,7 +189,7 @@ namespace BelriVo.Core.UI.Models.Main
         {
             var displayName = FolderDisplayResolver.GetDisplayName(Account, folder);
 
-            var archived = Target.AccountProtocolType == ProtocolType.BelriVo;
+            var archived = Target.AccountProtocolType == ProtocolType.ARCHIVED;
 
             return MainPageItemModel.FromFolder(folder, displayName, FolderDisplayResolver, archived);
         }
@@ -388,7 +388,7 @@ namespace BelriVo.Core.UI.Models.Main
         {
             Account = account;
 
-            if (Account.ProtocolType == ProtocolType.BelriVo)
+            if (Account.ProtocolType == ProtocolType.ARCHIVED)
             {
                 Target.UpdateArchived();
             }
@@ -474,7 +474,7 @@ namespace BelriVo.Core.UI.Models.Main
         {
             Account = account;
 
-            if (Account.ProtocolType == ProtocolType.BelriVo)
+            if (Account.ProtocolType == ProtocolType.ARCHIVED)
             {
                 Target.UpdateArchived();
             }
@@ -554,7 +554,7 @@ namespace BelriVo.Core.UI.Models.Main
         {
             Account = account;
 
-            if (Account.ProtocolType == ProtocolType.BelriVo)
+            if (Account.ProtocolType == ProtocolType.ARCHIVED)
             {
                 Target.UpdateArchived();
             }

@@ -16,6 +16,7 @@ namespace Prism.Services.BelriVo
         private readonly IPageDialogService _basePageDialogService;
         private readonly IApplicationProvider _applicationProvider;
 
+        [Unity.InjectionConstructor]
         public BelriVoPageDialogService(IApplicationProvider applicationProvider) : this(new PageDialogService(applicationProvider), applicationProvider)
         {
         }
