@@ -25,6 +25,12 @@ namespace BelriVo.Core.DataStore
         ReceivedMail = RECEIVED,
         SentMail = SENT,
         Mixed = RECEIVED,
+        Undownloaded,
+        Error,
+        Packaged,
+        PGPJack,
+        v2Conversation,
+        Group,
 
     }
 }

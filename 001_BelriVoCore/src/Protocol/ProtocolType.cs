@@ -11,6 +11,8 @@ namespace BelriVo.Core.Protocol {
 		MMS,
 		SMS,
 		ARCHIVED,
+		X_MITHRAS,
+		X_MITHRAS_TEMP,
 		IMAP = IMAP_SMTP
 	}
 }

@@ -96,10 +96,10 @@ namespace BelriVo.Core.UI.Models
             var accountManager = new AccountManager();
 
             var allAccounts = await accountManager.GetAllAccountAsync();
-            foreach (var account in allAccounts.Where(a => a.ProtocolType == ProtocolType.MIMAP))
+            foreach (var account in allAccounts.Where(a => a.ProtocolType == ProtocolType.X_MITHRAS))
             {
                 var editableAccount = new EditableAccount(account);
-                editableAccount.ProtocolType = ProtocolType.MIMAP;
+                editableAccount.ProtocolType = ProtocolType.X_MITHRAS_TEMP;
                 editableAccount.MainPageGroupCollapsed = false;
                 await accountManager.UpdateAccountAsync(editableAccount);
             }

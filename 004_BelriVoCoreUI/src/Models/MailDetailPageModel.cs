@@ -499,8 +499,8 @@ namespace BelriVo.Core.UI.Models
                 // Error text precedence: missing body (removed on the server, or not received)
                 // comes first, then a broken body, then a broken tail. The body is still read in
                 // every case.
-                if ((message.MessageKind == MessageKind.RECEIVED
-                     || message.MessageKind == MessageKind.RECEIVED)
+                if ((message.MessageKind == MessageKind.Undownloaded
+                     || message.MessageKind == MessageKind.Error)
                     && !message.IsBodyReceived)
                 {
                     if (message.IsRemoved)

@@ -51,8 +51,8 @@ namespace BelriVo.Core.UI.ProfileIcon
             bool isCallFromGroup = false)
         {
             var list = new List<IAddress>();
-            if (isCallFromGroup || message.MessageKind == MessageKind.SENT ||
-                message.MessageKind == MessageKind.SENT)
+            if (isCallFromGroup || message.MessageKind == MessageKind.Packaged ||
+                message.MessageKind == MessageKind.PGPJack)
             {
                 if (isCallFromGroup) list.Add(message.From);
                 foreach (var item in message.To) list.Add(item);

@@ -31,8 +31,8 @@ namespace BelriVo.Core.UI.Utility
             // Group-style messages and group callers list every participant; plain messages show
             // only the sender.
             if (isCallFromGroup ||
-                message.MessageKind == MessageKind.SENT ||
-                message.MessageKind == MessageKind.SENT)
+                message.MessageKind == MessageKind.v2Conversation ||
+                message.MessageKind == MessageKind.Group)
             {
                 var prefix = new List<string>();
                 // Only with isCallFromGroup is the sender listed and the own address left out;
