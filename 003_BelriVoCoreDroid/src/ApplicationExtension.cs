@@ -1,6 +1,5 @@
 using Android.Content;
 using AndroidX.Core.OS;
-using BelriVo.Core.Utility.Logger;
 
 namespace BelriVo.Core.Droid
 {

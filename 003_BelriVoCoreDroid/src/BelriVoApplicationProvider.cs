@@ -31,7 +31,7 @@ namespace BelriVo.Core.Droid
             _applicationProvider = new ApplicationProvider();
         }
 
-        private static Application? GetFormsApplication()
+        private static Xamarin.Forms.Application? GetFormsApplication()
         {
             // Prefers the last touched activity and only then the first resumed one; null when
             // neither exists or no instance is set.

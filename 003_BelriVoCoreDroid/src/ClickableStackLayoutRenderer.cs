@@ -137,7 +137,7 @@ namespace BelriVo.Core.Droid
 				TypedValue outValue = new TypedValue();
 				switch ((Element as ClickableStackLayout)?.AndroidRippleEffect)
 					{
-					case ClickableStackLayout.AndroidRipple.Foreground:
+					case ClickableStackLayout.AndroidRipple.Normal:
 						// Resolves the theme attribute to a drawable id. true follows attribute
 						// references down to the final resource.
 						Context.Theme.ResolveAttribute(Android.Resource.Attribute.SelectableItemBackground, outValue, true);
@@ -147,7 +147,7 @@ namespace BelriVo.Core.Droid
 						Context.Theme.ResolveAttribute(Android.Resource.Attribute.SelectableItemBackgroundBorderless, outValue, true);
 						this.SetBackgroundResource(outValue.ResourceId);
 						break;
-					case ClickableStackLayout.AndroidRipple.Custom:
+					case ClickableStackLayout.AndroidRipple.CornersRounded:
 						this.SetBackgroundResource(Resource.Drawable.ripple_corners_rounded_btn_bg);
 						break;
 					default:

@@ -51,7 +51,7 @@ namespace BelriVo.Core.Droid
 		 	var iAddressValidator = AddressValidatorFactory.Instance.Get(protocolType);
 		 	// Only an address the protocol's validator accepts is returned, and then in normalized
 		 	// form. Anything else gives null.
-		 	if (iAddressValidator.ValidateAddress(mailAddress) == AddressValidatedResult.OK)
+		 	if (iAddressValidator.ValidateAddress(mailAddress) == AddressValidatedResult.Valid)
 		 	{
 		 		return iAddressValidator.Normalize(mailAddress);
 		 	}

@@ -47,7 +47,6 @@ namespace BelriVo.Core.Droid
 
 		protected virtual void InitializeXamarinFormsInternal(Bundle savedInstanceState)
 			{
-			Xamarin.Essentials.Platform.Init(this, savedInstanceState);
 			}
 
 		#endregion
@@ -60,7 +59,6 @@ namespace BelriVo.Core.Droid
 		/// </summary>
 		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
 			{
-			Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 			base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 			}
 
@@ -76,7 +74,7 @@ namespace BelriVo.Core.Droid
 			var message = new MailComposer.MailToIntentParser().Parse(Intent);
 			var parameters = new NavigationParameters()
 				.SetMailComposerMessageHolder(message.ToMessageHolder())
-				.SetMailComposerType(MailComposerType.MailToIntent)
+				.SetMailComposerType(MailComposerType.MailTo)
 				.SetIsOpenByMailToIntent(true);
 			FormsApp.NavigateToComposerPage(parameters);
 			}

@@ -8,12 +8,9 @@ using BelriVo.Core.DataStore;
 using BelriVo.Core.Data.Models;
 using BelriVo.Core.Droid.Utility;
 using BelriVo.Core.UI;
-using BelriVo.Core.Data.Interfaces;
 using BelriVo.Core.UI.CustomViews;
-using BelriVo.Core.UI.Pages;
 using BelriVo.Core.UI.Services;
 using BelriVo.Core.UI.Utility;
-using BelriVo.Core.UI.ViewModels.Navigation;
 using Prism.Navigation;
 using Unity;
 using Xamarin.Essentials;
@@ -25,7 +22,6 @@ using BelriVo.Core.Utility;
 using System.Threading.Tasks;
 using BelriVo.Core.Logging;
 using Android.App;
-using BelriVo.Core.Droid.Screens;
 using Plugin.CurrentActivity;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
@@ -83,13 +79,11 @@ namespace BelriVo.Core.Droid
 
 		protected override void InitializeXamarinForms(Bundle savedInstanceState)
 		{
-			Xamarin.Essentials.Platform.Init(this, savedInstanceState);
 		}
 
 		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
 		{
 			// Xamarin.Essentials gets the result first, then Plugin.Permissions through the base.
-			Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 			base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 		}
 

@@ -90,11 +90,11 @@ namespace BelriVo.Core.Droid
                         Context.Theme.ResolveAttribute(Resource.Attribute.selectableItemBackgroundBorderless, typedValue, true);
                         Control.SetBackgroundResource(typedValue.ResourceId);
                         break;
-                    case CustomViews.CustomBackgroundButton.AndroidRipple.Bounded:
+                    case CustomViews.CustomBackgroundButton.AndroidRipple.Normal:
                         Context.Theme.ResolveAttribute(Resource.Attribute.selectableItemBackground, typedValue, true);
                         Control.SetBackgroundResource(typedValue.ResourceId);
                         break;
-                    case CustomViews.CustomBackgroundButton.AndroidRipple.Round:
+                    case CustomViews.CustomBackgroundButton.AndroidRipple.CornersRounded:
                         Control.SetBackgroundResource(Resource.Drawable.ripple_corners_rounded_btn_bg);
                         break;
                     default:

@@ -3,7 +3,6 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.Views;
 using BelriVo.Core.UI.CustomViews;
-using BelriVo.Core.Utility.Logger;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Android.Graphics.Color;
@@ -74,7 +73,7 @@ namespace BelriVo.Core.Droid
         /// <summary>
         /// Always returns false, so this entry never takes focus through a focus request.
         /// </summary>
-        public override bool RequestFocus(FocusSearchDirection direction, Rect previouslyFocusedRect)
+        public override bool RequestFocus(FocusSearchDirection direction, Android.Graphics.Rect previouslyFocusedRect)
         {
             // # 760 Entry item focus obstraction hack ;)
             // maybe have issue when disable the focus request.
@@ -94,7 +93,7 @@ namespace BelriVo.Core.Droid
             {
                 // Converts the value from device-independent units to pixels and truncates: 10 at
                 // density 2.75 gives 27 px.
-                var left = (int)(paddingLeft * Resources.System.DisplayMetrics.Density);
+                var left = (int)(paddingLeft * Android.Content.Res.Resources.System.DisplayMetrics.Density);
                 // Only the left side is replaced; a null value leaves the current padding
                 // unchanged.
                 Control.SetPadding(left, Control.PaddingTop, Control.PaddingRight, Control.PaddingBottom);
@@ -110,7 +109,7 @@ namespace BelriVo.Core.Droid
             if (paddingTop != null)
             {
                 // Converts dp to px with truncation, as for the left side.
-                var top = (int)(paddingTop * Resources.System.DisplayMetrics.Density);
+                var top = (int)(paddingTop * Android.Content.Res.Resources.System.DisplayMetrics.Density);
                 Control.SetPadding(Control.PaddingLeft, top, Control.PaddingRight, Control.PaddingBottom);
             }
         }
@@ -124,7 +123,7 @@ namespace BelriVo.Core.Droid
             if (paddingRight != null)
             {
                 // Converts dp to px with truncation, as for the left side.
-                var right = (int)(paddingRight * Resources.System.DisplayMetrics.Density);
+                var right = (int)(paddingRight * Android.Content.Res.Resources.System.DisplayMetrics.Density);
                 Control.SetPadding(Control.PaddingLeft, Control.PaddingTop, right, Control.PaddingBottom);
             }
         }
@@ -138,7 +137,7 @@ namespace BelriVo.Core.Droid
             if (paddingBottom != null)
             {
                 // Converts dp to px with truncation, as for the left side.
-                var bottom = (int)(paddingBottom * Resources.System.DisplayMetrics.Density);
+                var bottom = (int)(paddingBottom * Android.Content.Res.Resources.System.DisplayMetrics.Density);
                 Control.SetPadding(Control.PaddingLeft, Control.PaddingTop, Control.PaddingRight, bottom);
             }
         }

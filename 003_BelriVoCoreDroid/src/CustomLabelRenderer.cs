@@ -231,13 +231,13 @@ namespace BelriVo.Core.Droid
             // of 0.
             switch (newOne?.CharType)
             {
-                case CustomViews.CustomLabel.CharacterType.NumberAndAlphabet:
+                case CustomViews.CustomLabel.CharacterType.Number:
                     c = '8';
                     break;
-                case CustomViews.CustomLabel.CharacterType.DoubleByteAlphabet:
+                case CustomViews.CustomLabel.CharacterType.Alphabet:
                     c = 'W';
                     break;
-                case CustomViews.CustomLabel.CharacterType.DoubleByteFont:
+                case CustomViews.CustomLabel.CharacterType.TwoByteCharacter:
                     c = 'あ';
                     break;
                 default:

@@ -25,13 +25,13 @@ namespace BelriVo.Core.Droid
 			var shortageState = DependencyManager.Instance.Container.Resolve<IDatabaseUtil>().GetDatabaseShortage(dbInfo);
 			switch (shortageState)
 			{
-				case DatabaseShortageState.None:
+				case DatabaseShortageState.EnoughSize:
 					// Once the size is back to normal, the "already shown" flag is cleared so the
 					// caution alert can appear again later.
 					var reset = new SystemInfoContainerBuilder().ShowedDatabaseShortageAlertDialog(false).Build();
 					await store.UpdateSystemInfoDataAsync(reset);
 					break;
-				case DatabaseShortageState.Caution:
+				case DatabaseShortageState.CautionSize:
 					var systemInfo = await store.GetSystemInfoDataAsync();
 					// The caution alert is shown at most once until the state returns to None. The
 					// flag is set only when the dialog was actually shown.
@@ -45,7 +45,7 @@ namespace BelriVo.Core.Droid
 						}
 					}
 					break;
-				case DatabaseShortageState.Suspend:
+				case DatabaseShortageState.SuspendSize:
 					// The suspend alert is not tracked by the flag, so it appears on every check
 					// while no dialog is already open.
 					ShowMessageDialog(manager, AppResources.DatabaseShortageMessage);

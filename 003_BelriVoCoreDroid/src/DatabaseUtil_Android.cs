@@ -25,14 +25,14 @@ namespace BelriVo.Core.Droid
 			// as None.
 			if (size > SuspendSize)
 			{
-				return DatabaseShortageState.Suspend;
+				return DatabaseShortageState.SuspendSize;
 			}
 			else if (size > CautionSize)
 			{
-				return DatabaseShortageState.Caution;
+				return DatabaseShortageState.CautionSize;
 			}
 
-			return DatabaseShortageState.None;
+			return DatabaseShortageState.EnoughSize;
 		}
 
 		[global::System.Security.SecuritySafeCritical]

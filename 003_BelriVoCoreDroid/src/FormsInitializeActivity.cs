@@ -61,7 +61,7 @@ namespace BelriVo.Core.Droid
 			CachedImageRenderer.Init(true);
 			InitializeXamarinForms(savedInstanceState);
 
-			ComposerEntryRenderer.Init(activity: this);
+			ComposerEntryRenderer.Init(this);
 			CarouselView.FormsPlugin.Android.CarouselViewRenderer.Init();
 
 			UpdateNotificationAlertSubscriber.SubscribeMessagingCenter(this);

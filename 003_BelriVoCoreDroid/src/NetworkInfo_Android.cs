@@ -50,7 +50,7 @@ namespace BelriVo.Core.Droid
 
 			// None and Active both test the active network. Any other type looks up a network of
 			// that specific type.
-			if (networkType == NetworkType.None || networkType == NetworkType.Active)
+			if (networkType == NetworkType.None || networkType == NetworkType.Other)
 			{
 				info =_connectivityManagerWrapper.ActiveNetworkInfo;
 				isOutOfRange = !IsNetworkConnected(info);
@@ -179,10 +179,10 @@ namespace BelriVo.Core.Droid
 				case ConnectivityType.Wifi:
 					return NetworkType.Wifi;
 				default:
-					Debug.Assert(false, "Unexpected ConnectivityType!");
+					System.Diagnostics.Debug.Assert(false, "Unexpected ConnectivityType!");
 					// Any type other than Mobile or Wifi falls back to Active, which IsOutOfRange
 					// treats as the active network.
-					return NetworkType.Active;
+					return NetworkType.Other;
 			}
 		}
 
@@ -196,7 +196,7 @@ namespace BelriVo.Core.Droid
 				case NetworkType.Wifi:
 					return ConnectivityType.Wifi;
 				default:
-					Debug.Assert(false, "Unexpected NetworkType!");
+					System.Diagnostics.Debug.Assert(false, "Unexpected NetworkType!");
 					// Dummy is returned so that a lookup for an unexpected type matches no
 					// network.
 					return ConnectivityType.Dummy;

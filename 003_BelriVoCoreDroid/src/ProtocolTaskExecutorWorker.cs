@@ -66,7 +66,7 @@ namespace BelriVo.Core.Droid
 
 			var isPriorityTask = protocolTask.IsPriorityTask();
 
-			var data = new Data.Builder()
+			var data = new AndroidX.Work.Data.Builder()
 				.PutString(InputDataKeyJobId, jobId)
 				.PutBoolean(InputDataKeyIsPriorityTask, isPriorityTask);
 

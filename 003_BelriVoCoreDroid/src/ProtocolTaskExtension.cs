@@ -28,7 +28,7 @@ namespace BelriVo.Core.Droid
 			// Callers should check IsPriorityTask first, because every other trigger throws here.
 			if (task.Trigger == TriggerType.ReceiveMail)
 			{
-				return NotificationType.NotificationNewMessage;
+				return NotificationType.NewMessage;
 			}
 			throw new InvalidOperationException("Non priority task.");
 		}

@@ -27,10 +27,10 @@ namespace BelriVo.Core.Droid
 		{
 			switch (length)
 			{
-			case QuickLittleMessageLength.Short:
+			case QuickLittleMessageLength.SHORT:
 				return ToastLength.Short;
 
-			case QuickLittleMessageLength.Long:
+			case QuickLittleMessageLength.LONG:
 				return ToastLength.Long;
 
 			default:

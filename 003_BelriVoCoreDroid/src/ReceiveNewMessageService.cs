@@ -4,14 +4,9 @@ using System.Linq;
 using Android.Content;
 using BelriVo.Core.Behavior;
 using BelriVo.Core.Common;
-using BelriVo.Core.Common.EventValues;
-using BelriVo.Core.Common.Messaging;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.Protocol;
-using BelriVo.Core.Protocol.Imap;
-using BelriVo.Core.Protocol.Smtp;
-using BelriVo.Core.Utility.ValueTypes;
 using Android.OS;
 using Object = Java.Lang.Object;
 using BelriVo.Core.UI.Services;
@@ -47,12 +42,12 @@ namespace BelriVo.Core.Droid
 
         static void OnChangedAccout(AccountEventValues ev)
         {
-            HandleChangeAccount(new ContextWrapper(Application.Context.ApplicationContext), GetIntent(), ev);
+            HandleChangeAccount(new Content.ContextWrapper(Application.Context.ApplicationContext), GetIntent(), ev);
         }
 
         internal static void HandleChangeAccount(IContextWrapper contextWrapper, Intent intent, AccountEventValues ev)
         {
-            ResetAlarmTime(contextWrapper, intent, ev.Account, ev.Type == AccountEventType.Deleted);
+            ResetAlarmTime(contextWrapper, intent, ev.Account, ev.Type == AccountEventType.DeleteAccount);
         }
 
         /// <summary>
@@ -61,13 +56,13 @@ namespace BelriVo.Core.Droid
         /// </summary>
         static void StartReceiveMessageAlarmForAllAccounts() =>
             Task.Run(async () => await SetNextAlarmTimeForAllAcountsAsync(
-                new ContextWrapper(Application.Context.ApplicationContext), GetIntent(), new AccountManager()));
+                new Content.ContextWrapper(Application.Context.ApplicationContext), GetIntent(), new AccountManager()));
 
         internal static async Task SetNextAlarmTimeForAllAcountsAsync(IContextWrapper contextWrapper, Intent intent, AccountManager accountManager)
         {
             // Accounts with no protocol or the in-app message protocol are never polled, so no
             // alarm is armed for them.
-            var accounts = (await accountManager.GetAllAccountAsync()).Where(arg => arg.ProtocolType != ProtocolType.None && arg.ProtocolType != ProtocolType.InAppMessage);
+            var accounts = (await accountManager.GetAllAccountAsync()).Where(arg => arg.ProtocolType != ProtocolType.NULL);
             foreach (var account in accounts)
             {
                 ResetAlarmTime(contextWrapper, intent, account);
@@ -90,7 +85,7 @@ namespace BelriVo.Core.Droid
             // Android background interval allow minute more than account setting.
             // so background interval is setting, check message then re-alarm.
 
-            var pendingIntent = PendingIntent.GetService(contextWrapper.ApplicationContext.Context, account.AccountId, intent,
+            var pendingIntent = PendingIntent.GetService((Context)contextWrapper.ApplicationContext.Context, account.AccountId, intent,
                                                          PendingIntentFlags.Immutable | PendingIntentFlags.CancelCurrent); // Android12 need FLAG_IMMUTABLE
             alarmManager.Cancel(pendingIntent);
 
@@ -117,7 +112,7 @@ namespace BelriVo.Core.Droid
         {
             // The work runs outside the IntentService worker thread, so OnHandleIntent returns
             // before the sync finishes.
-            Task.Run(() => ReceiveNewMessageAsync(new ContextWrapper(Application.Context.ApplicationContext), intent, new CommonDataStore()));
+            Task.Run(() => ReceiveNewMessageAsync(new Content.ContextWrapper(Application.Context.ApplicationContext), intent, new CommonDataStore()));
         }
 
         internal async Task ReceiveNewMessageAsync(

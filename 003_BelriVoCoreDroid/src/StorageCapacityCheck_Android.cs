@@ -79,7 +79,7 @@ namespace BelriVo.Core.Droid
 			var shortageState = DependencyManager.Instance.Container.Resolve<IStorageUtil>().GetStorageShortage();
 			switch (shortageState)
 				{
-				case StorageShortageState.Enough:
+				case StorageShortageState.EnoughStorage:
 					{
 					var newSystemInfo = new SystemInfoContainerBuilder()
 						.ShowedStorageShortageAlertDialog(false)
@@ -89,7 +89,7 @@ namespace BelriVo.Core.Droid
 					}
 					break;
 
-				case StorageShortageState.Warning:
+				case StorageShortageState.ShouldReduceStorage:
 					{
 					var systemInfo = await store.GetSystemInfoDataAsync();
 					if (!systemInfo.ShowedStorageShortageAlertDialog)
@@ -107,7 +107,7 @@ namespace BelriVo.Core.Droid
 					}
 					break;
 
-				case StorageShortageState.Shortage:
+				case StorageShortageState.MustReduceStorage:
 					ShowMessageDialog(manager, AppResources.StorageShortageMessage);
 					break;
 				}

@@ -137,14 +137,14 @@ namespace BelriVo.Core.Droid
 
             if (freeSize < MustReduceFreeSizeLimitation)
             {
-                return StorageShortageState.MustReduce;
+                return StorageShortageState.MustReduceStorage;
             }
             if (freeSize < ShouldReduceFreeSizeLimitation)
             {
-                return StorageShortageState.ShouldReduce;
+                return StorageShortageState.ShouldReduceStorage;
             }
             // Empty here means no shortage.
-            return StorageShortageState.Empty;
+            return StorageShortageState.EnoughStorage;
         }
 
         /// <summary>

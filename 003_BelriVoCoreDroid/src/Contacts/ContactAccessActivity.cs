@@ -12,7 +12,6 @@ using Android.Widget;
 
 using AndroidX.AppCompat.App;
 
-using BelriVo.Core.Common.Response;
 using BelriVo.Core.Droid.Utility;
 
 namespace BelriVo.Core.Droid.Contacts

@@ -11,11 +11,9 @@ using Android.Database;
 using Android.OS;
 using Android.Provider;
 using Android.Runtime;
-using BelriVo.Core.Common.Resources;
 using BelriVo.Core.Droid.Utility;
 using Android.Content.PM;
 using Unity;
-using Unity.Attributes;
 
 namespace BelriVo.Core.Droid.Contacts
 {

@@ -81,13 +81,13 @@ namespace BelriVo.Core.Droid.Contacts
         private readonly List<string> _mailAddresses = new List<string>();
         private readonly List<string> _phoneNumbers = new List<string>();
 
-        int IContact.Id => throw new NotImplementedException();
+        int Id => throw new NotImplementedException();
 
         public string DisplayName { get; internal set; }
 
-        int IContact.PhotoId => throw new NotImplementedException();
+        int PhotoId => throw new NotImplementedException();
 
-        string IContact.PhotoUri => throw new NotImplementedException();
+        string PhotoUri => throw new NotImplementedException();
 
         public string FamilyName => throw new NotImplementedException();
 

@@ -3,8 +3,6 @@ using System.Linq;
 using Android.Content;
 using Android.Net;
 using BelriVo.Core.Common.MailComposer;
-using BelriVo.Core.Common.Mail;
-using static BelriVo.Core.Common.Mail.Consts;
 using IParcelable = Android.OS.IParcelable;
 using BelriVo.Core.Common.Utility;
 

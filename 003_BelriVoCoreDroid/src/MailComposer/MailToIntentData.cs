@@ -95,9 +95,9 @@ namespace BelriVo.Core.Droid.MailComposer
             IAccount fromAccount = new AccountBuilder().Build();
             var builder = new LocalMessageBuilder(fromAccount);
 
-            AddAddresses(builder, _toAddresses, AddressType.To, (messageBuilder, address) => messageBuilder.AddTo(address));
-            AddAddresses(builder, _ccAddresses, AddressType.Cc, (messageBuilder, address) => messageBuilder.AddCc(address));
-            AddAddresses(builder, _bccAddresses, AddressType.Bcc, (messageBuilder, address) => messageBuilder.AddBcc(address));
+            AddAddresses(builder, _toAddresses, AddressType.TO, (messageBuilder, address) => messageBuilder.AddTo(address));
+            AddAddresses(builder, _ccAddresses, AddressType.CC, (messageBuilder, address) => messageBuilder.AddCc(address));
+            AddAddresses(builder, _bccAddresses, AddressType.BCC, (messageBuilder, address) => messageBuilder.AddBcc(address));
 
             // A missing subject or body becomes an empty string in the draft.
             builder.Subject(Subject ?? "");

@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Net;
 using BelriVo.Core.Common.Config;
 using BelriVo.Core.Common.Utility;
-using BelriVo.Core.Common.View.Integration;
 using BelriVo.Core.Dependency;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using AndroidX.Annotations;
 using BelriVo.Core.Notification;
 using System.Threading.Tasks;
 using System.Linq;
-using static BelriVo.Core.Common.Logger;
 using static Android.OS.Build;
 
 namespace BelriVo.Core.Droid.Notification
@@ -29,7 +28,7 @@ namespace BelriVo.Core.Droid.Notification
             lock (_shownNewMessageNotifications)
             {
                 // Only new-message alerts are limited; other types are always shown.
-                if (container.NotificationType != NotificationType.NewMessageArrived) return true;
+                if (container.NotificationType != NotificationType.NewMessage) return true;
 
                 // A message that is already tracked is shown again without being counted twice.
                 if (_shownNewMessageNotifications.Any(a => a.MessageId == container.MessageId)) return true;
@@ -44,7 +43,7 @@ namespace BelriVo.Core.Droid.Notification
                     return false;
                 }
 
-                var activeNotifications = notificationService.GetActiveNotifications(NotificationType.NewMessageArrived);
+                var activeNotifications = notificationService.GetActiveNotifications(NotificationType.NewMessage);
                 if (activeNotifications.Any())
                 {
                     // Drops tracked entries the system no longer shows, such as dismissed ones, so
@@ -68,7 +67,7 @@ namespace BelriVo.Core.Droid.Notification
 
         public void OnCancelNotification(INotificationContainer container)
         {
-            if (container.NotificationType != NotificationType.NewMessageArrived) return;
+            if (container.NotificationType != NotificationType.NewMessage) return;
 
             _shownNewMessageNotifications.RemoveAll(a => a.MessageId == container.MessageId);
         }
@@ -85,7 +84,7 @@ namespace BelriVo.Core.Droid.Notification
         {
             // Replaces the tracked list with what the system currently shows, so the limit still
             // applies after an app restart.
-            _shownNewMessageNotifications = notificationService.GetActiveNotifications(NotificationType.NewMessageArrived);
+            _shownNewMessageNotifications = notificationService.GetActiveNotifications(NotificationType.NewMessage);
         }
 
         void RemoveOldestNotification(IPlatformNotificationService notificationService)

@@ -3,7 +3,6 @@ using Android.OS;
 using AndroidX.Core.App;
 using Android.App;
 using System.Reactive.Linq;
-using static BelriVo.Core.Common.Logger;
 using NotificationChannelCompat = AndroidX.Core.App.NotificationChannelCompat;
 using BelriVo.Core.Notification;
 using BelriVo.Core.DataStore;

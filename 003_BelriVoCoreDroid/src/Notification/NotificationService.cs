@@ -163,7 +163,7 @@ namespace BelriVo.Core.Droid.Notification
                 .BigText(container.Content);
 
             var notificationBuilder =
-                new NotificationCompat.Builder(_context.ApplicationContext.Context)
+                new NotificationCompat.Builder((Context)_context.ApplicationContext.Context)
                 .SetChannelId(GetChannelId(container))
                 .SetSmallIcon(GetIcon(container.NotificationType))
                 .SetContentTitle(container.Title)
@@ -330,7 +330,7 @@ namespace BelriVo.Core.Droid.Notification
         {
             switch (priority)
             {
-                case NotificationPriority.Normal:
+                case NotificationPriority.High:
                     return NotificationCompat.PriorityHigh;
                 case NotificationPriority.Low:
                     return NotificationCompat.PriorityLow;

@@ -96,7 +96,7 @@ namespace BelriVo.Core.Droid.Renderers
         /// <param name="direction">Direction.</param>
         /// <param name="previouslyFocusedRect">Previously focused rect.</param>
         /// <example><c>true</c>, if focus was requested, <c>false</c> otherwise.</example>
-        public override bool RequestFocus(FocusSearchDirection direction, Rect previouslyFocusedRect)
+        public override bool RequestFocus(FocusSearchDirection direction, Android.Graphics.Rect previouslyFocusedRect)
         {
             // Always turning down focus requests means a focus search in any direction skips this
             // control.
@@ -321,7 +321,7 @@ namespace BelriVo.Core.Droid.Renderers
             {
                 // Padding is in device-independent units; 8 at density 2.75 becomes 22 px once the
                 // fraction is cut off.
-                int left = (int)(Element.PaddingLeft * Resources.System.DisplayMetrics.Density);
+                int left = (int)(Element.PaddingLeft * Android.Content.Res.Resources.System.DisplayMetrics.Density);
                 Control.SetPadding(left, Control.PaddingTop, Control.PaddingRight, Control.PaddingBottom);
             }
         }
@@ -330,7 +330,7 @@ namespace BelriVo.Core.Droid.Renderers
         {
             if (Element.PaddingTop != null)
             {
-                int top = (int)(Element.PaddingTop * Resources.System.DisplayMetrics.Density);
+                int top = (int)(Element.PaddingTop * Android.Content.Res.Resources.System.DisplayMetrics.Density);
                 Control.SetPadding(Control.PaddingLeft, top, Control.PaddingRight, Control.PaddingBottom);
             }
         }
@@ -339,7 +339,7 @@ namespace BelriVo.Core.Droid.Renderers
         {
             if (Element.PaddingRight != null)
             {
-                int right = (int)(Element.PaddingRight * Resources.System.DisplayMetrics.Density);
+                int right = (int)(Element.PaddingRight * Android.Content.Res.Resources.System.DisplayMetrics.Density);
                 Control.SetPadding(Control.PaddingLeft, Control.PaddingTop, right, Control.PaddingBottom);
             }
         }
@@ -348,7 +348,7 @@ namespace BelriVo.Core.Droid.Renderers
         {
             if (Element.PaddingBottom != null)
             {
-                int bottom = (int)(Element.PaddingBottom * Resources.System.DisplayMetrics.Density);
+                int bottom = (int)(Element.PaddingBottom * Android.Content.Res.Resources.System.DisplayMetrics.Density);
                 Control.SetPadding(Control.PaddingLeft, Control.PaddingTop, Control.PaddingRight, bottom);
             }
         }

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using BelriVo.Core.Droid.Support.View;
 using BelriVo.Core.UI.CustomViews;
-using BelriVo.Core.UI.Diagnostics;
 using Xamarin.Forms.Platform.Android;
 using Debug = System.Diagnostics.Debug;
 

@@ -6,7 +6,6 @@ using AndroidX.ViewPager.Widget;
 using CarouselView.FormsPlugin.Abstractions;
 using BelriVo.Core.Droid.CarouselView.FormsPlugin.Android;
 using BelriVo.Core.UI.CustomViews;
-using BelriVo.Core.UI.Diagnostics;
 using Xamarin.Forms.Platform.Android;
 using Tag = CarouselView.FormsPlugin.Android.Tag;
 using BelriVo.Core.UI.Extensions;

@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Graphics;
 using BelriVo.Core.UI.CustomViews;
-using BelriVo.Core.UI.Diagnostics;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.FastRenderers;
 using Debug = Xamarin.Forms.Internals.Log;

@@ -1,6 +1,5 @@
 using System;
 using Android.Content;
-using BelriVo.Core.Common.Logging;
 using BelriVo.Core.UI.CustomViews;
 using Xamarin.Forms.Platform.Android;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Graphics;
 using Android.Webkit;
-using BelriVo.Core.Common.Logging;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.UI.CustomViews;
 
@@ -120,7 +119,7 @@ namespace BelriVo.Core.Droid.Renderers
 			}
 
 			InlineAttachments.Clear();
-			foreach (var attachemnt in attachments.Where(arg => arg.Type == AttachmentType.Inline))
+			foreach (var attachemnt in attachments.Where(arg => arg.Type == AttachmentType.INLINE))
 			{
 				InlineAttachments[attachemnt.ContentId!] = attachemnt;
 			}

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Content.Res;
 using Android.Webkit;
 using BelriVo.Core.Common.Config;
-using BelriVo.Core.Common.Logging;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.UI.CustomViews;
 using Unity;
@@ -43,7 +42,7 @@ namespace BelriVo.Core.Droid.Renderers
 		#region Protected method
 
 		[System.Security.SecuritySafeCritical]
-		protected override void OnElementChanged(ElementChangedEventArgs<WebView> e)
+		protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.WebView> e)
 		{
 			if (_disposed)
 			{

@@ -9,7 +9,6 @@ using Android.Widget;
 using Android.Webkit;
 using Java.Interop;
 using Java.Lang;
-using BelriVo.Core.Common.Logging;
 using BelriVo.Core.UI.CustomViews;
 
 namespace BelriVo.Core.Droid.Renderers

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Content.Res;
 using Android.Views;
 using Java.Interop;
-using BelriVo.Core.Common.Logging;
 using BelriVo.Core.UI.CustomViews;
 
 namespace BelriVo.Core.Droid.Renderers

@@ -1,5 +1,4 @@
 using Android.Content;
-using BelriVo.Core.Common.Logging;
 using BelriVo.Core.UI.CustomViews;
 using Xamarin.Forms.Platform.Android;
 

@@ -10,7 +10,6 @@ using System;
 using Android.Net;
 using BelriVo.Core.Common.Extensions;
 using BelriVo.Core.Common.Settings;
-using BelriVo.Core.Common.MailClient;
 using BelriVo.Core.Notification;
 using Unity;
 using Plugin.CurrentActivity;
@@ -101,7 +100,7 @@ namespace BelriVo.Core.Droid.Settings
             var notificationService = DependencyManager.Instance.Container.Resolve<IPlatformNotificationService>();
 
             var builder = new NotificationContainerBuilder(NotificationType.SettingsIgnoringBatteryOptimization)
-               .Priority(Notification.NotificationPriority.Default)
+               .Priority(BelriVo.Core.Notification.NotificationPriority.High)
                .Title(ignoringBatteryOptimizations.GetIgnoringBatteryOptimizationsNotificationTitle())
                .Content(ignoringBatteryOptimizations.GetIgnoringBatteryOptimizationsNotificationMessage());
 
@@ -141,7 +140,7 @@ namespace BelriVo.Core.Droid.Settings
             {
                 // If no screen can handle the request, the flow is still finished as if the
                 // exemption had been granted, so the caller is not left waiting.
-                IgnoreBatteryOptimizations().FinishActivity(isIgnoringBatteryOptimizations: true);
+                IgnoreBatteryOptimizations().FinishActivity(true);
 
                 Finish();
 
@@ -169,7 +168,7 @@ namespace BelriVo.Core.Droid.Settings
 
             // This runs for every result, including other request codes, and always reports true
             // to the caller.
-            IgnoreBatteryOptimizations().FinishActivity(isIgnoringBatteryOptimizations: true);
+            IgnoreBatteryOptimizations().FinishActivity(true);
 
             Finish();
 

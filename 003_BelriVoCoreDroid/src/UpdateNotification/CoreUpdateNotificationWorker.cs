@@ -73,7 +73,7 @@ namespace BelriVo.Core.Droid.UpdateNotification
             _cancellationTokenSource?.Cancel();
         }
 
-        public ListenableWorker.Result DoWork(Context context, Data data)
+        public ListenableWorker.Result DoWork(Context context, AndroidX.Work.Data data)
         {
             _cancellationTokenSource = new CancellationTokenSource();
             var cancellationToken = _cancellationTokenSource.Token;

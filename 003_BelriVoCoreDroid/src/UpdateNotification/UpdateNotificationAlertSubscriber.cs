@@ -45,7 +45,7 @@ namespace BelriVo.Core.Droid.UpdateNotification
                 textView.TextFormatted = Android.Text.Html.FromHtml(arguments.Message);
             }
 
-            var checkShowNext = (CheckBox)layout.FindViewById(Resource.Id.check_show_next);
+            var checkShowNext = (Android.Widget.CheckBox)layout.FindViewById(Resource.Id.check_show_next);
             checkShowNext.Text = arguments.DoNotDisplayDialogFromNextTimeMessage;
             // A null label hides the checkbox, so Checked stays false in the result.
             if (arguments.DoNotDisplayDialogFromNextTimeMessage == null)

@@ -43,8 +43,8 @@ namespace BelriVo.Core.Droid.Utility
             // name can differ from the name requested in destPath.
             var file = destFolder.CreateFileEx(copyFileName, CreationCollisionOption.GenerateUniqueName);
             
-            using (Stream fileStream = sourceFile.Open(FileAccess.Read))
-            using (Stream localFileStream = file.Open(FileAccess.ReadWrite))
+            using (System.IO.Stream fileStream = sourceFile.Open(FileAccess.Read))
+            using (System.IO.Stream localFileStream = file.Open(FileAccess.ReadWrite))
             {
                 fileStream.CopyTo(localFileStream);
             }

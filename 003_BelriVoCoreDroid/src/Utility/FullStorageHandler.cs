@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.OS;
-using BelriVo.Core.Data.Entities;
 using BelriVo.Core.Notification;
 using BelriVo.Core.UI.Resources;
 
@@ -30,7 +29,7 @@ namespace BelriVo.Core.Droid.Utility
         {
             var builder = new NotificationContainerBuilder(NotificationType.FullStorage)
                 .Account((IAccount)null)
-                .Priority(NotificationPriority.Default)
+                .Priority(NotificationPriority.High)
                 .Content(AppResources.FullStorageNotificationMessage);
             var service = new Notification.NotificationService(_context);
             service.Show(builder.Build());

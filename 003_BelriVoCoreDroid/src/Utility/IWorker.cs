@@ -9,7 +9,7 @@ namespace BelriVo.Core.Droid.Utility
     /// </summary>
     public interface IWorker
     {
-        ListenableWorker.Result DoWork(Context context, Data data);
+        ListenableWorker.Result DoWork(Context context, AndroidX.Work.Data data);
 
         void OnStopped() { }
     }

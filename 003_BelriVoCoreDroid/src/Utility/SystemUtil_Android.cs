@@ -36,7 +36,7 @@ namespace BelriVo.Core.Droid.Utility
 
         internal float GetAnimatorDurationScale()
         {
-            var animatorDurationScale = Settings.Global.GetFloat(_context.ContentResolver, Settings.Global.AnimatorDurationScale, -1f);
+            var animatorDurationScale = Android.Provider.Settings.Global.GetFloat(_context.ContentResolver, Android.Provider.Settings.Global.AnimatorDurationScale, -1f);
             return animatorDurationScale;
         }
     }

@@ -1,6 +1,7 @@
 #nullable enable
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.OS;
 using BelriVo.Core.Common.AnalyticsService.Interfaces;

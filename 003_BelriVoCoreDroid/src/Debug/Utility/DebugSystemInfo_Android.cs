@@ -13,9 +13,9 @@ namespace BelriVo.Core.Droid.Debug.Utility
 		{
 			base.GetSystemInfo(outDict);
 			// debug系
-			outDict["Debug.NativeHeapAllocatedSize"] = $"{global::Android.OS.Debug.NativeHeapAllocatedSize / 1024} KB";
-			outDict["Debug.NativeHeapFreeSize"] = $"{global::Android.OS.Debug.NativeHeapFreeSize / 1024} KB";
-			outDict["Debug.NativeHeapSize"] = $"{global::Android.OS.Debug.NativeHeapSize / 1024} KB";
+			outDict["Debug.NativeHeapAllocatedSize"] = $"{(global::Android.OS.Debug.NativeHeapAllocatedSize / 1024)} KB";
+			outDict["Debug.NativeHeapFreeSize"] = $"{(global::Android.OS.Debug.NativeHeapFreeSize / 1024)} KB";
+			outDict["Debug.NativeHeapSize"] = $"{(global::Android.OS.Debug.NativeHeapSize / 1024)} KB";
 
 			// アクティビティマネージャー系
 			var manager = (ActivityManager) Application.Context.GetSystemService(global::Android.Content.Context.ActivityService);

@@ -179,11 +179,11 @@ namespace BelriVo.Core.LibraryAdapter.Utility
             var bodyBuilder = new BodyBuilder();
             // Any content type other than Plain or Html produces a body that holds attachments
             // only.
-            if (message.ContentType == BelriVo.Core.DataStore.ContentType.Plain)
+            if (message.ContentType == BelriVo.Core.DataStore.ContentType.TEXT_PLAIN)
             {
                 bodyBuilder.TextBody = TaskUtil.GetResult(() => message.GetBodyDataAsync());
             }
-            else if (message.ContentType == BelriVo.Core.DataStore.ContentType.Html)
+            else if (message.ContentType == BelriVo.Core.DataStore.ContentType.TEXT_HTML)
             {
                 bodyBuilder.HtmlBody = TaskUtil.GetResult(() => message.GetBodyDataAsync());
                 // The HTML part gets a plain-text alternative made from its inner text.
@@ -224,9 +224,9 @@ namespace BelriVo.Core.LibraryAdapter.Utility
         {
             switch (attachmentType)
             {
-                case AttachmentType.Attachment:
+                case AttachmentType.NORMAL:
                     return "attachment";
-                case AttachmentType.Inline:
+                case AttachmentType.INLINE:
                     return "inline";
                 default:
                     throw new ArgumentException();

@@ -62,30 +62,30 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Smtp
             switch (inner)
             {
                 case AuthenticationException _:
-                    return ProtocolErrorCodes.SMTP_CMD_NG;
+                    return ProtocolErrorCodes.SEND_NETWORK_AUTH;
                 case SocketException socketException:
                     // Told apart by message text; other socket errors fall through to
                     // OPERATION_FAILED.
                     if (message != null && message.Contains("Could not resolve host"))
                     {
-                        return ProtocolErrorCodes.SERVER_NOT_FOUND;
+                        return ProtocolErrorCodes.SEND_DNS;
                     }
                     else if (message != null && message.Contains("Network is unreachable"))
                     {
-                        return ProtocolErrorCodes.NETWORK_UNREACHABLE;
+                        return ProtocolErrorCodes.SEND_TCPIP_OTHER;
                     }
                     break;
                 case IOException ioException:
                     if (message != null && message.Contains("Unable to write data to the transport connection: Network subsystem is down."))
                     {
-                        return ProtocolErrorCodes.NETWORK_UNREACHABLE;
+                        return ProtocolErrorCodes.SEND_TCPIP_OTHER;
                     }
                     break;
                 case OperationCanceledException _:
-                    return ProtocolErrorCodes.USER_CANCEL;
+                    return ProtocolErrorCodes.CANCEL;
             }
 
-            return ProtocolErrorCodes.OPERATION_FAILED;
+            return ProtocolErrorCodes.SEND_GENERAL;
         }
 
         #endregion Implementation of IPlatformProtocolHandleExceptionService

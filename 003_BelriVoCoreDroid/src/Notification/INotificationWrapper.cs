@@ -1,0 +1,7 @@
+namespace BelriVo.Core.Droid.Notification
+{
+	public interface INotificationWrapper
+	{
+		object Notification { get; }
+	}
+}
