@@ -13,7 +13,7 @@ namespace BelriVo.Core
         public virtual IAccountBehavior Resolve(IAccount account)
         {
             return new AccountBehavior(
-                null,
+                new ImapSettingsBehavior(),
                 new ImapSentMailInputCheckBehavior(),
                 new MessageBehavior(),
                 new ImapSyncActionBehavior(account),

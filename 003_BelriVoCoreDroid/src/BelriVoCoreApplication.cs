@@ -113,6 +113,12 @@ namespace BelriVo.Core.Droid
 			container.RegisterSingletonInstance<IPlatformSmtpHandleExceptionService>(new SmtpHandleExceptionService_Android());
 			container.RegisterType<IPlatformSmtpService, SmtpService_Android>();
 			container.RegisterType<IPlatformImapService, ImapService_Android>();
+			container.RegisterSingletonInstance<IBelriVoImapFactory>(new MailKitImapFactory_Android());
+			container.RegisterSingletonInstance<IPlatformImapHandleExceptionService>(new ImapHandleExceptionService_Android());
+			container.RegisterSingletonInstance<IProtocolTaskExecutor>(new ProtocolTaskExecutor());
+			container.RegisterSingletonInstance<IBackgroundCommunicationRestriction>(new BackgroundCommunicationRestriction_Android(this));
+			container.RegisterSingletonInstance<Core.Notification.IPlatformNotificationService>(new Notification.NotificationServiceWrapper(() => new Notification.NotificationService(this)));
+			container.RegisterSingletonInstance<Core.Common.Notification.INotificationLimitationCircumvent>(new Notification.AndroidNotificationLimitationCircumvent());
 			container.RegisterType<IProtocolTaskUtil, ProtocolTaskUtil_Android>();
 			container.RegisterSingletonInstance<IQuickLittleMessage>(new QuickLittleMessage_Android());
 			container.RegisterSingletonInstance<IThreadUtil>(new ThreadUtils_Android());

@@ -560,6 +560,11 @@ namespace AndroidX.Core.Widget
         public static void SetTextAppearance(Android.Widget.TextView textView, int resId) { }
     }
 
+    public static class CompoundButtonCompat
+    {
+        public static void SetButtonTintList(Android.Widget.CompoundButton button, Android.Content.Res.ColorStateList tint) => button.ButtonTintList = tint;
+    }
+
     public class NestedScrollView : Android.Widget.FrameLayout
     {
         public NestedScrollView(Context context) : base(context) { }
@@ -823,6 +828,7 @@ namespace AndroidX.AppCompat.Widget
     public class Toolbar : ViewGroup
     {
         private View.IOnClickListener navigationListener;
+        private AppCompatImageButton navigationButton;
         public Toolbar(Context context) : base(context) { }
         protected Toolbar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; }
@@ -837,7 +843,7 @@ namespace AndroidX.AppCompat.Widget
         /// <summary>Presses the navigation (up) button.</summary>
         public void PerformNavigationClick()
         {
-            navigationListener?.OnClick(this);
+            navigationListener?.OnClick(navigationButton ??= new AppCompatImageButton(Context));
             NavigationClick?.Invoke(this, new NavigationClickEventArgs());
         }
 
@@ -862,6 +868,11 @@ namespace AndroidX.AppCompat.Widget
     public class AppCompatImageView : Android.Widget.ImageView
     {
         public AppCompatImageView(Context context) : base(context) { }
+    }
+
+    public class AppCompatImageButton : Android.Widget.ImageButton
+    {
+        public AppCompatImageButton(Context context) : base(context) { }
     }
 
     public class AppCompatButton : Android.Widget.Button

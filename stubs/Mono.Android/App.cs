@@ -208,8 +208,16 @@ namespace Android.App
         public virtual void OnLowMemory() { }
         public virtual void OnTrimMemory(TrimMemory level) { }
         public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
-        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { }
-        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { }
+        private readonly List<IActivityLifecycleCallbacks> lifecycleCallbacks = new List<IActivityLifecycleCallbacks>();
+        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (lifecycleCallbacks) lifecycleCallbacks.Add(callback); }
+        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (lifecycleCallbacks) lifecycleCallbacks.Remove(callback); }
+        /// <summary>Tells the registered callbacks what an activity's lifecycle went through.</summary>
+        internal void DispatchActivityLifecycle(Action<IActivityLifecycleCallbacks> call)
+        {
+            IActivityLifecycleCallbacks[] callbacks;
+            lock (lifecycleCallbacks) callbacks = lifecycleCallbacks.ToArray();
+            foreach (var c in callbacks) call(c);
+        }
 
         private sealed class DefaultApplicationContext : ContextWrapper { }
     }
@@ -218,6 +226,13 @@ namespace Android.App
 
     public interface IActivityLifecycleCallbacks : IJavaObject
     {
+        void OnActivityCreated(Activity activity, Bundle savedInstanceState);
+        void OnActivityStarted(Activity activity);
+        void OnActivityResumed(Activity activity);
+        void OnActivityPaused(Activity activity);
+        void OnActivityStopped(Activity activity);
+        void OnActivitySaveInstanceState(Activity activity, Bundle outState);
+        void OnActivityDestroyed(Activity activity);
     }
 
     [Register("android/app/Activity")]
@@ -256,14 +271,14 @@ namespace Android.App
         public string Title { get; set; }
         public Android.Content.PM.ScreenOrientation RequestedOrientation { get; set; }
 
-        protected internal virtual void OnCreate(Bundle savedInstanceState) { }
-        protected internal virtual void OnStart() { }
+        protected internal virtual void OnCreate(Bundle savedInstanceState) => Application?.DispatchActivityLifecycle(c => c.OnActivityCreated(this, savedInstanceState));
+        protected internal virtual void OnStart() => Application?.DispatchActivityLifecycle(c => c.OnActivityStarted(this));
         protected internal virtual void OnRestart() { }
-        protected internal virtual void OnResume() { Activity.Current = this; }
+        protected internal virtual void OnResume() { Activity.Current = this; Application?.DispatchActivityLifecycle(c => c.OnActivityResumed(this)); }
         protected internal virtual void OnPostResume() { }
-        protected internal virtual void OnPause() { }
-        protected internal virtual void OnStop() { }
-        protected internal virtual void OnDestroy() { }
+        protected internal virtual void OnPause() => Application?.DispatchActivityLifecycle(c => c.OnActivityPaused(this));
+        protected internal virtual void OnStop() => Application?.DispatchActivityLifecycle(c => c.OnActivityStopped(this));
+        protected internal virtual void OnDestroy() => Application?.DispatchActivityLifecycle(c => c.OnActivityDestroyed(this));
         protected internal virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnSaveInstanceState(Bundle outState) { }
         protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
@@ -630,9 +645,9 @@ namespace Android.App
         {
             public void FinishAndRemoveTask() { }
         }
-
-        public enum Importance { Foreground = 100, ForegroundService = 125, Visible = 200, Service = 300, Cached = 400, Gone = 1000 }
     }
+
+    public enum Importance { Foreground = 100, ForegroundService = 125, Visible = 200, Service = 300, Cached = 400, Gone = 1000 }
 
     /// <summary>android.app.Dialog: shown dialogs are recorded in <see cref="Shown"/>.</summary>
     public class Dialog : Java.Lang.Object, IDialogInterface

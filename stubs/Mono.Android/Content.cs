@@ -415,6 +415,14 @@ namespace Android.Content
         public int Which { get; }
     }
 
+    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+
+    public class ActivityNotFoundException : Java.Lang.RuntimeException
+    {
+        public ActivityNotFoundException() { }
+        public ActivityNotFoundException(string message) : base(message) { }
+    }
+
     public static class DialogInterface
     {
         public const int ButtonPositive = -1;

@@ -285,6 +285,7 @@ namespace Xamarin.Forms.Platform.Android
         VisualElement IVisualElementRenderer.Element => Element;
         public AView View => this;
         public VisualElementTracker Tracker { get; } = null;
+        protected bool AutoPackage { get; set; } = true;
         public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
         public event EventHandler<PropertyChangedEventArgs> ElementPropertyChanged;
 
@@ -415,6 +416,7 @@ namespace Xamarin.Forms.Platform.Android
         protected override global::Android.Webkit.WebView CreateNativeControl() => new global::Android.Webkit.WebView(Context);
         protected virtual global::Android.Webkit.WebViewClient GetWebViewClient() => new global::Android.Webkit.WebViewClient();
         protected virtual global::Android.Webkit.WebChromeClient GetFormsWebChromeClient() => new global::Android.Webkit.WebChromeClient();
+        public void LoadUrl(string url) => Control?.LoadUrl(url);
     }
 
     public class ListViewRenderer : ViewRenderer<ListView, global::Android.Widget.ListView>
@@ -560,6 +562,7 @@ namespace Xamarin.Forms.Platform.Android.FastRenderers
         public ImageRenderer() : base(Forms.Context) { }
         public VisualElement Element { get; private set; }
         public AView View => this;
+        protected global::Android.Widget.ImageView Control => this;
         public VisualElementTracker Tracker => null;
         public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
         public void SetElement(VisualElement element)

@@ -326,6 +326,9 @@ namespace Android.Views
         protected virtual int ComputeHorizontalScrollRange() => Width;
         protected virtual int ComputeHorizontalScrollOffset() => ScrollX;
         protected virtual int ComputeHorizontalScrollExtent() => Width;
+        protected void InitializeScrollbars(Android.Content.Res.TypedArray a) { }
+        protected bool AwakenScrollBars() => (VerticalScrollBarEnabled || HorizontalScrollBarEnabled) && ScrollbarFadingEnabled;
+        public void SetFadingEdgeLength(int length) { }
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight; }
         public void Layout(int l, int t, int r, int b)

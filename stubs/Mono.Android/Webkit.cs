@@ -173,7 +173,8 @@ namespace Android.Webkit
         public string LoadedData { get; private set; }
         public int ContentHeight => 0;
         public int Progress { get; private set; }
-        public float Scale => 1f;
+        private float scale = 1f;
+        public float Scale => scale;
         public WebViewClient WebViewClient => client;
         public WebChromeClient WebChromeClient => chrome;
         public IDownloadListener DownloadListener { get; private set; }
@@ -183,7 +184,14 @@ namespace Android.Webkit
         public void SetWebViewClient(WebViewClient client) => this.client = client ?? new WebViewClient();
         public void SetWebChromeClient(WebChromeClient client) => chrome = client;
         public void SetDownloadListener(IDownloadListener listener) => DownloadListener = listener;
-        public void SetInitialScale(int scaleInPercent) { }
+        public void SetInitialScale(int scaleInPercent) => scale = scaleInPercent > 0 ? scaleInPercent / 100f : 1f;
+        /// <summary>Zooms out by a step; false once the smallest scale is reached.</summary>
+        public bool ZoomOut()
+        {
+            if (scale * 0.8f < 0.25f) return false;
+            scale *= 0.8f;
+            return true;
+        }
         public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { }
         public void RemoveJavascriptInterface(string name) { }
 

@@ -298,6 +298,11 @@ namespace Android.Widget
         }
     }
 
+    public class ImageButton : ImageView
+    {
+        public ImageButton(Context context) : base(context) { }
+    }
+
     public class ProgressBar : View
     {
         public ProgressBar(Context context) : base(context) { }
@@ -317,6 +322,17 @@ namespace Android.Widget
     public interface IListAdapter : IAdapter { }
 
     public interface IFilterable : IJavaObject { Filter Filter { get; } }
+
+    /// <summary>android.widget.HeaderViewListAdapter: the adapter a list with header or footer views shows, around the program's adapter.</summary>
+    public class HeaderViewListAdapter : Java.Lang.Object, IListAdapter
+    {
+        public HeaderViewListAdapter(IListAdapter adapter) { WrappedAdapter = adapter; }
+        public IListAdapter WrappedAdapter { get; }
+        public int Count => WrappedAdapter?.Count ?? 0;
+        public Java.Lang.Object GetItem(int position) => WrappedAdapter?.GetItem(position);
+        public long GetItemId(int position) => WrappedAdapter?.GetItemId(position) ?? -1;
+        public View GetView(int position, View convertView, ViewGroup parent) => WrappedAdapter?.GetView(position, convertView, parent);
+    }
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter
     {

@@ -31,6 +31,10 @@ namespace DRARINIX.Tests
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", Home);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Home, ".local", "share"));
+            // What a new process would not have: the accounts cached from the last store, the first-launch flag read.
+            typeof(LocalDataService).Assembly.GetType("BelriVo.Core.Data.AccountCache")
+                .GetMethod("ClearCache", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(BelriVo.Core.DataStore.LocalSettings).GetProperty(nameof(BelriVo.Core.DataStore.LocalSettings.IsFirstLaunch)).SetValue(null, null);
             lock (typeof(CoreEnvironment))
             {
                 var manager = DependencyManager.Instance;

@@ -25,5 +25,15 @@ namespace BelriVo.Core.Notification {
 		UpdateMessage,
 		AutoSend,
 		FullStorage = 15,
+		SyncTimeExceeded = 16,
+		UnsupportedAttachment,
+		PreWarningDataSize,
+		StartupErrorMultiDevice,
+		Downloading,
+		Downloaded,
+		Sending,
+		FileTypeError,
+		FileSaveError,
+		ContentsResumeSts,
 	}
 }

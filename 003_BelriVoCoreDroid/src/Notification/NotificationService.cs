@@ -141,7 +141,7 @@ namespace BelriVo.Core.Droid.Notification
 
         public List<INotificationContainer> GetActiveNotifications(NotificationType type)
         {
-            if (type != NotificationType.MailReceive)
+            if (type != NotificationType.NewMessage)
             {
                 return null;
             }
@@ -195,12 +195,12 @@ namespace BelriVo.Core.Droid.Notification
 
             switch (container.NotificationType)
             {
-                case NotificationType.MailReceive:
+                case NotificationType.NewMessage:
                     SetSoundSetting(notificationBuilder);
                     break;
-                case NotificationType.SendError:
-                case NotificationType.PreSendError:
-                case NotificationType.ReceiveError:
+                case NotificationType.SentFail:
+                case NotificationType.SentFailByCommunicationRestriction:
+                case NotificationType.ReceivedFail:
                 case NotificationType.UnsupportedAttachment:
                 case NotificationType.SyncTimeExceeded:
                 case NotificationType.PreWarningDataSize:
@@ -221,7 +221,7 @@ namespace BelriVo.Core.Droid.Notification
                 }
                 case NotificationType.StartupErrorMultiDevice:
                     break;
-                case NotificationType.UpdateApp:
+                case NotificationType.UpdateNotify:
                     break;
                 case NotificationType.Downloaded:
                     break;
@@ -255,15 +255,15 @@ namespace BelriVo.Core.Droid.Notification
         {
             switch (notification.NotificationType)
             {
-                case NotificationType.SendError:
-                case NotificationType.PreSendError:
-                case NotificationType.ReceiveError:
+                case NotificationType.SentFail:
+                case NotificationType.SentFailByCommunicationRestriction:
+                case NotificationType.ReceivedFail:
                 case NotificationType.UnsupportedAttachment:
                 case NotificationType.SyncTimeExceeded:
                 case NotificationType.PreWarningDataSize:
                     return "notification_channel_3";
                 case NotificationType.StartupErrorMultiDevice:
-                case NotificationType.UpdateApp:
+                case NotificationType.UpdateNotify:
                 case NotificationType.UpdateMessage:
                 case NotificationType.Sending:
                 case NotificationType.Downloading:
@@ -272,7 +272,7 @@ namespace BelriVo.Core.Droid.Notification
                 case NotificationType.FileTypeError:
                 case NotificationType.ContentsResumeSts:
                     return "notification_channel_2";
-                case NotificationType.MailReceive:
+                case NotificationType.NewMessage:
                     // A folder with its own channel overrides the default new-mail channel. A
                     // folder without one, or no folder at all, falls back to the default.
                     var id = GetFolderNotificationChannelId(notification);
@@ -300,24 +300,24 @@ namespace BelriVo.Core.Droid.Notification
         {
             switch (notificationType)
             {
-                case NotificationType.MailReceive:
+                case NotificationType.NewMessage:
                 case NotificationType.Sending:
                 case NotificationType.FileTypeError:
                 case NotificationType.FileSaveError:
                     return Resource.Drawable.ic_stat_newmail;
-                case NotificationType.ReceiveError:
+                case NotificationType.ReceivedFail:
                 case NotificationType.Downloading:
                 case NotificationType.SyncTimeExceeded:
                 case NotificationType.PreWarningDataSize:
                     return Resource.Drawable.ic_mail_receive_error;
-                case NotificationType.SendError:
-                case NotificationType.PreSendError:
+                case NotificationType.SentFail:
+                case NotificationType.SentFailByCommunicationRestriction:
                     return Resource.Drawable.ic_mail_send_error;
                 case NotificationType.StartupErrorMultiDevice:
                 case NotificationType.UpdateMessage:
                 case NotificationType.ContentsResumeSts:
                     return Resource.Drawable.ic_status_caution;
-                case NotificationType.UpdateApp:
+                case NotificationType.UpdateNotify:
                     return Resource.Drawable.ic_stat_update;
                 case NotificationType.Downloaded:
                     return Resource.Drawable.ic_stat_up_downloading;
@@ -345,9 +345,9 @@ namespace BelriVo.Core.Droid.Notification
         {
             switch (notificationType)
             {
-                case NotificationType.SendError:
-                case NotificationType.ReceiveError:
-                case NotificationType.PreSendError:
+                case NotificationType.SentFail:
+                case NotificationType.ReceivedFail:
+                case NotificationType.SentFailByCommunicationRestriction:
                 case NotificationType.SyncTimeExceeded:
                 {
                     if (account != null)
@@ -364,9 +364,9 @@ namespace BelriVo.Core.Droid.Notification
                 case NotificationType.ContentsResumeSts:
                 case NotificationType.UnsupportedAttachment:
                     return null;
-                case NotificationType.MailReceive:
+                case NotificationType.NewMessage:
                     return messageId.ToString();
-                case NotificationType.UpdateApp:
+                case NotificationType.UpdateNotify:
                     return null;
                 case NotificationType.Sending:
                 case NotificationType.Downloading:
@@ -404,7 +404,7 @@ namespace BelriVo.Core.Droid.Notification
             var container = new NotificationContainer((NotificationType)type);
             switch (type)
             {
-                case NotificationType.MailReceive:
+                case NotificationType.NewMessage:
                 {
                     // A tag that is not numeric leaves MessageId at its default value instead of
                     // failing.
@@ -473,7 +473,7 @@ namespace BelriVo.Core.Droid.Notification
 
             switch (container.NotificationType)
             {
-                case NotificationType.SendError:
+                case NotificationType.SentFail:
                 {
                     intent.SetAction("com.lorsazo.android.action.OPEN_DRAFTS");
                     break;
@@ -485,7 +485,7 @@ namespace BelriVo.Core.Droid.Notification
                     intent.AddCategory(Intent.CategoryLauncher);
                     break;
                 }
-                case NotificationType.PreSendError:
+                case NotificationType.SentFailByCommunicationRestriction:
                 {
                     intent.SetAction("com.lorsazo.android.action.OPEN_DRAFTS");
                     intent.SetDataSaverDialogFlag();
@@ -503,7 +503,7 @@ namespace BelriVo.Core.Droid.Notification
                     intent.SetRestoreMailAccountFlag();
                     break;
                 }
-                case NotificationType.MailReceive:
+                case NotificationType.NewMessage:
                 {
                     intent.SetAction("com.lorsazo.android.action.OPEN_DETAIL");
                     break;
@@ -511,7 +511,7 @@ namespace BelriVo.Core.Droid.Notification
                 // The intent built so far is discarded, so the flags, account, message id and
                 // extras set above do not apply to an update notification. SubInfo carries the
                 // launch URI.
-                case NotificationType.UpdateApp:
+                case NotificationType.UpdateNotify:
                 {
                     intent = new Intent();
                     intent.SetClassName(context.PackageName, "com.lorsazo.belrivo.belrivo_core.CoreNotificationLaunchActivity");
@@ -524,7 +524,7 @@ namespace BelriVo.Core.Droid.Notification
                     intent.SetAction("com.lorsazo.android.action.OPEN_TOP");
                     break;
                 }
-                case NotificationType.ReceiveError:
+                case NotificationType.ReceivedFail:
                 case NotificationType.UpdateMessage:
                 case NotificationType.Sending:
                 case NotificationType.Downloaded:
@@ -632,7 +632,7 @@ namespace BelriVo.Core.Droid.Notification
             // long.Parse assumes every active mail-receive notification is tagged with a numeric
             // message id, as GetNotficationTag produces. A non-numeric tag throws out of this
             // method, because nothing here catches the exception.
-            var messgaes = activeNotifications.Where(a => a.Id == GetNotficationId(NotificationType.MailReceive)).Select(b => long.Parse(b.Tag)).ToList();
+            var messgaes = activeNotifications.Where(a => a.Id == GetNotficationId(NotificationType.NewMessage)).Select(b => long.Parse(b.Tag)).ToList();
 
             if (messgaes.Any())
             {
@@ -643,10 +643,10 @@ namespace BelriVo.Core.Droid.Notification
             // whose tag is null cancel their untagged notification whatever account it belonged
             // to. A NotificationType member that GetNotficationTag does not handle throws and
             // stops the loop.
-            var NotifitationsExcludingMailReceiveType = Enum.GetValues(typeof(NotificationType)).Cast<NotificationType>().Where(x => x!=NotificationType.MailReceive).ToList();
+            var NotifitationsExcludingMailReceiveType = Enum.GetValues(typeof(NotificationType)).Cast<NotificationType>().Where(x => x!=NotificationType.NewMessage).ToList();
             foreach (var item in NotifitationsExcludingMailReceiveType)
             {
-                if (item != NotificationType.MailReceive)
+                if (item != NotificationType.NewMessage)
                 {
                     _notificationManager.Cancel(GetNotficationTag(item, account, 0L), GetNotficationId(item));
                 }
@@ -665,7 +665,7 @@ namespace BelriVo.Core.Droid.Notification
                 .Subscribe(
                     onNext: (message) =>
                     {
-                        _notificationManager.Cancel(message.MessageId.ToString(), (int)NotificationType.MailReceive);
+                        _notificationManager.Cancel(message.MessageId.ToString(), (int)NotificationType.NewMessage);
                     },
                     onError: e => { completion.TrySetResult(true); },
                     onCompleted: () => { completion.TrySetResult(true); }

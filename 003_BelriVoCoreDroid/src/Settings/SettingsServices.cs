@@ -99,7 +99,7 @@ namespace BelriVo.Core.Droid.Settings
             var ignoringBatteryOptimizations = DependencyManager.Instance.Container.Resolve<IIgnoringBatteryOptimizations>();
             var notificationService = DependencyManager.Instance.Container.Resolve<IPlatformNotificationService>();
 
-            var builder = new NotificationContainerBuilder(NotificationType.SettingsIgnoringBatteryOptimization)
+            var builder = new NotificationContainerBuilder(NotificationType.IgnoringBatteryOptimizations)
                .Priority(BelriVo.Core.Notification.NotificationPriority.High)
                .Title(ignoringBatteryOptimizations.GetIgnoringBatteryOptimizationsNotificationTitle())
                .Content(ignoringBatteryOptimizations.GetIgnoringBatteryOptimizationsNotificationMessage());
@@ -156,7 +156,7 @@ namespace BelriVo.Core.Droid.Settings
                 if (resultCode == Result.Ok)
                 {
                     var serivce = DependencyManager.Instance.Container.Resolve<IPlatformNotificationService>();
-                    var notification = new NotificationContainerBuilder(NotificationType.SettingsIgnoringBatteryOptimization).Build();
+                    var notification = new NotificationContainerBuilder(NotificationType.IgnoringBatteryOptimizations).Build();
                     serivce.Cancel(notification);
                 }
 

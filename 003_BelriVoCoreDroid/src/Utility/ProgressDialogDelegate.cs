@@ -1,5 +1,6 @@
 using BelriVo.Core.UI.Resources;
 using Android.App;
+using Android.Content;
 using System;
 using System.Reactive;
 using System.Reactive.Subjects;

@@ -22,6 +22,14 @@ namespace BelriVo.Core.UI.Effects
             view.SetValue(IsRippleEnabledProperty, value);
         }
 
+        public static readonly BindableProperty RippleColorProperty =
+            BindableProperty.CreateAttached("RippleColor", typeof(Color), typeof(RippleEffect), Color.Default);
+
+        public static Color GetRippleColor(BindableObject view)
+        {
+            return (Color)view.GetValue(RippleColorProperty);
+        }
+
         private static void OnIsRippleEnabledChanged(BindableObject bindable, object oldValue, object newValue)
         {
             if (!(bindable is View view))

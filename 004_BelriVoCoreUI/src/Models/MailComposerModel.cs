@@ -1350,8 +1350,8 @@ namespace BelriVo.Core.UI.Models
             foreach (var editableValue in editableValues)
             {
                 var result = AddressValidator.ValidateAddress(editableValue);
-                // NotCompletelyEntered is reported as AddressOverLimit.
-                if (result == AddressValidatedResult.Blank)
+                // An address over the length limit is reported as AddressOverLimit.
+                if (result == AddressValidatedResult.OverMaxLength)
                 {
                     if (!errorData.Any(e => e.IsSameErrorData(SentMailInputErrorCode.AddressCountOver.GetErrorData(ErrorLevel.FATAL, null))))
                     {

@@ -20,7 +20,7 @@ namespace BelriVo.Core.UI.ViewModels
         /// constructor.
         /// </summary>
         [Unity.Dependency]
-        protected IEditorAlertService EditorAlertService { get; set; }
+        public IEditorAlertService EditorAlertService { get; set; }
 
         /// <summary>
         /// Parameterless constructor leaves PageDialogService null; ShowNestedItemsOnDialog and

@@ -18,6 +18,10 @@ namespace BelriVo.Core.UI.Views
         public MailListPage()
         {
             InitializeComponent();
+            // The list footer is built in code by its template loader.
+            var footerTemplate = new DataTemplate();
+            ((Xamarin.Forms.Internals.IDataTemplate)footerTemplate).LoadTemplate = new bh { parentValues = new object[] { footerTemplate, MailListView, this } }.LoadDataTemplate;
+            MailListView.FooterTemplate = footerTemplate;
         }
 
         private readonly PageChangedHandlerHelper _pageChangedHandlerHelper = new PageChangedHandlerHelper();

@@ -20,8 +20,10 @@ namespace BelriVo.Core.Data.Models.SyncOperation
         Draft      = 1 << 4, // 下書き
         Recent     = 1 << 5, // 最新
         /// <summary>
-        /// 1 &lt;&lt; 6 is the highest bit in use; the next flag would be 1 &lt;&lt; 7.
+        /// 1 &lt;&lt; 8 is the highest bit in use; the next flag would be 1 &lt;&lt; 9.
         /// </summary>
         UserDefined = 1 << 6, // ユーザー定義(将来拡張用)
+        Forwarded  = 1 << 7, // 転送
+        Expunged   = 1 << 8, // 削除済み
     }
 }

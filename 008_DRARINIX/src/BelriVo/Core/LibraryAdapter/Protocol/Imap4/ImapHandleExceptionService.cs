@@ -80,7 +80,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
                 case MailKit.Security.AuthenticationException _:
                     {
                         // 認証エラー
-                        return ProtocolErrorCodes.Authentication_Invalid;
+                        return ProtocolErrorCodes.RECEIVE_NETWORK_AUTH;
                     }
                 // Host lookup failures and an unreachable network get their own codes; any other
                 // socket error falls through to the wrapper code.
@@ -88,11 +88,11 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
                     {
                         if (message?.Contains("Could not resolve host") == true)
                         {
-                            return ProtocolErrorCodes.NoAccess_InvalidHost;
+                            return ProtocolErrorCodes.RECEIVE_DNS;
                         }
                         else if (message?.Contains("Network is unreachable") == true)
                         {
-                            return ProtocolErrorCodes.Error_ConnectionLost;
+                            return ProtocolErrorCodes.RECEIVE_TCPIP_OTHER;
                         }
                         break;
                     }
@@ -102,7 +102,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
                     {
                         if (message?.Contains("Unable to write data to the transport connection: Network subsystem is down.") == true)
                         {
-                            return ProtocolErrorCodes.Error_ConnectionLost;
+                            return ProtocolErrorCodes.RECEIVE_TCPIP_OTHER;
                         }
                         break;
                     }
@@ -110,7 +110,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
                 // catches those first), so it is reported as a timeout.
                 case OperationCanceledException _:
                     {
-                        return ProtocolErrorCodes.Error_Timeout;
+                        return ProtocolErrorCodes.RECEIVE_TCPIP_TIMEOUT;
                     }
                 // The server's response kind appears quoted in the message, so the check looks for
                 // the quoted word; BAD is tested before BYE and NO, and a message holding several
@@ -119,21 +119,21 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
                     {
                         if (message?.Contains("'BAD'") == true)
                         {
-                            return ProtocolErrorCodes.Exception_BAD;
+                            return ProtocolErrorCodes.RECEIVE_IMAP_RESPONSE_BAD;
                         }
                         else if (message?.Contains("'BYE'") == true)
                         {
-                            return ProtocolErrorCodes.Exception_BYE;
+                            return ProtocolErrorCodes.RECEIVE_IMAP_RESPONSE_BYE;
                         }
                         else if (message?.Contains("'NO'") == true)
                         {
-                            return ProtocolErrorCodes.Exception_NO;
+                            return ProtocolErrorCodes.RECEIVE_IMAP_RESPONSE_NO;
                         }
                         break;
                     }
                 case ServiceNotConnectedException _:
                     {
-                        return ProtocolErrorCodes.Error_ConnectionLost;
+                        return ProtocolErrorCodes.RECEIVE_TCPIP_OTHER;
                     }
                 // Only an unexpected disconnect maps to a lost connection; other protocol errors
                 // fall through.
@@ -141,7 +141,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
                     {
                         if (message?.Contains("The IMAP server has unexpectedly disconnected.") == true)
                         {
-                            return ProtocolErrorCodes.Error_ConnectionLost;
+                            return ProtocolErrorCodes.RECEIVE_TCPIP_OTHER;
                         }
                         break;
                     }
@@ -149,7 +149,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
 
             // Every exception not matched above, including unmatched messages in the cases that
             // break, ends here.
-            return ProtocolErrorCodes.Exception_ZaltaViaWrapper;
+            return ProtocolErrorCodes.RECEIVE_GENERAL;
         }
     }
 }

@@ -427,30 +427,30 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
             var bodyPart = messageSummary.HtmlBody;
             if (bodyPart != null)
             {
-                result.ContentType = ContentType.Html;
+                result.ContentType = ContentType.TEXT_HTML;
                 return bodyPart;
             }
 
             bodyPart = messageSummary.TextBody;
             if (bodyPart != null)
             {
-                result.ContentType = ContentType.Text;
+                result.ContentType = ContentType.TEXT_PLAIN;
                 return bodyPart;
             }
 
             var part = messageSummary.BodyParts.FirstOrDefault(arg => arg.ContentType.IsMimeType("text", "html"));
             if (part != null)
             {
-                result.ContentType = ContentType.Html;
-                bodyPart = part;
+                result.ContentType = ContentType.TEXT_HTML;
+                bodyPart = (BodyPartText)part;
             }
             else
             {
                 part = messageSummary.BodyParts.FirstOrDefault(arg => arg.ContentType.IsMimeType("text", "plain"));
                 if (part != null)
                 {
-                    result.ContentType = ContentType.Text;
-                    bodyPart = part;
+                    result.ContentType = ContentType.TEXT_PLAIN;
+                    bodyPart = (BodyPartText)part;
                 }
             }
 

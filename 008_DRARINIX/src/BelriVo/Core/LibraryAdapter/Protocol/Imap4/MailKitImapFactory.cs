@@ -49,7 +49,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
         /// <param name="ev">Account values.</param>
         private void OnUpdateAccount(AccountEventValues ev)
         {
-            if (ev.Type == AccountEventType.Update)
+            if (ev.Type == AccountEventType.UpdateAccount)
             {
                 ClearCache(ev.Account.AccountId);
             }

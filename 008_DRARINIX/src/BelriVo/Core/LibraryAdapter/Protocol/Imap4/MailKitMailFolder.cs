@@ -438,7 +438,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
             {
                 retVal |= MessageFlags.Seen;
             }
-            if (message.ExFlags.HasFlag(ExFlag.Answered))
+            if (message.ExFlags.HasFlag(ExFlag.ON_REPLY))
             {
                 retVal |= MessageFlags.Answered;
             }
@@ -451,7 +451,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
                 retVal |= MessageFlags.Deleted;
             }
             // Forwarded is sent to the server as the Draft flag.
-            if (message.ExFlags.HasFlag(ExFlag.Forwarded))
+            if (message.ExFlags.HasFlag(ExFlag.ON_FORWARD))
             {
                 retVal |= MessageFlags.Draft;
             }
@@ -468,7 +468,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
         {
             MessageFlags retVal = MessageFlags.None;
 
-            if (flags.HasFlag(BelriVo.Core.Data.Models.SyncOperation.Flags.Read))
+            if (flags.HasFlag(BelriVo.Core.Data.Models.SyncOperation.Flags.Seen))
             {
                 retVal |= MessageFlags.Seen;
             }
