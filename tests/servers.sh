@@ -1,10 +1,12 @@
 #!/usr/bin/env bash
-# Installs and starts the mail servers the tests use, on this machine only: Dovecot (IMAP, 127.0.0.1:10143)
-# and OpenSMTPD (SMTP, 127.0.0.1:10025, delivering into Dovecot over LMTP). Test user: test / test.
+# Installs and starts the mail servers the tests use, on this machine only. Dovecot: IMAP on 127.0.0.1:10143
+# (plain) and 10993 (TLS), SMTP submission with login on 10587 (plain) and 10465 (TLS), relayed to OpenSMTPD on
+# 10025, which delivers into Dovecot over LMTP. Test user: test / test, address test@drarinix.test. The TLS
+# certificate is made here for 127.0.0.1 and added to the machine's trusted certificates.
 set -euo pipefail
-if ! command -v dovecot >/dev/null || ! command -v smtpd >/dev/null; then
+if ! command -v smtpd >/dev/null || [ ! -x /usr/lib/dovecot/submission ]; then
   apt-get update -qq
-  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq dovecot-imapd dovecot-lmtpd opensmtpd >/dev/null
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq dovecot-imapd dovecot-lmtpd dovecot-submissiond opensmtpd openssl ca-certificates >/dev/null
 fi
 base=/tmp/drarinix-mail
 pkill -x dovecot 2>/dev/null || true
@@ -14,13 +16,25 @@ rm -rf "$base"; mkdir -p "$base/run" "$base/mail"
 chmod 755 "$base" "$base/mail"
 echo "test:{PLAIN}test:$(id -u mail):$(id -g mail)::$base/mail/test" > "$base/users"
 chown mail:mail "$base/mail"
+cert=/usr/local/share/ca-certificates/drarinix-test.crt
+if [ ! -f "$cert" ]; then
+  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1 \
+    -keyout /etc/ssl/private/drarinix-test.key -out "$cert" 2>/dev/null
+  update-ca-certificates >/dev/null 2>&1
+fi
 cat > "$base/dovecot.conf" <<CONF
-protocols = imap lmtp
+protocols = imap lmtp submission
 listen = 127.0.0.1
 base_dir = $base/run
 state_dir = $base/run
 log_path = $base/dovecot.log
-ssl = no
+ssl = yes
+ssl_cert = <$cert
+ssl_key = </etc/ssl/private/drarinix-test.key
+hostname = drarinix.test
+submission_relay_host = 127.0.0.1
+submission_relay_port = 10025
+submission_relay_trusted = yes
 disable_plaintext_auth = no
 auth_mechanisms = plain login
 auth_username_format = %Ln
@@ -39,6 +53,22 @@ service imap-login {
   inet_listener imap {
     address = 127.0.0.1
     port = 10143
+  }
+  inet_listener imaps {
+    address = 127.0.0.1
+    port = 10993
+    ssl = yes
+  }
+}
+service submission-login {
+  inet_listener submission {
+    address = 127.0.0.1
+    port = 10587
+  }
+  inet_listener submissions {
+    address = 127.0.0.1
+    port = 10465
+    ssl = yes
   }
 }
 service lmtp {
