@@ -10,6 +10,7 @@ namespace BelriVo.Core {
 		None,
 		SslOnConnect,
 		StartTls,
-		StartTlsWhenAvailable
+		StartTlsWhenAvailable,
+		SSL = SslOnConnect,
 	}
 }

@@ -17,5 +17,18 @@ namespace BelriVo.Core {
 		AuImap,
 		YahooMail,
 		Drarinix_AddressPortable,
+		Drarinix,
+		CbAo63,
+		Generic,
+		Int4TDocomo,
+		Mobile,
+		DrarinixMailOnly,
+		AddressPortable = Drarinix_AddressPortable,
+		ImapDrarinix = Drarinix_Imap,
+		DrarinixMail = Drarinix_Imap,
+		MImap = Drarinix_MImap,
+		Mimap = Drarinix_MImap,
+		DocomoIMAP = DocomoMail,
+		DRARINIX = Drarinix,
 	}
 }

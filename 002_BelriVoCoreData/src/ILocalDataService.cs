@@ -127,7 +127,7 @@ namespace BelriVo.Core.Data
         /// <param name="msgIds"></param>
         /// <param name="option"></param>
         /// <returns></returns>
-        IObservable<MessageData> GetMessageRx(IList<long> msgIds, MessageLoadOptionData option);
+        IObservable<MessageData> GetMessageRx(IList<long> msgIds, MessageLoadOptionData option = null);
 
         // Update messages
         /// <summary>

@@ -18,7 +18,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DRARINIX
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : BelriVo.Core.UI.App
     {
         /// <summary>

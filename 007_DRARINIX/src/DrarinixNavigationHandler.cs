@@ -105,7 +105,7 @@ namespace DRARINIX
                     // for DRARINIX Address Portability or DRARINIX Address Portability Restoration.
                     if (await HasAccount())
                     {
-                        var accountRecoverer = BelriVo.Core.Data.Models.Dependency.DependencyManager.Instance.Container.Resolve<IAccountRecoverer>();
+                        var accountRecoverer = BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<IAccountRecoverer>();
                         if (!accountRecoverer.IsRecovered())
                         {
                             // An account that exists but is not yet recovered skips the

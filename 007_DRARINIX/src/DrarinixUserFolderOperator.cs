@@ -1,6 +1,7 @@
 using BelriVo.Core;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.UI.Dependency;
+using BelriVo.Core.UI.Models;
 using BelriVo.Core.UI.Models.Main;
 using BelriVo.Core.UI.Resources;
 using Plugin.Permissions.Abstractions;

@@ -24,6 +24,12 @@ namespace BelriVo.Core.DataStore
         /// <summary>
         /// 返信先アドレス
         /// </summary>
-        REPLY_TO
+        REPLY_TO,
+        From = FROM,
+        To = TO,
+        Tos = TO,
+        Cc = CC,
+        Bcc = BCC,
+        ReplyTo = REPLY_TO,
     }
 }

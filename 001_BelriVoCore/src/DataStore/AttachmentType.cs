@@ -13,6 +13,8 @@ namespace BelriVo.Core.DataStore
 		/// <summary>
 		/// インライン
 		/// </summary>
-		INLINE
+		INLINE,
+		Normal = NORMAL,
+		Inline = INLINE,
     }
 }

@@ -33,6 +33,9 @@ namespace BelriVo.Core.DataStore
         /// <summary>
         /// 内部エンジンが対応していないCharset
         /// </summary>
-        OTHER
+        OTHER,
+        UNKNOWN = OTHER,
+        US_ASCII = ASCII,
+        Utf8 = UTF_8,
     }
 }

@@ -14,6 +14,10 @@ namespace BelriVo.Core.DataStore
         /// <summary>
         /// クリアしない
         /// </summary>
-        NotClear
+        NotClear,
+        All = Clear,
+        Always = Clear,
+        AlwaysClear = Clear,
+        FlagAndUid = Clear,
     }
 }

@@ -543,7 +543,7 @@ namespace BelriVo.Core.DataStore
         public IObservable<IMessage> GetMessageRx(
             IAccount account,
             long folderId,
-            int num,
+            int num = int.MaxValue,
             HashSet<long> messageIdFilter = null,
             IMessageLoadOption option = null,
             long olderTo = 0,
@@ -676,6 +676,14 @@ namespace BelriVo.Core.DataStore
                 {
                 });
             }
+        }
+
+        /// <summary>
+        /// 複数フォルダのメッセージ取得処理
+        /// </summary>
+        public IObservable<IMessage> GetMessagesRxFolderIds(HashSet<long> folderIds, int num, HashSet<long> messageIdFilter = null, IMessageLoadOption option = null, long olderTo = 0)
+        {
+            return _dataStoreFactory.ResolveInstance().GetMessagesRxFolderIds(folderIds, num, messageIdFilter, option, olderTo);
         }
 
         /// <summary>

@@ -18,6 +18,9 @@ namespace BelriVo.Core.DataStore
         /// <summary>
         /// ローカルには保持してはいけない内容タイプ
         /// </summary>
-        OTHER
+        OTHER,
+        Html = TEXT_HTML,
+        Plain = TEXT_PLAIN,
+        TextPlain = TEXT_PLAIN,
     }
 }

@@ -64,6 +64,12 @@ namespace BelriVo.Core.DataStore
         /// <summary>
         /// Mail address. It is used together with InvalidMailAddress.
         /// </summary>
-        MailAddress
+        MailAddress,
+        ReceiveAccount,
+        RAW_SMS_NOTIFICATION_SERVICE,
+        RAW_SMS_PHONE_NUMBER,
+        RAW_SMS_DATE,
+        MailFrom = MailAddress,
+        MailSubject = Subject,
     }
 }

@@ -25,12 +25,19 @@ namespace BelriVo.Core.DataStore
         ReceivedMail = RECEIVED,
         SentMail = SENT,
         Mixed = RECEIVED,
-        Undownloaded,
+        Undownloaded = 4,
         Error,
         Packaged,
         PGPJack,
         v2Conversation,
         Group,
+        FreeMail,
+        ReceivedOrDraft,
+        Received = RECEIVED,
+        Sent = SENT,
+        Draft = DRAFT,
+        Inbox = RECEIVED,
+        Generic = RECEIVED,
 
     }
 }

@@ -18,6 +18,9 @@ namespace BelriVo.Core.DataStore
         /// <summary>
         /// 転送
         /// </summary>
-        FORWARD = 2
+        FORWARD = 2,
+        None = NORMAL,
+        AnsweredMail = REPLY,
+        ForwardMail = FORWARD,
     }
 }

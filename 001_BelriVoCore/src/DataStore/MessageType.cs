@@ -16,6 +16,9 @@ namespace BelriVo.Core.DataStore
         /// <summary>
         /// 転送メール
         /// </summary>
-        FORWARD = 2
+        FORWARD = 2,
+        FreeMailReply = 3,
+        Normal = NORMAL,
+        FreeMailOriginal = REMOTE,
     }
 }

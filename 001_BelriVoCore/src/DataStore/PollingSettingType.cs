@@ -16,6 +16,10 @@ namespace BelriVo.Core.DataStore
         /// <summary>
         /// 設定内容を無視
         /// </summary>
-        Ignore = 0
+        Ignore = 0,
+        ENABLED = Enable,
+        DISABLED = Disable,
+        IGNORED = Ignore,
+        Normal = Enable,
     }
 }

@@ -12,6 +12,8 @@ namespace BelriVo.Core.DataStore
         /// <summary>
         /// Stored as 1.
         /// </summary>
-        EXTERNAL = 1
+        EXTERNAL = 1,
+        InternalCacheDirectory = 2,
+        Internal = PHONE,
     }
 }

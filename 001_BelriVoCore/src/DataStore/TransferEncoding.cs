@@ -22,6 +22,7 @@ namespace BelriVo.Core.DataStore
         /// Values have no explicit numbers, so adding members in the middle shifts the stored
         /// values.
         /// </summary>
-        ENCODING_BINHEX
+        ENCODING_BINHEX,
+        Eight = ENCODING_8BIT,
     }
 }

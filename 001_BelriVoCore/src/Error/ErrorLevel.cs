@@ -16,6 +16,7 @@ namespace BelriVo.Core.Error
         /// <summary>
         /// The operation cannot go on.
         /// </summary>
-        FATAL=2 // 致命的
+        FATAL=2, // 致命的
+        Error = FATAL,
     }
 }

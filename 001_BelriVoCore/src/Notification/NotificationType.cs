@@ -35,5 +35,6 @@ namespace BelriVo.Core.Notification {
 		FileTypeError,
 		FileSaveError,
 		ContentsResumeSts,
+		IgnoreBatteryOptimization = IgnoringBatteryOptimizations,
 	}
 }

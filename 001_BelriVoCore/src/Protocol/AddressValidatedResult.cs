@@ -5,5 +5,6 @@ namespace BelriVo.Core.Protocol {
 		OverMaxLength,
 		MisMatchAddressPattern,
 		MisMatchDomainPattern,
+		Ok = Valid,
 	}
 }

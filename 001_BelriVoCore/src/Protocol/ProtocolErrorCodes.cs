@@ -433,5 +433,32 @@ namespace BelriVo.Core.Protocol {
 		 * Category that has exceeded the file size limit of the database for saving.
 		 ******************************/
 		BACKUP_FILESIZE_LIMITEDOVER = 9201, // Error edit be written to the database of backup data is larger than the specified size
+		ErrorCodeSkipped = 9301,
+		ExecuteReportJunkFromCore,
+		GetMessageOnLocal,
+		Unknown,
+		FAILED_TO_BACKUP,
+		RECOVERING_NOT_FINISHED,
+		FAILED_TO_REPORT_JUNK_MESSAGE,
+		None = OK,
+		ErrorCodeSuccess = OK,
+		ExecuteCancelMessage = RECEIVE_MIMAP_MAILCORE_BUSY,
+		ExecuteCancelMessageSend = SEND_MIMAP_MAILCORE_BUSY,
+		ExecuteCancelReportJunk = REPORT_JUNK_MSGS_MAILCORE_BUSY,
+		ExecuteCancelAttachment = RECEIVE_ATTACHMENT_MIMAP_MAILCORE_BUSY,
+		ExecuteCancelBody = RECEIVE_BODY_MIMAP_MAILCORE_BUSY,
+		ExecuteInvalidUserMessage = MIMAP_DIFFERENT_USER,
+		SendMessageTooBigImageSizeAttachments = SEND_ATTACH_SIZE_OVER,
+		errorCode22CouldNotOpenFile = SEND_IMAP_AUTH_NO,
+		errorCode62FailedOperation = SEND_IMAP_DELV_NO,
+		errorCode72ConnectTimeout = SEND_IMAP_RESPONSE_NO,
+		errorCode202SSLConnectFailedTemporary = SEND_TCPIP_OTHER,
+		errorCode204SSLConnectFailed = RECEIVE_TCPIP_OTHER,
+		errorCode401SslConnectFailedHandshake = SEND_SSL_HANDSHAKE,
+		errorCode402SslConnectFailedCertificate = SEND_SSL_KEYMANAGER,
+		errorCode403SslConnectFailedHandshake = RECEIVE_SSL_HANDSHAKE,
+		errorCode404SslConnectFailedCertificate = RECEIVE_SSL_KEYMANAGER,
+		errorCode9001CannotConvertSessionType = UNEXPECTED_RECEIVE_SESSION_TYPE,
+		errorCode9002CannotConvertProtocolErrorCode = UNEXPECTED_RECEIVE_ERROR_CODE,
 	}
 }

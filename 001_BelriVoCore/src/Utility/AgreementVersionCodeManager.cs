@@ -26,6 +26,9 @@ namespace BelriVo.Core.Utility
             AGREED_OLD_VERSION, //! 旧バージョンに同意している(アップデートの可能性あり)
             DISAGREE,           //! 不同意
             UNVERIFIED,         //! 未確認
+            NoConsent = DISAGREE,
+            Show = AGREED_OLD_VERSION,
+            ShowOnlyNewUser = UNVERIFIED,
         }
 
         /// <summary>
@@ -37,6 +40,7 @@ namespace BelriVo.Core.Utility
             AGREED_OLD_VERSION, //! 旧バージョンに同意している(アップデートの可能性あり)
             DISAGREE,           //! 不同意
             UNVERIFIED,         //! 未確認
+            NotAgreed = DISAGREE,
         }
 
         /// Analytics同意を不同意とするバージョン

@@ -56,7 +56,8 @@ namespace BelriVo.Core.UI.CustomViews
         {
             Header,
             Footer,
-            FillParent
+            FillParent,
+            Content = FillParent,
         }
 
         private double _scrollTop;

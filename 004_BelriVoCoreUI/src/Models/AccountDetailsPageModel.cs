@@ -118,8 +118,13 @@ namespace BelriVo.Core.UI.Models
                 return GenerateRemovedResult(false);
             }
 
+            return GenerateRemovedResult(await StartDeleting());
+        }
+
+        protected async Task<bool> StartDeleting()
+        {
             var removed = await _accountManager.DeleteAccountAsync(new List<IAccount> { _currentAccount });
-            return GenerateRemovedResult(removed.Count == 1);
+            return removed.Count == 1;
         }
 
         protected IRemoveAccountResult GenerateRemovedResult(bool isSuccess)

@@ -57,13 +57,13 @@ namespace BelriVo.Core.UI.Models
             SettingGroups.AddOnScheduler(group);
         }
 
-        public async Task<bool> CanAddMoreAccount()
+        public virtual async Task<bool> CanAddMoreAccount()
         {
             var accounts = await AccountManager.GetAllAccountAsync();
             return accounts.Count < MaxAccountCount;
         }
 
-        public Task<bool> CanAddAccountAsync()
+        public virtual Task<bool> CanAddAccountAsync()
         {
             return CanAddMoreAccount();
         }

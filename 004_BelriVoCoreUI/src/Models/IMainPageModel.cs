@@ -13,7 +13,10 @@ namespace BelriVo.Core.UI.Models
     public enum StartupPurpose
     {
         Confirm,
-        ReadOnly
+        ReadOnly,
+        Initial = Confirm,
+        ConsentAnalytics = Confirm,
+        OptingAnalyzeInConfigPage = Confirm,
     }
 
     /// <summary>
@@ -49,7 +52,9 @@ namespace BelriVo.Core.UI.Models
     {
         Default,
         Parent,
-        Child
+        Child,
+        InAccount = Child,
+        OutAccount = Parent,
     }
 
     public enum MainPageGroupType
@@ -58,7 +63,8 @@ namespace BelriVo.Core.UI.Models
         SystemFolder,
         UserFolder,
         LocalBox,
-        Filter
+        Filter,
+        Account = AccountHeader,
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using BelriVo.Core;
 using BelriVo.Core.Dependency;
+using Unity;
 using BelriVo.Core.Protocol;
 using DRARINIX.ImapProvisioning.Models;
 

@@ -22,7 +22,7 @@ namespace DRARINIX.Backup
         OK,
         StorageFull,
         ZipFileTooLarge,
-        CannotGetSize,
+        CannotGetSize, LIMIT_EXCEEDED_LARGE_SIZE = ZipFileTooLarge, LIMIT_EXCEEDED_SMALL_SIZE = StorageFull,
     }
     public enum DialogType
     {

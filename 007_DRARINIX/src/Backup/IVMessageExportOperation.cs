@@ -2,7 +2,6 @@ using BelriVo.Core;
 using System.Threading;
 using System.Threading.Tasks;
 using BelriVo.Core.Notification;
-using BelriVo.Core.Extensions;
 using BelriVo.Core.Data;
 using BelriVo.Core.DataStore;
 

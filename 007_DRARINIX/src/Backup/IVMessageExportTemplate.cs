@@ -3,10 +3,7 @@ using System.Threading.Tasks;
 using System.Threading;
 using Plugin.NetStandardStorage;
 using BelriVo.Core;
-using EnumHelper = ContentUriHelper.EnumHelper;
-using StreamWriter = ContentUriHelper.StreamWriter;
 using BelriVo.Core.Data;
-using BelriVo.Core.Types;
 
 namespace DRARINIX.Backup
 {

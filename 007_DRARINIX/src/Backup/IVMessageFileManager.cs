@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using static Plugin.NetStandardStorage.CrossStorage;
-using static BelriVo.Core.Util.UtilityConstants;
 using Plugin.NetStandardStorage.Abstractions.Interfaces;
 
 namespace DRARINIX.Backup

@@ -1,7 +1,6 @@
 using BelriVo.Core;
 using BelriVo.Core.Data;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Extensions;
 using BelriVo.Core.Notification;
 using DRARINIX.Account;
 using DRARINIX.Common.Protocol.Imap4;

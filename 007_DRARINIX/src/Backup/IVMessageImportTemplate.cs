@@ -5,9 +5,7 @@ using Plugin.NetStandardStorage;
 using BelriVo.Core;
 using Plugin.NetStandardStorage.Abstractions.CommonEnums;
 using Plugin.NetStandardStorage.Abstractions.Interfaces;
-using static BelriVo.Core.Util.UtilityConstants;
 using BelriVo.Core.Data;
-using BelriVo.Core.Types;
 
 namespace DRARINIX.Backup
 {

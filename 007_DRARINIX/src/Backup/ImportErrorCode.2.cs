@@ -26,7 +26,7 @@ namespace DRARINIX.Backup
 
     public enum ImportFormat
     {
-        VMessage = 0,
+        VMessage = 0, Dat = VMessage,
         Zip = 1,
     }
 

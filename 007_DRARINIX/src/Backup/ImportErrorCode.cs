@@ -1,6 +1,7 @@
 namespace DRARINIX.Backup
 {
     /// 入力エラーコード
+#if false // ImportErrorCode.2.cs declares the ImportErrorCode its callers use
     public enum ImportErrorCode
     {
         /// <summary>
@@ -24,6 +25,7 @@ namespace DRARINIX.Backup
         // アカウントが消えている
         NoAccount = 8,
     }
+#endif
 
     public static class ImportErrorCodeUtil
     {

@@ -1,11 +1,13 @@
 namespace DRARINIX.Backup
 {
     /// 入力結果値
+#if false // ImportErrorCode.2.cs declares the ImportResultValue its callers use (Fail)
     public enum ImportResultValue
     {
         Success,
         Error,
     }
+#endif
 
     public static class ImportResultValueUtil
     {

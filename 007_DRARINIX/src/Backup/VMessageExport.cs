@@ -7,7 +7,7 @@ namespace DRARINIX.Backup {
 	using BelriVo.Core.Dependency;
 	using BelriVo.Core.Notification;
 
-	using ContentUriHelper;
+	using static ContentUriHelper;
 
 	/// <summary>
 	/// Vmessageのバックアップ

@@ -1,10 +1,7 @@
-using BelriVo.Core.Android;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Notification;
 using ICSharpCode.SharpZipLib;
-using DRARINIX.Net;
-using DRARINIX.Services;
 using DRARINIX.Utility;
 using System;
 using System.IO;

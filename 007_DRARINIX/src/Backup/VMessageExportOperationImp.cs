@@ -1,4 +1,3 @@
-using DRARINIX.Common.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -13,7 +13,6 @@ namespace DRARINIX.Backup
     using BelriVo.Core.Common.Utility;
     using BelriVo.Core.Data;
     using BelriVo.Core.Dependency;
-    using BelriVo.Core.File;
     using BelriVo.Core.Notification;
     using BelriVo.Core.Protocol;
     using BelriVo.Core.UI.Debug.Utility;
@@ -479,7 +478,7 @@ namespace DRARINIX.Backup
 
                 // Attachments that did not decode are skipped and their temporary files are not
                 // moved.
-                if (attachmentData.Result != VMessageDecodeResult.Ok)
+                if (attachmentData.Result != TemporaryAttachmentData.ResultType.Success)
                 {
                     continue;
                 }

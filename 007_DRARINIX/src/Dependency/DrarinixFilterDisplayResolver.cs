@@ -1,6 +1,7 @@
 using BelriVo.Core;
 using BelriVo.Core.UI.Dependency;
 using DRARINIX.Resources;
+using MessageKind = DRARINIX.Filter.MailMessageKind;
 
 namespace DRARINIX.Dependency
 {

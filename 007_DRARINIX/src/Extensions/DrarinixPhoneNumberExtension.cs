@@ -1,4 +1,3 @@
-using BelriVo.Core.Log;
 
 namespace DRARINIX.Extensions
 {

@@ -3,7 +3,6 @@ using BelriVo.Core;
 using BelriVo.Core.Common.DataStore;
 using BelriVo.Core.Common.DataStore.LocalStore;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.DataStore.Common;
 using BelriVo.Core.Protocol;
 using DRARINIX.Resources;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ namespace DRARINIX.ImapProvisioning
     public enum ResponseCode
     {
         /// <summary>処理成功。</summary>
-        Success = 0,
+        Success = 0, Succeed = Success,
         /// <summary>User-Agentエラー。</summary>
         /// <remarks>不正なUser-Agentが設定された時に発生。</remarks>
         InvalidUserAgent = 100,

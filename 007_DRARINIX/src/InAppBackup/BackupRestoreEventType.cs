@@ -2,6 +2,6 @@ namespace DRARINIX.InAppBackup
 {
     public enum BackupRestoreEventType
     {
-        Success, Fail
+        Success, Fail, Cancel, Result = Success, Complete = Success, Error = Fail
     }
 }

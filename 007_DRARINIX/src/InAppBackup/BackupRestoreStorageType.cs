@@ -2,6 +2,6 @@ namespace DRARINIX.InAppBackup
 {
     public enum BackupRestoreStorageType
     {
-        SdCard, GoogleDrive
+        SdCard, GoogleDrive, Android = SdCard
     }
 }

@@ -2,6 +2,6 @@ namespace DRARINIX.InAppBackup
 {
     public enum ExternalStoragePermissionEventType
     {
-        Granted, Canceled
+        Granted, Canceled, Success = Granted, Fail = Canceled
     }
 }

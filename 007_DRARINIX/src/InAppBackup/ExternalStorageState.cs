@@ -2,6 +2,6 @@ namespace DRARINIX.InAppBackup
 {
     public enum ExternalStorageState
     {
-        PermissionRequired, Available, Unavailable
+        PermissionRequired, Available, Unavailable, Mounted = Available, NotReady = PermissionRequired, StorageClosed = Unavailable
     }
 }

@@ -17,9 +17,9 @@ namespace DRARINIX.InAppBackup
     {
         private const string LogTag = nameof(InAppBackupStateEncrypting);
 
-        private const string IV = "PLACEHOLDER_IV16";
+        internal const string IV = "PLACEHOLDER_IV16";
 
-        private const string KEY = "PLACEHOLDER_KEY_";
+        internal const string KEY = "PLACEHOLDER_KEY_";
 
         internal BackupRestoreStorageType Type { get; }
 

@@ -58,7 +58,7 @@ namespace DRARINIX.Models
                             // Each batch is moved synchronously inside the subscriber, so batches
                             // are moved one at a time in order.
                             var moveMessages = TaskUtil.GetResult(
-                                () => _dataStore.MoveMessageAsync(account, messagesInLocalBox, primaryLocalBox, clearUid: ClearUidFlag.Always));
+                                () => _dataStore.MoveMessageAsync(account, messagesInLocalBox, primaryLocalBox, clearUidFlag: ClearUidFlag.Always));
                             // A batch counts as failed when fewer messages come back than were
                             // sent.
                             isSuccess =

@@ -4,6 +4,6 @@ namespace DRARINIX.Models
     {
         Continue,
         SwitchLine,
-        LoginWithOtherId,
+        LoginWithOtherId, Cancel, None = -1, NotYourMail = Continue,
     }
 }

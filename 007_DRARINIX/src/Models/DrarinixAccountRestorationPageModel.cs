@@ -10,6 +10,7 @@ using DRARINIX.Common.Account;
 using DRARINIX.Dependency;
 using DRARINIX.ImapProvisioning;
 using DRARINIX.ImapProvisioning.Models;
+using ProvisioningResponseCode = DRARINIX.ImapProvisioning.ResponseCode;
 using DRARINIX.Provisioning;
 using DRARINIX.Resources;
 using Reactive.Bindings.Extensions;
@@ -40,7 +41,7 @@ namespace DRARINIX.Models
             this.ImapProvisioningClient = new ProvisioningClient(null);
             this.AccountMigration = new AccountMigration();
             this.AccountManager = new AccountManager();
-            this.AccountRecoverer = BelriVo.Core.Data.Models.Dependency.DependencyManager.Instance.Container.Resolve<IAccountRecoverer>();
+            this.AccountRecoverer = BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<IAccountRecoverer>();
         }
 
         /// <summary>

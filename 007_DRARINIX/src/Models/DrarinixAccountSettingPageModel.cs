@@ -553,7 +553,7 @@ namespace DRARINIX.Models
                     .Build();
                 await dataStore.UpdateDeviceInformationAsync(container);
 
-                BelriVo.Core.Data.Models.Dependency.DependencyManager.Instance.Container.Resolve<IAccountRecoverer>().SetIsRecovered(false);
+                BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<IAccountRecoverer>().SetIsRecovered(false);
             }
         }
     }

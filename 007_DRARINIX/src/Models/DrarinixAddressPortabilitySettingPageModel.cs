@@ -16,7 +16,6 @@ using BelriVo.Core.Behavior;
 using BelriVo.Core.Data;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Mail;
 using BelriVo.Core.UI;
 using Reactive.Bindings;
 using Unity;

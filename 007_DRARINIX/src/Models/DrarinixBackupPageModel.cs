@@ -2,12 +2,9 @@ using System;
 using System.Reactive.Disposables;
 using DRARINIX.Account;
 using DRARINIX.Common.Account;
-using DRARINIX.Common.Protocol.Mime;
 using DRARINIX.InAppBackup;
 using BelriVo.Core.Dependency;
-using DRARINIX.Common.Protocol.Ezweb;
 using DRARINIX.Common.Protocol.Imap4;
-using DRARINIX.Common.Protocol.Sip;
 using System.Threading.Tasks;
 using Unity;
 

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using BelriVo.Core;
 using BelriVo.Core.DataStore;
-using BelriVo.Core.Logger;
 using BelriVo.Core.Protocol;
 
 namespace DRARINIX.Models

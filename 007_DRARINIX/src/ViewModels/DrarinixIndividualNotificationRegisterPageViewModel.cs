@@ -1,6 +1,7 @@
 using BelriVo.Core;
 using BelriVo.Core.Common.Contacts;
 using BelriVo.Core.Dependency;
+using Unity;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.UI.Utility;
 using BelriVo.Core.UI.ViewModels;

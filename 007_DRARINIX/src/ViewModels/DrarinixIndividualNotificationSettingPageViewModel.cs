@@ -1,5 +1,6 @@
 using BelriVo.Core;
 using BelriVo.Core.Dependency;
+using Unity;
 using BelriVo.Core.UI.ViewModels;
 using DRARINIX.Models;
 using DRARINIX.Notification;

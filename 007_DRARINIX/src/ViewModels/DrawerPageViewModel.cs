@@ -2,6 +2,7 @@ using BelriVo.Core;
 using BelriVo.Core.UI.Models;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.UI.Utility;
+using BelriVo.Core.UI.ViewModels;
 using BelriVo.Core.Utility;
 using DRARINIX.Common.Account;
 using DRARINIX.Models;
@@ -146,7 +147,7 @@ namespace DRARINIX.ViewModels
                 default:
                     // Unknown ids reach the model only when it is a DrawerPageModel; otherwise the
                     // item counts as unhandled.
-                    return (Model as DrawerPageModel)?.ActSideMenuItem(item.Model) ?? false;
+                    return (Model as Models.DrawerPageModel)?.ActSideMenuItem(item.Model) ?? false;
             }
         }
 

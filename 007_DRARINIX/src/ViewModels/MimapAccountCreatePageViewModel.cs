@@ -39,7 +39,7 @@ namespace DRARINIX.ViewModels
         /// The parameterless constructor is marked Preserve so the linker keeps it; it leaves the
         /// commands and model unset.
         /// </summary>
-        [Preserve(Conditional = true)]
+        [Xamarin.Forms.Internals.Preserve(Conditional = true)]
         public MimapAccountCreatePageViewModel()
         {
         }

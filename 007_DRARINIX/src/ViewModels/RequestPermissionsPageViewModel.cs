@@ -99,11 +99,11 @@ namespace DRARINIX.ViewModels
         {
             // Denied and canceled both close the app. They differ only in the isPermissionDenied
             // flag.
-            DependencyManager.Instance.Container.Resolve<IApplicationCloser>().CloseApplication(isPermissionDenied: true);
+            DependencyManager.Instance.Container.Resolve<IApplicationCloser>().CloseApplication(closeMainWindow: true);
         }
         private void OnCanceled()
         {
-            DependencyManager.Instance.Container.Resolve<IApplicationCloser>().CloseApplication(isPermissionDenied: false);
+            DependencyManager.Instance.Container.Resolve<IApplicationCloser>().CloseApplication(closeMainWindow: false);
         }
         #endregion
 

@@ -1,5 +1,4 @@
 using BelriVo.Core.UI.CustomViews;
-using BelriVo.Core.UI.Helpers;
 using BelriVo.Core.UI.Views;
 using DRARINIX.ViewModels;
 using Prism.Navigation;
@@ -9,9 +8,12 @@ using Xamarin.Forms.Xaml;
 
 namespace DRARINIX.Views
 {
+#if false // MailDetailCarouselPage.2.xaml.cs carries the attribute
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class MailDetailCarouselPage : ContentPage, IDestructible, BelriVo.Core.UI.Views.INavigateUpHandler
     {
+#if false // constructor and Destroy are in MailDetailCarouselPage.xaml.cs; INavigateUpHandler has no OnNavigateUp
         public MailDetailCarouselPage()
         {
             InitializeComponent();
@@ -26,6 +28,7 @@ namespace DRARINIX.Views
         {
             ((INavigateUpHandler)BindingContext)?.OnNavigateUp();
         }
+#endif
 
         // Builds the view shown for each message in the carousel.
         private object LoadDataTemplate()

@@ -8,5 +8,6 @@ namespace BelriVo.Core.Common.DataStore {
 		Error,          // 例外発生
 		NoTargetFolder, // 移動先なし
 		NoMessage,      // グループモードに変化がなかった
+		OK = Success,
 	}
 }

@@ -49,5 +49,7 @@ namespace BelriVo.Core.Common.OAuth2
         /// 認証失敗
         /// </summary>
         Fail,
+        Error = AuthenticateRequestError,
+        Unknown = UnKnownError,
     }
 }

@@ -24,6 +24,9 @@ namespace BelriVo.Core.Common.Utility
         /// <summary>
         /// Exceeded max size.
         /// </summary>
-        ExceededMaxSize = 2
+        ExceededMaxSize = 2,
+        ResizeExecuted = NoError,
+        ResizeNeedlessSizeAttachments = ExceededMaxSize,
+        ResizeStopIfCannotResizeFile = NotResized,
     }
 }

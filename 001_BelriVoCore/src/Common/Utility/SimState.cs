@@ -28,6 +28,8 @@ namespace BelriVo.Core.Common.Utility
         /// <summary>
         /// The state could not be determined.
         /// </summary>
-        Unknown = 5
+        Unknown = 5,
+        Locked = 6,
+        NotReady = 7,
     }
 }

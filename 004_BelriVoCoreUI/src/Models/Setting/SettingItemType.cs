@@ -20,6 +20,7 @@ namespace BelriVo.Core.UI.Models.Setting
     {
         IsLoadExternalImage,
         IsUseSignature,
-        IsReceiveOnlyHeader
+        IsReceiveOnlyHeader,
+        LoadExternalImageSettingKey = IsLoadExternalImage,
     }
 }

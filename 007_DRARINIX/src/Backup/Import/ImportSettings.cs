@@ -7,7 +7,6 @@ using BelriVo.Core;
 using BelriVo.Core.Common.DataStore;
 using BelriVo.Core.Data;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Methods;
 using BelriVo.Core.Notification;
 using BelriVo.Core.Protocol;
 using DRARINIX.Account;

@@ -1,6 +1,5 @@
 using BelriVo.Core.DataStore;
 using DRARINIX.Common.Behavior;
-using DRARINIX.Common.Folder;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -189,6 +188,7 @@ namespace BelriVo.Core
     {
         public byte[] Array { get; private set; }
         public int Length { get; private set; }
+        public int Size => Array.Length;
 
         public ByteBuffer(int initCapacity)
         {

@@ -1,8 +1,5 @@
 using BelriVo.Core.Protocol;
 using System;
-using BelriVo.Core.Util;
-using static BelriVo.Core.Util.UtilityConstants;
-using BelriVo.Core.Diagnostics;
 using BelriVo.Core.DataStore;
 
 namespace BelriVo.Core

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 
 using Xamarin.Auth;
 using BelriVo.Core;
-using BelriVo.Core.Extensions;
 using BelriVo.Core.Data.Models;
-using BelriVo.Core.Data.Auth;
 using BelriVo.Core.Data;
 using BelriVo.Core.Logging;
 using BelriVo.Core.Protocol;

@@ -1,6 +1,4 @@
-using BelriVo.Core.Model;
 using BelriVo.Core.Protocol;
-using BelriVo.Core.Resource;
 using BelriVo.Core.Common.Behavior;
 
 namespace DRARINIX.Common.Behavior

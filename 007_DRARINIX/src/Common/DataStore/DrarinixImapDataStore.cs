@@ -12,7 +12,6 @@ using BelriVo.Core.DataStore.Imap4Store;
 using BelriVo.Core.DataStore.SyncOperation;
 using BelriVo.Core.Datastore;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Extension;
 using BelriVo.Core.Utility;
 using Unity;
 

@@ -7,7 +7,7 @@ using Reactive.Bindings.Extensions;
 using BelriVo.Core.UI;
 using BelriVo.Core.UI.Services;
 using BelriVo.Core.UI.Resources;
-using Unity.Attributes;
+using Unity;
 using DRARINIX.Debug.Models;
 
 namespace DRARINIX.Debug.ViewModels
@@ -80,7 +80,7 @@ namespace DRARINIX.Debug.ViewModels
         /// <summary>
         /// 入力ダイアログのサービス
         /// </summary>
-        [Dependency]
+        [Unity.Dependency]
         protected IEditorAlertService EditorAlertService { get; set; }
 
         /// <summary>

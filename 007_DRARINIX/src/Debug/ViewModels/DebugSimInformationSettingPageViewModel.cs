@@ -11,7 +11,7 @@ using DRARINIX.Debug.Models;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Services;
-using Unity.Attributes;
+using Unity;
 using BelriVo.Core.UI.Resources;
 using Prism.Services;
 
@@ -192,7 +192,7 @@ namespace DRARINIX.Debug.ViewModels
         /// Gets or sets the entry alert service.
         /// </summary>
         /// <value>The entry alert service.</value>
-        [Unity.Attributes.Dependency]
+        [Unity.Dependency]
         public IEntryAlertService EntryAlertService { get; set; }
         /// <summary>
         /// 参照

@@ -13,10 +13,12 @@ namespace DRARINIX.Debug.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DebugSimInformationSettingPage : ContentPage, IPageChangedHandler
     {
+#if false // the constructor is in DebugSimInformationSettingPage.xaml.cs
         public DebugSimInformationSettingPage()
         {
             InitializeComponent();
         }
+#endif
 
         /// <summary>
         /// Builds the page in code instead of XAML; the converters are registered as resources and

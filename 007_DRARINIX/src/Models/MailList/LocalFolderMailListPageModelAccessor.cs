@@ -12,7 +12,6 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using DRARINIX.Common.Extensions;
 
 namespace DRARINIX.Models.MailList
 {

@@ -2,7 +2,6 @@ namespace BelriVo.Core.DataStore
 {
     using System.Collections.Generic;
     using System.Linq;
-    using BelriVo.Core.DataStore.LocalStore;
 
     /// <summary>
     /// MImapのフォルダクラス

@@ -17,7 +17,6 @@ namespace BelriVo.Core.DataStore
     using BelriVo.Core.Data.Models;
     using BelriVo.Core.Data.Models.SyncOperation;
     using BelriVo.Core.Datastore;
-    using BelriVo.Core.DataStore.LocalStore;
     using BelriVo.Core.Logging;
     using BelriVo.Core.Utility;
 

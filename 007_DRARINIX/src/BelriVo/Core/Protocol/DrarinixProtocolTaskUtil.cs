@@ -25,7 +25,7 @@ namespace BelriVo.Core.Protocol
             {
                 return ProtocolErrorCodes.FAILED_TO_BACKUP;
             }
-            IAccountRecoverer accountRecoverer = BelriVo.Core.Data.Models.Dependency.DependencyManager.Instance.Container.Resolve<IAccountRecoverer>();
+            IAccountRecoverer accountRecoverer = BelriVo.Core.Dependency.DependencyManager.Instance.Container.Resolve<IAccountRecoverer>();
 
             // A pending account recovery blocks sending and receiving; this is checked after the
             // backup check, so a backup failure is reported first.

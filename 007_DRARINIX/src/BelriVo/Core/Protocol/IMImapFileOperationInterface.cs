@@ -2,14 +2,11 @@ using System.Runtime.ExceptionServices;
 using System.Security;
 using System;
 using Debug = System.Diagnostics.Debug;
-using BelriVo.Core.Util;
-using static BelriVo.Core.Util.UtilityConstants;
 using System.Threading.Tasks;
 using BelriVo.Core.DataStore;
 using Plugin.NetStandardStorage;
 using Plugin.NetStandardStorage.Abstractions.Interfaces;
 using Plugin.NetStandardStorage.Abstractions.CommonEnums;
-using BelriVo.Core.Platform;
 
 namespace BelriVo.Core.Protocol
 {

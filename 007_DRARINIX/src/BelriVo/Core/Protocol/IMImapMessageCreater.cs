@@ -1,7 +1,5 @@
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Protocol;
-using BelriVo.Core.Util;
-using static BelriVo.Core.Util.UtilityConstants;
 
 namespace BelriVo.Core.Protocol
 {

@@ -1471,8 +1471,8 @@ namespace BelriVo.Core.Protocol {
       // When distribution gives no folder or the move returns nothing, the message stays where it
       // was added.
       if (distributionResult.DistributionResult == DistributionResult.OK && distributionResult.Folder != null) {
-        IList<IMessage> movedMessages = await DataStore.MoveMessageAsync(Account, new[] { message }, distributionResult.Folder, flagUid: false
-            , clearUidFlag: ClearUidFlag.FlagAndUid, conditions: null);
+        IList<IMessage> movedMessages = await DataStore.MoveMessageAsync(Account, new[] { message }, distributionResult.Folder, syncRemote: false
+            , clearUidFlag: ClearUidFlag.FlagAndUid, container: null);
 
         IMessage? moved = movedMessages.FirstOrDefault();
         if (moved != null) {
@@ -1794,8 +1794,8 @@ namespace BelriVo.Core.Protocol {
         IList<IMessage> movedMessages = null;
 
         if (distributionResult.DistributionResult == DistributionResult.OK && distributionResult.Folder != null) {
-          movedMessages = GetResult(() => DataStore.MoveMessageAsync(Account, new IMessage[] { message }, distributionResult.Folder, flagUid: false
-              , clearUidFlag: ClearUidFlag.FlagAndUid, conditions: null));
+          movedMessages = GetResult(() => DataStore.MoveMessageAsync(Account, new IMessage[] { message }, distributionResult.Folder, syncRemote: false
+              , clearUidFlag: ClearUidFlag.FlagAndUid, container: null));
         }
 
 
@@ -1809,8 +1809,8 @@ namespace BelriVo.Core.Protocol {
             //Can't sent delegate
             return;
           }
-          GetResult(() => DataStore.MoveMessageAsync(Account, new IMessage[] { message }, sentFolder, flagUid: false
-              , clearUidFlag: ClearUidFlag.FlagAndUid, conditions: null));
+          GetResult(() => DataStore.MoveMessageAsync(Account, new IMessage[] { message }, sentFolder, syncRemote: false
+              , clearUidFlag: ClearUidFlag.FlagAndUid, container: null));
         }
       } catch (Exception e) {
         Logging.Logging.Error("SetMdbMailIsSent", $"Excpetion ocurred. [msgId={msgId}]", e);

@@ -1,11 +1,8 @@
 using System.Security;
 using System.Runtime.ExceptionServices;
-using static BelriVo.Core.Util.UtilityConstants;
 using BelriVo.Core.Services;
 using System.Net.Sockets;
 using BelriVo.Core.Protocol;
-using BelriVo.Core.Networking;
-using BelriVo.Core.Platform;
 
 namespace BelriVo.Core.Protocol
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BelriVo.Core.Common;
-using BelriVo.Core.Common.Net;
 using BelriVo.Core.Behavior;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;

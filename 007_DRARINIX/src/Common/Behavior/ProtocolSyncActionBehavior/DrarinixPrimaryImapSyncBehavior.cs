@@ -79,8 +79,8 @@ namespace DRARINIX.Common.Behavior.ProtocolSyncActionBehavior
             // waiting.
             if (folderList.Any())
             {
-                ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, triggerType: triggerType);
-                ProtocolTaskManager.ServerToClient(account, folderList, triggerType: triggerType);
+                ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, trigger: triggerType);
+                ProtocolTaskManager.ServerToClient(account, folderList, trigger: triggerType);
             }
             else
             {
@@ -97,7 +97,7 @@ namespace DRARINIX.Common.Behavior.ProtocolSyncActionBehavior
             var folderList = await GetSyncTargetFolder(dataStore);
             if (folderList.Any())
             {
-                ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, triggerType: triggerType);
+                ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, trigger: triggerType);
                 // ServerToClient here gets no trigger type, unlike the other paths.
                 ProtocolTaskManager.ServerToClient(account, folderList);
             }
@@ -131,7 +131,7 @@ namespace DRARINIX.Common.Behavior.ProtocolSyncActionBehavior
             var folderList = await GetPrimarySyncTargetFolder(dataStore);
             // No empty-list check; ReceiveNewMessage is called even with no Inbox or AutoSave
             // stored.
-            ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, triggerType: triggerType);
+            ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, trigger: triggerType);
         }
 
         public override IProtocolNotificationForSyncBehavior SyncPushReceived(CommonDataStore dataStore, AutoReceiveParams param,
@@ -140,15 +140,15 @@ namespace DRARINIX.Common.Behavior.ProtocolSyncActionBehavior
             // Blocks on the folder query; push returns the same notification it was given.
             var folderList = TaskUtil.GetResult(() => GetPrimarySyncTargetFolder(dataStore));
             ProtocolTaskManager.ReceiveNewMessage(Account, folderList, notification, triggerType);
-            ProtocolTaskManager.ServerToClient(Account, folderList, triggerType: triggerType);
+            ProtocolTaskManager.ServerToClient(Account, folderList, trigger: triggerType);
             return notification;
         }
 
         public override void DailySync(CommonDataStore store)
         {
             var folderList = TaskUtil.GetResult(() => GetDailySyncTargetFolder(store));
-            ProtocolTaskManager.ReceiveNewMessage(Account, folderList, triggerType: TriggerType.DailySync);
-            ProtocolTaskManager.ServerToClient(Account, folderList, triggerType: TriggerType.DailySync);
+            ProtocolTaskManager.ReceiveNewMessage(Account, folderList, trigger: TriggerType.DailySync);
+            ProtocolTaskManager.ServerToClient(Account, folderList, trigger: TriggerType.DailySync);
         }
     }
 }

@@ -46,14 +46,14 @@ namespace DRARINIX.Common.Behavior.ProtocolSyncActionBehavior
         /// </summary>
         public override void SyncFolderMainPageAppeared(IAccount account, IProtocolNotification notification)
         {
-            ProtocolTaskManager.SyncFolder(account, notification, triggerType: TriggerType.BySystem);
+            ProtocolTaskManager.SyncFolder(account, notification, trigger: TriggerType.BySystem);
         }
 
         public override async Task ReceiveNewMessageWhenAccountCreated(CommonDataStore dataStore, IAccount account, IProtocolNotification notification, TriggerType triggerType)
         {
             // Creation uses the wide target set, while the primary uses only Inbox and AutoSave.
             var folderList = await GetSyncTargetFolder(dataStore);
-            ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, triggerType: triggerType);
+            ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, trigger: triggerType);
         }
 
         public override async Task ContinueMainPageAppearedReceiveNewMessage(CommonDataStore dataStore, IAccount account, IProtocolNotification notification, TriggerType triggerType)
@@ -61,8 +61,8 @@ namespace DRARINIX.Common.Behavior.ProtocolSyncActionBehavior
             var folderList = await GetSyncTargetFolder(dataStore);
             if (folderList.Any())
             {
-                ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, triggerType: triggerType);
-                ProtocolTaskManager.ServerToClient(account, folderList, triggerType: triggerType);
+                ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, trigger: triggerType);
+                ProtocolTaskManager.ServerToClient(account, folderList, trigger: triggerType);
             }
             else
             {
@@ -87,8 +87,8 @@ namespace DRARINIX.Common.Behavior.ProtocolSyncActionBehavior
             // Because the method is hidden rather than overridden, this call binds to the
             // sub-account version.
             var folderList = TaskUtil.GetResult(() => GetDailySyncTargetFolder(store));
-            ProtocolTaskManager.ReceiveNewMessage(Account, folderList, triggerType: TriggerType.DailySync);
-            ProtocolTaskManager.ServerToClient(Account, folderList, triggerType: TriggerType.DailySync);
+            ProtocolTaskManager.ReceiveNewMessage(Account, folderList, trigger: TriggerType.DailySync);
+            ProtocolTaskManager.ServerToClient(Account, folderList, trigger: TriggerType.DailySync);
         }
     }
 }

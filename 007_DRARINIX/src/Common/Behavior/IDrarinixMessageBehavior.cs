@@ -1,0 +1,8 @@
+using BelriVo.Core.Behavior;
+
+namespace DRARINIX.Common.Behavior
+{
+    public interface IDrarinixMessageBehavior : IMessageBehavior
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using BelriVo.Core.UI.Debug.Models;
+
+namespace DRARINIX.Debug.Models
+{
+    public interface IDebugPollingSettingPageModel : IDebugBaseMenuPageModel
+    {
+    }
+}

@@ -1,0 +1,59 @@
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
+using System.Threading.Tasks;
+using BelriVo.Core.Dependency;
+using DRARINIX.Backup;
+using Unity;
+
+namespace DRARINIX.InAppBackup
+{
+    /// <summary>
+    /// Asks the backup component to export the mail into the working directory and waits for its
+    /// answer; a finished export is handed to the backup service, which encrypts and moves it.
+    /// </summary>
+    public class InAppBackupStateStartExport : IInAppBackupRestoreState
+    {
+        internal BackupRestoreStorageType Type { get; }
+
+        private IInAppBackupAction Action => DependencyManager.Instance.Container.Resolve<IInAppBackupAction>();
+
+        public InAppBackupStateStartExport(BackupRestoreStorageType type)
+        {
+            Type = type;
+        }
+
+        public async Task<IInAppBackupRestoreState> ExecuteAsync(IBackupRestoreEventSubject subject, bool canceled)
+        {
+            if (canceled)
+            {
+                return null;
+            }
+
+            var results = DependencyManager.Instance.Container.Resolve<IBackupRestoreResultSubject>().Subject;
+            // Subscribed before the request goes out, so that an early answer is not missed.
+            var answer = results.FirstAsync().ToTask();
+            Action.StartBackup();
+            var arg = await answer;
+
+            if (arg.Result == (int)ExportResultValue.Success)
+            {
+                Action.StartService(Type, arg.FileName, arg.ElapsedTime);
+            }
+            else
+            {
+                subject.Subject.OnNext(new BackupRestoreEvent
+                {
+                    Type = BackupRestoreEventType.Fail,
+                    DialogType = BackupRestoreEventDialogType.Ok,
+                    Wording = arg.Wording,
+                });
+            }
+            return null;
+        }
+
+        public void Cancel()
+        {
+            Action.Cancel();
+        }
+    }
+}

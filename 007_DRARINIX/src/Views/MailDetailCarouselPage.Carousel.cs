@@ -1,0 +1,19 @@
+using BelriVo.Core.UI.CustomViews;
+
+namespace DRARINIX.Views
+{
+    // The carousel and its item-template loader that InitializeComponent (MailDetailCarouselPage.2.xaml.cs) builds.
+    public partial class MailDetailCarouselPage
+    {
+        private CustomCarouselView Carousel;
+
+        private sealed class CarouselItemTemplate
+        {
+            public object[] parentValues;
+            public MailDetailCarouselPage root;
+
+            // Each carousel item gets its own view tree (MailDetailCarouselPage.4.xaml.cs).
+            public object LoadDataTemplate() => root.LoadDataTemplate();
+        }
+    }
+}
