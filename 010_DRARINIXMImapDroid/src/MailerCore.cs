@@ -449,7 +449,7 @@ namespace DRARINIX.MImap.Droid
 
         /// <summary>
         /// Maps the engine's numeric result onto VMessageBoxTypeResult. Any code not listed,
-        /// including 0 and -1, becomes FAILURE.
+        /// including 0 and -1, becomes GenericError.
         /// </summary>
         public VMessageBoxTypeResult VMessageBoxType(BelriVo.Core.Protocol.MImap mimap, ByteBuffer buffer, nint next_position)
         {
@@ -461,17 +461,17 @@ namespace DRARINIX.MImap.Droid
             switch (result)
             {
                 case 1:
-                    return VMessageBoxTypeResult.NOT_VMESSAGE;
+                    return VMessageBoxTypeResult.NotFound;
                 case 2:
-                    return VMessageBoxTypeResult.NORMAL;
+                    return VMessageBoxTypeResult.Inbox;
                 case 3:
-                    return VMessageBoxTypeResult.EDITED;
+                    return VMessageBoxTypeResult.SentBox;
                 case -2:
-                    return VMessageBoxTypeResult.INCOMPLETE_FORMAT;
+                    return VMessageBoxTypeResult.GenericError;
                 case -3:
-                    return VMessageBoxTypeResult.ILLEGAL_FORMAT;
+                    return VMessageBoxTypeResult.GenericError;
                 default:
-                    return VMessageBoxTypeResult.FAILURE;
+                    return VMessageBoxTypeResult.GenericError;
             }
 
         }

@@ -336,7 +336,7 @@ namespace BelriVo.Core.Protocol {
     }
 
     public IntPtr GetPassword(IntPtr outPasswordLen) {
-      if (Account == null || Account.ProtocolType != ProtocolType.Imap) {
+      if (Account == null || Account.ProtocolType != ProtocolType.MIMAP) {
         Marshal.WriteInt32(outPasswordLen, 0);
         return IntPtr.Zero;
       }
@@ -359,7 +359,7 @@ namespace BelriVo.Core.Protocol {
     }
 
     public IntPtr GetMyAddress(IntPtr outAddressLen) {
-      if (Account == null || Account.ProtocolType != ProtocolType.Imap) {
+      if (Account == null || Account.ProtocolType != ProtocolType.MIMAP) {
         Marshal.Copy(new int[] { 0 }, 0, outAddressLen, 1);
         return IntPtr.Zero;
       }
@@ -1370,9 +1370,9 @@ namespace BelriVo.Core.Protocol {
 
     public long RegisterMdbReceiptMail(IntPtr receiptMailObj, int account) {
       IAccount? account_ = Account;
-      // Receipt registration requires an IMAP account and an Inbox folder. Without either, -1 is
+      // Receipt registration requires an M-IMAP account and an Inbox folder. Without either, -1 is
       // returned and nothing is stored.
-      if (account_ == null || account_.ProtocolType != ProtocolType.Imap) {
+      if (account_ == null || account_.ProtocolType != ProtocolType.MIMAP) {
         return UID_NOT_REGISTERED;
       }
 
@@ -2927,7 +2927,7 @@ namespace BelriVo.Core.Protocol {
     /// <param name="length">the length of the address</param>
     /// <returns>Whether adequate length</returns>
     public bool IsValidAddress(IntPtr address, int length) {
-      var addressValidater = AddressValidatorFactory.Instance.Get(ProtocolType.Imap);
+      var addressValidater = AddressValidatorFactory.Instance.Get(ProtocolType.MIMAP);
       // The address bytes are decoded as UTF-8 before validation.
       string convertAddress = GetString(address, length);
       return addressValidater.ValidateAddress(convertAddress) == AddressValidatedResult.Ok;

@@ -198,9 +198,9 @@ namespace BelriVo.Core.Protocol
             /// <param name="trigger"></param>
             internal CheckNewMessageTask(IAccount account, IList<IFolder> folders, TriggerType trigger) : base(account, SessionType.ReceiveNewMessage, trigger)
             {
-                // Only IMAP accounts are accepted; any other protocol throws at construction, not
+                // Only M-IMAP accounts are accepted; any other protocol throws at construction, not
                 // at execution.
-                if (account.ProtocolType != ProtocolType.Imap)
+                if (account.ProtocolType != ProtocolType.MIMAP)
                 {
                     throw new ArgumentException();
                 }
@@ -286,8 +286,8 @@ namespace BelriVo.Core.Protocol
             /// <param name="trigger"></param>
             internal FolderSyncTask(IAccount account, TriggerType trigger) : base(account, SessionType.DRARINIX_SyncFolder, trigger)
             {
-                // Only IMAP accounts are accepted; anything else throws at construction.
-                if (account.ProtocolType != ProtocolType.Imap)
+                // Only M-IMAP accounts are accepted; anything else throws at construction.
+                if (account.ProtocolType != ProtocolType.MIMAP)
                 {
                     throw new ArgumentException();
                 }
@@ -345,8 +345,8 @@ namespace BelriVo.Core.Protocol
             /// <param name="trigger"></param>
             internal AutoReceiveTask(IAccount account, AutoReceiveParams param, TriggerType trigger, ILocalDataService dataService = null) : base(account, SessionType.ReceiveNewMessage, trigger)
             {
-                // Only IMAP accounts are accepted; anything else throws at construction.
-                if (account.ProtocolType != ProtocolType.Imap)
+                // Only M-IMAP accounts are accepted; anything else throws at construction.
+                if (account.ProtocolType != ProtocolType.MIMAP)
                 {
                     throw new ArgumentException();
                 }
@@ -473,7 +473,7 @@ namespace BelriVo.Core.Protocol
             /// <param name="trigger"></param>
             internal ReceiveAttachmentTask(IAccount account, ReceiveAttachmentParams param, TriggerType trigger) : base(account, SessionType.ReceiveAttachment, trigger)
             {
-                if (account.ProtocolType != ProtocolType.Imap)
+                if (account.ProtocolType != ProtocolType.MIMAP)
                 {
                     throw new ArgumentException();
                 }
@@ -583,7 +583,7 @@ namespace BelriVo.Core.Protocol
             /// <param name="trigger"></param>
             internal GetMessageBodyTask(IAccount account, IFolder folder, long messageId, TriggerType trigger) : base(account, SessionType.GetMessageBody, trigger)
             {
-                if (account.ProtocolType != ProtocolType.Imap)
+                if (account.ProtocolType != ProtocolType.MIMAP)
                 {
                     throw new ArgumentException();
                 }
