@@ -7,5 +7,6 @@ namespace BelriVo.Core {
 		AddAccount,
 		UpdateAccount,
 		DeleteAccount,
+		RecoverDefaultAccount,
 	}
 }

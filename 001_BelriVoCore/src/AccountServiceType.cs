@@ -23,6 +23,7 @@ namespace BelriVo.Core {
 		Int4TDocomo,
 		Mobile,
 		DrarinixMailOnly,
+		Debug,
 		AddressPortable = Drarinix_AddressPortable,
 		ImapDrarinix = Drarinix_Imap,
 		DrarinixMail = Drarinix_Imap,

@@ -459,6 +459,15 @@ namespace AndroidX.Work
 
 namespace Java.Util
 {
+    /// <summary>java.util.ArrayList, as an intent extra holds it.</summary>
+    public class ArrayList : Java.Lang.Object, System.Collections.IEnumerable
+    {
+        private readonly System.Collections.Generic.List<object> items = new System.Collections.Generic.List<object>();
+        public bool Add(object item) { items.Add(item); return true; }
+        public int Size() => items.Count;
+        public System.Collections.IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+
     public sealed class UUID : Java.Lang.Object
     {
         private readonly Guid value;
@@ -494,6 +503,14 @@ namespace AndroidX.Core.Content
         public static Intent RegisterReceiver(Context context, BroadcastReceiver receiver, IntentFilter filter, int flags) => context.RegisterReceiver(receiver, filter);
         public const int ReceiverNotExported = 4;
         public const int ReceiverExported = 2;
+    }
+
+    /// <summary>androidx.core.content.PermissionChecker: the permission result as an int.</summary>
+    public static class PermissionChecker
+    {
+        public const int PermissionGranted = 0;
+        public const int PermissionDenied = -1;
+        public static int CheckSelfPermission(Context context, string permission) => (int)context.CheckSelfPermission(permission);
     }
 
     /// <summary>androidx.core.content.FileProvider: content://AUTHORITY/files/NAME for files of the data folder.</summary>

@@ -307,6 +307,7 @@ namespace Android.Content
         public Intent PutExtras(Bundle extras) { Bag.PutAll(extras); return this; }
         public Intent PutExtras(Intent src) { if (src.extras != null) Bag.PutAll(src.extras); return this; }
         public Intent PutStringArrayListExtra(string name, IList<string> value) { Bag.PutStringArrayList(name, value); return this; }
+        public Intent PutExtra(string name, Java.Util.ArrayList value) { Bag.PutStringArrayList(name, value?.Cast<object>().Select(o => o?.ToString()).ToList()); return this; }
         public Intent PutParcelableArrayListExtra(string name, IList<IParcelable> value) { Bag.Put(name, value?.ToList()); return this; }
         public void RemoveExtra(string name) => extras?.Remove(name);
         public bool HasExtra(string name) => extras?.ContainsKey(name) ?? false;

@@ -408,7 +408,7 @@ namespace Xamarin.Forms.Platform.Android
         public FrameRenderer() : base(Forms.Context) { }
     }
 
-    public class WebViewRenderer : ViewRenderer<WebView, global::Android.Webkit.WebView>
+    public class WebViewRenderer : ViewRenderer<WebView, global::Android.Webkit.WebView>, IWebViewDelegate
     {
         public WebViewRenderer(Context context) : base(context) { }
         [Obsolete("Use the constructor that takes a Context")]
@@ -417,6 +417,7 @@ namespace Xamarin.Forms.Platform.Android
         protected virtual global::Android.Webkit.WebViewClient GetWebViewClient() => new global::Android.Webkit.WebViewClient();
         protected virtual global::Android.Webkit.WebChromeClient GetFormsWebChromeClient() => new global::Android.Webkit.WebChromeClient();
         public void LoadUrl(string url) => Control?.LoadUrl(url);
+        public void LoadHtml(string html, string baseUrl) => Control?.LoadDataWithBaseURL(baseUrl, html, "text/html", "UTF-8", null);
     }
 
     public class ListViewRenderer : ViewRenderer<ListView, global::Android.Widget.ListView>
@@ -580,5 +581,24 @@ namespace Xamarin.Forms.Platform.Android.FastRenderers
         public SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint) => new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
         public void SetLabelFor(int? id) { }
         public void UpdateLayout() { }
+    }
+}
+
+namespace Xamarin.Essentials
+{
+    /// <summary>
+    /// The Android half of Xamarin.Essentials (Platform.Init and the permission result hook), which
+    /// the served netstandard Xamarin.Essentials leaves out. Init keeps the activity the calls run on.
+    /// </summary>
+    public static class Platform
+    {
+        public static Android.App.Activity CurrentActivity { get; private set; }
+
+        public static void Init(Android.App.Activity activity, Android.OS.Bundle bundle) => CurrentActivity = activity;
+
+        /// <summary>No Essentials permission request is ever left waiting here, so there is none to finish.</summary>
+        public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
+        {
+        }
     }
 }

@@ -407,6 +407,11 @@ namespace Android.Database.Sqlite
         public SQLiteDiskIOException(string message) : base(message) { }
     }
 
+    public class SQLiteConstraintException : SQLiteException
+    {
+        public SQLiteConstraintException(string message) : base(message) { }
+    }
+
     public class SQLiteDatabaseCorruptException : SQLiteException
     {
         public SQLiteDatabaseCorruptException(string message) : base(message) { }

@@ -168,13 +168,18 @@ namespace Android.OS
         public static int CallingPid => System.Environment.ProcessId;
     }
 
+    /// <summary>android.os.Looper: the main looper belongs to the thread that ran PrepareMainLooper (as Android's
+    /// main thread does before it creates the Application); any other thread has a looper only once it ran Prepare.</summary>
     public sealed class Looper : Java.Lang.Object
     {
+        private static System.Threading.Thread mainThread;
+        [ThreadStatic] private static Looper mine;
         public static Looper MainLooper { get; } = new Looper();
-        public static Looper MyLooper() => MainLooper;
-        public static void Prepare() { }
+        public static Looper MyLooper() => System.Threading.Thread.CurrentThread == mainThread ? MainLooper : mine;
+        public static void Prepare() => mine ??= new Looper();
+        public static void PrepareMainLooper() => mainThread = System.Threading.Thread.CurrentThread;
         public Java.Lang.Thread Thread => Java.Lang.Thread.CurrentThread();
-        public bool IsCurrentThread => true;
+        public bool IsCurrentThread => MyLooper() == this;
     }
 
     /// <summary>android.os.Handler: posted actions run on the thread pool (after the delay given).</summary>

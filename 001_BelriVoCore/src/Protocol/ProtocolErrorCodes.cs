@@ -442,6 +442,7 @@ namespace BelriVo.Core.Protocol {
 		FAILED_TO_REPORT_JUNK_MESSAGE,
 		None = OK,
 		ErrorCodeSuccess = OK,
+		DATA_SAVER_EFFECTIVE = RECEIVE_RESTRICTED_MODE,
 		ExecuteCancelMessage = RECEIVE_MIMAP_MAILCORE_BUSY,
 		ExecuteCancelMessageSend = SEND_MIMAP_MAILCORE_BUSY,
 		ExecuteCancelReportJunk = REPORT_JUNK_MSGS_MAILCORE_BUSY,

@@ -37,6 +37,7 @@ namespace BelriVo.Core.Protocol {
 		MImap = MIMAP,
 		Mimap = MIMAP,
 		Mimap4 = MIMAP,
+		CISP = MIMAP,
 		Exchange = EXCHANGE,
 		POP = POP3_SMTP,
 		POP3 = POP3_SMTP,

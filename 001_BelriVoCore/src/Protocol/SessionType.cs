@@ -44,5 +44,6 @@ namespace BelriVo.Core.Protocol {
 		JunkSendMessage = REPORT_JUNK_MESSAGE,
 		SyncFolder = SYNC_FOLDERS,
 		DRARINIX_SyncFolder = SYNC_FOLDERS,
+		CISP_Receive = RECEIVE_NEW_MESSAGE,
 	}
 }

@@ -994,5 +994,101 @@ namespace DRARINIX.Resources {
                 return ResourceManager.GetString("WebSettingConfirmMessage", resourceCulture);
             }
         }
+        
+        public static string BackupFailRunningInAppBackup {
+            get {
+                return ResourceManager.GetString("BackupFailRunningInAppBackup", resourceCulture);
+            }
+        }
+        
+        public static string BackupInfo {
+            get {
+                return ResourceManager.GetString("BackupInfo", resourceCulture);
+            }
+        }
+        
+        public static string BackupProgressNotification {
+            get {
+                return ResourceManager.GetString("BackupProgressNotification", resourceCulture);
+            }
+        }
+        
+        public static string BackupSizeNotification {
+            get {
+                return ResourceManager.GetString("BackupSizeNotification", resourceCulture);
+            }
+        }
+        
+        public static string BackupSizeOverDialogMessage {
+            get {
+                return ResourceManager.GetString("BackupSizeOverDialogMessage", resourceCulture);
+            }
+        }
+        
+        public static string BackupSizeOverDialogMessageForAuCloud {
+            get {
+                return ResourceManager.GetString("BackupSizeOverDialogMessageForAuCloud", resourceCulture);
+            }
+        }
+        
+        public static string DirectBootNotificationTitle {
+            get {
+                return ResourceManager.GetString("DirectBootNotificationTitle", resourceCulture);
+            }
+        }
+        
+        public static string DirectBootNotificationContent {
+            get {
+                return ResourceManager.GetString("DirectBootNotificationContent", resourceCulture);
+            }
+        }
+        
+        public static string IndividualNotificationGroupName {
+            get {
+                return ResourceManager.GetString("IndividualNotificationGroupName", resourceCulture);
+            }
+        }
+        
+        public static string PrepareBackupNotification {
+            get {
+                return ResourceManager.GetString("PrepareBackupNotification", resourceCulture);
+            }
+        }
+        
+        public static string RestartAppNotificationTitle {
+            get {
+                return ResourceManager.GetString("RestartAppNotificationTitle", resourceCulture);
+            }
+        }
+        
+        public static string RestartAppNotificationContent {
+            get {
+                return ResourceManager.GetString("RestartAppNotificationContent", resourceCulture);
+            }
+        }
+        
+        public static string RestoreFailRunningInAppBackup {
+            get {
+                return ResourceManager.GetString("RestoreFailRunningInAppBackup", resourceCulture);
+            }
+        }
+        
+        public static string RestoreProgressNotification {
+            get {
+                return ResourceManager.GetString("RestoreProgressNotification", resourceCulture);
+            }
+        }
+        
+        public static string TooLongUserFolderName {
+            get {
+                return ResourceManager.GetString("TooLongUserFolderName", resourceCulture);
+            }
+        }
+        
+        public static string UpdateMessageNotification {
+            get {
+                return ResourceManager.GetString("UpdateMessageNotification", resourceCulture);
+            }
+        }
     }
 }

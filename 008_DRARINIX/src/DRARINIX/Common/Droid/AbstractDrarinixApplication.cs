@@ -56,7 +56,7 @@ using DRARINIX.ImapProvisioning;
 using DRARINIX.Permissions;
 using DRARINIX.Dependency;
 using DRARINIX.Notification;
-using DRARINIX.Utility.FileHandling;
+using DRARINIX.Common.Droid.Permissions;
 using DRARINIX.Backup;
 
 
@@ -251,8 +251,8 @@ namespace DRARINIX.Common.Droid
         {
             switch (e.Type)
             {
-                case BelriVo.Core.AccountEventType.AddNewAccount:
-                case BelriVo.Core.AccountEventType.DeleteCurrentAccount:
+                case BelriVo.Core.AccountEventType.AddAccount:
+                case BelriVo.Core.AccountEventType.DeleteAccount:
                 case BelriVo.Core.AccountEventType.RecoverDefaultAccount:
                     // Fire-and-forget: the rebuild runs on the thread pool, and any exception it
                     // throws is not seen by the caller.
@@ -314,7 +314,7 @@ namespace DRARINIX.Common.Droid
             var factories = new Dictionary<string, BelriVo.Core.Common.OAuth2.IOAuth2ClientFactory>();
             // The dictionary key is the name callers use to look up the Google Drive factory, and
             // the redirect URI has to match the app's registered OAuth redirect scheme.
-            factories.Add("google_drive", new GoogleDriveOAuth2ClientFactory(clientId: "<GOOGLE_OAUTH_CLIENT_ID>", redirectUri: "com.drarinix.android.auemail:/oauth2redirect"));
+            factories.Add("google_drive", new GoogleDriveOAuth2ClientFactory(clientId: "<GOOGLE_OAUTH_CLIENT_ID>", redirectUrl: "com.drarinix.android.auemail:/oauth2redirect"));
 
             return factories;
         }

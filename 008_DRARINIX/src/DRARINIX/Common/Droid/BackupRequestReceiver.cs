@@ -11,9 +11,9 @@ using DRARINIX.Common.Droid.InAppBackup;
 using Android.Content.Res;
 using BelriVo.Core.Logging;
 using DRARINIX.MImap.Droid.Secure;
-using DRARINIX.MImap.Secure;
+using DRARINIX.MImap.Droid.Secure;
 using BelriVo.Core.Droid.Utility;
-using DRARINIX.Common.Droid.ApiImpl;
+using DRARINIX.Common.Droid;
 using DRARINIX.Common.Droid.Security;
 
 namespace DRARINIX.Common.Droid
@@ -58,7 +58,7 @@ namespace DRARINIX.Common.Droid
             {
                 var result = new Bundle();
                 result.PutInt("dialog_type",
-                               DialogTypeUtil.ToInt(DialogType.None));
+                               DialogTypeUtil.ToInt(DialogType.NotConfirm));
                 // The dialog info is returned synchronously as result extras of an ordered
                 // broadcast, not as a new broadcast.
                 result.PutString("wording", DrarinixResources.BackupInfo);
@@ -78,7 +78,7 @@ namespace DRARINIX.Common.Droid
             {
                 // When installation is restricted, only aumail import and export requests get a
                 // cancel notice; every other request, including auemail ones, is still queued.
-                if (DrarinixOperationRestrictManager.OperationRestrictState == RestrictState.InstallationRestricted)
+                if (DrarinixOperationRestrictManager.OperationRestrictState == RestrictState.RestrictDisplayAppScreen)
                 {
                     if (aciton.Equals("com.drarinix.android.aumail.import_request"))
                     {

@@ -67,7 +67,7 @@ namespace DRARINIX.Common.Droid
 			{
 				// Marks that a real import or export was requested; the worker consumes this flag
 				// once and skips runs where it was already reset.
-				DrarinixOperationRestrictManager.RequestBackupState = RequestBackupState.Requested;
+				DrarinixOperationRestrictManager.RequestBackupState = RequestBackupState.Queueing;
 			}
 
 			// Clears a cancel left from an earlier run so the new request does not start
@@ -217,7 +217,7 @@ namespace DRARINIX.Common.Droid
 
 			INotificationContainer container = new NotificationContainerBuilder(NotificationType.BackupProgress)
 				.Account(null)
-				.Priority(NotificationPriority.Min)
+				.Priority(NotificationPriority.Low)
 				.Title(GetNotificationTitle(data))
 				.IsNotErasable(true)
 				.AutoCancel(false)

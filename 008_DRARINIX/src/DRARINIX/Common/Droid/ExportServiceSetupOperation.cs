@@ -56,7 +56,7 @@ namespace DRARINIX.Common.Droid
             // the whole transfer.
             var notification = new ProgressNotification(new NotificationContainerBuilder(NotificationType.AdHoc)
                 .Account(null)
-                .Priority(NotificationPriority.Max).Title(DrarinixResources.BackupProgressNotification)
+                .Priority(NotificationPriority.High).Title(DrarinixResources.BackupProgressNotification)
                 .IsNotErasable(true).AutoCancel(false).UserInfo(userInfo));
             var fileManager = new ExportVMessageFileManager();
             var observer = DependencyManager.Instance.Container.Resolve<IVMessageObserver>();

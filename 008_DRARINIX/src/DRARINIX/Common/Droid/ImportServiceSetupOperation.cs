@@ -63,7 +63,7 @@ namespace DRARINIX.Common.Droid
             var notification = new ProgressNotification(
                 new NotificationContainerBuilder(NotificationType.AdHoc)
                     .Account(null)
-                    .Priority(NotificationPriority.Max).Title(DrarinixResources.RestoreProgressNotification)
+                    .Priority(NotificationPriority.High).Title(DrarinixResources.RestoreProgressNotification)
                     .IsNotErasable(true).AutoCancel(false).UserInfo(userInfo).ElapsedTime(source.ElapsedTime));
             var fileManager = new ImportVMessageFileManager();
             var observer = DependencyManager.Instance.Container.Resolve<IVMessageObserver>();

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Android.Content.PM;
 using BelriVo.Core.Data.Models;
-using BelriVo.Core.Data.Models.Dependency;
+using BelriVo.Core.Dependency;
 using BelriVo.Core.Droid;
 using BelriVo.Core.UI;
 using Xamarin.Forms.Platform.Android;

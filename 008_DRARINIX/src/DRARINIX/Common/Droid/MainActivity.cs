@@ -32,8 +32,8 @@ namespace DRARINIX.Common.Droid
 
             // A running in-app backup or a restriction keeps the SD card URI and the Google Drive
             // sign-in in place.
-            if (DrarinixOperationRestrictManager.OperationRestrictState != DRARINIX.Common.RestrictState.Restrict
-                && DrarinixOperationRestrictManager.InAppBackupState != InAppBackupState.Ongoing)
+            if (DrarinixOperationRestrictManager.OperationRestrictState != DRARINIX.RestrictState.RestrictDisplayAppScreen
+                && DrarinixOperationRestrictManager.InAppBackupState != InAppBackupState.Executing)
             {
                 ExternalStorageManager.RemoveUri();
 

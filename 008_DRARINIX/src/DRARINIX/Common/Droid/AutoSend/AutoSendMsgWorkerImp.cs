@@ -9,7 +9,7 @@ using BelriVo.Core.Droid.Utility;
 using BelriVo.Core.Logging;
 using BelriVo.Core.Protocol;
 using BelriVo.Core.Utility;
-using Plugin.NetStandardStorage.Abstractions.Interfaces;
+using IFile = Plugin.NetStandardStorage.Abstractions.Interfaces.IFile;
 using Plugin.NetStandardStorage.Abstractions.Types;
 using System;
 using System.Collections.Generic;
@@ -249,15 +249,15 @@ namespace DRARINIX.Common.Droid.AutoSend
                 ResendMsgWorkerImp._resendInfoMgr.UpdateResendInfo(message!.MessageId, 10, sequenceNumber, sendNumber);
             }
 
-            var notification = new MyProtocolNotification(SessionType.Send);
+            var notification = new MyProtocolNotification(SessionType.SendMessage);
             ProtocolTaskManager.SendMessage(account, message!.MessageId,
-                notification, TriggerType.Api, ProtocolTaskPriority.HighPriority);
+                notification, TriggerType.Api, ProtocolTaskPriority.High);
 
             {
                 // Blocks until the send session reports back. If no Send result ever arrives, this
                 // worker never finishes.
                 ISessionResult result = notification.GetResult();
-                if (result.ErrorCodes == ProtocolErrorCodes.Success)
+                if (result.ErrorCodes == ProtocolErrorCodes.OK)
                 {
                     {
                         var autoSendInfo = data.CreateAutoSendInfo();
@@ -384,7 +384,7 @@ namespace DRARINIX.Common.Droid.AutoSend
             messageBuilder.FolderId(drafts.FolderId)
                 .Date(DateTimeUtil.ConvertDateTimeToUnixTimeMilliseconds(DateTime.Now))
                 .Read(true)
-                .MessageKind(MessageKind.Message);
+                .MessageKind(MessageKind.Draft);
 
             // Saves synchronously by draining the observable and taking its first element, which
             // is the single message passed in.
@@ -501,7 +501,7 @@ namespace DRARINIX.Common.Droid.AutoSend
             var behaver = resolver.Resolve(account);
             ISentMailInputCheckResult result = TaskUtil.GetResult(() => behaver.SentMailInputCheckBehavior.CheckSentMailInputAsync(message));
 
-            return result.ErrorCode == SentMailInputErrorCode.NoError;
+            return result.ErrorCode == SentMailInputErrorCode.OK;
         }
     }
 }

@@ -93,7 +93,7 @@ namespace DRARINIX.Common.Droid.AutoSend
             protected virtual void HandleOnSessionResult(IAccount account, SessionType sessionType, ISessionResult result, TriggerType trigger)
             {
                 AutoSendInfo autoSendInfo = _data.CreateAutoSendInfo();
-                if (result.ErrorCodes == ProtocolErrorCodes.Success)
+                if (result.ErrorCodes == ProtocolErrorCodes.OK)
                 {
                     AutoSendMsgMgr.NotifyResult(_context, AutoSendResult.Success, _sendNo, autoSendInfo);
                     ResendMsgWorkerImp.Stop(autoSendInfo, _context, _accountId, _msgid, _sendNo, _sendType, 0);
@@ -244,8 +244,8 @@ namespace DRARINIX.Common.Droid.AutoSend
             // The semaphore starts with no permits. The notification releases it once, which wakes
             // the single WaitAsync below. It is disposed only after the wait returns.
             using var semaphore = new SemaphoreSlim(0, 1);
-            var notification = new MyProtocolNotification(SessionType.Send, data, accountId, msgid, sendNo, sendType, retryCount, context, semaphore); 
-            ProtocolTaskManager.SendMessage(account, msgid, notification, TriggerType.Api, ProtocolTaskPriority.HighPriority);
+            var notification = new MyProtocolNotification(SessionType.SendMessage, data, accountId, msgid, sendNo, sendType, retryCount, context, semaphore); 
+            ProtocolTaskManager.SendMessage(account, msgid, notification, TriggerType.Api, ProtocolTaskPriority.High);
             await semaphore.WaitAsync();
         }
     }

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Android.Provider;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.Data;
-using BelriVo.Core.Data.Extensions;
+using BelriVo.Core.Data;
 using BelriVo.Core.Logging;
 using BelriVo.Core.Utility.Extensions;
 using Java.IO;

@@ -27,9 +27,9 @@ namespace DRARINIX.Common.Droid.DirectBoot
             {
                 if (!IsUserUnlocked(context)) {
                     // １回目lockedBootの場合はDirectBootの通知を出して、アプリを閉じる
-                    NotificationContainerBuilder containerBuilder = new NotificationContainerBuilder(NotificationType.SYSTEM)
+                    NotificationContainerBuilder containerBuilder = new NotificationContainerBuilder(NotificationType.DirectBoot)
                         .Account(null)
-                        .Priority(NotificationPriority.NORMAL) // API28以上で優先度設定が反映される
+                        .Priority(NotificationPriority.High) // API28以上で優先度設定が反映される
                         .Title(DrarinixResources.DirectBootNotificationTitle)
                         .Content(DrarinixResources.DirectBootNotificationContent);
                     IPlatformNotificationService platformNotification = DependencyManager.Instance.Container.Resolve<IPlatformNotificationService>();
@@ -43,7 +43,7 @@ namespace DRARINIX.Common.Droid.DirectBoot
             else if (action.Equals(Intent.ActionBootCompleted))
             {
                 // 通知が出てたら削除
-                NotificationContainerBuilder containerBuilder = new NotificationContainerBuilder(NotificationType.SYSTEM);
+                NotificationContainerBuilder containerBuilder = new NotificationContainerBuilder(NotificationType.DirectBoot);
                 IPlatformNotificationService platformNotification = DependencyManager.Instance.Container.Resolve<IPlatformNotificationService>();
                 platformNotification.Cancel(containerBuilder.Build());
 

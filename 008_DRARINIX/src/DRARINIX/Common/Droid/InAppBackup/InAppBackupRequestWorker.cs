@@ -143,7 +143,7 @@ namespace DRARINIX.Common.Droid.InAppBackup
 			var notificationContainerBuilder =
 				new NotificationContainerBuilder(NotificationType.InAppBackup)
 					.Account(null)
-					.Priority(NotificationPriority.ImportantGroup)
+					.Priority(NotificationPriority.High)
 					.Title(GetNotificationTitle(data))
 					.IsNotErasable(true)
 					.UserInfo(userInfo)
@@ -210,7 +210,7 @@ namespace DRARINIX.Common.Droid.InAppBackup
 			var builder =
 				new NotificationContainerBuilder(NotificationType.InAppBackup)
 					.Account(null)
-					.Priority(NotificationPriority.ImportantGroup)
+					.Priority(NotificationPriority.High)
 					.Title(GetNotificationTitle(data))
 					.IsNotErasable(true)
 					.AutoCancel(false)
@@ -244,7 +244,7 @@ namespace DRARINIX.Common.Droid.InAppBackup
 		{
 			// When the restrict manager reports NoInit, the worker ends as successful without
 			// doing anything.
-			if (DrarinixOperationRestrictManager.InAppBackupState == InAppBackupState.NoInit)
+			if (DrarinixOperationRestrictManager.InAppBackupState == InAppBackupState.None)
 			{
 				return Result.InvokeSuccess();
 			}
@@ -312,7 +312,7 @@ namespace DRARINIX.Common.Droid.InAppBackup
 					break;
 				}
 
-				case InAppBackupRestoreServiceEventType.Destroy:
+				case InAppBackupRestoreServiceEventType.Init:
 					// do nothing.
 					break;
 
@@ -361,7 +361,7 @@ namespace DRARINIX.Common.Droid.InAppBackup
 		{
 			var elapsedTime = data.GetDouble(ExtraElapsedTime, 0.0);
 			// バックアップ/リストア失敗通知は重要な通知
-			var resultNotificationPriority = _failed ? NotificationPriority.Important : NotificationPriority.ImportantGroup;
+			var resultNotificationPriority = _failed ? NotificationPriority.High : NotificationPriority.Low;
 			var builder =
 				new NotificationContainerBuilder(NotificationType.InAppBackup)
 					.Account(null)

@@ -29,7 +29,7 @@ namespace DRARINIX.Common.Droid.Notification
         {
             switch (notificationType)
             {
-                case NotificationType.NewMail:
+                case NotificationType.NewMessage:
                 case NotificationType.WaitChoiceText:
                 case NotificationType.ComMilterMailArrival:
                 case NotificationType.WaitForConfirm:
@@ -42,7 +42,7 @@ namespace DRARINIX.Common.Droid.Notification
                 case NotificationType.NotDifferentDomainReply:
                     return Resource.Drawable.drarinix_ic_mail_receive_error;
 
-                case NotificationType.SendError:
+                case NotificationType.SentFail:
                 case NotificationType.ServerMailSendError:
                     return Resource.Drawable.drarinix_ic_mail_send_error;
 
@@ -51,10 +51,10 @@ namespace DRARINIX.Common.Droid.Notification
                 case NotificationType.RetrieveCountError:
                     return Resource.Drawable.drarinix_ic_status_caution;
 
-                case NotificationType.UpdateChecker:
+                case NotificationType.UpdateNotify:
                     return Resource.Drawable.drarinix_ic_stat_update;
 
-                case NotificationType.Download:
+                case NotificationType.Downloading:
                     return Resource.Drawable.drarinix_ic_stat_up_downloading;
 
                 default:
@@ -90,7 +90,7 @@ namespace DRARINIX.Common.Droid.Notification
         /// </summary>
         protected override string GetChannelId(INotificationContainer notification)
         {
-            if (notification.NotificationType == NotificationType.NewMail)
+            if (notification.NotificationType == NotificationType.NewMessage)
             {
                 var list = ((IUnityContainer)DependencyManager.Instance.Container).Resolve<IIndividualNotificationService>().GetAllSettings();
                 var provider = list.FirstOrDefault(it => String.Equals(it.Address, notification.FromAddress, StringComparison.OrdinalIgnoreCase));

@@ -39,7 +39,7 @@ namespace DRARINIX.Common.Droid.Protocol
 			var accounts = await accountManager.GetAllAccountAsync().ConfigureAwait(false);
 			foreach (var account in accounts)
 			{
-				await ProtocolTaskManager.CancelSessionAsync(account, SessionType.IMAP4);
+				await ProtocolTaskManager.CancelSessionAsync(account, SessionType.ReceiveNewMessage);
 			}
 		}
 

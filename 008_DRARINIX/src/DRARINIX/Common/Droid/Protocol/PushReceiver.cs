@@ -144,9 +144,9 @@ namespace DRARINIX.Common.Droid.Protocol
 
 		private void HandleSimReplaced()
 		{
-			var notification = new NotificationContainerBuilder(NotificationType.USIM_ERROR)
+			var notification = new NotificationContainerBuilder(NotificationType.ReceivedFailByNotProvisioned)
 							.Title(AppCoreResources.NotificationTitleReceiveError)
-							.Content(DrarinixDroidResources.NotProvisionedErrorMessage).Priority(NotificationPriority.NONE)
+							.Content(DrarinixDroidResources.NotProvisionedErrorMessage).Priority(NotificationPriority.Low)
 							.Build();
 			DependencyManager.Instance.Container.Resolve<IPlatformNotificationService>().Show(notification);
 		}
@@ -157,11 +157,11 @@ namespace DRARINIX.Common.Droid.Protocol
 
 			// If any account uses CISP, the message is worded for a CISP receive session;
 			// otherwise it is worded for IMAP4.
-			var sessionType = accounts.Any(v => v.ProtocolType == ProtocolType.CISP) ? SessionType.CISP_Receive : SessionType.IMAP4;
+			var sessionType = accounts.Any(v => v.ProtocolType == ProtocolType.CISP) ? SessionType.CISP_Receive : SessionType.ReceiveNewMessage;
 
-			var notification = new NotificationContainerBuilder(NotificationType.FOLDER)
+			var notification = new NotificationContainerBuilder(NotificationType.ReceivedFailByCommunicationRestriction)
 							.Title(AppCoreResources.NotificationTitleReceiveError)
-							.Content(ProtocolErrorCodeExtension.GetErrorMessage(ProtocolErrorCodes.DATA_SAVER_EFFECTIVE, sessionType)).Priority(NotificationPriority.NONE)
+							.Content(ProtocolErrorCodeExtension.GetErrorMessage(ProtocolErrorCodes.DATA_SAVER_EFFECTIVE, sessionType)).Priority(NotificationPriority.Low)
 							.Build();
 			DependencyManager.Instance.Container.Resolve<IPlatformNotificationService>().Show(notification);
 		}

@@ -7,7 +7,7 @@ using Android.Database;
 using Android.Net;
 using BelriVo.Core;
 using BelriVo.Core.Data.Models;
-using BelriVo.Core.Data.Models.Dependency;
+using BelriVo.Core.Dependency;
 using BelriVo.Core.Droid;
 using BelriVo.Core.Droid.Content;
 using BelriVo.Core.Logging;
@@ -405,7 +405,7 @@ namespace DRARINIX.Common.Droid.Provider
             var type = e.Type;
             switch (type)
             {
-                case AccountEventType.Update:
+                case AccountEventType.UpdateAccount:
                     System.Threading.Tasks.Task.Run(async () =>
                     {
                         var account = await DrarinixAccountManager.GetPrimaryAccountAsync(new BelriVo.Core.AccountManager());

@@ -2,8 +2,8 @@ using System;
 using Android.App;
 using BelriVo.Core.Common.Extensions;
 using BelriVo.Core.UI.Models;
-using BelriVo.Core.UI.Models.Messages;
-using BelriVo.Core.UI.Models.Settings.Account;
+using BelriVo.Core.UI.Models;
+using BelriVo.Core.UI.Models;
 using DRARINIX.Models;
 using DRARINIX.Provisioning;
 using static DRARINIX.Provisioning.ProvisioningConstants;
@@ -31,7 +31,7 @@ namespace DRARINIX.Common.Droid.Provisioning
         {
             // Only a launch with the provisioning intent action counts; a null intent or action
             // gives false.
-            if (ProvisioningConstants.ProvisioningIntentAction.Equals(_activity.Intent?.Action))
+            if (ProvisioningConstants.ActionProvisioningFromExternal.Equals(_activity.Intent?.Action))
             {
                 return true;
             }
@@ -46,7 +46,7 @@ namespace DRARINIX.Common.Droid.Provisioning
         public bool CloseAfterSetProvisioningResultIfNecessary(bool hasAccount)
         {
             var result = DrarinixAccountSettingPageModel.Result.Canceled;
-            if (hasAccount) result = DrarinixAccountSettingPageModel.Result.Successed;
+            if (hasAccount) result = DrarinixAccountSettingPageModel.Result.Finished;
             return CloseAfterSetProvisioningResultIfNecessary(new ProvisioningConstants.Result(result));
         }
 

@@ -51,7 +51,7 @@ namespace DRARINIX.Common.Droid.Provisioning
             if (!IsValidIntent (Intent))
             {
                 // 設定失敗のため、失敗を通知
-                mimapSettingService.NotifyResult(MimapSettingEventType.Failed, null);
+                mimapSettingService.NotifyResult(MimapSettingEventType.Canceled, null);
                 Finish ();
                 return;
             }
@@ -95,7 +95,7 @@ namespace DRARINIX.Common.Droid.Provisioning
             if (ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.ReadPhoneState) != global::Android.Content.PM.Permission.Granted)
             {
                 // 電話権限の許可がない場合は失敗
-                mimapSettingService.NotifyResult(MimapSettingEventType.NoPermission, null);
+                mimapSettingService.NotifyResult(MimapSettingEventType.PermissionDenial, null);
                 Finish();
                 return;
             }
@@ -103,7 +103,7 @@ namespace DRARINIX.Common.Droid.Provisioning
             // SIM未挿入は処理終了
             if (!IsUimInserted ())
             {
-                mimapSettingService.NotifyResult(MimapSettingEventType.NoSim, null);
+                mimapSettingService.NotifyResult(MimapSettingEventType.NoUim, null);
                 Finish ();
                 return;
             }
@@ -130,12 +130,12 @@ namespace DRARINIX.Common.Droid.Provisioning
             if (account != null)
             {
                 // プロビジョニング成功
-                mimapSettingService.NotifyResult(MimapSettingEventType.Succeeded, account);
+                mimapSettingService.NotifyResult(MimapSettingEventType.Finished, account);
                 return;
             }
 
             // プロビジョニングが失敗対応
-            mimapSettingService.NotifyResult(MimapSettingEventType.Failed, null);
+            mimapSettingService.NotifyResult(MimapSettingEventType.Canceled, null);
         }
 
         /// <summary>

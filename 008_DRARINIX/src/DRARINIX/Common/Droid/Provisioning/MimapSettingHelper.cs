@@ -69,7 +69,7 @@ namespace DRARINIX.Common.Droid.Provisioning
                 .SendPassword(accountInfo.Password)
                 .SendServerAddress(accountInfo.Fqdn)
                 .ReceiveServerAddress(accountInfo.Fqdn)
-                .ServiceType(AccountServiceType.MFilter)
+                .ServiceType(AccountServiceType.Mimap)
                 .ReceiveSecurity(AccountSecureSocketOptions.Auto)
                 .SendSecurity(AccountSecureSocketOptions.Auto);
             var account = builder.Build();

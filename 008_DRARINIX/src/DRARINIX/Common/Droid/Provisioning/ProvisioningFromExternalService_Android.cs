@@ -36,10 +36,10 @@ namespace DRARINIX.Common.Droid.Provisioning
         /// </summary>
         public bool CloseAfterSetProvisioningResultIfNecessary(bool hasAccount)
         {
-            var result = DrarinixAccountSettingPageModel.Result.AccountNotSetup;
+            var result = DrarinixAccountSettingPageModel.Result.Canceled;
             if (hasAccount)
             {
-                result = DrarinixAccountSettingPageModel.Result.ViewLoad;
+                result = DrarinixAccountSettingPageModel.Result.Finished;
             }
             return CloseAfterSetProvisioningResultIfNecessary(new ProvisioningConstants.Result(result));
         }

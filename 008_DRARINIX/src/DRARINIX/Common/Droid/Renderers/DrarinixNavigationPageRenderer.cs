@@ -14,24 +14,24 @@ using AndroidX.AppCompat.Widget;
 using BelriVo.Core.Common.Utility;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Dependency;
-using BelriVo.Core.Droid.Common.UI.Renderers;
+using BelriVo.Core.Droid.Renderers;
 using BelriVo.Core.Droid.Renderers;
 using BelriVo.Core.Resources;
 using BelriVo.Core.UI.Effects;
-using BelriVo.Core.UI.Models.Messages;
 using BelriVo.Core.UI.Models;
-using BelriVo.Core.UI.UseCases;
+using BelriVo.Core.UI.Models;
+using BelriVo.Core.UI;
 using DRARINIX.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using DRARINIX.Dependency;
-using DRARINIX.UseCases;
+using DRARINIX;
 using DRARINIX.CustomViews;
 using ResourcesCore = BelriVo.Core.UI.Resources;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using App = Android.App;
-using BelriVo.Core.UI.Models.Messages.Keyboard;
+using BelriVo.Core.UI.Models;
 using BelriVo.Core.Common.Extensions;
 using Android.Text.Method;
 using BelriVo.Core.UI.Resources;
@@ -42,7 +42,7 @@ namespace DRARINIX.Common.Droid.Renderers
     /// Rebuilds the toolbar as a row of labeled icon buttons; items with Secondary order are folded
     /// into one overflow button that opens a popup list.
     /// </summary>
-    public class DrarinixNavigationPageRenderer : CustomNavigationPageRenderer, Android.Views.ViewTreeObserver.IOnGlobalLayoutListener, Android.Widget.AdapterView.IOnItemClickListener
+    public partial class DrarinixNavigationPageRenderer : CustomNavigationPageRenderer, Android.Views.ViewTreeObserver.IOnGlobalLayoutListener, Android.Widget.AdapterView.IOnItemClickListener
     {
         const string LogTag = nameof(DrarinixNavigationPageRenderer);
         private CompositeDisposable _disposable;

@@ -13,7 +13,7 @@ using Unity;
 
 namespace DRARINIX.Common.Droid.SideMenu
 {
-    public class SideMenuService_Android : ISideMenuService
+    public partial class SideMenuService_Android : ISideMenuService
     {
         private const string IntroductionBaseUrl = "https://www.mobile-carrier.example/mobile/service/smartphone/communication/email/#anc05";
         private const string OperationGuideBaseUrl = "https://www.mobile-carrier.example/mobile/service/smartphone/communication/email/mailapp";

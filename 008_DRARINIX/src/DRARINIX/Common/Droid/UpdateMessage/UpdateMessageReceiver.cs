@@ -5,7 +5,7 @@ using AndroidX.Work;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.Droid.Notification;
 using BelriVo.Core.Notification;
-using BelriVo.Core.Presenter;
+using BelriVo.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,7 @@ using BelriVo.Core;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.Droid.Utility;
 using BelriVo.Core.Logging;
-using BelriVo.Core.Presenter.AccountSettings;
+using BelriVo.Core;
 using DRARINIX.MImap.Droid;
 using DRARINIX.Resources;
 using Unity;
@@ -162,11 +162,11 @@ namespace DRARINIX.Common.Droid.UpdateMessage
 
         private void StartForeground()
         {
-            var notification = new NotificationContainerBuilder(NotificationType.SettingsActivity)
+            var notification = new NotificationContainerBuilder(NotificationType.UpdateMessage)
                 .Account(null)
-                .Priority(NotificationPriority.Background)
+                .Priority(NotificationPriority.Low)
                 .Title(DrarinixResources.UpdateMessageNotification)
-                .AutoCancel()
+                .AutoCancel(true)
                 .Build();
 
             var notificationService = (INotificationServiceAndroid) DependencyManager.Instance.Container
@@ -268,7 +268,7 @@ namespace DRARINIX.Common.Droid.UpdateMessage
             CommonDataStore dataStore)
         {
             var expiredDay = ExpiredDayForMoveInboxMessageToOld();
-            await MoveMessageExpiredDayAsync(expiredDay, account, FolderType.Inbox, FolderType.Old, resolver,
+            await MoveMessageExpiredDayAsync(expiredDay, account, FolderType.Inbox, FolderType.OldBox, resolver,
                 dataStore);
         }
 
@@ -279,7 +279,7 @@ namespace DRARINIX.Common.Droid.UpdateMessage
             // expireDay is RemovePeriodDays + 90, so a zero or negative RemovePeriodDays disables
             // this move. For example, 30 moves mail older than 120 days from Old to Deleted.
             if (expireDay > DayMarkAsOldMail) // 90
-                await MoveMessageExpiredDayAsync(expireDay, account, FolderType.Old, FolderType.Deleted, resolver,
+                await MoveMessageExpiredDayAsync(expireDay, account, FolderType.OldBox, FolderType.Trash, resolver,
                     dataStore);
         }
 
@@ -327,7 +327,7 @@ namespace DRARINIX.Common.Droid.UpdateMessage
             var accounts = await accountManager
                 .GetAllAccountAsync();
             return accounts.Where(x =>
-                    x.ProtocolType != Protocol.ProtocolType.Exchange)
+                    x.ProtocolType != BelriVo.Core.Protocol.ProtocolType.Exchange)
                 .ToList();
         }
 

@@ -1,6 +1,6 @@
 using Android.Content;
 using BelriVo.Core;
-using BelriVo.Core.Common.Utility.Async;
+using BelriVo.Core.Common.Utility;
 using BelriVo.Core.Droid.UpdateNotification;
 using BelriVo.Core.Logging;
 

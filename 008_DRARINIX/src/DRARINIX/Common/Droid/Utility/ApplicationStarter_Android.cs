@@ -64,7 +64,7 @@ namespace DRARINIX.Common.Droid.Utility
             // Applicationの生成タイミングが端末導入後、最初に動作するアプリケーションと判断された場合でもAndroid 10以上は通知を表示する必要がある。
             if (Build.VERSION.SdkInt > BuildVersionCodes.P)
             {
-                var notificationBuilder = new NotificationContainerBuilder(NotificationType.Error)
+                var notificationBuilder = new NotificationContainerBuilder(NotificationType.RestartApp)
                     .Account(null)
                     .Priority(BelriVo.Core.Notification.NotificationPriority.High)
                     .Title(DrarinixResources.RestartAppNotificationTitle)
@@ -73,7 +73,7 @@ namespace DRARINIX.Common.Droid.Utility
                 var manager = DependencyManager.Instance.Container.Resolve<IPlatformNotificationService>();
                 manager.Show(notificationBuilder.Build());
 
-                DependencyManager.Instance.Container.Resolve<IApplicationCloser>().CloseApplication(allowRestart: true);
+                DependencyManager.Instance.Container.Resolve<IApplicationCloser>().CloseApplication(closeMainWindow: true);
                 return;
             }
 
@@ -95,7 +95,7 @@ namespace DRARINIX.Common.Droid.Utility
             // アプリケーションを終了させる
             if (isDone)
             {
-                DependencyManager.Instance.Container.Resolve<IApplicationCloser>().CloseApplication(allowRestart: true);
+                DependencyManager.Instance.Container.Resolve<IApplicationCloser>().CloseApplication(closeMainWindow: true);
             }
         }
 

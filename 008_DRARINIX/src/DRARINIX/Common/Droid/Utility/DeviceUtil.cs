@@ -14,7 +14,7 @@ using DRARINIX.Common.Account;
 using DRARINIX.Extensions;
 using DRARINIX.Models;
 using DRARINIX.Utility;
-using DRARINIX.Common.Droid.Fragments;
+using DRARINIX.Common.Droid;
 using DRARINIX.Common.Droid.Resources;
 using System;
 using System.Linq;
@@ -107,7 +107,7 @@ namespace DRARINIX.Common.Droid.Utility
                             if (allowProvisioning)
                             {
                                 // アドレスポータビリティを伴ったお客さま情報設定ページ（機種変更）
-                                navigationInfo = GetAccountSettingPageNavigationInfo(AccountSettingMode.ChangeSetting);
+                                navigationInfo = GetAccountSettingPageNavigationInfo(AccountSettingMode.ReProv);
                             }
                             else
                             {
@@ -129,7 +129,7 @@ namespace DRARINIX.Common.Droid.Utility
                             if (allowProvisioning)
                             {
                                 // アドレスポータビリティを伴ったお客さま情報設定ページ（新規契約）
-                                navigationInfo = GetAccountSettingPageNavigationInfo(AccountSettingMode.Default);
+                                navigationInfo = GetAccountSettingPageNavigationInfo(AccountSettingMode.Auto);
                             }
                             else
                             {
@@ -274,7 +274,7 @@ namespace DRARINIX.Common.Droid.Utility
             AppCloseDialogFragment.ShowMessageDialog(fragmentManager, message);
         }
 
-        internal virtual NavigationInfo GetAccountSettingPageNavigationInfo(AccountSettingMode mode = AccountSettingMode.Default)
+        internal virtual NavigationInfo GetAccountSettingPageNavigationInfo(AccountSettingMode mode = AccountSettingMode.Auto)
         {
             var pageParam = new Prism.Navigation.NavigationParameters().SetAccountSettingMode(mode);
             return new NavigationInfo("/NavigationPage/DrarinixAccountSettingPage", pageParam);

@@ -3,7 +3,7 @@ using BelriVo.Core.Common.Utility;
 using BelriVo.Core.Dependency;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.UI;
-using DRARINIX.Common.Droid.Fragments;
+using DRARINIX.Common.Droid;
 using DRARINIX.Extensions;
 using DRARINIX.Utility;
 using DRARINIX.Common.Droid.Content;
@@ -46,7 +46,7 @@ namespace DRARINIX.Common.Droid.Utility
 
         public void HandleFullStorage()
         {
-            new BelriVo.Core.Droid.Utility.FullStorageHandler(_activity.Context).HandleFullStorage();
+            new BelriVo.Core.Droid.Utility.FullStorageHandler((Android.Content.Context)_activity.Context).HandleFullStorage();
         }
     }
 }

@@ -38,7 +38,7 @@ namespace DRARINIX.Common.Droid.ViewModels
             await _pageDialogService.DisplayAlertAsync("", DrarinixDroidResources.OldAppExistsAlertDialogMessage, null, AppResources.OK);
             // Runs only after the alert is dismissed. allowRestart is passed as true, as the other
             // close paths here also do.
-            DependencyManager.Instance.Container.Resolve<IApplicationCloser>().CloseApplication(allowRestart: true);
+            DependencyManager.Instance.Container.Resolve<IApplicationCloser>().CloseApplication(closeMainWindow: true);
         }
     }
 }

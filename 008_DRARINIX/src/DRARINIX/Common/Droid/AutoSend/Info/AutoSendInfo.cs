@@ -33,7 +33,7 @@ namespace DRARINIX.Common.Droid.AutoSend.Info
     /// <summary>
     /// AutoSendのさまざまなデータをIntentやBundleに格納する仕組みを提供するクラス
     /// </summary>
-    public abstract class AutoSendInfo
+    public abstract partial class AutoSendInfo
     {
         /// <summary>
         /// Each subclass supplies its own key strings, and the helpers below read and write only

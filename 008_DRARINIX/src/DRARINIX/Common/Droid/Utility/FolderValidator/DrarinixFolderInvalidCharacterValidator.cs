@@ -21,7 +21,7 @@ namespace DRARINIX.Common.Droid.Utility.FolderValidator
         }
         public Task<FolderValidateResult> ValidateAsync()
         {
-            var errorData = FolderSettingErrorCodesExtension.GetErrorData(FolderSettingsErrorCodes.NewFolderNameContainsUnsupportedChar, ErrorLevel.Normal);
+            var errorData = FolderSettingErrorCodesExtension.GetErrorData(FolderSettingsErrorCodes.InvalidFolderNameForServer, ErrorLevel.WARN);
             // One occurrence anywhere fails the whole name. Carriage return and line feed are in
             // the list, so a multi-line name is rejected too.
             var result = _folderName.IndexOfAny(_invalidCharacters) != -1

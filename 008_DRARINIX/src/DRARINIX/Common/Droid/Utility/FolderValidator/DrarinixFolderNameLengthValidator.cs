@@ -22,7 +22,7 @@ namespace DRARINIX.Common.Droid.Utility.FolderValidator
         }
         public Task<FolderValidateResult> ValidateAsync()
         {
-            var errorData = FolderSettingErrorCodesExtension.GetErrorData(FolderSettingsErrorCodes.NewFolderNameTooLong, ErrorLevel.Normal);
+            var errorData = FolderSettingErrorCodesExtension.GetErrorData(FolderSettingsErrorCodes.TooLongFolderName, ErrorLevel.WARN);
             var result = GetSjisSize(_folderName) <= MaxFolderNameLength
                 ? FolderValidateResult.Success
                 : new FolderValidateResult

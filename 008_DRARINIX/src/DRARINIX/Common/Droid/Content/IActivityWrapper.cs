@@ -1,0 +1,9 @@
+using BelriVo.Core.Droid.Content;
+
+namespace DRARINIX.Common.Droid.Content
+{
+    public interface IActivityWrapper : IContextWrapper
+    {
+        Android.App.FragmentManager FragmentManager { get; }
+    }
+}

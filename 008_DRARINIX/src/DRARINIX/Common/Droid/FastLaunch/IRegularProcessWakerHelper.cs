@@ -1,0 +1,7 @@
+namespace DRARINIX.Common.Droid.FastLaunch
+{
+    public interface IRegularProcessWakerHelper
+    {
+        void Schedule();
+    }
+}

@@ -1,0 +1,7 @@
+namespace DRARINIX.Common.Droid
+{
+    public interface IMessageDialog
+    {
+        void ShowMessageDialog(string message);
+    }
+}

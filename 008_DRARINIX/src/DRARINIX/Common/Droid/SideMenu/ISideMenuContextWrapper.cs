@@ -1,0 +1,9 @@
+namespace DRARINIX.Common.Droid.SideMenu
+{
+    public interface ISideMenuContextWrapper
+    {
+        object Context { get; }
+
+        string PackageName { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DRARINIX.Common.Droid.Utility
+{
+    public interface IAppExistenceCheck
+    {
+        bool IsAppExist(string packageName);
+    }
+}

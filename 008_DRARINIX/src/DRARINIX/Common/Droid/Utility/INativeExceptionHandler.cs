@@ -1,0 +1,9 @@
+using System;
+
+namespace DRARINIX.Common.Droid.Utility
+{
+    public interface INativeExceptionHandler
+    {
+        void HandleException(UnhandledExceptionEventArgs e);
+    }
+}
