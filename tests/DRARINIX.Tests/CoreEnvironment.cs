@@ -16,7 +16,7 @@ using Xunit;
 namespace DRARINIX.Tests
 {
     /// <summary>
-    /// Per test class: a fresh HOME (Realm files) and XDG_DATA_HOME (key store, local storage),
+    /// Per test class: a fresh HOME (Realm files), XDG_DATA_HOME (key store, local storage) and DRARINIX_DATA (Android data),
     /// set before the core reads them, and the container registered as the application does.
     /// </summary>
     public sealed class CoreEnvironment : IDisposable
@@ -31,6 +31,8 @@ namespace DRARINIX.Tests
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", Home);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Home, ".local", "share"));
+            // The Android side's data folder (shared preferences, files).
+            Environment.SetEnvironmentVariable("DRARINIX_DATA", Path.Combine(Home, "android"));
             // What a new process would not have: the accounts cached from the last store, the first-launch flag read.
             typeof(LocalDataService).Assembly.GetType("BelriVo.Core.Data.AccountCache")
                 .GetMethod("ClearCache", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);

@@ -21,8 +21,7 @@ using Xunit;
 namespace DRARINIX.Tests
 {
     /// <summary>
-    /// Per test class: the core environment (fresh HOME, XDG_DATA_HOME, a new process's caches) with DRARINIX_DATA
-    /// for the Android side, and the Android services the UI resolves that no part here implements yet, as test doubles. The App itself is started per test with <see cref="StartApp"/>.
+    /// Per test class: the core environment (fresh HOME, XDG_DATA_HOME, DRARINIX_DATA, a new process's caches), and the Android services the UI resolves that no part here implements yet, as test doubles. The App itself is started per test with <see cref="StartApp"/>.
     /// </summary>
     public sealed class UiEnvironment : IDisposable
     {
@@ -41,8 +40,6 @@ namespace DRARINIX.Tests
 
         public UiEnvironment()
         {
-            Environment.SetEnvironmentVariable("DRARINIX_DATA", Path.Combine(Core.Home, "android"));
-
             var container = DependencyManager.Instance.Container;
             container.RegisterSingletonInstance<IAnalyticsService>(new NullAnalyticsService());
             container.RegisterSingletonInstance<IApplicationCloser>(Closer);
@@ -55,6 +52,8 @@ namespace DRARINIX.Tests
             container.RegisterInstance(AndroidServiceDouble.Create<ISystemUtil>());
             container.RegisterInstance(AndroidServiceDouble.Create<BelriVo.Core.Connectivity.IConnectivityService>());
             container.RegisterInstance<BelriVo.Core.Protocol.IProtocolTaskExecutor>(ProtocolTasks);
+            // A new process's protocol task manager (it takes the executor above when first used) and sync behavior.
+            DependencyManager.Instance.InjectCommonDependencies();
             // No part registers the contacts cache yet (003's ContactsImplementation is the Android IContacts): reported.
             container.RegisterInstance(new BelriVo.Core.Common.Contacts.ContactsCache(new BelriVo.Core.Common.Contacts.NullContacts()));
 
@@ -69,7 +68,14 @@ namespace DRARINIX.Tests
 
         /// <summary>As the launcher activity does: Forms.Init, a new App with the Android initializer, LoadApplication.
         /// Call it on <see cref="OnMainThread"/>.</summary>
-        public BelriVo.Core.UI.App StartApp() => new TestActivity().Create(new TestAndroidInitializer(EntryAlerts, EditorAlert));
+        public BelriVo.Core.UI.App StartApp()
+        {
+            var app = new TestActivity().Create(new TestAndroidInitializer(EntryAlerts, EditorAlert));
+            _apps.Add(app);
+            return app;
+        }
+
+        private readonly List<BelriVo.Core.UI.App> _apps = new List<BelriVo.Core.UI.App>();
 
         private readonly MainLooper _mainThread = new MainLooper();
 
@@ -93,12 +99,20 @@ namespace DRARINIX.Tests
 
         public void Dispose()
         {
+            // The pages the apps showed are disposed as when their activity ends, so none of their delayed work
+            // (the composer's draft save) runs on into the next class's store.
+            OnMainThread(() =>
+            {
+                foreach (var page in _apps.SelectMany(a => a.MainPage?.Navigation.NavigationStack ?? Enumerable.Empty<Page>()))
+                    (page as IDisposable)?.Dispose();
+                return Task.CompletedTask;
+            }).Wait();
             MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(typeof(UiEnvironment), Page.AlertSignalName);
             Core.Dispose();
         }
 
-        /// <summary>Android's main looper: one thread running what is posted to it in order.</summary>
-        private sealed class MainLooper : System.Threading.SynchronizationContext
+        /// <summary>Android's main looper: one thread running what is posted to it in order, the thread whose Looper.MyLooper() is the main looper.</summary>
+        internal sealed class MainLooper : System.Threading.SynchronizationContext
         {
             private readonly System.Collections.Concurrent.BlockingCollection<(System.Threading.SendOrPostCallback, object)> _queue =
                 new System.Collections.Concurrent.BlockingCollection<(System.Threading.SendOrPostCallback, object)>();
@@ -108,6 +122,7 @@ namespace DRARINIX.Tests
                 new System.Threading.Thread(() =>
                 {
                     SetSynchronizationContext(this);
+                    Android.OS.Looper.PrepareMainLooper();
                     foreach (var (callback, state) in _queue.GetConsumingEnumerable())
                     {
                         try { callback(state); }
