@@ -1079,6 +1079,12 @@ namespace DRARINIX.Resources {
             }
         }
         
+        public static string DataMigrationCannotLaunch {
+            get {
+                return ResourceManager.GetString("DataMigrationCannotLaunch", resourceCulture);
+            }
+        }
+        
         public static string TooLongUserFolderName {
             get {
                 return ResourceManager.GetString("TooLongUserFolderName", resourceCulture);
