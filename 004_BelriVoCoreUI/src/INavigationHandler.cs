@@ -30,13 +30,7 @@ namespace BelriVo.Core.UI
         ShowUpdateInfo,
         Normal,
         Main,
-        Initial,
-        Accounts,
         AccountList,
-        MailPriority,
-        Widget,
-        Share,
-        Wizard,
         Camera,
         Migration,
         TELNumberInput,
@@ -44,5 +38,12 @@ namespace BelriVo.Core.UI
         DrarinixAccountRestoration,
         MailboxDropped,
         MailboxDroppedV2,
+        // The product's handler reads each step under its own name.
+        Initial = Initialize,
+        Accounts = Main,
+        MailPriority = ShowAnalyticsAgreement,
+        Widget = TELNumberInput,
+        Share = IgnoringBatteryOptimizations,
+        Wizard = Normal,
     }
 }

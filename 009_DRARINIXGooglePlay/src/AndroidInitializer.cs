@@ -5,7 +5,7 @@ using BelriVo.Core.Common.AnalyticsService;
 using DRARINIX.Provisioning;
 using DRARINIX.Common.Droid.Provisioning;
 using Unity;
-using BelriVo.Core.Data.Models.Dependency;
+using BelriVo.Core.Dependency;
 
 namespace DRARINIX.GooglePlay
 {

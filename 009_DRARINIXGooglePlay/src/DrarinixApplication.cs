@@ -3,13 +3,10 @@ using Android.Runtime;
 using BelriVo.Core.Common.AnalyticsService;
 using BelriVo.Core.Common.AnalyticsService.Interfaces;
 using BelriVo.Core.Common.OAuth2;
-using BelriVo.Core.Common.OAuth2.OPAL;
 using BelriVo.Core.Droid.AnalyticsService.FB;
 using BelriVo.Core.Logging;
 using BelriVo.Core.Dependency;
 using System.Collections.Generic;
-using BelriVo.Core.Droid.SendingMessage;
-using BelriVo.Core.Droid.Message;
 using BelriVo.Core.UI.Models.Attachments;
 using DRARINIX.GooglePlay.Provider;
 using System;
@@ -17,7 +14,6 @@ using DRARINIX.GooglePlay.UpdateMessage;
 using DRARINIX.Common.Droid;
 using DRARINIX.Backup;
 using DRARINIX.GooglePlay.Backup;
-using BelriVo.Core.Dependency.System;
 using DRARINIX.GooglePlay.Utility;
 using Unity;
 using DRARINIX.GooglePlay.InAppBackup;
@@ -102,6 +98,7 @@ namespace DRARINIX.GooglePlay
             manager.Container.RegisterSingletonInstance<IExportMessageSizeResultSender>(new GooglePlayGetExportMessageSizeActionResultSender());
             manager.Container.RegisterType<IInAppBackupAction, InAppBackupAction>();
             manager.Container.RegisterType<IInAppRestoreAction, InAppRestoreAction>();
+            manager.Container.RegisterSingletonInstance<BelriVo.Core.Common.Files.IFileLoader>(new FileLoader_Android());
         }
 
         /// <inheritdoc />

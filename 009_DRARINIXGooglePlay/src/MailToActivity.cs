@@ -7,7 +7,6 @@ using DRARINIX.GooglePlay.Utility;
 using System;
 using DRARINIX.Common.Droid;
 using DRARINIX.Common.Droid.Backup;
-using DRARINIX.Common.Droid.FreeStorage;
 
 namespace DRARINIX.GooglePlay
 {
@@ -35,7 +34,7 @@ namespace DRARINIX.GooglePlay
 
             // Unlike MainActivity, any Block stops the screen here, even while an in-app backup is
             // running.
-            if (DrarinixOperationRestrictManager.OperationRestrictState == RestrictState.Block)
+            if (DrarinixOperationRestrictManager.OperationRestrictState == RestrictState.RestrictDisplayAppScreen)
             {
                 ShowAlertMessageDialog(DRARINIX.Resources.DrarinixResources.DataMigrationCannotLaunch);
                 return;
@@ -89,9 +88,9 @@ namespace DRARINIX.GooglePlay
             // 通常はスルー、利用規制なら終了する。その他は無視。
             switch (state)
             {
-                case RestrictState.Normal:
+                case RestrictState.None:
                     break;
-                case RestrictState.Block:
+                case RestrictState.RestrictDisplayAppScreen:
                     RunOnUiThread(() =>
                     {
                         // Finishes on any Block regardless of backup state, unlike MainActivity.

@@ -1,5 +1,4 @@
 using DRARINIX.Common.Droid;
-using DRARINIX.Common.Droid.FreeStorage;
 using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
@@ -9,7 +8,6 @@ using DRARINIX.GooglePlay.Utility;
 using System;
 using System.Collections.Generic;
 using Android.App;
-using BelriVo.Core.Common.Utility.Exceptions;
 using DRARINIX.Common.Droid.Backup;
 
 namespace DRARINIX.GooglePlay
@@ -99,11 +97,11 @@ namespace DRARINIX.GooglePlay
             switch (DrarinixOperationRestrictManager.InAppBackupState)
             {
                 // With no backup running, only a Block restriction hides the screen.
-                case InAppBackupState.Idle:
-                    return DrarinixOperationRestrictManager.OperationRestrictState == RestrictState.Block;
+                case InAppBackupState.None:
+                    return DrarinixOperationRestrictManager.OperationRestrictState == RestrictState.RestrictDisplayAppScreen;
                 // During a Started backup the migration state is ignored so backup stays usable;
                 // only the first resume after create is blocked.
-                case InAppBackupState.Started:
+                case InAppBackupState.Executing:
                     return _shouldCheckInAppBackupState;
             }
             // Any other backup state shows the screen.
@@ -153,13 +151,13 @@ namespace DRARINIX.GooglePlay
             // 通常はスルー、利用規制なら終了する。その他は無視。
             switch (state)
             {
-                case RestrictState.Normal:
+                case RestrictState.None:
                     break;
-                case RestrictState.Block:
+                case RestrictState.RestrictDisplayAppScreen:
                     // The restriction event may arrive off the UI thread, so Finish is marshalled;
                     // the backup state is read at run time, not at event time.
                     RunOnUiThread(()=> {
-                        if (DrarinixOperationRestrictManager.InAppBackupState != InAppBackupState.Started)
+                        if (DrarinixOperationRestrictManager.InAppBackupState != InAppBackupState.Executing)
                         {
                             Finish();
                         }

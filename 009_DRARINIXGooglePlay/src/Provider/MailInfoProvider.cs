@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using BelriVo.Core.Droid.Provider;
-using BelriVo.Core.Message;
 using DRARINIX.Common.Droid.Provider;
 
 namespace DRARINIX.GooglePlay.Provider

@@ -1,6 +1,5 @@
 using BelriVo.Core;
 using BelriVo.Core.Common.Utility;
-using BelriVo.Core.IMAP;
 using System.Linq;
 
 
