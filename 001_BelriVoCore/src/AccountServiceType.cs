@@ -19,8 +19,6 @@ namespace BelriVo.Core {
 		Drarinix_AddressPortable,
 		Drarinix,
 		CbAo63,
-		Generic,
-		Int4TDocomo,
 		Mobile,
 		DrarinixMailOnly,
 		Debug,
@@ -30,6 +28,8 @@ namespace BelriVo.Core {
 		MImap = Drarinix_MImap,
 		Mimap = Drarinix_MImap,
 		DocomoIMAP = DocomoMail,
+		Generic = Drarinix_Imap,
+		Int4TDocomo = DocomoMail,
 		DRARINIX = Drarinix,
 	}
 }

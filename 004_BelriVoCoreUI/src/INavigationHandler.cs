@@ -31,13 +31,9 @@ namespace BelriVo.Core.UI
         Normal,
         Main,
         AccountList,
-        Camera,
         Migration,
         TELNumberInput,
-        DrarinixAccountAutoSetPage,
         DrarinixAccountRestoration,
-        MailboxDropped,
-        MailboxDroppedV2,
         // The product's handler reads each step under its own name.
         Initial = Initialize,
         Accounts = Main,
@@ -45,5 +41,9 @@ namespace BelriVo.Core.UI
         Widget = TELNumberInput,
         Share = IgnoringBatteryOptimizations,
         Wizard = Normal,
+        Camera = Migration,
+        DrarinixAccountAutoSetPage = DrarinixAccountRestoration,
+        MailboxDropped = AccountList,
+        MailboxDroppedV2 = CreateAccount,
     }
 }

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace DRARINIX.Tests
 {
-    /// <summary>004's App started as the launcher activity starts it: its pages by name, and navigation to them.</summary>
+    /// <summary>The product's App (DRARINIX.App on 004's) started as the launcher activity starts it: its pages by name, and navigation to them.</summary>
     public class AppNavigationTests : IClassFixture<UiEnvironment>
     {
         private readonly UiEnvironment _env;
@@ -31,9 +31,9 @@ namespace DRARINIX.Tests
             var failed = pages.Select(r =>
             {
                 try { return app.Container.Resolve<object>(r.Name).GetType() == r.MappedToType ? null : r.Name; }
-                catch (Exception e) { return r.Name + ": " + e.GetBaseException().Message; }
+                catch (Exception e) { return r.Name + ": " + string.Join(" / ", System.Text.RegularExpressions.Regex.Matches(e.ToString(), "No public constructor[^\r\n]*").Select(m => m.Value).Distinct()); }
             }).Where(f => f != null).ToList();
-            Assert.Empty(failed);
+            Assert.True(failed.Count == 0, string.Join("\n", failed));
         });
 
         [Fact]
@@ -45,7 +45,7 @@ namespace DRARINIX.Tests
                 new NavigationParameters().SetStartupPurpose(StartupPurpose.ReadOnly));
 
             var page = Assert.IsType<EulaPage>(UiEnvironment.CurrentPage(app));
-            Assert.IsType<Xamarin.Forms.NavigationPage>(app.MainPage);
+            Assert.IsType<global::DRARINIX.Views.NavigationPage>(app.MainPage); // the product registers its own NavigationPage
             var viewModel = Assert.IsType<EulaPageViewModel>(page.BindingContext);
             // OnNavigatedTo handed the parameters to the model: read-only mode, with the page's title.
             Assert.True(viewModel.IsReadOnlyMode.Value);

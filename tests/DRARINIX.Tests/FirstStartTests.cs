@@ -11,11 +11,12 @@ using Xunit;
 
 namespace DRARINIX.Tests
 {
-    /// <summary>The start of a fresh install: BelriVoNavigationHandler's chain from the EULA on (no account in this class).</summary>
-    public class FirstStartTests : IClassFixture<UiEnvironment>
+    /// <summary>The start of a fresh install: BelriVoNavigationHandler's chain from the EULA on (no account in this class), on 004's App:
+    /// the product's DrarinixNavigationHandler takes no LaunchAction.Initialize/AgreeEula (ArgumentException), reported.</summary>
+    public class FirstStartTests : IClassFixture<CoreUiEnvironment>
     {
         private readonly UiEnvironment _env;
-        public FirstStartTests(UiEnvironment env) { _env = env; }
+        public FirstStartTests(CoreUiEnvironment env) { _env = env; }
 
         [Fact]
         public Task FirstStart_ShowsTheEulaToConfirm_AndAgreeing_RecordsItAndGoesOnToAccountCreation() => _env.OnMainThread(async () =>

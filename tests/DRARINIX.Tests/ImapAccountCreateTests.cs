@@ -47,10 +47,12 @@ namespace DRARINIX.Tests
         });
     }
 
-    public class ImapAccountCreatedTests : IClassFixture<UiEnvironment>
+    /// <summary>On 004's App: after OK the form goes on with LaunchAction.CreateAccount, which the product's
+    /// DrarinixNavigationHandler does not take (ArgumentException), reported.</summary>
+    public class ImapAccountCreatedTests : IClassFixture<CoreUiEnvironment>
     {
         private readonly UiEnvironment _env;
-        public ImapAccountCreatedTests(UiEnvironment env) { _env = env; }
+        public ImapAccountCreatedTests(CoreUiEnvironment env) { _env = env; }
 
         [Fact]
         public Task Ok_WithACompleteForm_StoresTheImapAccount_StartsItsSync_AndGoesOnToTheMainPage() => _env.OnMainThread(async () =>

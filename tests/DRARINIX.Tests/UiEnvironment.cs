@@ -23,8 +23,12 @@ namespace DRARINIX.Tests
     /// <summary>
     /// Per test class: the core environment (fresh HOME, XDG_DATA_HOME, DRARINIX_DATA, a new process's caches), and the Android services the UI resolves that no part here implements yet, as test doubles. The App itself is started per test with <see cref="StartApp"/>.
     /// </summary>
-    public sealed class UiEnvironment : IDisposable
+    public class UiEnvironment : IDisposable
     {
+        /// <summary>True: the product, DRARINIX.App (007) with the product's registrations, as the shipped program starts.
+        /// False: 004's App alone (see <see cref="CoreUiEnvironment"/>).</summary>
+        public bool Product { get; }
+
         public CoreEnvironment Core { get; } = new CoreEnvironment();
         public ApplicationCloserDouble Closer { get; } = new ApplicationCloserDouble();
         public BatteryOptimizationsDouble Battery { get; } = new BatteryOptimizationsDouble();
@@ -38,8 +42,11 @@ namespace DRARINIX.Tests
         /// <summary>The EULA asset as the platform's file loader would read it: version 3.</summary>
         public const int EulaVersion = 3;
 
-        public UiEnvironment()
+        public UiEnvironment() : this(product: true) { }
+
+        protected UiEnvironment(bool product)
         {
+            Product = product;
             var container = DependencyManager.Instance.Container;
             container.RegisterSingletonInstance<IAnalyticsService>(new NullAnalyticsService());
             container.RegisterSingletonInstance<IApplicationCloser>(Closer);
@@ -52,8 +59,10 @@ namespace DRARINIX.Tests
             container.RegisterInstance(AndroidServiceDouble.Create<ISystemUtil>());
             container.RegisterInstance(AndroidServiceDouble.Create<BelriVo.Core.Connectivity.IConnectivityService>());
             container.RegisterInstance<BelriVo.Core.Protocol.IProtocolTaskExecutor>(ProtocolTasks);
-            // A new process's protocol task manager (it takes the executor above when first used) and sync behavior.
+            // A new process's protocol task manager (it takes the executor above when first used) and sync behavior,
+            // then the product's own (its resolvers), last, as 008's AbstractDrarinixApplication registers them.
             DependencyManager.Instance.InjectCommonDependencies();
+            if (product) RegisterProductDependencies(container);
             // No part registers the contacts cache yet (003's ContactsImplementation is the Android IContacts): reported.
             container.RegisterInstance(new BelriVo.Core.Common.Contacts.ContactsCache(new BelriVo.Core.Common.Contacts.NullContacts()));
 
@@ -66,11 +75,34 @@ namespace DRARINIX.Tests
             });
         }
 
-        /// <summary>As the launcher activity does: Forms.Init, a new App with the Android initializer, LoadApplication.
+        /// <summary>What 008's AbstractDrarinixApplication registers that the pages resolve: 007's own classes for real,
+        /// the Android ones as doubles; then 007's DrarinixDependencies last, as it does.</summary>
+        private void RegisterProductDependencies(IUnityContainer container)
+        {
+            container.RegisterSingletonInstance<global::DRARINIX.InAppBackup.IBackupRestoreEventSubject>(new global::DRARINIX.InAppBackup.BackupRestoreEventSubject());
+            container.RegisterSingletonInstance<global::DRARINIX.InAppBackup.IBackupRestoreServiceSubject>(new global::DRARINIX.InAppBackup.BackupRestoreServiceSubject());
+            container.RegisterSingletonInstance<global::DRARINIX.Backup.IBackupRequestSubject>(new global::DRARINIX.Backup.BackupRequestSubject());
+            container.RegisterSingletonInstance<global::DRARINIX.InAppBackup.IInAppBackupRestoreStateManager>(new global::DRARINIX.InAppBackup.InAppBackupRestoreStateManager());
+            container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.InAppBackup.IBackupRestoreResultSubject>());
+            container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.Notification.IIndividualNotificationService>());
+            container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.Settings.IDrarinixIgnoringBatteryOptimizations>());
+            container.RegisterInstance(AndroidServiceDouble.Create<BelriVo.Core.Common.Utility.IDeviceInformationUtil>());
+            container.RegisterInstance(AndroidServiceDouble.Create<BelriVo.Core.Data.Models.IAccountRecoverer>());
+            container.RegisterInstance(AndroidServiceDouble.Create<BelriVo.Core.Common.Contacts.IContactPicker>());
+            container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.Provisioning.IMimapSettingService>());
+            container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.InAppBackup.IExternalStorageManager>());
+            container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.InAppBackup.IExternalStorageAction>());
+            container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.InAppBackup.IBackupRestoreSplash>());
+            container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.InAppBackup.IInAppBackupAction>());
+            container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.InAppBackup.IInAppRestoreAction>());
+            global::DRARINIX.Dependency.DrarinixDependencies.InjectDrarinixDependencies(DependencyManager.Instance);
+        }
+
+        /// <summary>As the launcher activity does: Forms.Init, a new DRARINIX.App with the Android initializer, LoadApplication.
         /// Call it on <see cref="OnMainThread"/>.</summary>
         public BelriVo.Core.UI.App StartApp()
         {
-            var app = new TestActivity().Create(new TestAndroidInitializer(EntryAlerts, EditorAlert));
+            var app = new TestActivity().Create(new TestAndroidInitializer(EntryAlerts, EditorAlert, Product), Product);
             _apps.Add(app);
             return app;
         }
@@ -97,7 +129,7 @@ namespace DRARINIX.Tests
             Assert.True(condition(), "timed out");
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             // The pages the apps showed are disposed as when their activity ends, so none of their delayed work
             // (the composer's draft save) runs on into the next class's store.
@@ -108,6 +140,8 @@ namespace DRARINIX.Tests
                 return Task.CompletedTask;
             }).Wait();
             MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(typeof(UiEnvironment), Page.AlertSignalName);
+            // The core's own registrations back for the classes that test the core alone.
+            DependencyManager.Instance.InjectCommonDependencies();
             Core.Dispose();
         }
 
@@ -155,26 +189,33 @@ namespace DRARINIX.Tests
 
         private sealed class TestActivity : FormsAppCompatActivity
         {
-            public BelriVo.Core.UI.App Create(IPlatformInitializer initializer)
+            public BelriVo.Core.UI.App Create(IPlatformInitializer initializer, bool product)
             {
                 Xamarin.Forms.Forms.Init(this, null);
-                var app = new BelriVo.Core.UI.App(initializer);
+                // The product's App (007), as 008's MainActivity.NewApp creates it; or 004's.
+                var app = product ? new global::DRARINIX.App(initializer) : new BelriVo.Core.UI.App(initializer);
                 LoadApplication(app);
                 return app;
             }
         }
 
-        /// <summary>Registers what 003's AndroidInitializer registers, as doubles (Android dialogs).</summary>
+        /// <summary>Registers what 003's and 008's AndroidInitializers register, as doubles (Android dialogs, provisioning, side menu).</summary>
         private sealed class TestAndroidInitializer : IPlatformInitializer
         {
             private readonly EntryAlertDouble _entryAlerts;
             private readonly EditorAlertDouble _editorAlert;
-            public TestAndroidInitializer(EntryAlertDouble entryAlerts, EditorAlertDouble editorAlert) { _entryAlerts = entryAlerts; _editorAlert = editorAlert; }
+            private readonly bool _product;
+            public TestAndroidInitializer(EntryAlertDouble entryAlerts, EditorAlertDouble editorAlert, bool product) { _entryAlerts = entryAlerts; _editorAlert = editorAlert; _product = product; }
 
             public void RegisterTypes(IUnityContainer container)
             {
                 container.RegisterInstance<IEntryAlertService>(_entryAlerts);
                 container.RegisterInstance<IEditorAlertService>(_editorAlert);
+                if (!_product) return;
+                // 008's: the product's Android services, answering empty (not started from outside, no SIM check to show).
+                container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.SideMenu.ISideMenuService>());
+                container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.Provisioning.IProvisioningFromExternalService>());
+                container.RegisterInstance(AndroidServiceDouble.Create<global::DRARINIX.Utility.IFormsDeviceUtil>());
             }
         }
 
@@ -264,5 +305,12 @@ namespace DRARINIX.Tests
             public void Show(string title, string message, EditorAlertAction accept, EditorAlertAction cancel, int? maxLength, string hintText) =>
                 Shown = (message, accept);
         }
+    }
+
+    /// <summary>004's App alone, with the core's registrations: for 004's own start chain (BelriVoNavigationHandler),
+    /// which the product replaces with DrarinixNavigationHandler.</summary>
+    public sealed class CoreUiEnvironment : UiEnvironment
+    {
+        public CoreUiEnvironment() : base(product: false) { }
     }
 }
