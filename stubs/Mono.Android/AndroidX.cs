@@ -17,19 +17,7 @@ namespace Google.Common.Util.Concurrent
 {
     public interface IListenableFuture : IJavaObject
     {
-        bool IsDone { get; }
-        bool IsCancelled { get; }
         Java.Lang.Object Get();
-        bool Cancel(bool mayInterruptIfRunning);
-        void AddListener(Java.Lang.IRunnable listener, Java.Util.Concurrent.IExecutor executor);
-    }
-}
-
-namespace Java.Util.Concurrent
-{
-    public interface IExecutor : IJavaObject
-    {
-        void Execute(Java.Lang.IRunnable command);
     }
 }
 
@@ -41,29 +29,23 @@ namespace AndroidX.Work.Impl.Utils.Futures
         private readonly TaskCompletionSource<Java.Lang.Object> source = new TaskCompletionSource<Java.Lang.Object>();
         public static SettableFuture Create() => new SettableFuture();
         public bool Set(Java.Lang.Object value) => source.TrySetResult(value);
-        public bool SetException(Java.Lang.Throwable throwable) => source.TrySetException(throwable);
-        public bool IsDone => source.Task.IsCompleted;
-        public bool IsCancelled => source.Task.IsCanceled;
         public Java.Lang.Object Get() => source.Task.GetAwaiter().GetResult();
-        public bool Cancel(bool mayInterruptIfRunning) => source.TrySetCanceled();
-        public void AddListener(Java.Lang.IRunnable listener, Java.Util.Concurrent.IExecutor executor) =>
-            source.Task.ContinueWith(_ => { if (executor != null) executor.Execute(listener); else listener.Run(); });
     }
 }
 
 namespace AndroidX.Work
 {
-    public enum NetworkType { NotRequired, Connected, Unmetered, NotRoaming, Metered }
+    public enum NetworkType { Connected = 1 }
 
-    public enum ExistingWorkPolicy { Replace, Keep, Append, AppendOrReplace }
+    public enum ExistingWorkPolicy { Keep = 1, Append, AppendOrReplace }
 
-    public enum ExistingPeriodicWorkPolicy { Replace, Keep, Update }
+    public enum ExistingPeriodicWorkPolicy { Replace, Keep }
 
-    public enum OutOfQuotaPolicy { RunAsNonExpeditedWorkRequest, DropWorkRequest }
+    public enum OutOfQuotaPolicy { RunAsNonExpeditedWorkRequest }
 
     public enum BackoffPolicy { Exponential, Linear }
 
-    public enum WorkInfoState { Enqueued, Running, Succeeded, Failed, Blocked, Cancelled }
+    public enum WorkInfoState { Enqueued, Running, Succeeded, Failed, Cancelled = 5 }
 
     /// <summary>androidx.work.Data: a small map of values handed to a worker.</summary>
     public sealed class Data : Java.Lang.Object
@@ -71,7 +53,6 @@ namespace AndroidX.Work
         private readonly Dictionary<string, object> values;
         private Data(Dictionary<string, object> values) { this.values = values; }
         public static Data Empty { get; } = new Data(new Dictionary<string, object>());
-        public IDictionary<string, object> KeyValueMap => new Dictionary<string, object>(values);
         private T Get<T>(string key, T defaultValue) => values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
         public string GetString(string key) => Get<string>(key, null);
         public string[] GetStringArray(string key) => Get<string[]>(key, null);
@@ -79,8 +60,6 @@ namespace AndroidX.Work
         public long GetLong(string key, long defaultValue) => Get(key, defaultValue);
         public bool GetBoolean(string key, bool defaultValue) => Get(key, defaultValue);
         public double GetDouble(string key, double defaultValue) => Get(key, defaultValue);
-        public float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
-        public bool HasKeyWithValueOfType(string key, Java.Lang.Class klass) => values.TryGetValue(key, out var v) && v != null;
         public override string ToString() => "Data {" + string.Join(", ", values.Select(kv => kv.Key + " : " + kv.Value)) + "}";
 
         public sealed class Builder : Java.Lang.Object
@@ -92,9 +71,7 @@ namespace AndroidX.Work
             public Builder PutLong(string key, long value) { values[key] = value; return this; }
             public Builder PutBoolean(string key, bool value) { values[key] = value; return this; }
             public Builder PutDouble(string key, double value) { values[key] = value; return this; }
-            public Builder PutFloat(string key, float value) { values[key] = value; return this; }
             public Builder PutAll(Data data) { foreach (var kv in data.values) values[kv.Key] = kv.Value; return this; }
-            public Builder PutAll(IDictionary<string, Java.Lang.Object> map) { foreach (var kv in map) values[kv.Key] = kv.Value?.ToString(); return this; }
             public Data Build() => new Data(new Dictionary<string, object>(values));
         }
     }
@@ -103,17 +80,11 @@ namespace AndroidX.Work
     {
         public static Constraints None { get; } = new Constraints();
         public NetworkType RequiredNetworkType { get; private set; }
-        public bool RequiresCharging { get; private set; }
-        public bool RequiresBatteryNotLow { get; private set; }
-        public bool RequiresStorageNotLow { get; private set; }
 
         public sealed class Builder : Java.Lang.Object
         {
             private readonly Constraints value = new Constraints();
             public Builder SetRequiredNetworkType(NetworkType networkType) { value.RequiredNetworkType = networkType; return this; }
-            public Builder SetRequiresCharging(bool requiresCharging) { value.RequiresCharging = requiresCharging; return this; }
-            public Builder SetRequiresBatteryNotLow(bool requiresBatteryNotLow) { value.RequiresBatteryNotLow = requiresBatteryNotLow; return this; }
-            public Builder SetRequiresStorageNotLow(bool requiresStorageNotLow) { value.RequiresStorageNotLow = requiresStorageNotLow; return this; }
             public Constraints Build() => value;
         }
     }
@@ -121,14 +92,12 @@ namespace AndroidX.Work
     public class ForegroundInfo : Java.Lang.Object
     {
         public ForegroundInfo(int notificationId, Notification notification) { NotificationId = notificationId; Notification = notification; }
-        public ForegroundInfo(int notificationId, Notification notification, int foregroundServiceType) : this(notificationId, notification) { }
         public int NotificationId { get; }
         public Notification Notification { get; }
     }
 
     public interface IOperation : IJavaObject
     {
-        Google.Common.Util.Concurrent.IListenableFuture Result { get; }
     }
 
     internal sealed class Operation : Java.Lang.Object, IOperation
@@ -164,34 +133,22 @@ namespace AndroidX.Work
             public Builder SetInitialDelay(TimeSpan duration) { Request.InitialDelay = duration; return this; }
             public Builder AddTag(string tag) { Request.Tags.Add(tag); return this; }
             public Builder SetConstraints(Constraints constraints) { Request.WorkConstraints = constraints; return this; }
-            public Builder SetBackoffCriteria(BackoffPolicy backoffPolicy, long backoffDelay, Java.Util.Concurrent.TimeUnit timeUnit)
-            {
-                Request.BackoffPolicyValue = backoffPolicy;
-                Request.Backoff = Java.Util.Concurrent.TimeUnitExtensions.ToTimeSpan(timeUnit, backoffDelay);
-                return this;
-            }
-            public Builder SetBackoffCriteria(BackoffPolicy backoffPolicy, TimeSpan duration) { Request.BackoffPolicyValue = backoffPolicy; Request.Backoff = duration; return this; }
             public Builder SetExpedited(OutOfQuotaPolicy policy) => this;
-            public Builder KeepResultsForAtLeast(long duration, Java.Util.Concurrent.TimeUnit timeUnit) => this;
             public WorkRequest Build() => Request;
         }
     }
 
     public sealed class OneTimeWorkRequest : WorkRequest
     {
-        public static OneTimeWorkRequest From(Type workerClass) => (OneTimeWorkRequest)new Builder(workerClass).Build();
-
         public new sealed class Builder : WorkRequest.Builder
         {
             public Builder(Type workerClass) : base(new OneTimeWorkRequest(), workerClass) { }
-            public Builder(Java.Lang.Class workerClass) : this(workerClass.Type) { }
             public static Builder From<TWorker>() where TWorker : ListenableWorker => new Builder(typeof(TWorker));
             public new Builder SetInputData(Data inputData) { base.SetInputData(inputData); return this; }
             public new Builder SetInitialDelay(long duration, Java.Util.Concurrent.TimeUnit timeUnit) { base.SetInitialDelay(duration, timeUnit); return this; }
             public new Builder SetInitialDelay(TimeSpan duration) { base.SetInitialDelay(duration); return this; }
             public new Builder AddTag(string tag) { base.AddTag(tag); return this; }
             public new Builder SetConstraints(Constraints constraints) { base.SetConstraints(constraints); return this; }
-            public new Builder SetBackoffCriteria(BackoffPolicy backoffPolicy, long backoffDelay, Java.Util.Concurrent.TimeUnit timeUnit) { base.SetBackoffCriteria(backoffPolicy, backoffDelay, timeUnit); return this; }
             public new Builder SetExpedited(OutOfQuotaPolicy policy) { base.SetExpedited(policy); return this; }
             public new OneTimeWorkRequest Build() => (OneTimeWorkRequest)base.Build();
         }
@@ -207,18 +164,9 @@ namespace AndroidX.Work
             {
                 Request.Interval = repeatInterval < TimeSpan.FromMilliseconds(MinPeriodicIntervalMillis) ? TimeSpan.FromMilliseconds(MinPeriodicIntervalMillis) : repeatInterval;
             }
-            public Builder(Type workerClass, long repeatInterval, Java.Util.Concurrent.TimeUnit repeatIntervalTimeUnit)
-                : this(workerClass, Java.Util.Concurrent.TimeUnitExtensions.ToTimeSpan(repeatIntervalTimeUnit, repeatInterval)) { }
             public static Builder From<TWorker>(TimeSpan repeatInterval) where TWorker : ListenableWorker => new Builder(typeof(TWorker), repeatInterval);
-            public static Builder From<TWorker>(long repeatInterval, Java.Util.Concurrent.TimeUnit repeatIntervalTimeUnit) where TWorker : ListenableWorker =>
-                new Builder(typeof(TWorker), repeatInterval, repeatIntervalTimeUnit);
             public new Builder SetInputData(Data inputData) { base.SetInputData(inputData); return this; }
             public new Builder SetInitialDelay(long duration, Java.Util.Concurrent.TimeUnit timeUnit) { base.SetInitialDelay(duration, timeUnit); return this; }
-            public new Builder SetInitialDelay(TimeSpan duration) { base.SetInitialDelay(duration); return this; }
-            public new Builder AddTag(string tag) { base.AddTag(tag); return this; }
-            public new Builder SetConstraints(Constraints constraints) { base.SetConstraints(constraints); return this; }
-            public new Builder SetBackoffCriteria(BackoffPolicy backoffPolicy, long backoffDelay, Java.Util.Concurrent.TimeUnit timeUnit) { base.SetBackoffCriteria(backoffPolicy, backoffDelay, timeUnit); return this; }
-            public new Builder SetExpedited(OutOfQuotaPolicy policy) { base.SetExpedited(policy); return this; }
             public new PeriodicWorkRequest Build() => (PeriodicWorkRequest)base.Build();
         }
     }
@@ -252,9 +200,6 @@ namespace AndroidX.Work
         protected ListenableWorker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { ApplicationContext = Application.Context; }
         public Context ApplicationContext { get; }
         public Data InputData => parameters.InputData;
-        public Java.Util.UUID Id => parameters.Id;
-        public ICollection<string> Tags => parameters.Tags;
-        public int RunAttemptCount => parameters.RunAttemptCount;
         public bool IsStopped { get; private set; }
         internal void Stop() { IsStopped = true; OnStopped(); }
         public virtual void OnStopped() { }
@@ -266,16 +211,12 @@ namespace AndroidX.Work
             NotificationManager.Post(null, foregroundInfo.NotificationId, foregroundInfo.Notification);
             return new Operation().Result;
         }
-        public Google.Common.Util.Concurrent.IListenableFuture SetProgressAsync(Data data) => new Operation().Result;
 
         public abstract class Result : Java.Lang.Object
         {
             internal Data Output = Data.Empty;
             public static Result InvokeSuccess() => new Success();
-            public static Result InvokeSuccess(Data outputData) => new Success { Output = outputData };
             public static Result InvokeFailure() => new Failure();
-            public static Result InvokeFailure(Data outputData) => new Failure { Output = outputData };
-            public static Result InvokeRetry() => new Retry();
             public Data OutputData => Output;
             public sealed class Success : Result { }
             public sealed class Failure : Result { }
@@ -314,7 +255,6 @@ namespace AndroidX.Work
         private readonly List<Job> jobs = new List<Job>();
         public static WorkManager Instance => instance;
         public static WorkManager GetInstance(Context context) => instance;
-        public static void Initialize(Context context, Configuration configuration) { }
 
         private Job Add(WorkRequest request, string uniqueName, Task after)
         {
@@ -383,7 +323,6 @@ namespace AndroidX.Work
         }
 
         public IOperation Enqueue(WorkRequest workRequest) { Add(workRequest, null, null); return new Operation(); }
-        public IOperation Enqueue(IList<WorkRequest> requests) { foreach (var r in requests) Add(r, null, null); return new Operation(); }
 
         public IOperation EnqueueUniqueWork(string uniqueWorkName, ExistingWorkPolicy existingWorkPolicy, OneTimeWorkRequest work)
         {
@@ -418,25 +357,6 @@ namespace AndroidX.Work
         }
 
         public IOperation CancelUniqueWork(string uniqueWorkName) { CancelJobs(j => j.UniqueName == uniqueWorkName); return new Operation(); }
-        public IOperation CancelAllWorkByTag(string tag) { CancelJobs(j => j.Request.Tags.Contains(tag)); return new Operation(); }
-        public IOperation CancelWorkById(Java.Util.UUID id) { CancelJobs(j => j.Request.Id.Equals(id)); return new Operation(); }
-        public IOperation CancelAllWork() { CancelJobs(j => true); return new Operation(); }
-        public IOperation PruneWork() { lock (jobs) jobs.RemoveAll(Finished); return new Operation(); }
-
-        private Google.Common.Util.Concurrent.IListenableFuture Infos(Func<Job, bool> which)
-        {
-            var f = AndroidX.Work.Impl.Utils.Futures.SettableFuture.Create();
-            lock (jobs) f.Set(new Android.Runtime.JavaList<WorkInfo>(jobs.Where(which).Select(j => j.Info)));
-            return f;
-        }
-        public Google.Common.Util.Concurrent.IListenableFuture GetWorkInfosByTag(string tag) => Infos(j => j.Request.Tags.Contains(tag));
-        public Google.Common.Util.Concurrent.IListenableFuture GetWorkInfosForUniqueWork(string uniqueWorkName) => Infos(j => j.UniqueName == uniqueWorkName);
-        public Google.Common.Util.Concurrent.IListenableFuture GetWorkInfoById(Java.Util.UUID id)
-        {
-            var f = AndroidX.Work.Impl.Utils.Futures.SettableFuture.Create();
-            lock (jobs) f.Set(jobs.FirstOrDefault(j => j.Request.Id.Equals(id))?.Info);
-            return f;
-        }
 
         /// <summary>Waits until the work enqueued so far (and not periodic) has finished; for a host or a test.</summary>
         public bool WaitForIdle(TimeSpan timeout)
@@ -444,15 +364,6 @@ namespace AndroidX.Work
             Task[] pending;
             lock (jobs) pending = jobs.Where(j => j.Request.Interval == null).Select(j => j.Done).ToArray();
             return Task.WaitAll(pending, timeout);
-        }
-    }
-
-    public sealed class Configuration : Java.Lang.Object
-    {
-        public sealed class Builder : Java.Lang.Object
-        {
-            public Builder SetMinimumLoggingLevel(int loggingLevel) => this;
-            public Configuration Build() => new Configuration();
         }
     }
 }
@@ -464,7 +375,6 @@ namespace Java.Util
     {
         private readonly System.Collections.Generic.List<object> items = new System.Collections.Generic.List<object>();
         public bool Add(object item) { items.Add(item); return true; }
-        public int Size() => items.Count;
         public System.Collections.IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -473,7 +383,6 @@ namespace Java.Util
         private readonly Guid value;
         private UUID(Guid value) { this.value = value; }
         public static UUID RandomUUID() => new UUID(Guid.NewGuid());
-        public static UUID FromString(string name) => new UUID(Guid.Parse(name));
         public override string ToString() => value.ToString();
         public override bool Equals(object obj) => obj is UUID u && u.value == value;
         public override int GetHashCode() => value.GetHashCode();
@@ -485,7 +394,6 @@ namespace AndroidX.Annotations
     [AttributeUsage(AttributeTargets.All)]
     public sealed class VisibleForTestingAttribute : Attribute
     {
-        public int Otherwise { get; set; }
     }
 }
 
@@ -495,21 +403,11 @@ namespace AndroidX.Core.Content
     {
         public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
         public static Android.Graphics.Color GetColor(Context context, int id) => context.Resources.GetColor(id, context.Theme);
-        public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.GetDrawable(id);
-        public static Android.Content.Res.ColorStateList GetColorStateList(Context context, int id) => context.Resources.GetColorStateList(id);
-        public static void StartForegroundService(Context context, Intent intent) => context.StartForegroundService(intent);
-        public static Java.IO.File[] GetExternalFilesDirs(Context context, string type) => context.GetExternalFilesDirs(type);
-        public static Java.IO.File GetNoBackupFilesDir(Context context) => context.NoBackupFilesDir;
-        public static Intent RegisterReceiver(Context context, BroadcastReceiver receiver, IntentFilter filter, int flags) => context.RegisterReceiver(receiver, filter);
-        public const int ReceiverNotExported = 4;
-        public const int ReceiverExported = 2;
     }
 
     /// <summary>androidx.core.content.PermissionChecker: the permission result as an int.</summary>
     public static class PermissionChecker
     {
-        public const int PermissionGranted = 0;
-        public const int PermissionDenied = -1;
         public static int CheckSelfPermission(Context context, string permission) => (int)context.CheckSelfPermission(permission);
     }
 
@@ -517,7 +415,6 @@ namespace AndroidX.Core.Content
     public class FileProvider : ContentProvider
     {
         public FileProvider() { }
-        protected FileProvider(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
         {
             var root = System.IO.Path.GetFullPath(Context.DataRoot);
@@ -563,20 +460,10 @@ namespace AndroidX.Core.OS
     {
         public static bool IsUserUnlocked(Context context) => true;
     }
-
-    public static class HandlerCompat
-    {
-        public static Handler CreateAsync(Looper looper) => new Handler(looper);
-    }
 }
 
 namespace AndroidX.Core.Widget
 {
-    public static class TextViewCompat
-    {
-        public static void SetTextAppearance(Android.Widget.TextView textView, int resId) { }
-    }
-
     public static class CompoundButtonCompat
     {
         public static void SetButtonTintList(Android.Widget.CompoundButton button, Android.Content.Res.ColorStateList tint) => button.ButtonTintList = tint;
@@ -598,29 +485,14 @@ namespace AndroidX.Core.App
         }
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
         public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) => activity.ShouldShowRequestPermissionRationale(permission);
-        public static void FinishAffinity(Activity activity) => activity.FinishAffinity();
-        public static void StartActivityForResult(Activity activity, Intent intent, int requestCode, Bundle options) => activity.StartActivityForResult(intent, requestCode);
     }
 
     /// <summary>androidx.core.app.NotificationCompat: its Builder fills a Notification.</summary>
     public static class NotificationCompat
     {
-        public const int PriorityMin = -2;
         public const int PriorityLow = -1;
-        public const int PriorityDefault = 0;
         public const int PriorityHigh = 1;
-        public const int PriorityMax = 2;
         public const int VisibilityPrivate = 0;
-        public const int VisibilityPublic = 1;
-        public const int VisibilitySecret = -1;
-        public const int DefaultAll = -1;
-        public const int DefaultSound = 1;
-        public const int DefaultVibrate = 2;
-        public const int DefaultLights = 4;
-        public const string CategoryMessage = "msg";
-        public const string CategoryEmail = "email";
-        public const string CategoryProgress = "progress";
-        public const string CategoryError = "err";
         public const string ExtraTitle = "android.title";
         public const string ExtraText = "android.text";
 
@@ -633,10 +505,8 @@ namespace AndroidX.Core.App
         {
             private string big, title, summary;
             public BigTextStyle() { }
-            public BigTextStyle(Builder builder) { }
             public BigTextStyle BigText(string cs) { big = cs; return this; }
             public BigTextStyle SetBigContentTitle(string t) { title = t; return this; }
-            public BigTextStyle SetSummaryText(string cs) { summary = cs; return this; }
             internal override void Apply(Notification n)
             {
                 if (big != null) n.Extras.PutString("android.bigText", big);
@@ -645,59 +515,26 @@ namespace AndroidX.Core.App
             }
         }
 
-        public class InboxStyle : Style
-        {
-            private readonly List<string> lines = new List<string>();
-            public InboxStyle AddLine(string cs) { lines.Add(cs); return this; }
-            public InboxStyle SetBigContentTitle(string t) => this;
-            public InboxStyle SetSummaryText(string cs) => this;
-            internal override void Apply(Notification n) => n.Extras.PutStringArray("android.textLines", lines.ToArray());
-        }
-
-        public class Action : Java.Lang.Object
-        {
-            public Action(int icon, string title, PendingIntent intent) { Icon = icon; Title = title; ActionIntent = intent; }
-            public int Icon { get; }
-            public string Title { get; }
-            public PendingIntent ActionIntent { get; }
-        }
-
         public class Builder : Java.Lang.Object
         {
             private readonly Notification n = new Notification();
             private Style style;
-            private readonly List<Action> actions = new List<Action>();
             public Builder(Context context) { n.When = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
-            public Builder(Context context, string channelId) : this(context) { n.ChannelId = channelId; }
             public Builder SetChannelId(string channelId) { n.ChannelId = channelId; return this; }
             public Builder SetContentTitle(string title) { n.ContentTitle = title; n.Extras.PutString(ExtraTitle, title); return this; }
             public Builder SetContentText(string text) { n.ContentText = text; n.Extras.PutString(ExtraText, text); return this; }
             public Builder SetContentInfo(string info) { n.ContentInfo = info; return this; }
-            public Builder SetSubText(string text) { n.Extras.PutString("android.subText", text); return this; }
-            public Builder SetTicker(string tickerText) => this;
             public Builder SetSmallIcon(int icon) { n.SmallIcon = icon; return this; }
-            public Builder SetLargeIcon(Android.Graphics.Bitmap icon) => this;
-            public Builder SetColor(int argb) => this;
             public Builder SetContentIntent(PendingIntent intent) { n.ContentIntent = intent; return this; }
-            public Builder SetDeleteIntent(PendingIntent intent) { n.DeleteIntent = intent; return this; }
             public Builder SetAutoCancel(bool autoCancel) => Flag(NotificationFlags.AutoCancel, autoCancel);
-            public Builder SetOngoing(bool ongoing) => Flag(NotificationFlags.OngoingEvent, ongoing);
-            public Builder SetOnlyAlertOnce(bool onlyAlertOnce) => Flag(NotificationFlags.OnlyAlertOnce, onlyAlertOnce);
             private Builder Flag(NotificationFlags f, bool on) { n.Flags = on ? n.Flags | f : n.Flags & ~f; return this; }
             public Builder SetWhen(long when) { n.When = when; return this; }
             public Builder SetShowWhen(bool show) => this;
-            public Builder SetNumber(int number) { n.Number = number; return this; }
             public Builder SetPriority(int pri) { n.Extras.PutInt("priority", pri); return this; }
             public Builder SetVisibility(int visibility) => this;
-            public Builder SetCategory(string category) => this;
-            public Builder SetGroup(string groupKey) { n.Group = groupKey; return this; }
-            public Builder SetGroupSummary(bool isGroupSummary) => this;
-            public Builder SetSortKey(string sortKey) => this;
             public Builder SetDefaults(int defaults) { n.Defaults = (NotificationDefaults)defaults; return this; }
-            public Builder SetSound(Android.Net.Uri sound) => this;
             public Builder SetSound(Android.Net.Uri sound, int streamType) => this;
             public Builder SetVibrate(long[] pattern) => this;
-            public Builder SetLights(int argb, int onMs, int offMs) => this;
             public Builder SetProgress(int max, int progress, bool indeterminate)
             {
                 n.Extras.PutInt("android.progressMax", max);
@@ -706,12 +543,6 @@ namespace AndroidX.Core.App
                 return this;
             }
             public Builder SetStyle(Style style) { this.style = style; return this; }
-            public Builder SetTimeoutAfter(long durationMs) => this;
-            public Builder SetBadgeIconType(int icon) => this;
-            public Builder SetForegroundServiceBehavior(int behavior) => this;
-            public Builder AddAction(int icon, string title, PendingIntent intent) { actions.Add(new Action(icon, title, intent)); return this; }
-            public Builder AddAction(Action action) { actions.Add(action); return this; }
-            public Builder SetExtras(Bundle extras) { n.Extras.PutAll(extras); return this; }
             public Notification Build()
             {
                 style?.Apply(n);
@@ -720,52 +551,10 @@ namespace AndroidX.Core.App
         }
     }
 
-    public sealed class NotificationManagerCompat : Java.Lang.Object
-    {
-        private readonly NotificationManager manager;
-        private NotificationManagerCompat(Context context) { manager = (NotificationManager)context.GetSystemService(Context.NotificationService); }
-        public static NotificationManagerCompat From(Context context) => new NotificationManagerCompat(context);
-        public bool AreNotificationsEnabled() => manager.AreNotificationsEnabled();
-        public void Notify(int id, Notification notification) => manager.Notify(id, notification);
-        public void Notify(string tag, int id, Notification notification) => manager.Notify(tag, id, notification);
-        public void Cancel(int id) => manager.Cancel(id);
-        public void Cancel(string tag, int id) => manager.Cancel(tag, id);
-        public void CancelAll() => manager.CancelAll();
-        public void CreateNotificationChannel(NotificationChannelCompat channel) => manager.CreateNotificationChannel(channel.ToChannel());
-        public void CreateNotificationChannel(NotificationChannel channel) => manager.CreateNotificationChannel(channel);
-        public void DeleteNotificationChannel(string channelId) => manager.DeleteNotificationChannel(channelId);
-        public NotificationChannel GetNotificationChannel(string channelId) => manager.GetNotificationChannel(channelId);
-        public int Importance => (int)manager.Importance;
-        public const int ImportanceDefault = 3;
-        public const int ImportanceHigh = 4;
-        public const int ImportanceLow = 2;
-        public const int ImportanceMin = 1;
-        public const int ImportanceNone = 0;
-    }
-
     public sealed class NotificationChannelCompat : Java.Lang.Object
     {
         private readonly NotificationChannel channel;
         private NotificationChannelCompat(NotificationChannel channel) { this.channel = channel; }
-        internal NotificationChannel ToChannel() => channel;
-        public string Id => channel.Id;
-        public string Name => channel.Name;
-        public int Importance => (int)channel.Importance;
-
-        public sealed class Builder : Java.Lang.Object
-        {
-            private readonly NotificationChannel channel;
-            public Builder(string id, int importance) { channel = new NotificationChannel(id, id, (NotificationImportance)importance); }
-            public Builder SetName(string name) { channel.Name = name; return this; }
-            public Builder SetDescription(string description) { channel.Description = description; return this; }
-            public Builder SetGroup(string groupId) { channel.Group = groupId; return this; }
-            public Builder SetShowBadge(bool showBadge) { channel.SetShowBadge(showBadge); return this; }
-            public Builder SetSound(Android.Net.Uri sound, Android.Media.AudioAttributes audioAttributes) { channel.SetSound(sound, audioAttributes); return this; }
-            public Builder SetLightsEnabled(bool lights) { channel.EnableLights(lights); return this; }
-            public Builder SetVibrationEnabled(bool vibration) { channel.EnableVibration(vibration); return this; }
-            public Builder SetVibrationPattern(long[] vibrationPattern) { channel.SetVibrationPattern(vibrationPattern); return this; }
-            public NotificationChannelCompat Build() => new NotificationChannelCompat(channel);
-        }
     }
 
     /// <summary>androidx.core.app.JobIntentService: enqueued work runs OnHandleWork on the thread pool, one at a time.</summary>
@@ -775,11 +564,8 @@ namespace AndroidX.Core.App
         private readonly object gate = new object();
         private Task queue = Task.CompletedTask;
         protected JobIntentService() { }
-        protected JobIntentService(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public override IBinder OnBind(Intent intent) => null;
         protected abstract void OnHandleWork(Intent intent);
-        public virtual bool OnStopCurrentWork() => true;
-        public bool IsStopped { get; private set; }
         public static void EnqueueWork(Context context, Java.Lang.Class cls, int jobId, Intent work) => EnqueueWork(context, cls.Type, jobId, work);
         public static void EnqueueWork(Context context, Type cls, int jobId, Intent work)
         {
@@ -804,39 +590,6 @@ namespace AndroidX.AppCompat.App
     public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
     {
         public AppCompatActivity() { }
-        protected AppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public virtual ActionBar SupportActionBar { get; private set; }
-        public virtual void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) => SupportActionBar = toolbar == null ? null : new ActionBar();
-        public virtual bool OnSupportNavigateUp() { OnBackPressed(); return true; }
-        public AppCompatDelegate Delegate { get; } = new AppCompatDelegate();
-    }
-
-    public class ActionBar : Java.Lang.Object
-    {
-        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
-        public void SetHomeButtonEnabled(bool enabled) { }
-        public void Hide() { }
-        public void Show() { }
-        public string Title { get; set; }
-    }
-
-    public class AppCompatDelegate : Java.Lang.Object
-    {
-        public const int ModeNightNo = 1;
-        public const int ModeNightYes = 2;
-        public const int ModeNightFollowSystem = -1;
-        public static int DefaultNightMode { get; set; } = ModeNightFollowSystem;
-        public static bool CompatVectorFromResourcesEnabled { get; set; }
-    }
-
-    public class AlertDialog : Android.App.AlertDialog
-    {
-        protected AlertDialog(Context context) : base(context) { }
-        public new class Builder : Android.App.AlertDialog.Builder
-        {
-            public Builder(Context context) : base(context) { }
-            public Builder(Context context, int themeResId) : base(context, themeResId) { }
-        }
     }
 }
 
@@ -845,24 +598,11 @@ namespace AndroidX.AppCompat.Widget
     public class Toolbar : ViewGroup
     {
         private View.IOnClickListener navigationListener;
-        private AppCompatImageButton navigationButton;
         public Toolbar(Context context) : base(context) { }
-        protected Toolbar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; }
-        public string Title { get; set; }
-        public string Subtitle { get; set; }
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
-        public void SetNavigationIcon(Android.Graphics.Drawables.Drawable icon) => NavigationIcon = icon;
         public void SetNavigationIcon(int resId) => NavigationIcon = Resources.GetDrawable(resId);
         public void SetNavigationOnClickListener(View.IOnClickListener listener) => navigationListener = listener;
-        public void SetTitleTextColor(Android.Graphics.Color color) { }
-        public void SetContentInsetsAbsolute(int contentInsetLeft, int contentInsetRight) { }
-        /// <summary>Presses the navigation (up) button.</summary>
-        public void PerformNavigationClick()
-        {
-            navigationListener?.OnClick(navigationButton ??= new AppCompatImageButton(Context));
-            NavigationClick?.Invoke(this, new NavigationClickEventArgs());
-        }
 
         public class NavigationClickEventArgs : EventArgs { }
     }
@@ -870,16 +610,6 @@ namespace AndroidX.AppCompat.Widget
     public class ListPopupWindow : Android.Widget.ListPopupWindow
     {
         public ListPopupWindow(Context context) : base(context) { }
-    }
-
-    public class AppCompatTextView : Android.Widget.TextView
-    {
-        public AppCompatTextView(Context context) : base(context) { }
-    }
-
-    public class AppCompatEditText : Android.Widget.EditText
-    {
-        public AppCompatEditText(Context context) : base(context) { }
     }
 
     public class AppCompatImageView : Android.Widget.ImageView
@@ -908,10 +638,8 @@ namespace AndroidX.AppCompat.Graphics.Drawable
     public class DrawerArrowDrawable : Android.Graphics.Drawables.Drawable
     {
         public DrawerArrowDrawable(Context context) { }
-        protected DrawerArrowDrawable(IntPtr javaReference, JniHandleOwnership transfer) { }
         public float Progress { get; set; }
         public Android.Graphics.Color Color { get; set; }
-        public bool SpinEnabled { get; set; }
         public override void Draw(Android.Graphics.Canvas canvas) { }
     }
 }
@@ -921,88 +649,14 @@ namespace AndroidX.Fragment.App
     public class FragmentActivity : Activity
     {
         public FragmentActivity() { }
-        protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public virtual FragmentManager SupportFragmentManager { get; } = new FragmentManager();
-    }
-
-    public class Fragment : Java.Lang.Object
-    {
-        public Context Context => Activity.Current;
-        public Bundle Arguments { get; set; }
-    }
-
-    public class DialogFragment : Fragment
-    {
-        public virtual void Show(FragmentManager manager, string tag) { }
-        public virtual void Dismiss() { }
-    }
-
-    public class FragmentManager : Java.Lang.Object
-    {
-        public Fragment FindFragmentByTag(string tag) => null;
-        public IList<Fragment> Fragments => new List<Fragment>();
     }
 }
 
 namespace AndroidX.ViewPager.Widget
 {
-    public abstract class PagerAdapter : Java.Lang.Object
-    {
-        public const int PositionUnchanged = -1;
-        public const int PositionNone = -2;
-        protected PagerAdapter() { }
-        protected PagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public abstract int Count { get; }
-        public abstract bool IsViewFromObject(View view, Java.Lang.Object @object);
-        public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position) => throw new Java.Lang.UnsupportedOperationException("Required method instantiateItem was not overridden");
-        public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) { }
-        public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
-        public virtual void NotifyDataSetChanged() { }
-        public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
-    }
-
     public class ViewPager : ViewGroup
     {
-        public const int ScrollStateIdle = 0;
-        public const int ScrollStateDragging = 1;
-        public const int ScrollStateSettling = 2;
-        private int current;
         public ViewPager(Context context) : base(context) { }
-        protected ViewPager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public PagerAdapter Adapter { get; set; }
-        public int OffscreenPageLimit { get; set; } = 1;
-        public int CurrentItem { get => current; set => SetCurrentItem(value, false); }
-        public event EventHandler<PageSelectedEventArgs> PageSelected;
-        public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
-        public event EventHandler<PageScrolledEventArgs> PageScrolled;
-        public void SetCurrentItem(int item, bool smoothScroll)
-        {
-            if (item == current) return;
-            current = item;
-            PageScrolled?.Invoke(this, new PageScrolledEventArgs(item, 0, 0));
-            PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
-            PageScrollStateChanged?.Invoke(this, new PageScrollStateChangedEventArgs(ScrollStateIdle));
-        }
-        public void AddOnPageChangeListener(IOnPageChangeListener listener) { }
-        public void RemoveOnPageChangeListener(IOnPageChangeListener listener) { }
-        public virtual void OnPageScrollStateChanged(int state) { }
-
-        public interface IOnPageChangeListener : IJavaObject
-        {
-            void OnPageScrollStateChanged(int state);
-            void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels);
-            void OnPageSelected(int position);
-        }
-
-        public class PageSelectedEventArgs : EventArgs { public PageSelectedEventArgs(int position) { Position = position; } public int Position { get; } }
-        public class PageScrollStateChangedEventArgs : EventArgs { public PageScrollStateChangedEventArgs(int state) { State = state; } public int State { get; } }
-        public class PageScrolledEventArgs : EventArgs
-        {
-            public PageScrolledEventArgs(int position, float positionOffset, int positionOffsetPixels) { Position = position; PositionOffset = positionOffset; PositionOffsetPixels = positionOffsetPixels; }
-            public int Position { get; }
-            public float PositionOffset { get; }
-            public int PositionOffsetPixels { get; }
-        }
     }
 }
 
@@ -1015,25 +669,8 @@ namespace AndroidX.DrawerLayout.Widget
         public const int LockModeLockedOpen = 2;
         private int lockMode;
         public DrawerLayout(Context context) : base(context) { }
-        protected DrawerLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public bool IsOpen { get; private set; }
         public void SetDrawerLockMode(int lockMode) { this.lockMode = lockMode; if (lockMode == LockModeLockedOpen) IsOpen = true; if (lockMode == LockModeLockedClosed) IsOpen = false; }
-        public int GetDrawerLockMode(int edgeGravity) => lockMode;
-        public void OpenDrawer(int gravity) => IsOpen = true;
-        public void CloseDrawer(int gravity) => IsOpen = false;
-        public void CloseDrawers() => IsOpen = false;
-        public bool IsDrawerOpen(int drawerGravity) => IsOpen;
-        public void AddDrawerListener(IDrawerListener listener) { }
-        public void SetDrawerShadow(int resId, int gravity) { }
-        public void SetScrimColor(int color) { }
-
-        public interface IDrawerListener : IJavaObject
-        {
-            void OnDrawerClosed(View drawerView);
-            void OnDrawerOpened(View drawerView);
-            void OnDrawerSlide(View drawerView, float slideOffset);
-            void OnDrawerStateChanged(int newState);
-        }
     }
 }
 
@@ -1044,17 +681,13 @@ namespace AndroidX.CustomView.Widget
     {
         public const int StateIdle = 0;
         public const int StateDragging = 1;
-        public const int StateSettling = 2;
         private readonly ViewGroup parent;
         private readonly Callback callback;
         private View captured;
         private float lastX, lastY;
         private ViewDragHelper(ViewGroup parent, Callback callback) { this.parent = parent; this.callback = callback; }
         public static ViewDragHelper Create(ViewGroup forParent, Callback cb) => new ViewDragHelper(forParent, cb);
-        public static ViewDragHelper Create(ViewGroup forParent, float sensitivity, Callback cb) => new ViewDragHelper(forParent, cb);
         public int ViewDragState { get; private set; }
-        public View CapturedView => captured;
-        public int TouchSlop => 8;
         private void SetState(int state)
         {
             if (ViewDragState == state) return;
@@ -1118,10 +751,7 @@ namespace AndroidX.CustomView.Widget
             SetState(StateIdle);
             return false;
         }
-        public bool SettleCapturedViewAt(int finalLeft, int finalTop) => captured != null && SmoothSlideViewTo(captured, finalLeft, finalTop);
         public bool ContinueSettling(bool deferCallbacks) => false;
-        public void Abort() { captured = null; SetState(StateIdle); }
-        public void Cancel() { captured = null; }
 
         public abstract class Callback : Java.Lang.Object
         {
@@ -1143,14 +773,8 @@ namespace AndroidX.SwipeRefreshLayout.Widget
     public class SwipeRefreshLayout : ViewGroup
     {
         public SwipeRefreshLayout(Context context) : base(context) { }
-        protected SwipeRefreshLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public bool Refreshing { get; set; }
-        public event EventHandler Refresh;
         public void SetColorSchemeColors(params int[] colors) { }
-        public void SetProgressBackgroundColorSchemeColor(int color) { }
-        public virtual bool CanChildScrollUp() => false;
-        /// <summary>Pulls to refresh, as the user would.</summary>
-        public void PerformRefresh() { Refreshing = true; Refresh?.Invoke(this, EventArgs.Empty); }
     }
 }
 
@@ -1159,11 +783,6 @@ namespace Google.Android.Material.Tabs
     public class TabLayout : ViewGroup
     {
         public TabLayout(Context context) : base(context) { }
-        public int TabCount => 0;
-        public int SelectedTabPosition => -1;
-        public void SetSelectedTabIndicatorColor(int color) { }
-        public void SetTabTextColors(int normalColor, int selectedColor) { }
-        public void SetupWithViewPager(AndroidX.ViewPager.Widget.ViewPager viewPager) { }
     }
 }
 
@@ -1172,7 +791,6 @@ namespace Google.Android.Material.AppBar
     public class AppBarLayout : global::Android.Widget.LinearLayout
     {
         public AppBarLayout(Context context) : base(context) { }
-        public void SetExpanded(bool expanded) { }
     }
 }
 
@@ -1213,19 +831,14 @@ namespace Firebase.Analytics
     {
         private static readonly FirebaseAnalytics instance = new FirebaseAnalytics();
         private static readonly List<(string name, Bundle parameters)> events = new List<(string, Bundle)>();
-        public static IReadOnlyList<(string name, Bundle parameters)> Events { get { lock (events) return events.ToList(); } }
         public static FirebaseAnalytics GetInstance(Context context) => instance;
         public bool CollectionEnabled { get; private set; } = true;
-        public string UserId { get; private set; }
         public void SetAnalyticsCollectionEnabled(bool enabled) => CollectionEnabled = enabled;
         public void LogEvent(string name, Bundle @params)
         {
             if (!CollectionEnabled) return;
             lock (events) events.Add((name, @params));
         }
-        public void SetUserId(string id) => UserId = id;
-        public void SetUserProperty(string name, string value) { }
-        public void SetCurrentScreen(Activity activity, string screenName, string screenClassOverride) => LogEvent("screen_view", new Bundle());
     }
 }
 
@@ -1239,20 +852,14 @@ namespace Firebase.Crashlytics
         private readonly List<string> logs = new List<string>();
         private readonly List<Java.Lang.Throwable> exceptions = new List<Java.Lang.Throwable>();
         public bool CollectionEnabled { get; private set; } = true;
-        public IReadOnlyDictionary<string, string> CustomKeys { get { lock (keys) return new Dictionary<string, string>(keys); } }
-        public IReadOnlyList<string> Logs { get { lock (logs) return logs.ToList(); } }
-        public IReadOnlyList<Java.Lang.Throwable> RecordedExceptions { get { lock (exceptions) return exceptions.ToList(); } }
         public void SetCrashlyticsCollectionEnabled(bool enabled) => CollectionEnabled = enabled;
         public void SetCustomKey(string key, string value) { lock (keys) keys[key] = value; }
         public void SetCustomKey(string key, bool value) => SetCustomKey(key, value ? "true" : "false");
         public void SetCustomKey(string key, int value) => SetCustomKey(key, value.ToString());
         public void SetCustomKey(string key, long value) => SetCustomKey(key, value.ToString());
         public void SetCustomKey(string key, double value) => SetCustomKey(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public void SetUserId(string identifier) => SetCustomKey("userId", identifier);
         public void Log(string message) { lock (logs) logs.Add(message); }
         public void RecordException(Java.Lang.Throwable throwable) { lock (exceptions) exceptions.Add(throwable); }
-        public void SendUnsentReports() { }
-        public void DeleteUnsentReports() { }
     }
 }
 
@@ -1261,10 +868,6 @@ namespace Com.Sonymobile.Home.Resourceprovider
     /// <summary>The Sony launcher's badge provider contract (the provider exists only on Sony phones; not here).</summary>
     public static class BadgeProviderContract
     {
-        public const string Authority = "com.sonymobile.home.resourceprovider";
         public static Android.Net.Uri ContentUri { get; } = Android.Net.Uri.Parse("content://com.sonymobile.home.resourceprovider/badge");
-        public const string ColumnBadgeCount = "badge_count";
-        public const string ColumnPackageName = "package_name";
-        public const string ColumnActivityName = "activity_name";
     }
 }

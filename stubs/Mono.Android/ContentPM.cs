@@ -5,8 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Android.Content;
-using Android.OS;
 
 namespace Android.Content.PM
 {
@@ -15,37 +13,24 @@ namespace Android.Content.PM
     [Flags]
     public enum PackageInfoFlags
     {
-        Activities = 1, Receivers = 2, Services = 4, Providers = 8, Instrumentation = 16, IntentFilters = 32, Signatures = 64,
-        ResolvedFilter = 64, MetaData = 128, GetSignatures = 64, Permissions = 4096, MatchAll = 0x20000, MatchDefaultOnly = 0x10000, SigningCertificates = 0x8000000,
+        Activities = 1, Signatures = 64, MetaData = 128, MatchAll = 0x20000
     }
 
     [Flags]
     public enum ConfigChanges
     {
-        Mcc = 1, Mnc = 2, Locale = 4, Touchscreen = 8, Keyboard = 16, KeyboardHidden = 32, Navigation = 64, Orientation = 128,
-        ScreenLayout = 256, UiMode = 512, ScreenSize = 1024, SmallestScreenSize = 2048, Density = 4096, LayoutDirection = 8192, FontScale = 0x40000000,
+        Orientation = 128, ScreenLayout = 256, ScreenSize = 1024, SmallestScreenSize = 2048
     }
 
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
-
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, FullSensor = 10, Locked = 14 }
+    public enum LaunchMode { SingleTop = 1, SingleTask = 2 }
 
     [Flags]
-    public enum ForegroundService { TypeNone = 0, TypeDataSync = 1, TypeShortService = 2048 }
-
-    [Flags]
-    public enum Protection { Normal = 0, Dangerous = 1, Signature = 2, SignatureOrSystem = 3, MaskBase = 15, FlagPrivileged = 16, FlagSystem = 16, FlagDevelopment = 32, MaskFlags = 65520 }
-
-    public enum ComponentEnabledState { Default = 0, Enabled = 1, Disabled = 2 }
-
-    [Flags]
-    public enum ComponentEnableOption { DontKillApp = 1 }
+    public enum Protection { Signature = 2, SignatureOrSystem = 3, FlagPrivileged = 16 }
 
     public class PackageItemInfo : Java.Lang.Object
     {
         public string Name { get; set; }
         public string PackageName { get; set; }
-        public Bundle MetaData { get; set; } = new Bundle();
     }
 
     public class ApplicationInfo : PackageItemInfo
@@ -54,22 +39,9 @@ namespace Android.Content.PM
         public string DataDir { get; set; }
         public string SourceDir { get; set; }
         public string ProcessName { get; set; }
-        public int TargetSdkVersion { get; set; } = 29;
-        public ApplicationInfoFlags Flags { get; set; }
-        public bool Enabled { get; set; } = true;
     }
-
-    [Flags]
-    public enum ApplicationInfoFlags { System = 1, Debuggable = 2 }
 
     public class ActivityInfo : PackageItemInfo
-    {
-        public LaunchMode LaunchMode { get; set; }
-        public ApplicationInfo ApplicationInfo { get; set; }
-        public ScreenOrientation ScreenOrientation { get; set; }
-    }
-
-    public class ServiceInfo : PackageItemInfo
     {
     }
 
@@ -81,23 +53,18 @@ namespace Android.Content.PM
     public class PermissionInfo : PackageItemInfo
     {
         public Protection ProtectionLevel { get; set; }
-        public Protection Protection => ProtectionLevel;
     }
 
     public class ResolveInfo : Java.Lang.Object
     {
         public ActivityInfo ActivityInfo { get; set; }
-        public ServiceInfo ServiceInfo { get; set; }
-        public int Priority { get; set; }
     }
 
     public sealed class Signature : Java.Lang.Object
     {
         private readonly byte[] data;
         public Signature(byte[] signature) { data = (byte[])signature.Clone(); }
-        public Signature(string text) { data = Convert.FromHexString(text); }
         public byte[] ToByteArray() => (byte[])data.Clone();
-        public string ToCharsString() => Convert.ToHexString(data).ToLowerInvariant();
         public override bool Equals(object obj) => obj is Signature s && s.data.SequenceEqual(data);
         public override int GetHashCode() => data.Length == 0 ? 0 : data[0];
     }
@@ -108,12 +75,8 @@ namespace Android.Content.PM
         public string VersionName { get; set; }
         public int VersionCode { get; set; }
         public long LongVersionCode { get; set; }
-        public long FirstInstallTime { get; set; }
-        public long LastUpdateTime { get; set; }
         public IList<Signature> Signatures { get; set; }
         public ActivityInfo[] Activities { get; set; }
-        public PermissionInfo[] Permissions { get; set; }
-        public string[] RequestedPermissions { get; set; }
         public ApplicationInfo ApplicationInfo { get; set; }
     }
 
@@ -122,26 +85,14 @@ namespace Android.Content.PM
     {
         internal static readonly PackageManager Instance = new PackageManager();
         private static readonly HashSet<string> denied = new HashSet<string>();
-        public const string FeatureTelephony = "android.hardware.telephony";
 
         /// <summary>The signing certificate the installed package reports.</summary>
         public static byte[] PackageSignature { get; set; } = System.Text.Encoding.ASCII.GetBytes("drarinix-host");
         /// <summary>The version the installed package reports.</summary>
         public static string VersionName { get; set; } = "1.0.0";
 
-        /// <summary>Denies (or grants again) a permission, as a user would in the settings.</summary>
-        public static void SetPermission(string permission, bool granted)
-        {
-            lock (denied)
-            {
-                if (granted) denied.Remove(permission);
-                else denied.Add(permission);
-            }
-        }
-
         public class NameNotFoundException : Java.Lang.Exception
         {
-            public NameNotFoundException() { }
             public NameNotFoundException(string name) : base(name) { }
         }
 
@@ -191,9 +142,6 @@ namespace Android.Content.PM
                     list.Add(new ResolveInfo { ActivityInfo = new ActivityInfo { Name = t.GetCustomAttribute<Android.App.ActivityAttribute>()?.Name ?? t.FullName, PackageName = Own } });
             return list;
         }
-
-        public IList<ResolveInfo> QueryBroadcastReceivers(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
-        public ResolveInfo ResolveActivity(Intent intent, PackageInfoFlags flags) => QueryIntentActivities(intent, flags).FirstOrDefault();
         public ProviderInfo ResolveContentProvider(string name, PackageInfoFlags flags) =>
             ContentResolver.Instance.Provider(Android.Net.Uri.Parse("content://" + name)) == null ? null : new ProviderInfo { Authority = name, PackageName = Own };
         public Intent GetLaunchIntentForPackage(string packageName)
@@ -202,16 +150,9 @@ namespace Android.Content.PM
             var main = Android.App.AndroidHost.AppTypes.FirstOrDefault(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
             return main == null ? null : new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).SetComponent(new ComponentName(Android.App.Application.Context, main));
         }
-        public bool HasSystemFeature(string name) => false;
         public Android.Graphics.Drawables.Drawable GetApplicationIcon(string packageName) => new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.Transparent);
         public Android.Graphics.Drawables.Drawable GetApplicationIcon(ApplicationInfo info) => GetApplicationIcon(info.PackageName);
         public string GetApplicationLabel(ApplicationInfo info) => info.Name == Own ? "DRARINIX" : info.Name;
-        public string GetNameForUid(int uid) => Own;
-        public string[] GetPackagesForUid(int uid) => new[] { Own };
-        public string GetInstallerPackageName(string packageName) => "com.android.vending";
-        public ComponentEnabledState GetComponentEnabledSetting(ComponentName componentName) => ComponentEnabledState.Default;
-        public void SetComponentEnabledSetting(ComponentName componentName, ComponentEnabledState newState, ComponentEnableOption flags) { }
-        public bool IsInstantApp => false;
     }
 }
 
@@ -222,62 +163,34 @@ namespace Android.App
     {
         public string Name { get; set; }
         public string Label { get; set; }
-        public string Icon { get; set; }
-        public string RoundIcon { get; set; }
         public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
         public bool Exported { get; set; }
-        public bool Enabled { get; set; } = true;
         public bool DirectBootAware { get; set; }
         public bool AutoRemoveFromRecents { get; set; }
         public bool ExcludeFromRecents { get; set; }
-        public bool AlwaysRetainTaskState { get; set; }
-        public bool ClearTaskOnLaunch { get; set; }
-        public bool FinishOnTaskLaunch { get; set; }
-        public bool ResizeableActivity { get; set; }
         public string TaskAffinity { get; set; }
-        public string Permission { get; set; }
         public string Process { get; set; }
-        public string ParentActivity { get; set; }
         public Android.Content.PM.LaunchMode LaunchMode { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
-        public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
-        public Android.Views.SoftInput WindowSoftInputMode { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ServiceAttribute : Attribute
     {
         public string Name { get; set; }
-        public string Label { get; set; }
         public string Permission { get; set; }
-        public string Process { get; set; }
         public bool Exported { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool DirectBootAware { get; set; }
-        public bool IsolatedProcess { get; set; }
-        public Android.Content.PM.ForegroundService ForegroundServiceType { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class)]
     public sealed class ApplicationAttribute : Attribute
     {
-        public string Name { get; set; }
         public string Label { get; set; }
         public string Icon { get; set; }
         public string RoundIcon { get; set; }
-        public string Theme { get; set; }
         public bool Debuggable { get; set; }
-        public bool AllowBackup { get; set; } = true;
-        public string BackupAgent { get; set; }
-        public bool LargeHeap { get; set; }
-        public bool SupportsRtl { get; set; }
-        public bool UsesCleartextTraffic { get; set; }
-        public bool DirectBootAware { get; set; }
-        public string NetworkSecurityConfig { get; set; }
-        public bool HardwareAccelerated { get; set; }
-        public bool RequestLegacyExternalStorage { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -290,33 +203,18 @@ namespace Android.App
         public string[] DataSchemes { get; set; }
         public string DataHost { get; set; }
         public string DataPath { get; set; }
-        public string DataPathPrefix { get; set; }
-        public string DataPathPattern { get; set; }
         public string DataMimeType { get; set; }
-        public string[] DataMimeTypes { get; set; }
-        public string DataPort { get; set; }
-        public string Label { get; set; }
-        public string Icon { get; set; }
         public int Priority { get; set; }
-        public bool AutoVerify { get; set; }
     }
 
-    public enum IntentFilterPriority { LowPriority = -1000, HighPriority = 1000 }
+    public enum IntentFilterPriority { HighPriority = 1000 }
 
     [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class, AllowMultiple = true)]
     public sealed class MetaDataAttribute : Attribute
     {
         public MetaDataAttribute(string name) { Name = name; }
         public string Name { get; }
-        public string Value { get; set; }
         public string Resource { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class UsesPermissionAttribute : Attribute
-    {
-        public UsesPermissionAttribute(string name) { Name = name; }
-        public string Name { get; }
     }
 }
 
@@ -327,8 +225,6 @@ namespace Android.Content
     {
         public string Name { get; set; }
         public string Label { get; set; }
-        public string Permission { get; set; }
-        public string Process { get; set; }
         public bool Enabled { get; set; } = true;
         public bool Exported { get; set; }
         public bool DirectBootAware { get; set; }
@@ -340,23 +236,7 @@ namespace Android.Content
         public ContentProviderAttribute(string[] authorities) { Authorities = authorities; }
         public string[] Authorities { get; }
         public string Name { get; set; }
-        public string Permission { get; set; }
-        public string ReadPermission { get; set; }
-        public string WritePermission { get; set; }
-        public bool Enabled { get; set; } = true;
         public bool Exported { get; set; }
         public bool GrantUriPermissions { get; set; }
-        public bool DirectBootAware { get; set; }
-        public bool Syncable { get; set; }
-        public string Process { get; set; }
-        public int InitOrder { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class GrantUriPermissionAttribute : Attribute
-    {
-        public string Path { get; set; }
-        public string PathPattern { get; set; }
-        public string PathPrefix { get; set; }
     }
 }

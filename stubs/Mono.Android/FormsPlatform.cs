@@ -2,7 +2,6 @@
 // Forms.Init gives Xamarin.Forms its platform services so pages and view models run; the activity
 // base classes load the Forms application; the renderer base classes keep their element and control.
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -11,7 +10,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Xamarin.Forms.Internals;
 using AView = Android.Views.View;
 
@@ -21,13 +19,6 @@ namespace Xamarin.Forms
     public sealed class ExportRendererAttribute : HandlerAttribute
     {
         public ExportRendererAttribute(Type handler, Type target) : base(handler, target) { }
-        public ExportRendererAttribute(Type handler, Type target, Type[] supportedVisuals) : base(handler, target, supportedVisuals) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class ExportCellAttribute : HandlerAttribute
-    {
-        public ExportCellAttribute(Type handler, Type target) : base(handler, target) { }
     }
 
     /// <summary>Xamarin.Forms on Android: Init sets the platform services.</summary>
@@ -50,8 +41,6 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.ResourcesProvider>();
             IsInitialized = true;
         }
-
-        public static void SetFlags(params string[] flags) => Device.SetFlags(flags);
     }
 }
 
@@ -175,16 +164,10 @@ namespace Xamarin.Forms.Platform.Android
     public static class ContextExtensions
     {
         public static float ToPixels(this Context self, double dp) => (float)(dp * self.Resources.DisplayMetrics.Density);
-        public static double FromPixels(this Context self, double pixels) => pixels / self.Resources.DisplayMetrics.Density;
         public static void HideKeyboard(this Context self, AView view)
         {
             var service = (global::Android.Views.InputMethods.InputMethodManager)self.GetSystemService(Context.InputMethodService);
             service?.HideSoftInputFromWindow(view?.WindowToken, global::Android.Views.InputMethods.HideSoftInputFlags.None);
-        }
-        public static void ShowKeyboard(this Context self, AView view)
-        {
-            var service = (global::Android.Views.InputMethods.InputMethodManager)self.GetSystemService(Context.InputMethodService);
-            service?.ShowSoftInput(view, global::Android.Views.InputMethods.ShowFlags.Implicit);
         }
     }
 
@@ -192,10 +175,8 @@ namespace Xamarin.Forms.Platform.Android
     {
         public static global::Android.Graphics.Color ToAndroid(this Color self) =>
             self.IsDefault ? global::Android.Graphics.Color.Transparent : new global::Android.Graphics.Color((int)(self.R * 255), (int)(self.G * 255), (int)(self.B * 255), (int)(self.A * 255));
-        public static global::Android.Graphics.Color ToAndroid(this Color self, Color defaultColor) => self.IsDefault ? defaultColor.ToAndroid() : self.ToAndroid();
         public static global::Android.Content.Res.ColorStateList ToAndroidPreserveDisabled(this Color color, global::Android.Content.Res.ColorStateList defaults) =>
             color.IsDefault ? defaults : global::Android.Content.Res.ColorStateList.ValueOf(color.ToAndroid());
-        public static Color ToColor(this global::Android.Graphics.Color color) => Color.FromRgba(color.R, color.G, color.B, color.A);
     }
 
     public static class KeyboardExtensions
@@ -222,29 +203,13 @@ namespace Xamarin.Forms.Platform.Android
 
     public interface IVisualElementRenderer : IDisposable
     {
-        VisualElement Element { get; }
-        AView View { get; }
-        VisualElementTracker Tracker { get; }
-        event EventHandler<VisualElementChangedEventArgs> ElementChanged;
         void SetElement(VisualElement element);
-        SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint);
-        void SetLabelFor(int? id);
-        void UpdateLayout();
-    }
-
-    public class VisualElementTracker : IDisposable
-    {
-        public VisualElementTracker(IVisualElementRenderer renderer) { }
-        public void UpdateLayout() { }
-        public void Dispose() { }
     }
 
     /// <summary>Creates and finds renderers for Forms elements (those named with ExportRenderer, else the base renderers here).</summary>
     public static class Platform
     {
         private static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
-
-        public static IVisualElementRenderer GetRenderer(VisualElement bindable) => (IVisualElementRenderer)bindable?.GetValue(RendererProperty);
         public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value) => bindable.SetValue(RendererProperty, value);
 
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
@@ -270,11 +235,6 @@ namespace Xamarin.Forms.Platform.Android
             ?? (Type)typeof(HandlerAttribute).GetField("<HandlerType>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(a);
     }
 
-    public static class ViewExtensions
-    {
-        public static IVisualElementRenderer GetRenderer(this VisualElement self) => Platform.GetRenderer(self);
-    }
-
     /// <summary>The base of the renderers: keeps the element, tells OnElementChanged and OnElementPropertyChanged.</summary>
     public class VisualElementRenderer<TElement> : global::Android.Widget.FrameLayout, IVisualElementRenderer where TElement : VisualElement
     {
@@ -282,9 +242,6 @@ namespace Xamarin.Forms.Platform.Android
         [Obsolete("Use the constructor that takes a Context")]
         public VisualElementRenderer() : base(Forms.Context) { }
         public TElement Element { get; private set; }
-        VisualElement IVisualElementRenderer.Element => Element;
-        public AView View => this;
-        public VisualElementTracker Tracker { get; } = null;
         protected bool AutoPackage { get; set; } = true;
         public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
         public event EventHandler<PropertyChangedEventArgs> ElementPropertyChanged;
@@ -313,10 +270,6 @@ namespace Xamarin.Forms.Platform.Android
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
-        protected virtual void UpdateBackgroundColor() { }
-        public virtual SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint) => new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
-        public void SetLabelFor(int? id) { }
-        public void UpdateLayout() { }
         protected override void Dispose(bool disposing)
         {
             if (disposing && Element != null)
@@ -331,8 +284,6 @@ namespace Xamarin.Forms.Platform.Android
     public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
     {
         protected ViewRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        protected ViewRenderer() : base(Forms.Context) { }
         public TNativeView Control { get; private set; }
         protected virtual TNativeView CreateNativeControl() => default;
         protected void SetNativeControl(TNativeView control)
@@ -352,8 +303,6 @@ namespace Xamarin.Forms.Platform.Android
     public abstract class ViewRenderer : ViewRenderer<View, AView>
     {
         protected ViewRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        protected ViewRenderer() : base(Forms.Context) { }
     }
 
     public class FormsEditText : global::Android.Widget.EditText
@@ -363,7 +312,6 @@ namespace Xamarin.Forms.Platform.Android
 
     public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
     {
-        public EntryRenderer(Context context) : base(context) { }
         [Obsolete("Use the constructor that takes a Context")]
         public EntryRenderer() : base(Forms.Context) { }
         protected override FormsEditText CreateNativeControl() => new FormsEditText(Context) { Text = Element?.Text };
@@ -372,50 +320,36 @@ namespace Xamarin.Forms.Platform.Android
     public class EditorRenderer : ViewRenderer<Editor, FormsEditText>
     {
         public EditorRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        public EditorRenderer() : base(Forms.Context) { }
         protected override FormsEditText CreateNativeControl() => new FormsEditText(Context) { Text = Element?.Text };
     }
 
     public class LabelRenderer : ViewRenderer<Label, global::Android.Widget.TextView>
     {
         public LabelRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        public LabelRenderer() : base(Forms.Context) { }
         protected override global::Android.Widget.TextView CreateNativeControl() => new global::Android.Widget.TextView(Context) { Text = Element?.Text };
     }
 
     public class ButtonRenderer : ViewRenderer<Button, global::AndroidX.AppCompat.Widget.AppCompatButton>
     {
         public ButtonRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        public ButtonRenderer() : base(Forms.Context) { }
         protected override global::AndroidX.AppCompat.Widget.AppCompatButton CreateNativeControl() => new global::AndroidX.AppCompat.Widget.AppCompatButton(Context) { Text = Element?.Text };
     }
 
     public class CheckBoxRenderer : ViewRenderer<CheckBox, global::AndroidX.AppCompat.Widget.AppCompatCheckBox>
     {
         public CheckBoxRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        public CheckBoxRenderer() : base(Forms.Context) { }
         protected override global::AndroidX.AppCompat.Widget.AppCompatCheckBox CreateNativeControl() => new global::AndroidX.AppCompat.Widget.AppCompatCheckBox(Context) { Checked = Element?.IsChecked ?? false };
     }
 
     public class FrameRenderer : VisualElementRenderer<Frame>
     {
         public FrameRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        public FrameRenderer() : base(Forms.Context) { }
     }
 
     public class WebViewRenderer : ViewRenderer<WebView, global::Android.Webkit.WebView>, IWebViewDelegate
     {
         public WebViewRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        public WebViewRenderer() : base(Forms.Context) { }
         protected override global::Android.Webkit.WebView CreateNativeControl() => new global::Android.Webkit.WebView(Context);
-        protected virtual global::Android.Webkit.WebViewClient GetWebViewClient() => new global::Android.Webkit.WebViewClient();
-        protected virtual global::Android.Webkit.WebChromeClient GetFormsWebChromeClient() => new global::Android.Webkit.WebChromeClient();
         public void LoadUrl(string url) => Control?.LoadUrl(url);
         public void LoadHtml(string html, string baseUrl) => Control?.LoadDataWithBaseURL(baseUrl, html, "text/html", "UTF-8", null);
     }
@@ -423,19 +357,13 @@ namespace Xamarin.Forms.Platform.Android
     public class ListViewRenderer : ViewRenderer<ListView, global::Android.Widget.ListView>
     {
         public ListViewRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        public ListViewRenderer() : base(Forms.Context) { }
         protected override global::Android.Widget.ListView CreateNativeControl() => new global::Android.Widget.ListView(Context);
     }
 
     public class ScrollViewRenderer : global::AndroidX.Core.Widget.NestedScrollView, IVisualElementRenderer
     {
         public ScrollViewRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        public ScrollViewRenderer() : base(Forms.Context) { }
         public VisualElement Element { get; private set; }
-        public AView View => this;
-        public VisualElementTracker Tracker => null;
         public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
         public void SetElement(VisualElement element)
         {
@@ -445,9 +373,6 @@ namespace Xamarin.Forms.Platform.Android
             ElementChanged?.Invoke(this, new VisualElementChangedEventArgs(old, element));
         }
         protected virtual void OnElementChanged(VisualElementChangedEventArgs e) { }
-        public SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint) => new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
-        public void SetLabelFor(int? id) { }
-        public void UpdateLayout() { }
     }
 
     /// <summary>Xamarin.Forms.Platform.Android.PlatformEffect: an effect on an Android view.</summary>
@@ -463,10 +388,6 @@ namespace Xamarin.Forms.Platform.Android
         private Application application;
 
         public FormsAppCompatActivity() { }
-        protected FormsAppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        /// <summary>The Forms application this activity shows.</summary>
-        public Application FormsApplication => application;
 
         protected void LoadApplication(Application application)
         {
@@ -501,20 +422,6 @@ namespace Xamarin.Forms.Platform.Android
                 return;
             base.OnBackPressed();
         }
-
-        protected virtual void OnCreate(Bundle savedInstanceState, ActivationFlags flags) => OnCreate(savedInstanceState);
-    }
-
-    [Flags]
-    public enum ActivationFlags : long { DisableSetStatusBarColor = 1 }
-
-    public class FormsApplicationActivity : global::Android.App.Activity
-    {
-        private Application application;
-        protected void LoadApplication(Application application) { this.application = application; Xamarin.Forms.Application.Current = application; }
-        protected internal override void OnStart() { base.OnStart(); application?.SendStart(); }
-        protected internal override void OnResume() { base.OnResume(); application?.SendResume(); }
-        protected internal override void OnPause() { base.OnPause(); application?.SendSleep(); }
     }
 }
 
@@ -525,20 +432,13 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
         public NavigationPageRenderer(Context context) : base(context) { }
         [Obsolete("Use the constructor that takes a Context")]
         public NavigationPageRenderer() : base(Forms.Context) { }
-        protected virtual Task<bool> OnPushAsync(Page view, bool animated) => Task.FromResult(true);
-        protected virtual Task<bool> OnPopViewAsync(Page page, bool animated) => Task.FromResult(true);
-        protected virtual Task<bool> OnPopToRootAsync(Page page, bool animated) => Task.FromResult(true);
     }
 
     /// <summary>The renderer of a MasterDetailPage: a drawer whose open state follows IsPresented.</summary>
     public class MasterDetailPageRenderer : global::AndroidX.DrawerLayout.Widget.DrawerLayout, IVisualElementRenderer
     {
         public MasterDetailPageRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        public MasterDetailPageRenderer() : base(Forms.Context) { }
         public VisualElement Element { get; private set; }
-        public AView View => this;
-        public VisualElementTracker Tracker => null;
         public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
         public void SetElement(VisualElement element)
         {
@@ -548,9 +448,6 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
             ElementChanged?.Invoke(this, new VisualElementChangedEventArgs(old, element));
         }
         protected virtual void OnElementChanged(VisualElement oldElement, VisualElement newElement) { }
-        public SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint) => new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
-        public void SetLabelFor(int? id) { }
-        public void UpdateLayout() { }
     }
 }
 
@@ -559,12 +456,8 @@ namespace Xamarin.Forms.Platform.Android.FastRenderers
     public class ImageRenderer : global::AndroidX.AppCompat.Widget.AppCompatImageView, IVisualElementRenderer
     {
         public ImageRenderer(Context context) : base(context) { }
-        [Obsolete("Use the constructor that takes a Context")]
-        public ImageRenderer() : base(Forms.Context) { }
         public VisualElement Element { get; private set; }
-        public AView View => this;
         protected global::Android.Widget.ImageView Control => this;
-        public VisualElementTracker Tracker => null;
         public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
         public void SetElement(VisualElement element)
         {
@@ -578,9 +471,6 @@ namespace Xamarin.Forms.Platform.Android.FastRenderers
         private void Changed(object sender, PropertyChangedEventArgs e) => OnElementPropertyChanged(sender, e);
         protected virtual void OnElementChanged(ElementChangedEventArgs<Image> e) { }
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
-        public SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint) => new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
-        public void SetLabelFor(int? id) { }
-        public void UpdateLayout() { }
     }
 }
 

@@ -15,7 +15,6 @@ namespace Java.Lang
         public Object() { }
         public Object(IntPtr handle, JniHandleOwnership transfer) { Handle = handle; }
         public IntPtr Handle { get; private set; }
-        public JniObjectReference PeerReference => new JniObjectReference(Handle);
         public virtual JniPeerMembers JniPeerMembers => null;
         protected virtual IntPtr ThresholdClass => IntPtr.Zero;
         protected virtual Type ThresholdType => GetType();
@@ -25,32 +24,13 @@ namespace Java.Lang
         protected virtual void Dispose(bool disposing) { }
         public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer) where T : class => null;
         public static T GetObject<T>(IntPtr jnienv, IntPtr handle, JniHandleOwnership transfer) where T : class => null;
-        public T JavaCast<T>() where T : class => this as T;
-        public virtual int GetHashCode_() => GetHashCode();
         public static implicit operator Object(string value) => value == null ? null : new String(value);
         public static implicit operator Object(int value) => new Integer(value);
-        public static implicit operator Object(long value) => new Long(value);
-        public static implicit operator Object(bool value) => new Boolean(value);
-        public static explicit operator string(Object value) => value?.ToString();
     }
 
     public interface ICharSequence : IJavaObject
     {
         int Length();
-        char CharAt(int index);
-        ICharSequence SubSequenceFormatted(int start, int end);
-    }
-
-    public interface IRunnable : IJavaObject
-    {
-        void Run();
-    }
-
-    public sealed class Runnable : Object, IRunnable
-    {
-        private readonly Action action;
-        public Runnable(Action action) { this.action = action; }
-        public void Run() => action?.Invoke();
     }
 
     [Register("java/lang/String")]
@@ -58,8 +38,6 @@ namespace Java.Lang
     {
         private readonly string value;
         public String(string value) { this.value = value ?? ""; }
-        public String(byte[] bytes) { value = System.Text.Encoding.UTF8.GetString(bytes); }
-        public String(byte[] bytes, string charsetName) { value = System.Text.Encoding.GetEncoding(charsetName).GetString(bytes); }
         public int Length() => value.Length;
         public char CharAt(int index) => value[index];
         public int CodePointAt(int index) => char.ConvertToUtf32(value, index);
@@ -68,14 +46,9 @@ namespace Java.Lang
             for (int i = 0; i < codePointOffset; i++) index += char.IsSurrogatePair(value, index) ? 2 : 1;
             return index;
         }
-        public ICharSequence SubSequenceFormatted(int start, int end) => new String(value.Substring(start, end - start));
         public string SubSequence(int start, int end) => value.Substring(start, end - start);
-        public string Substring(int start, int end) => value.Substring(start, end - start);
         public byte[] GetBytes() => System.Text.Encoding.UTF8.GetBytes(value);
-        public byte[] GetBytes(string charsetName) => System.Text.Encoding.GetEncoding(charsetName).GetBytes(value);
-        public static string ValueOf(long value) => value.ToString();
         public static string ValueOf(int value) => value.ToString();
-        public static string ValueOf(object value) => value?.ToString() ?? "null";
         public int CompareTo(object obj) => string.CompareOrdinal(value, obj?.ToString());
         public override string ToString() => value;
         public override bool Equals(object obj) => obj is String s && s.value == value;
@@ -88,9 +61,7 @@ namespace Java.Lang
         public static readonly Class Type = new Class(typeof(bool));
         private readonly bool value;
         public Boolean(bool value) { this.value = value; }
-        public bool BooleanValue() => value;
         public override string ToString() => value ? "true" : "false";
-        public static explicit operator bool(Boolean value) => value.value;
     }
 
     [Register("java/lang/Integer")]
@@ -101,7 +72,6 @@ namespace Java.Lang
         public Integer(int value) { this.value = value; }
         public int IntValue() => value;
         public override string ToString() => value.ToString();
-        public static explicit operator int(Integer value) => value.value;
     }
 
     [Register("java/lang/Long")]
@@ -112,7 +82,6 @@ namespace Java.Lang
         public Long(long value) { this.value = value; }
         public long LongValue() => value;
         public override string ToString() => value.ToString();
-        public static explicit operator long(Long value) => value.value;
     }
 
     /// <summary>A java.lang.Class over the .NET type that stands for it.</summary>
@@ -122,7 +91,6 @@ namespace Java.Lang
         internal Type Type { get; }
         public string Name => Type.FullName;
         public string CanonicalName => Type.FullName?.Replace('+', '.');
-        public string SimpleName => Type.Name;
         public static Class FromType(Type type) => new Class(type);
         public static Class ForName(string className)
         {
@@ -152,21 +120,13 @@ namespace Java.Lang
         public override string ToString() => "class " + Name;
     }
 
-    public class ClassLoader : Object
-    {
-    }
-
     public class Throwable : System.Exception, IJavaObject
     {
         public Throwable() { }
         public Throwable(string message) : base(message) { }
         public Throwable(string message, System.Exception cause) : base(message, cause) { }
-        public Throwable(IntPtr handle, JniHandleOwnership transfer) { }
         public IntPtr Handle => IntPtr.Zero;
-        public string LocalizedMessage => Message;
-        public Throwable Cause => InnerException as Throwable;
         public static Throwable FromException(System.Exception e) => e as Throwable ?? new Throwable(e.Message, e);
-        public void PrintStackTrace() => Console.Error.WriteLine(ToString());
         public void Dispose() { }
     }
 
@@ -185,19 +145,16 @@ namespace Java.Lang
 
     public class IllegalArgumentException : RuntimeException
     {
-        public IllegalArgumentException() { }
         public IllegalArgumentException(string message) : base(message) { }
     }
 
     public class IllegalStateException : RuntimeException
     {
-        public IllegalStateException() { }
         public IllegalStateException(string message) : base(message) { }
     }
 
     public class SecurityException : RuntimeException
     {
-        public SecurityException() { }
         public SecurityException(string message) : base(message) { }
     }
 
@@ -209,7 +166,6 @@ namespace Java.Lang
 
     public class UnsupportedOperationException : RuntimeException
     {
-        public UnsupportedOperationException() { }
         public UnsupportedOperationException(string message) : base(message) { }
     }
 
@@ -236,14 +192,12 @@ namespace Java.Lang
     public static class JavaSystem
     {
         public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-        public static string GetProperty(string key) => null;
     }
 
     public class Thread : Object
     {
         [ThreadStatic] private static Thread current;
         public long Id { get; } = System.Environment.CurrentManagedThreadId;
-        public string Name { get; set; } = System.Threading.Thread.CurrentThread.Name;
         public static Thread CurrentThread() => current ??= new Thread();
         public static void Sleep(long millis) => System.Threading.Thread.Sleep((int)millis);
     }
@@ -253,7 +207,6 @@ namespace Java.Text
 {
     public class NumberFormat : Java.Lang.Object
     {
-        public static NumberFormat PercentInstance => new NumberFormat();
     }
 }
 
@@ -287,7 +240,6 @@ namespace Java.Lang.Reflect
     public static class Array
     {
         public static Java.Lang.Object NewInstance(Class componentType, int length) => new ArrayObject(System.Array.CreateInstance(componentType.Type, length));
-        public static void Set(object array, int index, Java.Lang.Object value) => ((System.Array)(array is ArrayObject a ? a.Value : array)).SetValue(value, index);
         public static void Set(object array, int index, long value) => ((System.Array)(array is ArrayObject a ? a.Value : array)).SetValue(value, index);
 
         private sealed class ArrayObject : Java.Lang.Object
@@ -302,7 +254,6 @@ namespace Java.IO
 {
     public class IOException : Java.Lang.Exception
     {
-        public IOException() { }
         public IOException(string message) : base(message) { }
         public IOException(string message, System.Exception cause) : base(message, cause) { }
     }
@@ -323,31 +274,17 @@ namespace Java.IO
         public string Path { get; }
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
         public string CanonicalPath => System.IO.Path.GetFullPath(Path);
-        public File AbsoluteFile => new File(AbsolutePath);
         public string Name => System.IO.Path.GetFileName(Path.TrimEnd('/'));
         public string Parent => System.IO.Path.GetDirectoryName(AbsolutePath.TrimEnd('/'));
-        public File ParentFile => Parent == null ? null : new File(Parent);
         public bool IsDirectory => System.IO.Directory.Exists(Path);
         public bool IsFile => System.IO.File.Exists(Path);
         public long FreeSpace => new System.IO.DriveInfo(AbsolutePath).AvailableFreeSpace;
-        public long UsableSpace => FreeSpace;
-        public long TotalSpace => new System.IO.DriveInfo(AbsolutePath).TotalSize;
         public bool Exists() => IsFile || IsDirectory;
-        public bool CanWrite() => Exists();
-        public bool CanRead() => Exists();
         public long Length() => IsFile ? new System.IO.FileInfo(Path).Length : 0;
-        public long LastModified() => Exists() ? new DateTimeOffset(System.IO.File.GetLastWriteTimeUtc(Path)).ToUnixTimeMilliseconds() : 0;
         public bool Mkdirs()
         {
             if (Exists()) return false;
             System.IO.Directory.CreateDirectory(Path);
-            return true;
-        }
-        public bool Mkdir() => Mkdirs();
-        public bool CreateNewFile()
-        {
-            if (Exists()) return false;
-            System.IO.File.Create(Path).Dispose();
             return true;
         }
         public bool Delete()
@@ -356,14 +293,6 @@ namespace Java.IO
             if (IsDirectory && !System.IO.Directory.EnumerateFileSystemEntries(Path).Any()) { System.IO.Directory.Delete(Path); return true; }
             return false;
         }
-        public bool RenameTo(File dest)
-        {
-            if (IsFile) { System.IO.File.Move(Path, dest.Path); return true; }
-            if (IsDirectory) { System.IO.Directory.Move(Path, dest.Path); return true; }
-            return false;
-        }
-        public File[] ListFiles() => IsDirectory ? System.IO.Directory.GetFileSystemEntries(Path).Select(p => new File(p)).ToArray() : null;
-        public string[] List() => IsDirectory ? System.IO.Directory.GetFileSystemEntries(Path).Select(System.IO.Path.GetFileName).ToArray() : null;
         public override string ToString() => Path;
         public override bool Equals(object obj) => obj is File f && f.AbsolutePath == AbsolutePath;
         public override int GetHashCode() => AbsolutePath.GetHashCode();
@@ -374,11 +303,6 @@ namespace Java.IO
     {
         protected readonly System.IO.Stream BaseStream;
         public InputStream(System.IO.Stream stream) { BaseStream = stream; }
-        public virtual int Read()
-        {
-            var b = BaseStream.ReadByte();
-            return b;
-        }
         public virtual int Read(byte[] buffer) => Read(buffer, 0, buffer.Length);
         public virtual int Read(byte[] buffer, int offset, int count)
         {
@@ -397,7 +321,6 @@ namespace Java.IO
         public OutputStream(System.IO.Stream stream) { BaseStream = stream; }
         public virtual void Write(byte[] buffer) => Write(buffer, 0, buffer.Length);
         public virtual void Write(byte[] buffer, int offset, int count) => BaseStream.Write(buffer, offset, count);
-        public virtual void Write(int b) => BaseStream.WriteByte((byte)b);
         public virtual void Flush() => BaseStream.Flush();
         public virtual void Close() => BaseStream.Dispose();
         protected override void Dispose(bool disposing) { if (disposing) BaseStream.Dispose(); }
@@ -407,19 +330,6 @@ namespace Java.IO
     {
         public ByteArrayOutputStream() : base(new System.IO.MemoryStream()) { }
         public byte[] ToByteArray() => ((System.IO.MemoryStream)BaseStream).ToArray();
-        public int Size() => (int)BaseStream.Length;
-    }
-
-    public class FileInputStream : InputStream
-    {
-        public FileInputStream(File file) : base(System.IO.File.OpenRead(file.Path)) { }
-        public FileInputStream(string path) : base(System.IO.File.OpenRead(path)) { }
-    }
-
-    public class FileOutputStream : OutputStream
-    {
-        public FileOutputStream(File file) : base(System.IO.File.Create(file.Path)) { }
-        public FileOutputStream(string path) : base(System.IO.File.Create(path)) { }
     }
 }
 
@@ -429,14 +339,9 @@ namespace Java.Util
     {
         private readonly System.Globalization.CultureInfo culture;
         public Locale(string language) : this(new System.Globalization.CultureInfo(language)) { }
-        public Locale(string language, string country) : this(new System.Globalization.CultureInfo(language + "-" + country)) { }
         private Locale(System.Globalization.CultureInfo culture) { this.culture = culture; }
         public static Locale English => new Locale("en");
-        public static Locale Japan => new Locale("ja", "JP");
-        public static Locale Japanese => new Locale("ja");
         public static Locale Default => new Locale(System.Globalization.CultureInfo.CurrentCulture);
-        public string Language => culture.TwoLetterISOLanguageName;
-        public string Country => culture.Name.Contains('-') ? culture.Name.Substring(culture.Name.IndexOf('-') + 1) : "";
         public override string ToString() => culture.Name.Replace('-', '_');
         public override bool Equals(object obj) => obj is Locale l && l.culture.Name == culture.Name;
         public override int GetHashCode() => culture.Name.GetHashCode();
@@ -449,7 +354,7 @@ namespace Java.Util
 
 namespace Java.Util.Concurrent
 {
-    public enum TimeUnit { Nanoseconds, Microseconds, Milliseconds, Seconds, Minutes, Hours, Days }
+    public enum TimeUnit { Nanoseconds, Microseconds, Milliseconds, Seconds, Minutes, Hours }
 
     internal static class TimeUnitExtensions
     {
@@ -485,12 +390,6 @@ namespace Java.Util.Concurrent
             lock (items)
                 return items.Count == 0 ? null : items.Dequeue();
         }
-        public int Size() { lock (items) return items.Count; }
-    }
-
-    public class ExecutionException : Java.Lang.Exception
-    {
-        public ExecutionException(string message, System.Exception cause) : base(message, cause) { }
     }
 }
 
@@ -529,10 +428,6 @@ namespace Java.Util.Regex
             match = match == null ? regex.Match(input) : match.NextMatch();
             return match.Success;
         }
-        public string Group() => match?.Value;
-        public string Group(int group) => match != null && match.Groups[group].Success ? match.Groups[group].Value : null;
-        public int GroupCount() => regex.GetGroupNumbers().Length - 1;
-        public int Start() => match.Index;
         public int End() => match.Index + match.Length;
     }
 }
@@ -581,7 +476,6 @@ namespace Javax.Crypto
         private byte[] key;
         private byte[] iv;
         private Cipher() { }
-        public static Cipher GetInstance(string transformation) => GetInstance(transformation, null);
         public static Cipher GetInstance(string transformation, string provider)
         {
             if (!transformation.StartsWith("AES", StringComparison.OrdinalIgnoreCase))

@@ -93,7 +93,6 @@ namespace Javax.Net.Ssl
 {
     public interface ISSLSession
     {
-        string PeerHost { get; }
         X509Certificate PeerCertificate { get; }
     }
 

@@ -10,28 +10,19 @@ namespace Android.OS
 {
     public enum BuildVersionCodes
     {
-        Base = 1, Kitkat = 19, Lollipop = 21, LollipopMr1 = 22, M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27, P = 28, Q = 29, R = 30, S = 31, SV2 = 32, Tiramisu = 33, UpsideDownCake = 34,
-        NMr = NMr1,
+        Lollipop = 21, N = 24, NMr1 = 25, O = 26, P = 28, Q = 29
     }
 
     public static class Build
     {
         public static string Model => "DRARINIX-HOST";
         public static string Brand => "generic";
-        public static string Manufacturer => "generic";
-        public static string Device => "generic";
-        public static string Product => "generic";
-        public static string Display => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
-        public static string Fingerprint => "generic/host";
-        public static string Serial => "unknown";
-        public static string Id => "HOST";
 
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
             public static string Sdk => ((int)SdkInt).ToString();
             public static string Release => "10";
-            public static string Incremental => "1";
         }
     }
 
@@ -48,50 +39,27 @@ namespace Android.OS
     }
 
     [Flags]
-    public enum ParcelableWriteFlags { None = 0, ReturnValue = 1 }
+    public enum ParcelableWriteFlags { }
 
     /// <summary>android.os.Parcel: values written in order and read back in the same order.</summary>
     public sealed class Parcel : Java.Lang.Object
     {
         private readonly List<object> values = new List<object>();
         private int position;
-        public static Parcel Obtain() => new Parcel();
-        public void Recycle() { values.Clear(); position = 0; }
-        public int DataPosition() => position;
-        public void SetDataPosition(int pos) => position = pos;
         internal void WriteValue(object v) => values.Add(v);
         private T Next<T>() => position < values.Count ? (T)values[position++] : default;
         public void WriteString(string val) => values.Add(val);
-        public void WriteInt(int val) => values.Add(val);
-        public void WriteLong(long val) => values.Add(val);
-        public void WriteDouble(double val) => values.Add(val);
-        public void WriteByte(sbyte val) => values.Add(val);
         public void WriteStringArray(string[] val) => values.Add(val);
-        public void WriteStringList(IList<string> val) => values.Add(val?.ToList());
         public void WriteBundle(Bundle val) => values.Add(val);
-        public void WriteParcelable(IParcelable p, ParcelableWriteFlags flags) => values.Add(p);
         public string ReadString() => Next<string>();
-        public int ReadInt() => Next<int>();
-        public long ReadLong() => Next<long>();
-        public double ReadDouble() => Next<double>();
-        public sbyte ReadByte() => Next<sbyte>();
         public string[] CreateStringArray() => Next<string[]>();
-        public void ReadStringArray(string[] val) { var a = Next<string[]>(); Array.Copy(a, val, Math.Min(a.Length, val.Length)); }
-        public IList<string> CreateStringArrayList() => Next<List<string>>();
-        public void ReadStringList(IList<string> list) { foreach (var s in Next<List<string>>() ?? new List<string>()) list.Add(s); }
-        public Bundle ReadBundle() => Next<Bundle>();
-        public Java.Lang.Object ReadParcelable(Java.Lang.ClassLoader loader) => Next<Java.Lang.Object>();
     }
 
     public class BaseBundle : Java.Lang.Object
     {
         protected readonly Dictionary<string, object> Map = new Dictionary<string, object>();
-        public int Size() => Map.Count;
-        public bool IsEmpty => Map.Count == 0;
-        public ICollection<string> KeySet() => Map.Keys.ToList();
         public bool ContainsKey(string key) => Map.ContainsKey(key);
         public void Remove(string key) => Map.Remove(key);
-        public void Clear() => Map.Clear();
         public Java.Lang.Object Get(string key) => Map.TryGetValue(key, out var v) ? Wrap(v) : null;
         internal void Put(string key, object value) => Map[key] = value;
         internal object Raw(string key) => Map.TryGetValue(key, out var v) ? v : null;
@@ -107,14 +75,11 @@ namespace Android.OS
         };
         private T Value<T>(string key, T defaultValue) => Map.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
         public string GetString(string key) => Value<string>(key, null);
-        public string GetString(string key, string defaultValue) => Value(key, defaultValue);
         public int GetInt(string key) => Value(key, 0);
         public int GetInt(string key, int defaultValue) => Value(key, defaultValue);
-        public long GetLong(string key) => Value(key, 0L);
         public long GetLong(string key, long defaultValue) => Value(key, defaultValue);
         public bool GetBoolean(string key) => Value(key, false);
         public bool GetBoolean(string key, bool defaultValue) => Value(key, defaultValue);
-        public double GetDouble(string key) => Value(key, 0d);
         public double GetDouble(string key, double defaultValue) => Value(key, defaultValue);
         public string[] GetStringArray(string key) => Value<string[]>(key, null);
         public void PutString(string key, string value) => Map[key] = value;
@@ -122,7 +87,6 @@ namespace Android.OS
         public void PutLong(string key, long value) => Map[key] = value;
         public void PutBoolean(string key, bool value) => Map[key] = value;
         public void PutDouble(string key, double value) => Map[key] = value;
-        public void PutStringArray(string key, string[] value) => Map[key] = value;
 
         private sealed class Boxed : Java.Lang.Object
         {
@@ -135,24 +99,12 @@ namespace Android.OS
     /// <summary>android.os.Bundle: a map of keys to values.</summary>
     public sealed class Bundle : BaseBundle, IParcelable
     {
-        public static readonly Bundle Empty = new Bundle();
         public Bundle() { }
         public Bundle(Bundle b) { if (b != null) foreach (var kv in b.Map) Map[kv.Key] = kv.Value; }
         public void PutAll(Bundle bundle) { foreach (var kv in bundle.Map) Map[kv.Key] = kv.Value; }
-        public void PutBundle(string key, Bundle value) => Map[key] = value;
-        public Bundle GetBundle(string key) => Map.TryGetValue(key, out var v) ? v as Bundle : null;
         public void PutParcelable(string key, IParcelable value) => Map[key] = value;
-        public Java.Lang.Object GetParcelable(string key) => Map.TryGetValue(key, out var v) ? v as Java.Lang.Object : null;
-        public void PutParcelableArrayList(string key, IList<IParcelable> value) => Map[key] = value?.ToList();
-        public IList<IParcelable> GetParcelableArrayList(string key) => Map.TryGetValue(key, out var v) ? (v as IEnumerable<IParcelable>)?.ToList() : null;
         public void PutStringArrayList(string key, IList<string> value) => Map[key] = value?.ToList();
         public IList<string> GetStringArrayList(string key) => Map.TryGetValue(key, out var v) ? v as IList<string> : null;
-        public void PutCharSequence(string key, Java.Lang.ICharSequence value) => Map[key] = value?.ToString();
-        public void PutCharSequence(string key, string value) => Map[key] = value;
-        public string GetCharSequence(string key) => Map.TryGetValue(key, out var v) ? v?.ToString() : null;
-        public void PutByteArray(string key, byte[] value) => Map[key] = value;
-        public byte[] GetByteArray(string key) => Map.TryGetValue(key, out var v) ? v as byte[] : null;
-        public void PutSerializable(string key, object value) => Map[key] = value;
         public int DescribeContents() => 0;
         public void WriteToParcel(Parcel dest, ParcelableWriteFlags flags) => dest.WriteBundle(this);
         public override string ToString() => "Bundle[" + string.Join(", ", Map.Select(kv => kv.Key + "=" + kv.Value)) + "]";
@@ -164,7 +116,6 @@ namespace Android.OS
 
     public class Binder : Java.Lang.Object, IBinder
     {
-        public static int CallingUid => 10000;
         public static int CallingPid => System.Environment.ProcessId;
     }
 
@@ -176,67 +127,30 @@ namespace Android.OS
         [ThreadStatic] private static Looper mine;
         public static Looper MainLooper { get; } = new Looper();
         public static Looper MyLooper() => System.Threading.Thread.CurrentThread == mainThread ? MainLooper : mine;
-        public static void Prepare() => mine ??= new Looper();
         public static void PrepareMainLooper() => mainThread = System.Threading.Thread.CurrentThread;
-        public Java.Lang.Thread Thread => Java.Lang.Thread.CurrentThread();
-        public bool IsCurrentThread => MyLooper() == this;
     }
 
     /// <summary>android.os.Handler: posted actions run on the thread pool (after the delay given).</summary>
     public class Handler : Java.Lang.Object
     {
-        private readonly Action<Message> callback;
         public Handler() { }
         public Handler(Looper looper) { Looper = looper; }
-        public Handler(Looper looper, Action<Message> callback) { Looper = looper; this.callback = callback; }
-        public Handler(Action<Message> callback) { this.callback = callback; }
         public Looper Looper { get; } = Looper.MainLooper;
         public bool Post(Action action) => PostDelayed(action, 0);
-        public bool Post(Java.Lang.IRunnable r) => PostDelayed(r.Run, 0);
-        public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) => PostDelayed(r.Run, delayMillis);
         public bool PostDelayed(Action action, long delayMillis)
         {
             System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(_ => action());
             return true;
         }
-        public void RemoveCallbacks(Java.Lang.IRunnable r) { }
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) { }
-        public Message ObtainMessage(int what) => new Message { What = what, Target = this };
-        public Message ObtainMessage(int what, Java.Lang.Object obj) => new Message { What = what, Obj = obj, Target = this };
-        public bool SendMessage(Message msg) => PostDelayed(() => HandleMessage(msg), 0);
-        public bool SendEmptyMessage(int what) => SendMessage(ObtainMessage(what));
-        public bool SendMessageDelayed(Message msg, long delayMillis) => PostDelayed(() => HandleMessage(msg), delayMillis);
-        public bool SendEmptyMessageDelayed(int what, long delayMillis) => SendMessageDelayed(ObtainMessage(what), delayMillis);
-        public void RemoveMessages(int what) { }
-        public bool HasMessages(int what) => false;
-        public virtual void HandleMessage(Message msg) => callback?.Invoke(msg);
     }
 
     public sealed class Message : Java.Lang.Object
     {
-        public int What;
-        public int Arg1;
-        public int Arg2;
-        public Java.Lang.Object Obj;
-        public Handler Target;
-        public Bundle Data { get; set; } = new Bundle();
-        public static Message Obtain() => new Message();
-        public void SendToTarget() => Target?.SendMessage(this);
-    }
-
-    public class HandlerThread : Java.Lang.Thread
-    {
-        public HandlerThread(string name) { Name = name; }
-        public Looper Looper => Looper.MainLooper;
-        public void Start() { }
-        public bool Quit() => true;
-        public bool QuitSafely() => true;
     }
 
     public class ResultReceiver : Java.Lang.Object, IParcelable
     {
         public ResultReceiver(Handler handler) { }
-        protected ResultReceiver(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public void Send([GeneratedEnum] Android.App.Result resultCode, Bundle resultData) => OnReceiveResult((int)resultCode, resultData);
         protected virtual void OnReceiveResult(int resultCode, Bundle resultData) { }
         public int DescribeContents() => 0;
@@ -245,23 +159,15 @@ namespace Android.OS
 
     public static class SystemClock
     {
-        private static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-        private static readonly long boot = System.Environment.TickCount64;
         public static long ElapsedRealtime() => System.Environment.TickCount64;
-        public static long UptimeMillis() => System.Environment.TickCount64;
-        public static long CurrentThreadTimeMillis() => clock.ElapsedMilliseconds;
-        public static void Sleep(long ms) => System.Threading.Thread.Sleep((int)ms);
     }
 
     [Flags]
-    public enum WakeLockFlags { Partial = 1, Full = 26, ScreenBright = 10, ScreenDim = 6, AcquireCausesWakeup = 0x10000000, OnAfterRelease = 0x20000000 }
+    public enum WakeLockFlags { Partial = 1 }
 
     public class PowerManager : Java.Lang.Object
     {
-        public bool IsInteractive => true;
-        public bool IsScreenOn => true;
         public bool IsPowerSaveMode => false;
-        public bool IsDeviceIdleMode => false;
         /// <summary>Whether the app is exempt from battery optimizations; settable for a host or test.</summary>
         public static bool IgnoringBatteryOptimizations { get; set; } = true;
         public bool IsIgnoringBatteryOptimizations(string packageName) => IgnoringBatteryOptimizations;
@@ -272,10 +178,8 @@ namespace Android.OS
             private int count;
             internal WakeLock(string tag) { Tag = tag; }
             public string Tag { get; }
-            public bool IsHeld => count > 0;
             public void Acquire() => Interlocked.Increment(ref count);
             public void Acquire(long timeout) => Acquire();
-            public void Release() { if (count > 0) Interlocked.Decrement(ref count); }
             public void SetReferenceCounted(bool value) { }
         }
     }
@@ -285,45 +189,22 @@ namespace Android.OS
     {
         public const string MediaMounted = "mounted";
         public const string MediaMountedReadOnly = "mounted_ro";
-        public const string MediaRemoved = "removed";
-        public const string MediaUnmounted = "unmounted";
         public static string DirectoryDownloads => "Download";
-        public static string DirectoryDocuments => "Documents";
-        public static string DirectoryPictures => "Pictures";
-        public static string DirectoryDcim => "DCIM";
-        public static string DirectoryMusic => "Music";
         public static Java.IO.File ExternalStorageDirectory => Android.Content.Context.Dir("sdcard");
-        public static Java.IO.File DataDirectory => Android.Content.Context.Dir();
-        public static Java.IO.File RootDirectory => new Java.IO.File("/");
-        public static Java.IO.File DownloadCacheDirectory => Android.Content.Context.Dir("cache");
-        public static string ExternalStorageState => MediaMounted;
-        public static bool IsExternalStorageEmulated => true;
-        public static bool IsExternalStorageRemovable => false;
-        public static bool IsExternalStorageManager => true;
-        public static string GetExternalStorageState() => MediaMounted;
         public static string GetExternalStorageState(Java.IO.File path) => MediaMounted;
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => Android.Content.Context.Dir("sdcard", type);
     }
 
     public static class Process
     {
-        public static int MyPid() => System.Environment.ProcessId;
         public static int MyTid() => System.Environment.CurrentManagedThreadId;
-        public static int MyUid() => 10000;
-        public static void KillProcess(int pid) { if (pid == MyPid()) System.Environment.Exit(0); }
-        public static void SetThreadPriority(ThreadPriority priority) { }
-        public static System.Diagnostics.Process GetCurrentProcess() => System.Diagnostics.Process.GetCurrentProcess();
     }
-
-    public enum ThreadPriority { Default = 0, Background = 10, Foreground = -2, Lowest = 19 }
 
     public static class Debug
     {
         public static long NativeHeapSize => GC.GetGCMemoryInfo().HeapSizeBytes;
         public static long NativeHeapAllocatedSize => GC.GetTotalMemory(false);
         public static long NativeHeapFreeSize => Math.Max(0, NativeHeapSize - NativeHeapAllocatedSize);
-        public static bool IsDebuggerConnected => System.Diagnostics.Debugger.IsAttached;
-        public static string GetRuntimeStat(string statName) => null;
         public static IDictionary<string, string> RuntimeStats => new Dictionary<string, string>
         {
             ["art.gc.gc-count"] = GC.CollectionCount(0).ToString(),
@@ -340,16 +221,8 @@ namespace Android.OS
         {
             public int TotalPss { get; set; }
             public int TotalPrivateDirty { get; set; }
-            public int TotalSharedDirty { get; set; }
             public IDictionary<string, string> MemoryStats => new Dictionary<string, string> { ["summary.total-pss"] = TotalPss.ToString() };
-            public string GetMemoryStat(string statName) => MemoryStats.TryGetValue(statName, out var v) ? v : null;
         }
-    }
-
-    public sealed class CancellationSignal : Java.Lang.Object
-    {
-        public bool IsCanceled { get; private set; }
-        public void Cancel() => IsCanceled = true;
     }
 
     public enum ParcelFileMode { ReadOnly = 0x10000000, WriteOnly = 0x20000000, ReadWrite = 0x30000000, Create = 0x08000000, Truncate = 0x04000000, Append = 0x02000000 }
@@ -375,17 +248,10 @@ namespace Android.OS
             "rw" => ParcelFileMode.ReadWrite | ParcelFileMode.Create,
             _ => ParcelFileMode.ReadWrite | ParcelFileMode.Create | ParcelFileMode.Truncate,
         };
-        public long StatSize => new System.IO.FileInfo(Path).Length;
-        public void Close() { }
 
         public class AutoCloseOutputStream : System.IO.FileStream
         {
             public AutoCloseOutputStream(ParcelFileDescriptor fd) : base(fd.Path, System.IO.FileMode.Create, System.IO.FileAccess.Write) { }
-        }
-
-        public class AutoCloseInputStream : System.IO.FileStream
-        {
-            public AutoCloseInputStream(ParcelFileDescriptor fd) : base(fd.Path, System.IO.FileMode.Open, System.IO.FileAccess.Read) { }
         }
     }
 
@@ -394,16 +260,10 @@ namespace Android.OS
         private readonly System.IO.DriveInfo drive;
         public StatFs(string path) { drive = new System.IO.DriveInfo(System.IO.Path.GetFullPath(path)); }
         public long AvailableBytes => drive.AvailableFreeSpace;
-        public long FreeBytes => drive.TotalFreeSpace;
         public long TotalBytes => drive.TotalSize;
         public long BlockSizeLong => 4096;
         public long AvailableBlocksLong => AvailableBytes / BlockSizeLong;
         public long BlockCountLong => TotalBytes / BlockSizeLong;
-    }
-
-    public sealed class UserManager : Java.Lang.Object
-    {
-        public bool IsUserUnlocked => true;
     }
 }
 
@@ -415,11 +275,8 @@ namespace Android.OS.Storage
         public Java.IO.File Directory { get; }
         public bool IsPrimary { get; }
         public bool IsRemovable => !IsPrimary;
-        public bool IsEmulated => IsPrimary;
         public string State => Android.OS.Environment.MediaMounted;
         public string Uuid => IsPrimary ? null : "0000-0000";
-        public string GetDescription(Android.Content.Context context) => IsPrimary ? "Internal shared storage" : "SD card";
-        public Android.Content.Intent CreateOpenDocumentTreeIntent() => new Android.Content.Intent("android.intent.action.OPEN_DOCUMENT_TREE");
     }
 
     public class StorageManager : Java.Lang.Object
@@ -427,6 +284,5 @@ namespace Android.OS.Storage
         public static StorageManager FromContext(Android.Content.Context context) => (StorageManager)context.GetSystemService(Android.Content.Context.StorageService);
         public IList<StorageVolume> StorageVolumes => new List<StorageVolume> { PrimaryStorageVolume };
         public StorageVolume PrimaryStorageVolume => new StorageVolume(Android.OS.Environment.ExternalStorageDirectory, true);
-        public StorageVolume GetStorageVolume(Java.IO.File file) => PrimaryStorageVolume;
     }
 }

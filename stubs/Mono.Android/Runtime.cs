@@ -8,26 +8,20 @@ namespace Java.Interop
 {
     public interface IJavaPeerable
     {
-        JniObjectReference PeerReference { get; }
     }
 
     public struct JniObjectReference
     {
-        public JniObjectReference(IntPtr handle) { Handle = handle; }
         public IntPtr Handle { get; }
-        public bool IsValid => Handle != IntPtr.Zero;
     }
 
     public struct JniArgumentValue
     {
         private readonly long value;
         public JniArgumentValue(IntPtr value) { this.value = (long)value; }
-        public JniArgumentValue(JniObjectReference value) { this.value = (long)value.Handle; }
         public JniArgumentValue(bool value) { this.value = value ? 1 : 0; }
         public JniArgumentValue(int value) { this.value = value; }
         public JniArgumentValue(long value) { this.value = value; }
-        public JniArgumentValue(float value) { this.value = BitConverter.SingleToInt32Bits(value); }
-        public JniArgumentValue(double value) { this.value = BitConverter.DoubleToInt64Bits(value); }
     }
 
     public class JniType
@@ -82,19 +76,11 @@ namespace Java.Interop
         public ExportFieldAttribute(string name) { Name = name; }
         public string Name { get; }
     }
-
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Constructor)]
-    public sealed class ExportAttribute : Attribute
-    {
-        public ExportAttribute() { }
-        public ExportAttribute(string name) { Name = name; }
-        public string Name { get; }
-    }
 }
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1 }
 
     public interface IJavaObject : IDisposable
     {
@@ -110,14 +96,12 @@ namespace Android.Runtime
         public string Signature { get; set; }
         public string Connector { get; set; }
         public bool DoNotGenerateAcw { get; set; }
-        public int ApiSince { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.All)]
     public sealed class PreserveAttribute : Attribute
     {
         public bool AllMembers;
-        public bool Conditional;
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
@@ -176,7 +160,6 @@ namespace Android.Runtime
     {
         protected readonly ArrayList items = new ArrayList();
         public JavaList() { }
-        public JavaList(IEnumerable items) { foreach (var i in items) this.items.Add(i); }
         public object this[int index] { get => items[index]; set => items[index] = value; }
         public int Count => items.Count;
         public bool IsFixedSize => false;
@@ -197,7 +180,6 @@ namespace Android.Runtime
     public class JavaList<T> : JavaList, IList<T>
     {
         public JavaList() { }
-        public JavaList(IEnumerable<T> items) : base(items) { }
         public new T this[int index] { get => (T)items[index]; set => items[index] = value; }
         public void Add(T item) => items.Add(item);
         public bool Contains(T item) => items.Contains(item);

@@ -57,7 +57,7 @@ namespace DRARINIX.Tests
             await _env.Results.WaitAsync(account, SessionType.SYNC_FOLDERS);
             var subject = "send " + Guid.NewGuid().ToString("N");
 
-            var composer = new MailComposerModel();
+            using var composer = new MailComposerModel();
             await composer.Initialize(_env.Store, new NavigationParameters().SetAccount(account));
             composer.ToDestinations.Add(composer.ValidateAndReturn(MailServerEnvironment.Address));
             composer.Subject.Value = subject;
