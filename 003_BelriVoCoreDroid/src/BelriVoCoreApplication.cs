@@ -60,6 +60,7 @@ namespace BelriVo.Core.Droid
 		{
 			base.OnCreate();
 			RegisterActivityLifecycleCallbacks(this);
+			ProgressDialogUtility_Android.Instance.Subscribe();
 			OnCreateInternal();
 			_initializeCallbackManager.CompletedInitialize();
 		}
@@ -191,6 +192,7 @@ namespace BelriVo.Core.Droid
 			lock (_resumedActivities)
 				if (!_resumedActivities.Contains(activity))
 					_resumedActivities.Add(activity);
+			ProgressDialogUtility_Android.Instance.NotifyActivityResumed(activity);
 		}
 
 		public void OnActivityPaused(Activity activity)
@@ -200,6 +202,7 @@ namespace BelriVo.Core.Droid
 			lock (_pausedActivities)
 				if (!_pausedActivities.Contains(activity))
 					_pausedActivities.Add(activity);
+			ProgressDialogUtility_Android.Instance.NotifyActivityPaused();
 		}
 
 		public void OnActivityStopped(Activity activity)

@@ -21,7 +21,7 @@ namespace Google.Apis.Drive.v3
     {
         public DriveService(Initializer initializer) : base(initializer)
         {
-            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GoogleDrive");
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "GoogleDrive");
             Directory.CreateDirectory(folder);
             Files = new FilesResource(this, folder);
         }

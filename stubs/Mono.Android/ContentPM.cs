@@ -1,5 +1,5 @@
 // Stand-in for Android (Mono.Android): not the real Mono.Android. android.content.pm (this program is
-// the one installed package; permissions are granted unless a host denies them) and the manifest
+// the installed package, with the carrier's backup app when $DRARINIX_BACKUP_APP names it; permissions are granted unless a host denies them) and the manifest
 // attributes the program's classes carry.
 using System;
 using System.Collections.Generic;
@@ -80,7 +80,7 @@ namespace Android.Content.PM
         public ApplicationInfo ApplicationInfo { get; set; }
     }
 
-    /// <summary>android.content.pm.PackageManager: this program is the installed package.</summary>
+    /// <summary>android.content.pm.PackageManager: this program is the installed package (and the carrier's backup app).</summary>
     public class PackageManager : Java.Lang.Object
     {
         internal static readonly PackageManager Instance = new PackageManager();
@@ -97,14 +97,18 @@ namespace Android.Content.PM
         }
 
         private static string Own => Android.App.Application.Context.PackageName;
+        /// <summary>The carrier's backup app, installed when $DRARINIX_BACKUP_APP names its package (default: none);
+        /// it is signed with the same certificate as this program.</summary>
+        private static string BackupApp => System.Environment.GetEnvironmentVariable("DRARINIX_BACKUP_APP");
+        private static bool Installed(string packageName) => packageName == Own || (!string.IsNullOrEmpty(packageName) && packageName == BackupApp);
 
         public Permission CheckPermission(string permName, string pkgName) { lock (denied) return denied.Contains(permName) ? Permission.Denied : Permission.Granted; }
 
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
-            if (packageName != Own)
+            if (!Installed(packageName))
                 throw new NameNotFoundException(packageName);
-            var activities = Android.App.AndroidHost.AppTypes.Where(t => typeof(Android.App.Activity).IsAssignableFrom(t) && t.GetCustomAttribute<Android.App.ActivityAttribute>() != null)
+            var activities = packageName != Own ? new ActivityInfo[0] : Android.App.AndroidHost.AppTypes.Where(t => typeof(Android.App.Activity).IsAssignableFrom(t) && t.GetCustomAttribute<Android.App.ActivityAttribute>() != null)
                 .Select(t => new ActivityInfo { Name = t.GetCustomAttribute<Android.App.ActivityAttribute>().Name ?? t.FullName, PackageName = packageName }).ToArray();
             return new PackageInfo
             {
@@ -122,7 +126,7 @@ namespace Android.Content.PM
 
         public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags)
         {
-            if (packageName != Own)
+            if (!Installed(packageName))
                 throw new NameNotFoundException(packageName);
             return new ApplicationInfo { Name = packageName, PackageName = packageName, ProcessName = packageName, DataDir = Context.DataRoot, SourceDir = AppContext.BaseDirectory };
         }

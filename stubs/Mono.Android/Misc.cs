@@ -71,10 +71,12 @@ namespace Android.Net
     {
         internal NetworkInfo(bool connected) { IsConnected = connected; }
         public bool IsConnected { get; }
-        public ConnectivityType Type => ConnectivityType.Wifi;
-        public string TypeName => "WIFI";
+        /// <summary>The device's network is Wi-Fi, or mobile data when $DRARINIX_NETWORK says "mobile".</summary>
+        public ConnectivityType Type => string.Equals(System.Environment.GetEnvironmentVariable("DRARINIX_NETWORK"), "mobile", StringComparison.OrdinalIgnoreCase)
+            ? ConnectivityType.Mobile : ConnectivityType.Wifi;
+        public string TypeName => Type == ConnectivityType.Mobile ? "MOBILE" : "WIFI";
         public NetworkInfoState GetState() => IsConnected ? NetworkInfoState.Connected : NetworkInfoState.Disconnected;
-        public override string ToString() => "[type: WIFI, state: " + GetState() + "]";
+        public override string ToString() => "[type: " + TypeName + ", state: " + GetState() + "]";
     }
 
     public class Network : Java.Lang.Object
@@ -99,7 +101,8 @@ namespace Android.Net
         }
     }
 
-    /// <summary>android.net.ConnectivityManager: the machine's network is the active one.</summary>
+    /// <summary>android.net.ConnectivityManager: the machine's network is the active one (Wi-Fi, or mobile data as
+    /// $DRARINIX_NETWORK says).</summary>
     public class ConnectivityManager : Java.Lang.Object
     {
         private static bool Up => NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up);

@@ -11,8 +11,18 @@ namespace Plugin.NetStandardStorage
 {
     internal class FileSystem : IFileSystem
     {
-        public IFolder LocalStorage { get; } = new StorageFolder(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create));
+        // The app's local storage is its FilesDir: the data folder ($DRARINIX_DATA, else ~/.drarinix), as the
+        // Android stand-in has it.
+        public IFolder LocalStorage { get; } = new StorageFolder(FilesDir());
+
+        private static string FilesDir()
+        {
+            var root = Environment.GetEnvironmentVariable("DRARINIX_DATA");
+            if (string.IsNullOrEmpty(root))
+                root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".drarinix");
+            Directory.CreateDirectory(root);
+            return root;
+        }
 
         public IFolder GetFolderFromPath(string path) => Directory.Exists(path) ? new StorageFolder(path) : null;
 

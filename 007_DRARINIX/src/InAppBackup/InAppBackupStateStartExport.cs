@@ -26,6 +26,8 @@ namespace DRARINIX.InAppBackup
         {
             if (canceled)
             {
+                // The chain ends here, before any work was handed on.
+                DrarinixOperationRestrictManager.InAppBackupState = InAppBackupState.None;
                 return null;
             }
 
@@ -41,6 +43,8 @@ namespace DRARINIX.InAppBackup
             }
             else
             {
+                // The chain ends with the failed export.
+                DrarinixOperationRestrictManager.InAppBackupState = InAppBackupState.None;
                 subject.Subject.OnNext(new BackupRestoreEvent
                 {
                     Type = BackupRestoreEventType.Fail,

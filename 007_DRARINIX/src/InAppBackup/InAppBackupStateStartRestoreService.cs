@@ -22,6 +22,11 @@ namespace DRARINIX.InAppBackup
             {
                 DependencyManager.Instance.Container.Resolve<IInAppRestoreAction>().StartService(Type);
             }
+            else
+            {
+                // The chain ends here, before any work was handed on.
+                DrarinixOperationRestrictManager.InAppBackupState = InAppBackupState.None;
+            }
             return Task.FromResult<IInAppBackupRestoreState>(null);
         }
 

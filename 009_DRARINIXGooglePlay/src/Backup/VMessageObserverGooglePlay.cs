@@ -14,14 +14,14 @@ namespace DRARINIX.GooglePlay.Backup
 		public override Intent CreateIntentFromResult(VMessageExportResult result)
 		{
 			var intent = base.CreateIntentFromResult(result);
-			intent.SetAction("com.drarinix.android.elralio.export_result");
+			intent.SetAction("com.drarinix.android.aumail.export_result");
 			return intent;
 		}
 
 		public override Intent CreateIntentFromResult(VMessageImportResult result)
 		{
 			var intent = base.CreateIntentFromResult(result);
-			intent.SetAction("com.drarinix.android.elralio.import_result");
+			intent.SetAction("com.drarinix.android.aumail.import_result");
 			return intent;
 		}
 	}

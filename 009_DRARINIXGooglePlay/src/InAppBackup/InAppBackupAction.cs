@@ -18,19 +18,19 @@ namespace DRARINIX.GooglePlay.InAppBackup
 		public void StartBackup()
 		{
 			var intent = new Intent();
-			intent.SetAction("com.drarinix.android.elralio.export_request");
+			intent.SetAction("com.drarinix.android.aumail.export_request");
 			intent.SetComponent(
 				new ComponentName(
-					"com.drarinix.android.elralio",
+					Context.PackageName,
 					"com.drarinix.android.elralio.Backup")
 			);
 			intent.PutExtra(
 				"calling_package",
-				"com.drarinix.android.elralio"
+				Context.PackageName
 			);
 			intent.PutExtra(
 				"calling_class",
-				"com.drarinix.android.quabetro.backup.InAppBackupReceiver"
+				InAppBackupReceiver.CLASS_NAME
 			);
 			var file = new File(Context.FilesDir.CanonicalPath, "backup");
 			intent.PutExtra("path", file.AbsolutePath);
@@ -44,20 +44,20 @@ namespace DRARINIX.GooglePlay.InAppBackup
 		public void Cancel()
 		{
 			var intent = new Intent();
-			intent.SetAction("com.drarinix.android.elralio.export_cancel");
+			intent.SetAction("com.drarinix.android.aumail.export_cancel");
 			intent.SetComponent(
 				new ComponentName(
-					"com.drarinix.android.elralio",
+					Context.PackageName,
 					"com.drarinix.android.elralio.Backup"
 				)
 			);
 			intent.PutExtra(
 				"calling_package",
-				"com.drarinix.android.elralio"
+				Context.PackageName
 			);
 			intent.PutExtra(
 				"calling_class",
-				"com.drarinix.android.quabetro.backup.InAppBackupReceiver"
+				InAppBackupReceiver.CLASS_NAME
 			);
 			Context.SendBroadcast(intent);
 		}

@@ -19,20 +19,20 @@ namespace DRARINIX.GooglePlay.InAppBackup
 		public void StartRestore(string path, double elapsedTime)
 		{
 			var intent = new Intent();
-			intent.SetAction("com.drarinix.android.elralio.import_request");
+			intent.SetAction("com.drarinix.android.aumail.import_request");
 			intent.SetComponent(
 				new ComponentName(
-					"com.drarinix.android.elralio",
+					Context.PackageName,
 					"com.drarinix.android.elralio.Backup"
 				)
 			);
 			intent.PutExtra(
 				"calling_package",
-				"com.drarinix.android.elralio"
+				Context.PackageName
 			);
 			intent.PutExtra(
 				"calling_class",
-				"com.drarinix.android.quabetro.backup.InAppBackupReceiver"
+				InAppBackupReceiver.CLASS_NAME
 			);
 
 			var file = new File(
@@ -63,18 +63,18 @@ namespace DRARINIX.GooglePlay.InAppBackup
 		public void Cancel()
 		{
 			var intent = new Intent();
-			intent.SetAction("com.drarinix.android.elralio.import_cancel");
+			intent.SetAction("com.drarinix.android.aumail.import_cancel");
 			intent.SetComponent(
-				new ComponentName("com.drarinix.android.elralio",
+				new ComponentName(Context.PackageName,
 				"com.drarinix.android.elralio.Backup")
 			);
 			intent.PutExtra(
 				"calling_package",
-				"com.drarinix.android.elralio"
+				Context.PackageName
 			);
 			intent.PutExtra(
 				"calling_class",
-				"com.drarinix.android.quabetro.backup.InAppBackupReceiver"
+				InAppBackupReceiver.CLASS_NAME
 			);
 			Context.SendBroadcast(intent);
 		}

@@ -88,7 +88,7 @@ namespace DRARINIX.Common.Droid
 				{
 					var type = Intent.GetStringExtra(EXTRA_KEY_TYPE);
 					Intent intent = new Intent();
-					intent.SetClassName("com.drarinix.android.aumail", "com.drarinix.android.aumail.Backup");
+					intent.SetClassName("com.drarinix.android.aumail", DRARINIX.GooglePlay.Backup.GooglePlayBackupConstants.BACKUP_CLASS_NAME);
 					intent.PutExtra("calling_package", "com.drarinix.android.aumail");
 					// If the type is neither export nor import, the broadcast is still sent but
 					// has no action.

@@ -255,9 +255,11 @@ namespace DRARINIX.Common.Droid.InAppBackup
 			var task = Task.Run(() =>
 			{
 				var sbj = DependencyManager.Instance.Container.Resolve<IBackupRestoreServiceSubject>();
+				// Results go to the registered subject, which the backup and restore pages listen to.
+				var events = DependencyManager.Instance.Container.Resolve<IBackupRestoreEventSubject>();
 				// Subscribes to result and error events from the states and to cancel events from
 				// the UI for the length of the loop; disposing the subscriptions ends both.
-				using (var d1 = sbj.SubjectFromWorker.Subject.Subscribe(HandleEvent))
+				using (var d1 = events.Subject.Subscribe(HandleEvent))
 				using (var d2 = sbj.SubjectToWorker.Subscribe(HandleEvent))
 				{
 					_state = GetState(InputData);
@@ -274,7 +276,7 @@ namespace DRARINIX.Common.Droid.InAppBackup
 						}
 
 						// Each state returns the next state, and null ends the chain.
-						nextState = TaskUtil.GetResult(() => _state.ExecuteAsync(sbj.SubjectFromWorker, canceled));
+						nextState = TaskUtil.GetResult(() => _state.ExecuteAsync(events, canceled));
 						lock (this)
 						{
 							_state = nextState;
@@ -286,6 +288,8 @@ namespace DRARINIX.Common.Droid.InAppBackup
 				token.Cancel();
 			});
 			task.Wait();
+			// The chain of backup or restore work has ended, success or failure.
+			DrarinixOperationRestrictManager.InAppBackupState = InAppBackupState.None;
 
 			// The work always reports success, even after a failure or a cancel; the outcome
 			// reaches the user only through the notification.
