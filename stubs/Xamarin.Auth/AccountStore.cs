@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Auth (AccountStore): not the real library; accounts per service kept in the app's
-// "Xamarin.Social.Accounts" file (JSON, not encrypted) in the local application data folder.
+// "Xamarin.Social.Accounts" file (JSON, not encrypted) in the app's FilesDir, the data folder ($DRARINIX_DATA,
+// else ~/.drarinix), where the app's local storage also is.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +23,10 @@ namespace Xamarin.Auth
 
         public static AccountStore Create()
         {
-            var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
+            var folder = Environment.GetEnvironmentVariable("DRARINIX_DATA");
+            if (string.IsNullOrEmpty(folder))
+                folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".drarinix");
+            Directory.CreateDirectory(folder);
             return new AccountStore(Path.Combine(folder, FileName));
         }
 
