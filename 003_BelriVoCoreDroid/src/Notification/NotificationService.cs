@@ -261,10 +261,20 @@ namespace BelriVo.Core.Droid.Notification
                 case NotificationType.UnsupportedAttachment:
                 case NotificationType.SyncTimeExceeded:
                 case NotificationType.PreWarningDataSize:
+                case NotificationType.ReceivedFailByCommunicationRestriction:
+                case NotificationType.ReceivedFailByServerConnection:
+                case NotificationType.ReceivedFailByNotProvisioned:
                     return "notification_channel_3";
                 case NotificationType.StartupErrorMultiDevice:
                 case NotificationType.UpdateNotify:
                 case NotificationType.UpdateMessage:
+                case NotificationType.IgnoringBatteryOptimizations:
+                case NotificationType.DirectBoot:
+                case NotificationType.RestartApp:
+                case NotificationType.FullStorage:
+                case NotificationType.AdHoc:
+                case NotificationType.BackupProgress:
+                case NotificationType.InAppBackup:
                 case NotificationType.Sending:
                 case NotificationType.Downloading:
                 case NotificationType.Downloaded:
@@ -316,6 +326,7 @@ namespace BelriVo.Core.Droid.Notification
                 case NotificationType.StartupErrorMultiDevice:
                 case NotificationType.UpdateMessage:
                 case NotificationType.ContentsResumeSts:
+                case NotificationType.FullStorage:
                     return Resource.Drawable.ic_status_caution;
                 case NotificationType.UpdateNotify:
                     return Resource.Drawable.ic_stat_update;
@@ -349,6 +360,8 @@ namespace BelriVo.Core.Droid.Notification
                 case NotificationType.ReceivedFail:
                 case NotificationType.SentFailByCommunicationRestriction:
                 case NotificationType.SyncTimeExceeded:
+                case NotificationType.ReceivedFailByCommunicationRestriction:
+                case NotificationType.ReceivedFailByServerConnection:
                 {
                     if (account != null)
                     {
@@ -374,6 +387,33 @@ namespace BelriVo.Core.Droid.Notification
                 case NotificationType.FileSaveError:
                 case NotificationType.FileTypeError:
                 case NotificationType.UpdateMessage:
+                    return null;
+                case NotificationType.DirectBoot:
+                case NotificationType.ReceivedFailByNotProvisioned:
+                case NotificationType.VMessage:
+                case NotificationType.IgnoringBatteryOptimizations:
+                case NotificationType.RestartApp:
+                case NotificationType.WapPush:
+                case NotificationType.AutoSend:
+                case NotificationType.FullStorage:
+                case NotificationType.AdHoc:
+                case NotificationType.BackupProgress:
+                case NotificationType.InAppBackup:
+                case NotificationType.MailToBackupSaveError:
+                case NotificationType.MailToBackupRestoreError:
+                case NotificationType.MailToBackupRestoreOver2GbError:
+                case NotificationType.WaitChoiceText:
+                case NotificationType.ComMilterMailArrival:
+                case NotificationType.WaitForConfirm:
+                case NotificationType.OutofDateError:
+                case NotificationType.ContractOutDateError:
+                case NotificationType.ServerMailMax:
+                case NotificationType.MailRetrievalError:
+                case NotificationType.NotDifferentDomainReply:
+                case NotificationType.ServerMailSendError:
+                case NotificationType.AuthenticationError:
+                case NotificationType.NotSupportedInSubscribersChange:
+                case NotificationType.RetrieveCountError:
                     return null;
             }
             throw new System.ArgumentException();

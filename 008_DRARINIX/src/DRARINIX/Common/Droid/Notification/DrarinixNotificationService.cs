@@ -33,6 +33,9 @@ namespace DRARINIX.Common.Droid.Notification
                 case NotificationType.WaitChoiceText:
                 case NotificationType.ComMilterMailArrival:
                 case NotificationType.WaitForConfirm:
+                case NotificationType.Sending:
+                case NotificationType.FileTypeError:
+                case NotificationType.FileSaveError:
                     return Resource.Drawable.drarinix_ic_stat_newmail;
 
                 case NotificationType.OutofDateError:
@@ -40,21 +43,39 @@ namespace DRARINIX.Common.Droid.Notification
                 case NotificationType.ServerMailMax:
                 case NotificationType.MailRetrievalError:
                 case NotificationType.NotDifferentDomainReply:
+                case NotificationType.ReceivedFail:
+                case NotificationType.ReceivedFailByCommunicationRestriction:
+                case NotificationType.ReceivedFailByServerConnection:
+                case NotificationType.ReceivedFailByNotProvisioned:
+                case NotificationType.SyncTimeExceeded:
+                case NotificationType.PreWarningDataSize:
                     return Resource.Drawable.drarinix_ic_mail_receive_error;
 
                 case NotificationType.SentFail:
                 case NotificationType.ServerMailSendError:
+                case NotificationType.SentFailByCommunicationRestriction:
                     return Resource.Drawable.drarinix_ic_mail_send_error;
 
                 case NotificationType.AuthenticationError:
                 case NotificationType.NotSupportedInSubscribersChange:
                 case NotificationType.RetrieveCountError:
+                case NotificationType.UpdateMessage:
+                case NotificationType.IgnoringBatteryOptimizations:
+                case NotificationType.DirectBoot:
+                case NotificationType.RestartApp:
+                case NotificationType.FullStorage:
+                case NotificationType.StartupErrorMultiDevice:
+                case NotificationType.ContentsResumeSts:
                     return Resource.Drawable.drarinix_ic_status_caution;
 
                 case NotificationType.UpdateNotify:
                     return Resource.Drawable.drarinix_ic_stat_update;
 
                 case NotificationType.Downloading:
+                case NotificationType.AdHoc:
+                case NotificationType.BackupProgress:
+                case NotificationType.InAppBackup:
+                case NotificationType.Downloaded:
                     return Resource.Drawable.drarinix_ic_stat_up_downloading;
 
                 default:
