@@ -156,6 +156,7 @@ namespace BelriVo.Core.UI
 			// Runs after all shared registrations. A subclass that registers the same interface
 			// here replaces the mapping above, because in Unity the later registration wins.
 			RegisterVendorSpecificTypes(container);
+			RegisterDebugTypes(container);
 
 
 			DependencyManager.Instance.Container.RegisterType<IPermissionChecker, PermissionChecker>();

@@ -204,6 +204,7 @@ namespace DRARINIX
         /// </summary>
         protected override void RegisterDebugTypes(Unity.IUnityContainer container)
         {
+            base.RegisterDebugTypes(container);
             container.RegisterType<BelriVo.Core.UI.Debug.Models.IDebugSettingsPageModel, DebugSettingsPageModel>();
             container.RegisterType<BelriVo.Core.UI.Debug.Models.IDebugOtherOperationsPageModel, DebugOtherOperationsPageModel>();
 

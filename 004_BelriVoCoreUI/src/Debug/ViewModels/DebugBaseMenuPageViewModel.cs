@@ -62,9 +62,9 @@ namespace BelriVo.Core.UI.Debug.ViewModels
 
             public virtual void OnNavigatingTo(NavigationParameters parameters)
             {
-                // Items are rebuilt only when coming back to this page, so changes made on a child
-                // page show up. A forward visit keeps the current list.
-                if (parameters.GetNavigationMode() == NavigationMode.Back)
+                // Items are filled on the first visit and rebuilt when coming back to this page, so
+                // changes made on a child page show up. A forward visit keeps the current list.
+                if (parameters.GetNavigationMode() == NavigationMode.Back || Model.Items.Count == 0)
                 {
                     Model.Initialize();
                 }

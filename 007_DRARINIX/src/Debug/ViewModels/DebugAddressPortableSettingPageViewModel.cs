@@ -81,7 +81,7 @@ namespace DRARINIX.Debug.ViewModels
         /// 入力ダイアログのサービス
         /// </summary>
         [Unity.Dependency]
-        protected IEditorAlertService EditorAlertService { get; set; }
+        public IEditorAlertService EditorAlertService { get; set; }
 
         /// <summary>
         /// EditorAlertService is injected by Unity after construction, so the commands read it only

@@ -165,6 +165,11 @@ namespace DRARINIX.Common.Droid
 
             manager.Container.RegisterSingletonInstance<BelriVo.Core.Common.Utility.IDeviceInformationUtil>(
                 new DrarinixDeviceInformationUtil(androidAdapter));
+#if DEBUG
+            // Debug builds: the SIM values set on the debug SIM page take precedence.
+            manager.Container.RegisterSingletonInstance<BelriVo.Core.Common.Utility.IDeviceInformationUtil>(
+                new DebugDrarinixDeviceInformationUtil(manager.Container.Resolve<BelriVo.Core.Common.Utility.IDeviceInformationUtil>()));
+#endif
 
             manager.Container.RegisterSingletonInstance<ISmsPermissionUtil>(
                 new SmsPermissionUtil(this));
@@ -188,7 +193,11 @@ namespace DRARINIX.Common.Droid
             );
 
             manager.Container.RegisterSingletonInstance<IAddressPortability>(
+#if DEBUG
+                new AddressPortability(new DebugAddressPortabilitySetting(this))
+#else
                 new AddressPortability(new AddressPortabilitySetting())
+#endif
             );
 
             manager.Container.RegisterType<BelriVo.Core.Common.Protocol.Imap4.Interfaces.IPollingPeriodSettings, PollingPeriodSettingsImp>();
