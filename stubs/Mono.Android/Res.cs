@@ -1,6 +1,6 @@
 // Stand-in for Android (Mono.Android): not the real Mono.Android. android.content.res: resource ids
-// are looked up by name in the program's Resource classes; string values come from
-// Resources/values/strings.xml beside the program when a part ships one, else the resource name.
+// are looked up by name in the program's Resource classes; string values come from the parts'
+// strings.xml files copied beside the program under Resources/, by the id's name.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,7 +66,7 @@ namespace Android.Content.Res
         public virtual string GetString(int id)
         {
             var name = GetResourceEntryName(id);
-            return Strings.TryGetValue(name, out var v) ? v : name;
+            return Strings.TryGetValue(name, out var v) ? v : throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
         }
 
         public int GetIdentifier(string name, string defType, string defPackage)
