@@ -570,6 +570,16 @@ namespace BelriVo.Core.Droid.Notification
                 case NotificationType.Downloaded:
                 case NotificationType.FileSaveError:
                 case NotificationType.FileTypeError:
+                case NotificationType.ReceivedFailByCommunicationRestriction:
+                case NotificationType.ReceivedFailByServerConnection:
+                case NotificationType.ReceivedFailByNotProvisioned:
+                case NotificationType.IgnoringBatteryOptimizations:
+                case NotificationType.DirectBoot:
+                case NotificationType.RestartApp:
+                case NotificationType.FullStorage:
+                case NotificationType.AdHoc:
+                case NotificationType.BackupProgress:
+                case NotificationType.InAppBackup:
                 {
                     break;
                 }
