@@ -2,10 +2,14 @@
 // Forms.Init gives Xamarin.Forms its platform services so pages and view models run; the activity
 // base classes load the Forms application; the renderer base classes keep their element and control.
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
@@ -39,6 +43,8 @@ namespace Xamarin.Forms
             Device.SetIdiom(TargetIdiom.Phone);
             Device.SetFlowDirection(FlowDirection.LeftToRight);
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.ResourcesProvider>();
+            DependencyService.Register<IDeserializer, Platform.Android.Deserializer>();
+            Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             IsInitialized = true;
         }
     }
@@ -201,7 +207,7 @@ namespace Xamarin.Forms.Platform.Android
         public VisualElementChangedEventArgs(VisualElement oldElement, VisualElement newElement) : base(oldElement, newElement) { }
     }
 
-    public interface IVisualElementRenderer : IDisposable
+    public interface IVisualElementRenderer : IRegisterable, IDisposable
     {
         void SetElement(VisualElement element);
     }
@@ -214,11 +220,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
         {
-            var type = global::Android.App.AndroidHost.AppTypes
-                .SelectMany(t => t.Assembly.GetCustomAttributes<ExportRendererAttribute>()).Distinct()
-                .Where(a => a.Target().IsAssignableFrom(element.GetType())).Select(a => a.Handler()).FirstOrDefault();
-            IVisualElementRenderer renderer = type == null ? new DefaultRenderer(context)
-                : (IVisualElementRenderer)Activator.CreateInstance(type, context);
+            var renderer = Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element, context) ?? new DefaultRenderer(context);
             renderer.SetElement(element);
             SetRenderer(element, renderer);
             return renderer;
@@ -228,11 +230,159 @@ namespace Xamarin.Forms.Platform.Android
         {
             public DefaultRenderer(Context context) : base(context) { }
         }
+    }
 
-        private static Type Target(this HandlerAttribute a) => (Type)typeof(HandlerAttribute).GetProperty("TargetType", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(a)
-            ?? (Type)typeof(HandlerAttribute).GetField("<TargetType>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(a) ?? typeof(void);
-        private static Type Handler(this HandlerAttribute a) => (Type)typeof(HandlerAttribute).GetProperty("HandlerType", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(a)
-            ?? (Type)typeof(HandlerAttribute).GetField("<HandlerType>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(a);
+    /// <summary>
+    /// What the platform does with the application's pages: each page shown (the main page or the top modal page,
+    /// a navigation page's or a tabbed or carousel page's current page, a flyout page's flyout and detail) gets the
+    /// renderer registered for it (none where none is) and Appearing as it comes, Disappearing as it goes; the
+    /// renderer of a page that leaves the application is disposed. A ListView on a page shown has the cells of its
+    /// items made from its template, as its renderer does, and kept.
+    /// </summary>
+    internal sealed class PagePresenter
+    {
+        private static readonly string[] ShownProperties = { "MainPage", "CurrentPage", "Detail", "Flyout", "Master" };
+        private static readonly ConditionalWeakTable<Element, List<Cell>> Realized = new ConditionalWeakTable<Element, List<Cell>>();
+        private readonly Context context;
+        private readonly Application application;
+        private readonly Dictionary<Page, IVisualElementRenderer> renderers = new Dictionary<Page, IVisualElementRenderer>();
+        private readonly HashSet<Page> containers = new HashSet<Page>();
+        private List<Page> shown = new List<Page>();
+
+        public PagePresenter(Context context, Application application)
+        {
+            this.context = context;
+            this.application = application;
+            application.PropertyChanged += OnShownChanged;
+            application.ModalPushed += (s, e) => Update();
+            application.ModalPopped += (s, e) => Update();
+            Update();
+        }
+
+        private void OnShownChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (ShownProperties.Contains(e.PropertyName))
+                Update();
+        }
+
+        private void Update()
+        {
+            var root = application.MainPage;
+            var now = Shown(root?.Navigation.ModalStack.LastOrDefault() ?? root).ToList();
+            var inApplication = InApplication(root).Concat(root?.Navigation.ModalStack.SelectMany(InApplication) ?? Enumerable.Empty<Page>()).ToList();
+            foreach (var page in shown.Except(now).Reverse())
+                page.SendDisappearing();
+            foreach (var page in renderers.Keys.Except(inApplication).ToList())
+            {
+                renderers[page].Dispose();
+                renderers.Remove(page);
+            }
+            foreach (var page in containers.Except(inApplication).ToList())
+            {
+                page.PropertyChanged -= OnShownChanged;
+                containers.Remove(page);
+            }
+            var coming = now.Except(shown).ToList();
+            shown = now;
+            foreach (var page in coming)
+            {
+                if ((page is IPageContainer<Page> || page is FlyoutPage) && containers.Add(page))
+                    page.PropertyChanged += OnShownChanged;
+                if (!renderers.ContainsKey(page) && Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(page, context) is IVisualElementRenderer renderer)
+                {
+                    renderers[page] = renderer;
+                    renderer.SetElement(page);
+                    (renderer as AView)?.AttachToWindow();
+                }
+                if (!(page is IPageContainer<Page> || page is FlyoutPage))
+                    ShowListViews(page);
+            }
+            foreach (var page in coming)
+                page.SendAppearing();
+        }
+
+        private static IEnumerable<Page> Shown(Page page) =>
+            page == null ? Enumerable.Empty<Page>()
+            : new[] { page }.Concat(page is FlyoutPage flyout ? Shown(flyout.Flyout).Concat(Shown(flyout.Detail))
+                : page is IPageContainer<Page> container ? Shown(container.CurrentPage)
+                : Enumerable.Empty<Page>());
+
+        private static IEnumerable<Page> InApplication(Page page) =>
+            page == null ? Enumerable.Empty<Page>() : new[] { page }.Concat(((IElementController)page).LogicalChildren.OfType<Page>().SelectMany(InApplication));
+
+        private static void ShowListViews(Page page)
+        {
+            if (Realized.TryGetValue(page, out _))
+                return;
+            Realized.Add(page, null);
+            page.DescendantAdded += (s, e) => ShowListViews(e.Element);
+            ShowListViews((Element)page);
+        }
+
+        private static void ShowListViews(Element element)
+        {
+            if (element is ListView listView && !Realized.TryGetValue(listView, out _))
+            {
+                var cells = new List<Cell>();
+                Realized.Add(listView, cells);
+                var items = ((ITemplatedItemsView<Cell>)listView).TemplatedItems;
+                items.CollectionChanged += (s, e) => RealizeCells(listView, cells, e);
+                items.GroupedCollectionChanged += (s, e) => RealizeCells(listView, cells, null);
+                RealizeCells(listView, cells, null);
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                ShowListViews(child);
+        }
+
+        /// <summary>One cell for each item (and group header), made once; added items get theirs, other changes remake them.</summary>
+        private static void RealizeCells(ListView listView, List<Cell> cells, NotifyCollectionChangedEventArgs e)
+        {
+            var items = ((ITemplatedItemsView<Cell>)listView).TemplatedItems;
+            lock (cells)
+            {
+                if (e?.Action == NotifyCollectionChangedAction.Add && !listView.IsGroupingEnabled && e.NewStartingIndex >= 0)
+                {
+                    for (var i = e.NewStartingIndex; i < e.NewStartingIndex + e.NewItems.Count && i < items.Count; i++)
+                        cells.Insert(Math.Min(i, cells.Count), items[i]);
+                    return;
+                }
+                cells.Clear();
+                for (var i = 0; i < items.Count; i++)
+                {
+                    cells.Add(items[i]);
+                    if (listView.IsGroupingEnabled)
+                    {
+                        var group = items.GetGroup(i);
+                        for (var j = 0; j < group.Count; j++)
+                            cells.Add(group[j]);
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>Application.Properties kept in the app's files folder (PropertyStore.forms).</summary>
+    internal sealed class Deserializer : IDeserializer
+    {
+        private static string Store => Path.Combine(global::Android.App.Application.Context.FilesDir.Path, "PropertyStore.forms");
+
+        public Task<IDictionary<string, object>> DeserializePropertiesAsync()
+        {
+            if (!File.Exists(Store))
+                return Task.FromResult<IDictionary<string, object>>(null);
+            using var stream = File.OpenRead(Store);
+            return Task.FromResult((IDictionary<string, object>)new DataContractSerializer(typeof(Dictionary<string, object>)).ReadObject(stream));
+        }
+
+        public Task SerializePropertiesAsync(IDictionary<string, object> properties)
+        {
+            lock (typeof(Deserializer))
+            {
+                using var stream = File.Create(Store);
+                new DataContractSerializer(typeof(Dictionary<string, object>)).WriteObject(stream, new Dictionary<string, object>(properties));
+            }
+            return Task.CompletedTask;
+        }
     }
 
     /// <summary>The base of the renderers: keeps the element, tells OnElementChanged and OnElementPropertyChanged.</summary>
@@ -395,6 +545,7 @@ namespace Xamarin.Forms.Platform.Android
                 throw new InvalidOperationException("Call Forms.Init (Activity, Bundle) before LoadApplication.");
             this.application = application ?? throw new ArgumentNullException(nameof(application));
             Xamarin.Forms.Application.Current = application;
+            new PagePresenter(this, application);
         }
 
         protected internal override void OnStart()

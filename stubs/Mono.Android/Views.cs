@@ -79,7 +79,80 @@ namespace Android.Views
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
         public View Inflate(int resource, ViewGroup root) => new FrameLayoutView(context);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot) => new FrameLayoutView(context);
-        private sealed class FrameLayoutView : ViewGroup { public FrameLayoutView(Context c) : base(c) { } }
+
+        /// <summary>
+        /// A layout inflated from its resource id. The layouts' XML is not here, so a view the program asks of the layout
+        /// by id is made as the type the caller takes it as (FindViewById&lt;T&gt;'s T, or the cast or type test right after
+        /// FindViewById in the caller) and kept as the layout's child, with what is set on it, for the next ask.
+        /// </summary>
+        private sealed class FrameLayoutView : ViewGroup
+        {
+            private static Dictionary<short, System.Reflection.Emit.OpCode> opCodes;
+            public FrameLayoutView(Context c) : base(c) { }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public override View FindViewById(int id) => FindViewById(id, CallerCast(new System.Diagnostics.StackFrame(1)));
+
+            internal override View FindViewById(int id, Type asked)
+            {
+                var found = base.FindViewById(id);
+                if (found != null || asked == null || !typeof(View).IsAssignableFrom(asked) || asked.IsAbstract || asked.GetConstructor(new[] { typeof(Context) }) == null)
+                    return found;
+                var view = (View)Activator.CreateInstance(asked, Context);
+                view.Id = id;
+                AddView(view);
+                return view;
+            }
+
+            /// <summary>The type of the castclass or isinst that follows the caller's call of FindViewById, if one does.</summary>
+            private static Type CallerCast(System.Diagnostics.StackFrame frame)
+            {
+                var method = frame.GetMethod();
+                var il = method?.GetMethodBody()?.GetILAsByteArray();
+                var offset = frame.GetILOffset();
+                if (il == null || offset < 0)
+                    return null;
+                opCodes ??= typeof(System.Reflection.Emit.OpCodes).GetFields().Select(f => (System.Reflection.Emit.OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
+                var typeArguments = method.DeclaringType?.IsGenericType == true ? method.DeclaringType.GetGenericArguments() : null;
+                var methodArguments = method.IsGenericMethod ? method.GetGenericArguments() : null;
+                Type cast = null;
+                var distance = int.MaxValue;
+                var afterCall = -1;
+                for (var at = 0; at < il.Length;)
+                {
+                    var start = at;
+                    var code = opCodes[il[at] == 0xFE ? (short)(0xFE00 | il[at + 1]) : il[at]];
+                    at += code.Size;
+                    var token = at + 4 <= il.Length ? BitConverter.ToInt32(il, at) : 0;
+                    at += code.OperandType switch
+                    {
+                        System.Reflection.Emit.OperandType.InlineNone => 0,
+                        System.Reflection.Emit.OperandType.ShortInlineBrTarget or System.Reflection.Emit.OperandType.ShortInlineI or System.Reflection.Emit.OperandType.ShortInlineVar => 1,
+                        System.Reflection.Emit.OperandType.InlineVar => 2,
+                        System.Reflection.Emit.OperandType.InlineI8 or System.Reflection.Emit.OperandType.InlineR => 8,
+                        System.Reflection.Emit.OperandType.InlineSwitch => 4 + 4 * token,
+                        _ => 4,
+                    };
+                    if (afterCall >= 0 && Math.Abs(afterCall - offset) < distance)
+                    {
+                        distance = Math.Abs(afterCall - offset);
+                        cast = null;
+                        if (code == System.Reflection.Emit.OpCodes.Castclass || code == System.Reflection.Emit.OpCodes.Isinst)
+                        {
+                            try { cast = method.Module.ResolveType(token, typeArguments, methodArguments); }
+                            catch (ArgumentException) { }
+                        }
+                    }
+                    afterCall = -1;
+                    if (code == System.Reflection.Emit.OpCodes.Callvirt || code == System.Reflection.Emit.OpCodes.Call)
+                    {
+                        try { if (method.Module.ResolveMethod(token, typeArguments, methodArguments).Name == nameof(FindViewById)) afterCall = start; }
+                        catch (ArgumentException) { }
+                    }
+                }
+                return cast;
+            }
+        }
     }
 
     public class WindowManagerLayoutParams : ViewGroup.LayoutParams
@@ -182,6 +255,7 @@ namespace Android.Views
         protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
         protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
         protected virtual void OnAttachedToWindow() { ViewAttachedToWindow?.Invoke(this, EventArgs.Empty); }
+        internal void AttachToWindow() => OnAttachedToWindow();
         protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt) => ScrollChange?.Invoke(this, new ScrollChangeEventArgs(this, l, t, oldl, oldt));
         protected virtual void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Rect previouslyFocusedRect) => FocusChange?.Invoke(this, new FocusChangeEventArgs(gainFocus));
         protected virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
@@ -216,7 +290,8 @@ namespace Android.Views
         public virtual bool RequestFocus(FocusSearchDirection direction, Rect previouslyFocusedRect) { IsFocused = true; OnFocusChanged(true, direction, previouslyFocusedRect); return true; }
         public virtual void ClearFocus() { if (IsFocused) { IsFocused = false; OnFocusChanged(false, 0, null); } }
         public virtual View FindViewById(int id) => Id == id ? this : null;
-        public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
+        public T FindViewById<T>(int id) where T : View => FindViewById(id, typeof(T)) as T;
+        internal virtual View FindViewById(int id, Type asked) => FindViewById(id);
         public virtual View FindViewWithTag(Java.Lang.Object tag) => Equals(Tag, tag) ? this : null;
         public void Invalidate() { }
         public bool PostDelayed(Action action, long delayMillis) => new Android.OS.Handler().PostDelayed(action, delayMillis);

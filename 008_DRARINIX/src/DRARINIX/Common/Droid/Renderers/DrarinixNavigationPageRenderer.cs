@@ -36,6 +36,8 @@ using BelriVo.Core.Common.Extensions;
 using Android.Text.Method;
 using BelriVo.Core.UI.Resources;
 
+[assembly: ExportRenderer(typeof(NavigationPage), typeof(DRARINIX.Common.Droid.Renderers.DrarinixNavigationPageRenderer))]
+
 namespace DRARINIX.Common.Droid.Renderers
 {
     /// <summary>
