@@ -342,22 +342,29 @@ namespace Xamarin.Forms.Platform.Android
             {
                 if (e?.Action == NotifyCollectionChangedAction.Add && !listView.IsGroupingEnabled && e.NewStartingIndex >= 0)
                 {
-                    for (var i = e.NewStartingIndex; i < e.NewStartingIndex + e.NewItems.Count && i < items.Count; i++)
+                    for (var i = e.NewStartingIndex; i < e.NewStartingIndex + e.NewItems.Count && i < items.Count && HasContent(listView, items, i); i++)
                         cells.Insert(Math.Min(i, cells.Count), items[i]);
                     return;
                 }
                 cells.Clear();
-                for (var i = 0; i < items.Count; i++)
+                for (var i = 0; i < items.Count && (listView.IsGroupingEnabled || HasContent(listView, items, i)); i++)
                 {
                     cells.Add(items[i]);
                     if (listView.IsGroupingEnabled)
                     {
                         var group = items.GetGroup(i);
-                        for (var j = 0; j < group.Count; j++)
+                        for (var j = 0; j < group.Count && HasContent(listView, group, j); j++)
                             cells.Add(group[j]);
                     }
                 }
             }
+        }
+
+        /// <summary>Whether the item's template makes content (an empty DataTemplate makes none: the renderer fills such rows itself).</summary>
+        private static bool HasContent(ListView listView, ITemplatedItemsList<Cell> items, int index)
+        {
+            var template = listView.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(items.ListProxy[index], listView) : listView.ItemTemplate;
+            return template == null || ((IDataTemplate)template).LoadTemplate != null;
         }
     }
 
