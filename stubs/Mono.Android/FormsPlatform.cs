@@ -1,6 +1,7 @@
 // Stand-in for Android (Mono.Android): not the real Mono.Android (nor the real Xamarin.Forms.Platform.Android).
-// Forms.Init gives Xamarin.Forms its platform services so pages and view models run; the activity
-// base classes load the Forms application; the renderer base classes keep their element and control.
+// Forms.Init gives Xamarin.Forms its platform services so pages and view models run, and registers the program's
+// export attributes with Forms' Registrar; the activity base classes load the Forms application and show its pages
+// (the registered renderers, Appearing and Disappearing); the renderer base classes keep their element and control.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
