@@ -138,6 +138,8 @@ namespace BelriVo.Core.Droid
 			container.RegisterSingletonInstance<IContactAddition>(new ContactAddition_Android(this));
 			container.RegisterSingletonInstance(new ContactsCache(new ContactsImplementation(this)));
 			container.RegisterSingletonInstance<IAddressBook>(new AddressBookImplementation(this));
+			container.RegisterSingletonInstance<Core.Services.IClipboardService>(new Droid.Services.ClipboardService_Android());
+			container.RegisterSingletonInstance<Core.Services.IPhoneNumberActionService>(new Droid.Services.PhoneNumberActionService_Android());
 		}
 
 		/// <summary>

@@ -347,6 +347,25 @@ namespace Android.App
         public void EnableVibration(bool vibration) { if (!vibration) VibrationPattern = null; else VibrationPattern ??= new long[0]; }
         public void SetShowBadge(bool showBadge) => this.showBadge = showBadge;
         public void SetSound(Android.Net.Uri sound, Android.Media.AudioAttributes audioAttributes) => Sound = sound;
+
+        internal System.Xml.Linq.XElement ToXml() => new System.Xml.Linq.XElement("channel",
+            new System.Xml.Linq.XAttribute("id", Id), new System.Xml.Linq.XAttribute("name", Name ?? ""),
+            new System.Xml.Linq.XAttribute("importance", (int)Importance), new System.Xml.Linq.XAttribute("group", Group ?? ""),
+            new System.Xml.Linq.XAttribute("sound", Sound?.ToString() ?? ""),
+            new System.Xml.Linq.XAttribute("vibration", VibrationPattern == null ? "" : "[" + string.Join(",", VibrationPattern) + "]"),
+            new System.Xml.Linq.XAttribute("lights", lights), new System.Xml.Linq.XAttribute("badge", showBadge));
+
+        internal static NotificationChannel FromXml(System.Xml.Linq.XElement e)
+        {
+            var c = new NotificationChannel((string)e.Attribute("id"), (string)e.Attribute("name"), (NotificationImportance)(int)e.Attribute("importance"));
+            c.Group = (string)e.Attribute("group") == "" ? null : (string)e.Attribute("group");
+            c.Sound = (string)e.Attribute("sound") == "" ? null : Android.Net.Uri.Parse((string)e.Attribute("sound"));
+            var v = ((string)e.Attribute("vibration")).Trim('[', ']');
+            c.VibrationPattern = (string)e.Attribute("vibration") == "" ? null : v.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(long.Parse).ToArray();
+            c.lights = (bool)e.Attribute("lights");
+            c.showBadge = (bool)e.Attribute("badge");
+            return c;
+        }
     }
 
     public class NotificationChannelGroup : Java.Lang.Object
@@ -364,7 +383,7 @@ namespace Android.App
         public static IReadOnlyDictionary<(string tag, int id), Notification> Posted { get { lock (posted) return new Dictionary<(string, int), Notification>(posted); } }
         private static readonly Dictionary<string, NotificationChannel> channels = new Dictionary<string, NotificationChannel>();
         private static readonly Dictionary<string, NotificationChannelGroup> groups = new Dictionary<string, NotificationChannelGroup>();
-        internal static IEnumerable<NotificationChannel> ChannelList { get { lock (channels) return channels.Values.ToList(); } }
+        internal static IEnumerable<NotificationChannel> ChannelList { get { lock (channels) { Load(); return channels.Values.ToList(); } } }
 
         internal static void Post(string tag, int id, Notification notification)
         {
@@ -381,13 +400,46 @@ namespace Android.App
                 return posted.Select(kv => new Android.Service.Notification.StatusBarNotification(kv.Key.Item1, kv.Key.Item2, kv.Value)).ToArray();
         }
 
-        public void CreateNotificationChannel(NotificationChannel channel) { lock (channels) channels[channel.Id] = channel; }
-        public void CreateNotificationChannelGroup(NotificationChannelGroup group) { lock (groups) groups[group.Id] = group; }
-        public void DeleteNotificationChannel(string channelId) { lock (channels) channels.Remove(channelId); }
-        public void DeleteNotificationChannelGroup(string groupId) { lock (groups) groups.Remove(groupId); lock (channels) foreach (var c in channels.Values.Where(c => c.Group == groupId).ToList()) channels.Remove(c.Id); }
-        public NotificationChannel GetNotificationChannel(string channelId) { lock (channels) return channels.TryGetValue(channelId, out var c) ? c : null; }
+        /// <summary>An existing channel keeps its settings; only its name (and a group it lacks) change, as on Android.</summary>
+        public void CreateNotificationChannel(NotificationChannel channel)
+        {
+            lock (channels)
+            {
+                Load();
+                if (channels.TryGetValue(channel.Id, out var old)) { old.Name = channel.Name; old.Group ??= channel.Group; }
+                else channels[channel.Id] = channel;
+                Save();
+            }
+        }
+        public void CreateNotificationChannelGroup(NotificationChannelGroup group) { lock (channels) { Load(); groups[group.Id] = group; Save(); } }
+        public void DeleteNotificationChannel(string channelId) { lock (channels) { Load(); channels.Remove(channelId); Save(); } }
+        public void DeleteNotificationChannelGroup(string groupId) { lock (channels) { Load(); groups.Remove(groupId); foreach (var c in channels.Values.Where(c => c.Group == groupId).ToList()) channels.Remove(c.Id); Save(); } }
+        public NotificationChannel GetNotificationChannel(string channelId) { lock (channels) { Load(); return channels.TryGetValue(channelId, out var c) ? c : null; } }
         public IList<NotificationChannel> NotificationChannels => ChannelList.ToList();
-        public IList<NotificationChannelGroup> NotificationChannelGroups { get { lock (groups) return groups.Values.ToList(); } }
+        public IList<NotificationChannelGroup> NotificationChannelGroups { get { lock (channels) { Load(); return groups.Values.ToList(); } } }
+
+        /// <summary>Channels and groups are kept in the data folder's notification_channels.xml, as Android keeps them across starts.</summary>
+        private static string ChannelsPath => System.IO.Path.Combine(Context.DataRoot, "notification_channels.xml");
+        private static string loadedPath;
+
+        private static void Load()
+        {
+            var path = ChannelsPath;
+            if (path == loadedPath) return;
+            loadedPath = path;
+            channels.Clear();
+            groups.Clear();
+            if (!System.IO.File.Exists(path)) return;
+            var root = System.Xml.Linq.XDocument.Load(path).Root;
+            foreach (var e in root.Elements("group"))
+                groups[(string)e.Attribute("id")] = new NotificationChannelGroup((string)e.Attribute("id"), (string)e.Attribute("name"));
+            foreach (var e in root.Elements("channel"))
+                channels[(string)e.Attribute("id")] = NotificationChannel.FromXml(e);
+        }
+
+        private static void Save() => new System.Xml.Linq.XDocument(new System.Xml.Linq.XElement("notification_channels",
+            groups.Values.Select(g => new System.Xml.Linq.XElement("group", new System.Xml.Linq.XAttribute("id", g.Id), new System.Xml.Linq.XAttribute("name", g.Name ?? ""))),
+            channels.Values.Select(c => c.ToXml()))).Save(ChannelsPath);
     }
 
     [Flags]
@@ -526,14 +578,44 @@ namespace Android.App
         }
     }
 
+    /// <summary>
+    /// android.app.AlertDialog: the user answers through <see cref="GetButton"/>(which).PerformClick(), a tap on a
+    /// list row through <see cref="ClickItem"/>, and types into the EditText of <see cref="View"/>; each closes the dialog.
+    /// </summary>
     public class AlertDialog : Dialog
     {
         private readonly Dictionary<int, (string text, EventHandler<DialogClickEventArgs> handler, IDialogInterfaceOnClickListener listener)> buttons =
             new Dictionary<int, (string, EventHandler<DialogClickEventArgs>, IDialogInterfaceOnClickListener)>();
+        private EventHandler<DialogClickEventArgs> itemHandler;
+        private IDialogInterfaceOnClickListener itemListener;
         protected AlertDialog(Context context) : base(context) { }
         public string MessageText { get; private set; }
         public void SetMessage(string message) => MessageText = message;
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler, null);
+        /// <summary>The view set on the dialog (an input field, a layout).</summary>
+        public Android.Views.View View { get; private set; }
+        public void SetView(Android.Views.View view) => View = view;
+        /// <summary>The rows of a list dialog.</summary>
+        public IReadOnlyList<string> Items { get; private set; } = new string[0];
+
+        /// <summary>The dialog's button: its text, and a click that answers with it and closes the dialog.</summary>
+        public Android.Widget.Button GetButton(int whichButton)
+        {
+            if (!buttons.TryGetValue(whichButton, out var b)) return null;
+            var button = new Android.Widget.Button(Context) { Text = b.text };
+            button.Click += (sender, e) => Answer(whichButton, b.handler, b.listener);
+            return button;
+        }
+
+        /// <summary>A tap on row <paramref name="which"/> of a list dialog: its handler gets the row, and the dialog closes.</summary>
+        public void ClickItem(int which) => Answer(which, itemHandler, itemListener);
+
+        private void Answer(int which, EventHandler<DialogClickEventArgs> handler, IDialogInterfaceOnClickListener listener)
+        {
+            handler?.Invoke(this, new DialogClickEventArgs(which));
+            listener?.OnClick(this, which);
+            Dismiss();
+        }
 
         public class Builder : Java.Lang.Object
         {
@@ -544,12 +626,18 @@ namespace Android.App
             private IDialogInterfaceOnDismissListener dismissListener;
             private readonly Dictionary<int, (string, EventHandler<DialogClickEventArgs>, IDialogInterfaceOnClickListener)> buttons =
                 new Dictionary<int, (string, EventHandler<DialogClickEventArgs>, IDialogInterfaceOnClickListener)>();
+            private Android.Views.View view;
+            private string[] items;
+            private EventHandler<DialogClickEventArgs> itemHandler;
+            private IDialogInterfaceOnClickListener itemListener;
             public Builder(Context context) { this.context = context; }
             public Builder SetTitle(string title) { this.title = title; return this; }
             public Builder SetMessage(string message) { this.message = message; return this; }
             public Builder SetCancelable(bool cancelable) { this.cancelable = cancelable; return this; }
             public Builder SetIcon(Android.Graphics.Drawables.Drawable icon) => this;
-            public Builder SetView(Android.Views.View view) => this;
+            public Builder SetView(Android.Views.View view) { this.view = view; return this; }
+            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { this.items = items; itemHandler = handler; itemListener = null; return this; }
+            public Builder SetItems(string[] items, IDialogInterfaceOnClickListener listener) { this.items = items; itemHandler = null; itemListener = listener; return this; }
             public Builder SetOnCancelListener(IDialogInterfaceOnCancelListener listener) { cancelListener = listener; return this; }
             private Builder Button(int which, string text, EventHandler<DialogClickEventArgs> handler, IDialogInterfaceOnClickListener listener) { buttons[which] = (text, handler, listener); return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogInterface.ButtonPositive, text, handler, null);
@@ -565,6 +653,8 @@ namespace Android.App
                 if (cancelListener != null) d.SetOnCancelListener(cancelListener);
                 if (dismissListener != null) d.SetOnDismissListener(dismissListener);
                 foreach (var kv in buttons) d.buttons[kv.Key] = kv.Value;
+                d.SetView(view);
+                if (items != null) { d.Items = items.ToList(); d.itemHandler = itemHandler; d.itemListener = itemListener; }
                 return d;
             }
             public AlertDialog Show()

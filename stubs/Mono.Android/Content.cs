@@ -32,6 +32,7 @@ namespace Android.Content
         public const string TelephonyService = "phone";
         public const string InputMethodService = "input_method";
         public const string StorageService = "storage";
+        public const string ClipboardService = "clipboard";
 
         private static readonly Dictionary<string, object> services = new Dictionary<string, object>();
 
@@ -97,6 +98,7 @@ namespace Android.Content
                         TelephonyService => new Android.Telephony.TelephonyManager(),
                         InputMethodService => new Android.Views.InputMethods.InputMethodManager(),
                         StorageService => new Android.OS.Storage.StorageManager(),
+                        ClipboardService => new ClipboardManager(),
                         _ => null,
                     };
                     if (service != null)
@@ -142,12 +144,24 @@ namespace Android.Content
         public ClipData(Item item) { items.Add(item); }
         public int ItemCount => items.Count;
         public Item GetItemAt(int index) => items[index];
+        public string Label { get; private set; }
+        public static ClipData NewPlainText(string label, string text) => new ClipData(new Item(text)) { Label = label };
 
         public class Item : Java.Lang.Object
         {
             public Item(Android.Net.Uri uri) { Uri = uri; }
+            public Item(string text) { Text = text; }
             public Android.Net.Uri Uri { get; }
+            public string Text { get; }
         }
+    }
+
+    /// <summary>android.content.ClipboardManager: the device's one clipboard, while the program runs.</summary>
+    public class ClipboardManager : Java.Lang.Object
+    {
+        private static ClipData primaryClip;
+        public ClipData PrimaryClip { get => primaryClip; set => primaryClip = value; }
+        public bool HasPrimaryClip => primaryClip != null;
     }
 
     /// <summary>android.content.Intent: an action, data, flags, extras and the class it names.</summary>
@@ -155,6 +169,7 @@ namespace Android.Content
     {
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";
+        public const string ActionDial = "android.intent.action.DIAL";
         public const string ActionSend = "android.intent.action.SEND";
         public const string ActionSendto = "android.intent.action.SENDTO";
         public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";

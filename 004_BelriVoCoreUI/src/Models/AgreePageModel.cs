@@ -84,9 +84,11 @@ namespace BelriVo.Core.UI.Models
             // 起動目的に合わせた初期化を行う
             switch (this.LaunchPurpose.Value)
             {
-                // Only Confirm and ReadOnly have setup; any other purpose leaves the asset file
+                // The consent purposes are shown as Confirm is; any other purpose leaves the asset file
                 // name and title unset.
                 case StartupPurpose.Confirm:
+                case StartupPurpose.ConsentAnalytics:
+                case StartupPurpose.OptingAnalyzeInConfigPage:
                     InitializeToConfirm();
                     break;
                 case StartupPurpose.ReadOnly:

@@ -14,9 +14,9 @@ namespace BelriVo.Core.UI.Models
     {
         Confirm,
         ReadOnly,
+        ConsentAnalytics,
+        OptingAnalyzeInConfigPage,
         Initial = Confirm,
-        ConsentAnalytics = Confirm,
-        OptingAnalyzeInConfigPage = Confirm,
     }
 
     /// <summary>
