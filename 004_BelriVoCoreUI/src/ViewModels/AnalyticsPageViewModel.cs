@@ -40,17 +40,17 @@ namespace BelriVo.Core.UI.ViewModels
             base.Initialize(navigationService, navigationHandler, model, applicationCloser);
         }
 
-        public override void Agree()
+        public override async void Agree()
         {
             // The choice is recorded before navigating, so the next page or close happens after it
             // is saved.
-            _analyticsModel.AnalyticsAgreed();
+            await _analyticsModel.AnalyticsAgreed();
             GoToNext();
         }
 
-        public override void Disagree()
+        public override async void Disagree()
         {
-            _analyticsModel.AnalyticsDisagreed();
+            await _analyticsModel.AnalyticsDisagreed();
             GoToNext();
         }
 
