@@ -1,6 +1,6 @@
 // Stand-in for CarouselView.FormsPlugin.Abstractions (CarouselViewControl): not the real library; shows the
 // item at Position through ItemTemplate, one page at a time; a swipe along Orientation moves to the next or
-// previous item and updates Position.
+// previous item and updates Position; inserts and removes before the item shown keep it shown.
 using System.Collections;
 using System.Collections.Specialized;
 using System.Linq;
@@ -84,7 +84,16 @@ namespace CarouselView.FormsPlugin.Abstractions
             ShowPosition();
         }
 
-        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => ShowPosition();
+        /// <summary>As Android's ViewPager: the item shown stays shown when items are inserted or removed before it
+        /// (Position follows it).</summary>
+        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            var index = _shownItem == null ? -1 : ItemsSource.Cast<object>().ToList().FindIndex(item => ReferenceEquals(item, _shownItem));
+            if (index >= 0 && index != Position)
+                Position = index;
+            else
+                ShowPosition();
+        }
 
         void ShowPosition(bool templateChanged = false)
         {

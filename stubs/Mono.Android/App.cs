@@ -66,25 +66,75 @@ namespace Android.App
             return null;
         }
 
+        /// <summary>The app's task: its activities, the one shown last.</summary>
+        internal static readonly List<Activity> Task = new List<Activity>();
+
+        internal static Activity Top { get { lock (Task) return Task.LastOrDefault(); } }
+
+        /// <summary>Runs an answer later on the thread that asked (the main thread), as Android delivers it.</summary>
+        internal static void Post(Action action)
+        {
+            var context = System.Threading.SynchronizationContext.Current;
+            if (context != null) context.Post(_ => action(), null);
+            else System.Threading.Tasks.Task.Run(action);
+        }
+
+        /// <summary>An activity of the program whose [IntentFilter] takes the implicit intent (action, and scheme if given).</summary>
+        internal static Type Filtered(Intent intent) => intent?.Action == null ? null : AppTypes.FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && !t.IsAbstract
+            && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action) && (f.DataScheme == null && f.DataSchemes == null
+                || intent.Data != null && (f.DataScheme == intent.Data.Scheme || f.DataSchemes?.Contains(intent.Data.Scheme) == true))));
+
         internal static void StartActivity(Context from, Intent intent, int requestCode)
         {
             Intents.Add(intent);
-            var type = Resolve(intent, typeof(Activity));
+            var type = Resolve(intent, typeof(Activity)) ?? (intent.Component == null ? Filtered(intent) : null);
             if (type == null)
             {
-                Log("ActivityManager", "No activity for " + intent);
+                // Another app's screen: the system's own pickers answer as the user would; nothing else is on this phone.
+                if (requestCode >= 0 && from is Activity caller && SystemScreens.Answer(intent, out var result, out var data))
+                {
+                    Log("ActivityManager", "System screen for " + intent + ": " + result);
+                    Post(() => caller.OnActivityResult(requestCode, result, data));
+                    return;
+                }
+                throw new ActivityNotFoundException("No Activity found to handle " + intent);
+            }
+            var mode = type.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? default;
+            var singleTop = (intent.Flags & ActivityFlags.SingleTop) != 0 || mode == Android.Content.PM.LaunchMode.SingleTop;
+            Activity running;
+            lock (Task) running = Task.LastOrDefault(a => a.GetType() == type && !a.IsFinishing);
+            if (running != null && ((intent.Flags & ActivityFlags.ClearTop) != 0 || mode == Android.Content.PM.LaunchMode.SingleTask))
+            {
+                // The activities above the running one finish; it takes the intent unless it is to be made anew.
+                List<Activity> above;
+                lock (Task) above = Task.Skip(Task.IndexOf(running) + 1).Reverse().ToList();
+                foreach (var a in above) a.Finish();
+                if (singleTop || mode == Android.Content.PM.LaunchMode.SingleTask)
+                {
+                    running.NewIntent(intent);
+                    return;
+                }
+                running.Finish();
+            }
+            else if (running != null && singleTop && Top == running)
+            {
+                running.NewIntent(intent);
                 return;
             }
             var activity = (Activity)Create(type);
             activity.Intent = intent;
             activity.Caller = from as Activity;
             activity.RequestCode = requestCode;
+            var starter = Top;
+            starter?.Pause();
             var instrumentation = new Instrumentation();
             instrumentation.CallActivityOnCreate(activity, null);
             if (!activity.IsFinishing)
             {
                 instrumentation.CallActivityOnStart(activity);
                 instrumentation.CallActivityOnResume(activity);
+                if (Top != starter)
+                    starter?.Stop();
             }
             else
                 activity.Destroy();
@@ -147,9 +197,14 @@ namespace Android.App
     public class Instrumentation : Java.Lang.Object
     {
         public virtual void CallApplicationOnCreate(Application app) => app.OnCreate();
-        public virtual void CallActivityOnCreate(Activity activity, Bundle icicle) { Activity.Current = activity; activity.OnCreate(icicle); }
-        public virtual void CallActivityOnStart(Activity activity) => activity.OnStart();
-        public virtual void CallActivityOnResume(Activity activity) { Activity.Current = activity; activity.OnResume(); }
+        public virtual void CallActivityOnCreate(Activity activity, Bundle icicle)
+        {
+            lock (AndroidHost.Task) if (!AndroidHost.Task.Contains(activity)) AndroidHost.Task.Add(activity);
+            Activity.Current = activity;
+            activity.OnCreate(icicle);
+        }
+        public virtual void CallActivityOnStart(Activity activity) { activity.Started = true; activity.OnStart(); }
+        public virtual void CallActivityOnResume(Activity activity) { Activity.Current = activity; activity.Resumed = true; activity.OnResume(); }
         /// <summary>The intents the program sent (activities, services, broadcasts), in order.</summary>
         public static IReadOnlyList<Intent> SentIntents { get { lock (AndroidHost.Intents) return AndroidHost.Intents.ToList(); } }
     }
@@ -227,25 +282,65 @@ namespace Android.App
         public virtual void OnWindowAttributesChanged(Android.Views.WindowManagerLayoutParams @params) { }
         public virtual bool DispatchTouchEvent(Android.Views.MotionEvent ev) => true;
 
+        internal bool Started, Resumed;
+
+        internal void Pause()
+        {
+            if (!Resumed) return;
+            Resumed = false;
+            OnPause();
+        }
+
+        internal void Stop()
+        {
+            Pause();
+            if (!Started) return;
+            Started = false;
+            OnStop();
+        }
+
+        /// <summary>Brought to the front again: started if stopped, then resumed.</summary>
+        internal void Show()
+        {
+            if (!Started) { Started = true; OnStart(); }
+            if (!Resumed) { Current = this; Resumed = true; OnResume(); }
+        }
+
+        /// <summary>An intent for this running activity (launch modes): OnNewIntent, then shown again.</summary>
+        internal void NewIntent(Intent intent)
+        {
+            var top = AndroidHost.Top;
+            if (top != this) top?.Pause();
+            Pause();
+            OnNewIntent(intent);
+            Show();
+        }
+
         internal void Destroy()
         {
             if (destroyed) return;
             destroyed = true;
+            lock (AndroidHost.Task) AndroidHost.Task.Remove(this);
             OnDestroy();
-            if (Current == this) Current = Caller;
+            if (Current == this) Current = AndroidHost.Top;
         }
 
         public virtual void Finish()
         {
             if (IsFinishing) return;
             IsFinishing = true;
-            Caller?.OnActivityResult(RequestCode, resultCode, resultData);
-            if (Current == this)
-            {
-                OnPause();
-                OnStop();
-                Destroy();
-            }
+            var wasTop = AndroidHost.Top == this;
+            Pause();
+            lock (AndroidHost.Task) AndroidHost.Task.Remove(this);
+            if (RequestCode >= 0)
+                Caller?.OnActivityResult(RequestCode, resultCode, resultData);
+            // The activity below comes back to the front.
+            if (wasTop && AndroidHost.Top is Activity below)
+                below.Show();
+            else if (Current == this)
+                Current = null;
+            Stop();
+            Destroy();
         }
 
         public virtual void FinishAffinity() => Finish();
@@ -253,9 +348,14 @@ namespace Android.App
         public virtual void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.StartActivity(this, intent, requestCode);
         public virtual T FindViewById<T>(int id) where T : Android.Views.View => null;
         public void RunOnUiThread(Action action) => action();
-        public void RequestPermissions(string[] permissions, int requestCode) =>
-            OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => CheckSelfPermission(p)).ToArray());
-        public bool ShouldShowRequestPermissionRationale(string permission) => false;
+        /// <summary>The system's dialog asks the user (see PackageManager.Request); the answer comes back later, on the main thread.</summary>
+        public void RequestPermissions(string[] permissions, int requestCode)
+        {
+            var results = permissions.Select(Android.Content.PM.PackageManager.Request).ToArray();
+            AndroidHost.Post(() => OnRequestPermissionsResult(requestCode, permissions, results));
+        }
+        /// <summary>True for a permission the user denied once (and may still be asked for again).</summary>
+        public bool ShouldShowRequestPermissionRationale(string permission) => Android.Content.PM.PackageManager.Answer(permission) == "denied";
         public bool RequestWindowFeature(Android.Views.WindowFeatures featureId) => true;
     }
 
@@ -461,7 +561,8 @@ namespace Android.App
         {
             new RunningAppProcessInfo { ProcessName = Application.Context.PackageName, Pid = System.Environment.ProcessId, Importance = Importance.Foreground },
         };
-        public IList<AppTask> AppTasks => new List<AppTask>();
+        /// <summary>The app's task while it holds activities.</summary>
+        public IList<AppTask> AppTasks { get { lock (AndroidHost.Task) return AndroidHost.Task.Count == 0 ? new List<AppTask>() : new List<AppTask> { new AppTask() }; } }
 
         public class MemoryInfo : Java.Lang.Object
         {
@@ -480,7 +581,13 @@ namespace Android.App
 
         public class AppTask : Java.Lang.Object
         {
-            public void FinishAndRemoveTask() { }
+            /// <summary>Finishes every activity of the task, the one shown first.</summary>
+            public void FinishAndRemoveTask()
+            {
+                for (var top = AndroidHost.Top; top != null; top = AndroidHost.Top)
+                    top.Finish();
+                AndroidHost.Log("ActivityManager", "The app's task is finished and removed");
+            }
         }
     }
 

@@ -296,6 +296,7 @@ namespace Android.Content
     public class ActivityNotFoundException : Java.Lang.RuntimeException
     {
         public ActivityNotFoundException() { }
+        public ActivityNotFoundException(string message) : base(message) { }
     }
 
     public static class DialogInterface
@@ -449,6 +450,7 @@ namespace Android.Content
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public void Put(string key, string value) => values[key] = value;
         public void Put(string key, int value) => values[key] = value;
+        public string GetAsString(string key) => values.TryGetValue(key, out var v) ? v?.ToString() : null;
     }
 
     public abstract class ContentProvider : Java.Lang.Object
@@ -472,7 +474,7 @@ namespace Android.Content
         public void Close() { }
     }
 
-    /// <summary>android.content.ContentResolver: providers of this program by authority, files for file: URIs.</summary>
+    /// <summary>android.content.ContentResolver: the phone's providers and this program's by authority, files for file: URIs.</summary>
     public class ContentResolver : Java.Lang.Object
     {
         public const string SchemeContent = "content";
@@ -487,6 +489,8 @@ namespace Android.Content
             lock (providers)
             {
                 if (providers.TryGetValue(uri.Authority, out var p)) return p;
+                if ((p = SystemScreens.Provider(uri.Authority)) != null)
+                    return providers[uri.Authority] = p;
                 foreach (var type in AndroidHost.AppTypes.Where(t => typeof(ContentProvider).IsAssignableFrom(t) && !t.IsAbstract))
                 {
                     var attr = type.GetCustomAttribute<ContentProviderAttribute>();

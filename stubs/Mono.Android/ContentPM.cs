@@ -84,7 +84,41 @@ namespace Android.Content.PM
     public class PackageManager : Java.Lang.Object
     {
         internal static readonly PackageManager Instance = new PackageManager();
-        private static readonly HashSet<string> denied = new HashSet<string>();
+        // The runtime ("dangerous") permissions the program asks for: denied until the user allows them.
+        private static readonly HashSet<string> runtime = new HashSet<string>
+        {
+            "android.permission.READ_CONTACTS", "android.permission.WRITE_CONTACTS", "android.permission.GET_ACCOUNTS",
+            "android.permission.READ_PHONE_STATE", "android.permission.READ_PHONE_NUMBERS", "android.permission.CALL_PHONE",
+            "android.permission.SEND_SMS", "android.permission.RECEIVE_SMS", "android.permission.READ_SMS",
+            "android.permission.READ_EXTERNAL_STORAGE", "android.permission.WRITE_EXTERNAL_STORAGE",
+        };
+        private static readonly object gate = new object();
+        /// <summary>The user's answers, kept as Android keeps them across starts: runtime-permissions.txt in the data folder,
+        /// a line each: the permission and "granted", "denied" (asked again with a rationale) or "fixed" (denied twice: not asked again).</summary>
+        private static string AnswersPath => System.IO.Path.Combine(Context.DataRoot, "runtime-permissions.txt");
+
+        private static Dictionary<string, string> Answers() => System.IO.File.Exists(AnswersPath)
+            ? System.IO.File.ReadAllLines(AnswersPath).Select(l => l.Split(' ')).Where(f => f.Length == 2).ToDictionary(f => f[0], f => f[1]) : new Dictionary<string, string>();
+
+        internal static string Answer(string permission) { lock (gate) return Answers().TryGetValue(permission, out var a) ? a : null; }
+
+        /// <summary>The system's permission dialog: the user allows what is asked, or denies it when DRARINIX_PERMISSIONS=deny;
+        /// a permission denied twice is not asked again.</summary>
+        internal static Permission Request(string permission)
+        {
+            lock (gate)
+            {
+                if (Instance.CheckPermission(permission, Own) == Permission.Granted)
+                    return Permission.Granted;
+                var answers = Answers();
+                answers.TryGetValue(permission, out var before);
+                var allow = System.Environment.GetEnvironmentVariable("DRARINIX_PERMISSIONS") != "deny";
+                if (before != "fixed")
+                    answers[permission] = allow ? "granted" : before == "denied" ? "fixed" : "denied";
+                System.IO.File.WriteAllLines(AnswersPath, answers.Select(a => a.Key + " " + a.Value));
+                return answers[permission] == "granted" ? Permission.Granted : Permission.Denied;
+            }
+        }
 
         /// <summary>The signing certificate the installed package reports.</summary>
         public static byte[] PackageSignature { get; set; } = System.Text.Encoding.ASCII.GetBytes("drarinix-host");
@@ -98,7 +132,7 @@ namespace Android.Content.PM
 
         private static string Own => Android.App.Application.Context.PackageName;
 
-        public Permission CheckPermission(string permName, string pkgName) { lock (denied) return denied.Contains(permName) ? Permission.Denied : Permission.Granted; }
+        public Permission CheckPermission(string permName, string pkgName) => !runtime.Contains(permName) || Answer(permName) == "granted" ? Permission.Granted : Permission.Denied;
 
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {

@@ -23,11 +23,12 @@ namespace Android.Net
         public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
         public static Uri WithAppendedPath(Uri baseUri, string pathSegment) => new Uri(baseUri.text.TrimEnd('/') + "/" + System.Uri.EscapeDataString(pathSegment));
         public string Scheme => uri?.Scheme ?? (text.Contains(':') ? text.Substring(0, text.IndexOf(':')) : null);
-        public string Authority => uri == null || uri.Authority == "" ? null : uri.Authority;
+        // As android.net.Uri: the authority as written (System.Uri lowercases the host).
+        public string Authority => uri == null || uri.Authority == "" ? null : System.Uri.UnescapeDataString(text.Substring(text.IndexOf("//") + 2).Split('/', '?', '#')[0]);
         public string Path => uri == null ? null : System.Uri.UnescapeDataString(uri.AbsolutePath);
         public string EncodedQuery => uri == null || uri.Query == "" ? null : uri.Query.Substring(1);
         public string LastPathSegment => PathSegments.LastOrDefault();
-        public IList<string> PathSegments => (Path ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries).ToList();
+        public IList<string> PathSegments => (uri?.AbsolutePath ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries).Select(System.Uri.UnescapeDataString).ToList();
         public override string ToString() => text;
         public override bool Equals(object obj) => obj is Uri u && u.text == text;
         public override int GetHashCode() => text.GetHashCode();
@@ -368,15 +369,17 @@ namespace Android.Telephony
 {
     public enum SimState { Absent = 1, PinRequired = 2, PukRequired = 3, NetworkLocked = 4, Ready = 5 }
 
-    /// <summary>android.telephony.TelephonyManager: a device with no SIM.</summary>
+    /// <summary>android.telephony.TelephonyManager: the phone's SIM, as DRARINIX_SIM says ("line number,subscriber id";
+    /// unset: no SIM). With a SIM, mobile data is on.</summary>
     public class TelephonyManager : Java.Lang.Object
     {
-        public SimState SimState => SimState.Absent;
+        private static string[] Sim => System.Environment.GetEnvironmentVariable("DRARINIX_SIM") is string s && s.Contains(',') ? s.Split(',').Select(x => x.Trim()).ToArray() : null;
+        public SimState SimState => Sim == null ? SimState.Absent : SimState.Ready;
         public string SimCountryIso => "";
-        public string Line1Number => null;
+        public string Line1Number => Sim?[0];
         public string DeviceId => null;
-        public string SubscriberId => null;
-        public bool IsDataEnabled => false;
+        public string SubscriberId => Sim?[1];
+        public bool IsDataEnabled => Sim != null;
         public bool DataEnabled => IsDataEnabled;
     }
 }

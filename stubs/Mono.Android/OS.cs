@@ -282,7 +282,9 @@ namespace Android.OS.Storage
     public class StorageManager : Java.Lang.Object
     {
         public static StorageManager FromContext(Android.Content.Context context) => (StorageManager)context.GetSystemService(Android.Content.Context.StorageService);
-        public IList<StorageVolume> StorageVolumes => new List<StorageVolume> { PrimaryStorageVolume };
+        public IList<StorageVolume> StorageVolumes => new List<StorageVolume> { PrimaryStorageVolume, Removable };
+        /// <summary>The phone's SD card: the folder storage/0000-0000 in the data folder.</summary>
+        internal static StorageVolume Removable => new StorageVolume(Android.Content.Context.Dir("storage", "0000-0000"), false);
         public StorageVolume PrimaryStorageVolume => new StorageVolume(Android.OS.Environment.ExternalStorageDirectory, true);
     }
 }

@@ -1,11 +1,12 @@
 // Stand-in for Plugin.Permissions (CrossPermissions, PermissionsImplementation): not the real library.
-// This host has no dialog through which the user could grant a permission, so a permission is Denied
-// until the platform reports it granted through OnRequestPermissionsResult; a request answers at once
-// with the current statuses; after a denied request the rationale should be shown, as Android says.
+// A permission group is Granted when the platform grants each of its Android permissions (CheckSelfPermission);
+// a request asks the platform through the current activity and waits for its OnRequestPermissionsResult; the
+// rationale is the platform's answer too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Plugin.CurrentActivity;
 using Plugin.Permissions.Abstractions;
 
 namespace Plugin.Permissions
@@ -29,50 +30,55 @@ namespace Plugin.Permissions
             [Permission.Storage] = new[] { "android.permission.READ_EXTERNAL_STORAGE", "android.permission.WRITE_EXTERNAL_STORAGE" },
         };
 
-        readonly HashSet<string> _granted = new HashSet<string>();
-        readonly HashSet<Permission> _denied = new HashSet<Permission>();
+        const int RequestCode = 24;
+        readonly object _gate = new object();
+        TaskCompletionSource<bool> _pending;
 
-        public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
-        {
-            lock (_granted)
-                return Task.FromResult(Names[permission].All(_granted.Contains) ? PermissionStatus.Granted : PermissionStatus.Denied);
-        }
+        static bool Granted(string name) => Android.App.Application.Context.CheckSelfPermission(name) == Android.Content.PM.Permission.Granted;
 
+        public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) =>
+            Task.FromResult(Names[permission].All(Granted) ? PermissionStatus.Granted : PermissionStatus.Denied);
+
+        /// <summary>Asks the platform (the current activity's RequestPermissions) for the permissions not granted yet and
+        /// waits for its answer, which comes back through OnRequestPermissionsResult.</summary>
         public async Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
         {
             var results = new Dictionary<Permission, PermissionStatus>();
             foreach (var permission in permissions.Distinct())
-            {
                 results[permission] = await CheckPermissionStatusAsync(permission);
-                if (results[permission] == PermissionStatus.Denied)
-                    lock (_granted)
-                        _denied.Add(permission);
-            }
+            var asked = results.Where(r => r.Value != PermissionStatus.Granted).SelectMany(r => Names[r.Key]).Distinct().ToArray();
+            var activity = CrossCurrentActivity.Current.Activity;
+            if (asked.Length == 0 || activity == null)
+                return results;
+            var pending = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            lock (_gate)
+                _pending = pending;
+            activity.RequestPermissions(asked, RequestCode);
+            await pending.Task;
+            foreach (var permission in results.Keys.ToList())
+                results[permission] = await CheckPermissionStatusAsync(permission);
             return results;
         }
 
         public Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission)
         {
-            lock (_granted)
-                return Task.FromResult(_denied.Contains(permission));
+            var activity = CrossCurrentActivity.Current.Activity;
+            return Task.FromResult(activity != null && Names[permission].Any(activity.ShouldShowRequestPermissionRationale));
         }
 
         /// <summary>There is no settings screen to open here.</summary>
         public bool OpenAppSettings() => false;
 
-        /// <summary>The platform's answer: each named permission with its result (0 granted, -1 denied).</summary>
+        /// <summary>The platform's answer to a request: the waiting request goes on.</summary>
         public void OnRequestPermissionsResult(int requestCode, string[] permissions, Array grantResults)
         {
-            lock (_granted)
+            TaskCompletionSource<bool> pending;
+            lock (_gate)
             {
-                for (var i = 0; i < permissions.Length && i < grantResults.Length; i++)
-                {
-                    if (Convert.ToInt32(grantResults.GetValue(i)) == 0)
-                        _granted.Add(permissions[i]);
-                    else
-                        _granted.Remove(permissions[i]);
-                }
+                pending = _pending;
+                _pending = null;
             }
+            pending?.TrySetResult(true);
         }
     }
 }
