@@ -70,12 +70,12 @@ namespace Android.Net
     /// <summary>The machine's network, read from its interfaces.</summary>
     public class NetworkInfo : Java.Lang.Object
     {
-        internal NetworkInfo(bool connected) { IsConnected = connected; }
+        internal NetworkInfo(bool connected, ConnectivityType type = ConnectivityType.Wifi) { IsConnected = connected; Type = type; }
         public bool IsConnected { get; }
-        public ConnectivityType Type => ConnectivityType.Wifi;
-        public string TypeName => "WIFI";
+        public ConnectivityType Type { get; }
+        public string TypeName => Type == ConnectivityType.Mobile ? "MOBILE" : "WIFI";
         public NetworkInfoState GetState() => IsConnected ? NetworkInfoState.Connected : NetworkInfoState.Disconnected;
-        public override string ToString() => "[type: WIFI, state: " + GetState() + "]";
+        public override string ToString() => "[type: " + TypeName + ", state: " + GetState() + "]";
     }
 
     public class Network : Java.Lang.Object
@@ -100,7 +100,8 @@ namespace Android.Net
         }
     }
 
-    /// <summary>android.net.ConnectivityManager: the machine's network is the active one.</summary>
+    /// <summary>android.net.ConnectivityManager: the machine's network is the active one; the mobile network is there while
+    /// the SIM has mobile data on.</summary>
     public class ConnectivityManager : Java.Lang.Object
     {
         private static bool Up => NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up);
@@ -108,8 +109,10 @@ namespace Android.Net
         public NetworkInfo ActiveNetworkInfo => Up ? new NetworkInfo(true) : null;
         public Network BoundNetworkForProcess { get; private set; }
         public bool IsActiveNetworkMetered => false;
-        public Network[] GetAllNetworks() => Up ? new[] { main } : new Network[0];
-        public NetworkInfo GetNetworkInfo(Network network) => network == null ? null : new NetworkInfo(Up);
+        private static readonly Network mobile = new Network(101);
+        private static bool MobileData => ((Android.Telephony.TelephonyManager)Android.App.Application.Context.GetSystemService(Context.TelephonyService)).IsDataEnabled;
+        public Network[] GetAllNetworks() => (Up ? new[] { main } : new Network[0]).Concat(MobileData ? new[] { mobile } : new Network[0]).ToArray();
+        public NetworkInfo GetNetworkInfo(Network network) => network == null ? null : network.Equals(mobile) ? new NetworkInfo(MobileData, ConnectivityType.Mobile) : new NetworkInfo(Up);
         public NetworkCapabilities GetNetworkCapabilities(Network network) => network == null ? null : new NetworkCapabilities();
         public bool BindProcessToNetwork(Network network) { BoundNetworkForProcess = network; return true; }
         public void RequestNetwork(NetworkRequest request, NetworkCallback networkCallback) { if (Up) networkCallback.OnAvailable(main); else networkCallback.OnUnavailable(); }

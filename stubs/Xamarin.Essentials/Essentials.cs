@@ -56,11 +56,14 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        /// <summary>The kinds of the network interfaces that are up (the loopback left out).</summary>
+        /// <summary>The kinds of the network interfaces that are up (the loopback left out), and the mobile network
+        /// while the phone's SIM has mobile data on.</summary>
         public static IEnumerable<ConnectionProfile> ConnectionProfiles =>
             NetworkInterface.GetAllNetworkInterfaces()
                 .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
                 .Select(n => n.NetworkInterfaceType == NetworkInterfaceType.Wireless80211 ? ConnectionProfile.WiFi : ConnectionProfile.Ethernet)
+                .Concat(((Android.Telephony.TelephonyManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.TelephonyService)).IsDataEnabled
+                    ? new[] { ConnectionProfile.Cellular } : new ConnectionProfile[0])
                 .Distinct().ToList();
     }
 
