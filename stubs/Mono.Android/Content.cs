@@ -511,14 +511,21 @@ namespace Android.Content
         public int Delete(Android.Net.Uri url, string where, string[] selectionArgs) => Provider(url)?.Delete(url, where, selectionArgs) ?? 0;
         public string GetType(Android.Net.Uri url) => Provider(url)?.GetType(url);
         public ContentProviderClient AcquireContentProviderClient(Android.Net.Uri uri) => Provider(uri) is ContentProvider p ? new ContentProviderClient(p) : null;
-        private readonly List<UriPermission> persisted = new List<UriPermission>();
-        public IList<UriPermission> PersistedUriPermissions { get { lock (persisted) return persisted.ToList(); } }
+        // Persisted URI grants are kept across starts, as Android keeps them: uri-permissions.txt in the data folder.
+        private readonly object persisted = new object();
+        private static string PersistedPath => System.IO.Path.Combine(Context.DataRoot, "uri-permissions.txt");
+        private static List<UriPermission> Persisted() => !System.IO.File.Exists(PersistedPath) ? new List<UriPermission>()
+            : System.IO.File.ReadAllLines(PersistedPath).Select(l => l.Split(' ', 2)).Where(f => f.Length == 2)
+                .Select(f => new UriPermission(Android.Net.Uri.Parse(f[1]), (ActivityFlags)int.Parse(f[0]))).ToList();
+        public IList<UriPermission> PersistedUriPermissions { get { lock (persisted) return Persisted(); } }
         public void TakePersistableUriPermission(Android.Net.Uri uri, ActivityFlags modeFlags)
         {
             lock (persisted)
             {
-                persisted.RemoveAll(p => p.Uri.Equals(uri));
-                persisted.Add(new UriPermission(uri, modeFlags));
+                var list = Persisted();
+                list.RemoveAll(p => p.Uri.Equals(uri));
+                list.Add(new UriPermission(uri, modeFlags));
+                System.IO.File.WriteAllLines(PersistedPath, list.Select(p => (int)p.Flags + " " + p.Uri));
             }
         }
         public Bundle Call(Android.Net.Uri uri, string method, string arg, Bundle extras) =>
@@ -565,8 +572,9 @@ namespace Android.Content
 
     public sealed class UriPermission : Java.Lang.Object
     {
-        internal UriPermission(Android.Net.Uri uri, ActivityFlags flags) { Uri = uri; IsReadPermission = (flags & ActivityFlags.GrantReadUriPermission) != 0; IsWritePermission = (flags & ActivityFlags.GrantWriteUriPermission) != 0; }
+        internal UriPermission(Android.Net.Uri uri, ActivityFlags flags) { Uri = uri; Flags = flags; IsReadPermission = (flags & ActivityFlags.GrantReadUriPermission) != 0; IsWritePermission = (flags & ActivityFlags.GrantWriteUriPermission) != 0; }
         public Android.Net.Uri Uri { get; }
+        internal ActivityFlags Flags { get; }
         public bool IsReadPermission { get; }
         public bool IsWritePermission { get; }
     }
