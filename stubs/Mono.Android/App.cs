@@ -108,13 +108,13 @@ namespace Android.App
                 // The activities above the running one finish; it takes the intent unless it is to be made anew.
                 List<Activity> above;
                 lock (Task) above = Task.Skip(Task.IndexOf(running) + 1).Reverse().ToList();
-                foreach (var a in above) a.Finish();
+                foreach (var a in above) a.Finish(false);
                 if (singleTop || mode == Android.Content.PM.LaunchMode.SingleTask)
                 {
                     running.NewIntent(intent);
                     return;
                 }
-                running.Finish();
+                running.Finish(false);
             }
             else if (running != null && singleTop && Top == running)
             {
@@ -325,7 +325,10 @@ namespace Android.App
             if (Current == this) Current = AndroidHost.Top;
         }
 
-        public virtual void Finish()
+        public virtual void Finish() => Finish(true);
+
+        /// <summary>Finishes the activity; the one below comes back to the front unless the system clears several at once.</summary>
+        internal void Finish(bool showBelow)
         {
             if (IsFinishing) return;
             IsFinishing = true;
@@ -335,7 +338,7 @@ namespace Android.App
             if (RequestCode >= 0)
                 Caller?.OnActivityResult(RequestCode, resultCode, resultData);
             // The activity below comes back to the front.
-            if (wasTop && AndroidHost.Top is Activity below)
+            if (showBelow && wasTop && AndroidHost.Top is Activity below)
                 below.Show();
             else if (Current == this)
                 Current = null;
@@ -585,7 +588,10 @@ namespace Android.App
             public void FinishAndRemoveTask()
             {
                 for (var top = AndroidHost.Top; top != null; top = AndroidHost.Top)
-                    top.Finish();
+                {
+                    top.Finish(false);
+                    lock (AndroidHost.Task) AndroidHost.Task.Remove(top);
+                }
                 AndroidHost.Log("ActivityManager", "The app's task is finished and removed");
             }
         }
