@@ -311,6 +311,7 @@ namespace Android.Content
     public class ActivityNotFoundException : Java.Lang.RuntimeException
     {
         public ActivityNotFoundException() { }
+        public ActivityNotFoundException(string message) : base(message) { }
     }
 
     public static class DialogInterface
@@ -464,6 +465,7 @@ namespace Android.Content
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public void Put(string key, string value) => values[key] = value;
         public void Put(string key, int value) => values[key] = value;
+        public string GetAsString(string key) => values.TryGetValue(key, out var v) ? v?.ToString() : null;
     }
 
     public abstract class ContentProvider : Java.Lang.Object
@@ -487,7 +489,7 @@ namespace Android.Content
         public void Close() { }
     }
 
-    /// <summary>android.content.ContentResolver: providers of this program by authority, files for file: URIs.</summary>
+    /// <summary>android.content.ContentResolver: the phone's providers and this program's by authority, files for file: URIs.</summary>
     public class ContentResolver : Java.Lang.Object
     {
         public const string SchemeContent = "content";
@@ -502,6 +504,8 @@ namespace Android.Content
             lock (providers)
             {
                 if (providers.TryGetValue(uri.Authority, out var p)) return p;
+                if ((p = SystemScreens.Provider(uri.Authority)) != null)
+                    return providers[uri.Authority] = p;
                 foreach (var type in AndroidHost.AppTypes.Where(t => typeof(ContentProvider).IsAssignableFrom(t) && !t.IsAbstract))
                 {
                     var attr = type.GetCustomAttribute<ContentProviderAttribute>();
@@ -522,14 +526,21 @@ namespace Android.Content
         public int Delete(Android.Net.Uri url, string where, string[] selectionArgs) => Provider(url)?.Delete(url, where, selectionArgs) ?? 0;
         public string GetType(Android.Net.Uri url) => Provider(url)?.GetType(url);
         public ContentProviderClient AcquireContentProviderClient(Android.Net.Uri uri) => Provider(uri) is ContentProvider p ? new ContentProviderClient(p) : null;
-        private readonly List<UriPermission> persisted = new List<UriPermission>();
-        public IList<UriPermission> PersistedUriPermissions { get { lock (persisted) return persisted.ToList(); } }
+        // Persisted URI grants are kept across starts, as Android keeps them: uri-permissions.txt in the data folder.
+        private readonly object persisted = new object();
+        private static string PersistedPath => System.IO.Path.Combine(Context.DataRoot, "uri-permissions.txt");
+        private static List<UriPermission> Persisted() => !System.IO.File.Exists(PersistedPath) ? new List<UriPermission>()
+            : System.IO.File.ReadAllLines(PersistedPath).Select(l => l.Split(' ', 2)).Where(f => f.Length == 2)
+                .Select(f => new UriPermission(Android.Net.Uri.Parse(f[1]), (ActivityFlags)int.Parse(f[0]))).ToList();
+        public IList<UriPermission> PersistedUriPermissions { get { lock (persisted) return Persisted(); } }
         public void TakePersistableUriPermission(Android.Net.Uri uri, ActivityFlags modeFlags)
         {
             lock (persisted)
             {
-                persisted.RemoveAll(p => p.Uri.Equals(uri));
-                persisted.Add(new UriPermission(uri, modeFlags));
+                var list = Persisted();
+                list.RemoveAll(p => p.Uri.Equals(uri));
+                list.Add(new UriPermission(uri, modeFlags));
+                System.IO.File.WriteAllLines(PersistedPath, list.Select(p => (int)p.Flags + " " + p.Uri));
             }
         }
         public Bundle Call(Android.Net.Uri uri, string method, string arg, Bundle extras) =>
@@ -576,8 +587,9 @@ namespace Android.Content
 
     public sealed class UriPermission : Java.Lang.Object
     {
-        internal UriPermission(Android.Net.Uri uri, ActivityFlags flags) { Uri = uri; IsReadPermission = (flags & ActivityFlags.GrantReadUriPermission) != 0; IsWritePermission = (flags & ActivityFlags.GrantWriteUriPermission) != 0; }
+        internal UriPermission(Android.Net.Uri uri, ActivityFlags flags) { Uri = uri; Flags = flags; IsReadPermission = (flags & ActivityFlags.GrantReadUriPermission) != 0; IsWritePermission = (flags & ActivityFlags.GrantWriteUriPermission) != 0; }
         public Android.Net.Uri Uri { get; }
+        internal ActivityFlags Flags { get; }
         public bool IsReadPermission { get; }
         public bool IsWritePermission { get; }
     }

@@ -23,11 +23,12 @@ namespace Android.Net
         public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
         public static Uri WithAppendedPath(Uri baseUri, string pathSegment) => new Uri(baseUri.text.TrimEnd('/') + "/" + System.Uri.EscapeDataString(pathSegment));
         public string Scheme => uri?.Scheme ?? (text.Contains(':') ? text.Substring(0, text.IndexOf(':')) : null);
-        public string Authority => uri == null || uri.Authority == "" ? null : uri.Authority;
+        // As android.net.Uri: the authority as written (System.Uri lowercases the host).
+        public string Authority => uri == null || uri.Authority == "" ? null : System.Uri.UnescapeDataString(text.Substring(text.IndexOf("//") + 2).Split('/', '?', '#')[0]);
         public string Path => uri == null ? null : System.Uri.UnescapeDataString(uri.AbsolutePath);
         public string EncodedQuery => uri == null || uri.Query == "" ? null : uri.Query.Substring(1);
         public string LastPathSegment => PathSegments.LastOrDefault();
-        public IList<string> PathSegments => (Path ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries).ToList();
+        public IList<string> PathSegments => (uri?.AbsolutePath ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries).Select(System.Uri.UnescapeDataString).ToList();
         public override string ToString() => text;
         public override bool Equals(object obj) => obj is Uri u && u.text == text;
         public override int GetHashCode() => text.GetHashCode();
@@ -69,11 +70,12 @@ namespace Android.Net
     /// <summary>The machine's network, read from its interfaces.</summary>
     public class NetworkInfo : Java.Lang.Object
     {
-        internal NetworkInfo(bool connected) { IsConnected = connected; }
+        internal NetworkInfo(bool connected, ConnectivityType? type = null) { IsConnected = connected; Type = type ?? MainType; }
         public bool IsConnected { get; }
         /// <summary>The device's network is Wi-Fi, or mobile data when $DRARINIX_NETWORK says "mobile".</summary>
-        public ConnectivityType Type => string.Equals(System.Environment.GetEnvironmentVariable("DRARINIX_NETWORK"), "mobile", StringComparison.OrdinalIgnoreCase)
+        private static ConnectivityType MainType => string.Equals(System.Environment.GetEnvironmentVariable("DRARINIX_NETWORK"), "mobile", StringComparison.OrdinalIgnoreCase)
             ? ConnectivityType.Mobile : ConnectivityType.Wifi;
+        public ConnectivityType Type { get; }
         public string TypeName => Type == ConnectivityType.Mobile ? "MOBILE" : "WIFI";
         public NetworkInfoState GetState() => IsConnected ? NetworkInfoState.Connected : NetworkInfoState.Disconnected;
         public override string ToString() => "[type: " + TypeName + ", state: " + GetState() + "]";
@@ -101,8 +103,8 @@ namespace Android.Net
         }
     }
 
-    /// <summary>android.net.ConnectivityManager: the machine's network is the active one (Wi-Fi, or mobile data as
-    /// $DRARINIX_NETWORK says).</summary>
+    /// <summary>android.net.ConnectivityManager: the machine's network is the active one (Wi-Fi, or mobile data as $DRARINIX_NETWORK says); the mobile network is there while
+    /// the SIM has mobile data on.</summary>
     public class ConnectivityManager : Java.Lang.Object
     {
         private static bool Up => NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up);
@@ -110,8 +112,10 @@ namespace Android.Net
         public NetworkInfo ActiveNetworkInfo => Up ? new NetworkInfo(true) : null;
         public Network BoundNetworkForProcess { get; private set; }
         public bool IsActiveNetworkMetered => false;
-        public Network[] GetAllNetworks() => Up ? new[] { main } : new Network[0];
-        public NetworkInfo GetNetworkInfo(Network network) => network == null ? null : new NetworkInfo(Up);
+        private static readonly Network mobile = new Network(101);
+        private static bool MobileData => ((Android.Telephony.TelephonyManager)Android.App.Application.Context.GetSystemService(Context.TelephonyService)).IsDataEnabled;
+        public Network[] GetAllNetworks() => (Up ? new[] { main } : new Network[0]).Concat(MobileData ? new[] { mobile } : new Network[0]).ToArray();
+        public NetworkInfo GetNetworkInfo(Network network) => network == null ? null : network.Equals(mobile) ? new NetworkInfo(MobileData, ConnectivityType.Mobile) : new NetworkInfo(Up);
         public NetworkCapabilities GetNetworkCapabilities(Network network) => network == null ? null : new NetworkCapabilities();
         public bool BindProcessToNetwork(Network network) { BoundNetworkForProcess = network; return true; }
         public void RequestNetwork(NetworkRequest request, NetworkCallback networkCallback) { if (Up) networkCallback.OnAvailable(main); else networkCallback.OnUnavailable(); }
@@ -371,15 +375,17 @@ namespace Android.Telephony
 {
     public enum SimState { Absent = 1, PinRequired = 2, PukRequired = 3, NetworkLocked = 4, Ready = 5 }
 
-    /// <summary>android.telephony.TelephonyManager: a device with no SIM.</summary>
+    /// <summary>android.telephony.TelephonyManager: the phone's SIM, as DRARINIX_SIM says ("line number,subscriber id";
+    /// unset: no SIM). With a SIM, mobile data is on.</summary>
     public class TelephonyManager : Java.Lang.Object
     {
-        public SimState SimState => SimState.Absent;
+        private static string[] Sim => System.Environment.GetEnvironmentVariable("DRARINIX_SIM") is string s && s.Contains(',') ? s.Split(',').Select(x => x.Trim()).ToArray() : null;
+        public SimState SimState => Sim == null ? SimState.Absent : SimState.Ready;
         public string SimCountryIso => "";
-        public string Line1Number => null;
+        public string Line1Number => Sim?[0];
         public string DeviceId => null;
-        public string SubscriberId => null;
-        public bool IsDataEnabled => false;
+        public string SubscriberId => Sim?[1];
+        public bool IsDataEnabled => Sim != null;
         public bool DataEnabled => IsDataEnabled;
     }
 }
