@@ -49,7 +49,7 @@ namespace Belrivo.Core.Droid
             {
                 ShowAlertDialog(
                 title: empty,
-                message: "Application.Context.Resources.GetString(Resource.String.error_case_authenticator_instance_is_null)",
+                message: Application.Context.Resources.GetString(Resource.String.error_case_authenticator_instance_is_null),
                 positiveButtonText: empty,
                 onClickPositiveButtonEventHandler: null,
                 negativeButtonText: AppResources.OK,

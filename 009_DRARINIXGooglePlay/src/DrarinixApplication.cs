@@ -114,7 +114,7 @@ namespace DRARINIX.GooglePlay
             // The key names the backup provider; the redirect must match the scheme the sign-in
             // flow is set up for.
             var result = new Dictionary<string, IOAuth2ClientFactory>();
-            result.Add("google_drive", new GoogleDriveOAuth2ClientFactory("YOUR_GOOGLE_DRIVE_CLIENT_ID.apps.googleusercontent.com", "com.drarinix.android.aumail:/oauth2redirect"));
+            result.Add("google_drive", new GoogleDriveOAuth2ClientFactory(OAuth2.GooglePlayOAuth2Constants.GoogleDriveOAuthClientId, OAuth2.GooglePlayOAuth2Constants.GoogleDriveOauthRedirectUri));
             return result;
         }
     }

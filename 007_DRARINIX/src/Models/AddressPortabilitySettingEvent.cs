@@ -11,7 +11,7 @@ namespace DRARINIX.Models
         public enum EventType
         {
             Success,
-            Fail, Error,
+            Fail,
         }
     }
 }

@@ -86,7 +86,7 @@ namespace DRARINIX.ViewModels
             // Each event shows its message first and acts only after the dialog is closed.
             switch (e.Type)
             {
-                case AddressPortabilitySettingEvent.EventType.Error:
+                case AddressPortabilitySettingEvent.EventType.Success:
                     await _dialogService.DisplayAlertAsync("", e.Message, DrarinixResources.ProvErrorClose);
                     // The leading slash makes this an absolute URI, which replaces the whole
                     // navigation stack with RootPage/NavigationPage/MainPage.

@@ -89,20 +89,20 @@ namespace DRARINIX.ViewModels
             if (accountInfo.ShowMessage)
                 await _dialogService.DisplayAlertAsync("", accountInfo.Message, BelriVo.Core.UI.Resources.AppResources.OK);
 
-            await _navigationService.GoBackAsync(useModalNavigation: true);
+            await _navigationService.GoBackAsync();
         }
 
         public void OnCanceled()
         {
             // Not awaited, so cancelling closes the page without any dialog.
-            _navigationService.GoBackAsync(useModalNavigation: true);
+            _navigationService.GoBackAsync();
         }
 
         public async void OnError(AccountSettingErrorInfo errorInfo)
         {
             await _dialogService.DisplayAlertAsync("", errorInfo.Message, DrarinixResources.ProvErrorClose);
 
-            await _navigationService.GoBackAsync(useModalNavigation: true);
+            await _navigationService.GoBackAsync();
         }
 
         public Task<bool> DisplayAlertAsync(string title, string message, string accept, string cancel = null)

@@ -109,13 +109,13 @@ namespace DRARINIX.ViewModels
                 await _dialogService.DisplayAlertAsync("", accountInfo.Message, AppResources.OK);
 
             // Closes the page only after the optional message has been dismissed.
-            await this.NavigationService.GoBackAsync(useModalNavigation: true);
+            await this.NavigationService.GoBackAsync();
         }
 
         public void OnCanceled()
         {
             // Not awaited, so any navigation failure is not observed here.
-            this.NavigationService.GoBackAsync(useModalNavigation: true);
+            this.NavigationService.GoBackAsync();
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace DRARINIX.ViewModels
         {
             await _dialogService.DisplayAlertAsync("", errorInfo.Message, DRARINIX.Resources.DrarinixResources.ProvErrorClose);
 
-            await this.NavigationService.GoBackAsync(useModalNavigation: true);
+            await this.NavigationService.GoBackAsync();
         }
 
         public Task<bool> DisplayAlertAsync(string title, string message, string accept, string cancel = null)

@@ -138,7 +138,7 @@ namespace DRARINIX.ViewModels
         {
             var ab = new AccountBuilder();
 
-            ab.ProtocolType(ProtocolType.Imap4);
+            ab.ProtocolType(ProtocolType.Mimap);
             ab.MailAddress(Address.Value);
             ab.ReceiveUserName(Account.Value);
             ab.ReceivePassword(MimapPassWord.Value);
