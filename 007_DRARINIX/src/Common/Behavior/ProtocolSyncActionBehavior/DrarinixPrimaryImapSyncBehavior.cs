@@ -129,9 +129,16 @@ namespace DRARINIX.Common.Behavior.ProtocolSyncActionBehavior
         public override async Task ReceiveNewMessageWhenAccountCreated(CommonDataStore dataStore, IAccount account, IProtocolNotification notification, TriggerType triggerType)
         {
             var folderList = await GetPrimarySyncTargetFolder(dataStore);
-            // No empty-list check; ReceiveNewMessage is called even with no Inbox or AutoSave
-            // stored.
-            ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, trigger: triggerType);
+            // With no Inbox or AutoSave stored (the first folder sync failed), the session is closed
+            // with Skipped, as on the main-page-appeared path.
+            if (folderList.Any())
+            {
+                ProtocolTaskManager.ReceiveNewMessage(account, folderList, notification, trigger: triggerType);
+            }
+            else
+            {
+                notification.OnSessionResult(account, SessionType.SyncFolder, new SessionResult { ErrorCodes = ProtocolErrorCodes.ErrorCodeSkipped }, triggerType);
+            }
         }
 
         public override IProtocolNotificationForSyncBehavior SyncPushReceived(CommonDataStore dataStore, AutoReceiveParams param,
