@@ -48,11 +48,11 @@ namespace BelriVo.Core.Notification {
 		OutofDateError,
 		ContractOutDateError,
 		ServerMailMax,
-		MailRetrievalError,
 		NotDifferentDomainReply,
 		ServerMailSendError,
 		AuthenticationError,
 		NotSupportedInSubscribersChange,
 		RetrieveCountError,
+		MailRetrievalError = ReceivedFail,
 	}
 }

@@ -62,7 +62,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Smtp
             switch (inner)
             {
                 case AuthenticationException _:
-                    return ProtocolErrorCodes.SEND_NETWORK_AUTH;
+                    return ProtocolErrorCodes.SEND_IMAP_AUTH_USER_PW_ERROR;
                 case SocketException socketException:
                     // Told apart by message text; other socket errors fall through to
                     // OPERATION_FAILED.

@@ -80,7 +80,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
                 case MailKit.Security.AuthenticationException _:
                     {
                         // 認証エラー
-                        return ProtocolErrorCodes.RECEIVE_NETWORK_AUTH;
+                        return ProtocolErrorCodes.RECEIVE_IMAP_AUTH_USER_PW_ERROR;
                     }
                 // Host lookup failures and an unreachable network get their own codes; any other
                 // socket error falls through to the wrapper code.
