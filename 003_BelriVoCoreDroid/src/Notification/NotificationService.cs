@@ -408,7 +408,6 @@ namespace BelriVo.Core.Droid.Notification
                 case NotificationType.OutofDateError:
                 case NotificationType.ContractOutDateError:
                 case NotificationType.ServerMailMax:
-                case NotificationType.MailRetrievalError:
                 case NotificationType.NotDifferentDomainReply:
                 case NotificationType.ServerMailSendError:
                 case NotificationType.AuthenticationError:

@@ -43,7 +43,6 @@ namespace DRARINIX.Common.Droid.Notification
                 case NotificationType.ServerMailMax:
                 case NotificationType.MailRetrievalError:
                 case NotificationType.NotDifferentDomainReply:
-                case NotificationType.ReceivedFail:
                 case NotificationType.ReceivedFailByCommunicationRestriction:
                 case NotificationType.ReceivedFailByServerConnection:
                 case NotificationType.ReceivedFailByNotProvisioned:
