@@ -261,8 +261,9 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
             // Also, the return value is rarely null.
             try
             {
-                // The folder is opened read-only only so that UIDVALIDITY and the unread count are
-                // loaded before copying them.
+                // The unread count is queried with STATUS and the folder is opened read-only only so
+                // that UIDVALIDITY is loaded before copying them.
+                folder.Status(StatusItems.Unread);
                 folder.Open(FolderAccess.ReadOnly);
                 var converted = ConvertToBelriVoMailFolder(folder);
                 folder.Close();
