@@ -16,6 +16,7 @@ namespace MimeKit.Utils
         {
             // Registered before MimeKit and the code-pages provider are asked, the converter's encoding wins.
             Encoding.RegisterProvider(Provider);
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         }
 
         public static void SetExternalConverter(int codepage, Func<byte[], char[]> converter)
