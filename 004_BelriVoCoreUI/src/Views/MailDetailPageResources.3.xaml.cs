@@ -51,7 +51,7 @@ namespace BelriVo.Core.UI.Views
                 StyleId = "FileLabel",
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.Center,
-                FontSize = (double)this["DetailPageFileLabelFontSize"]
+                FontSize = (double)Application.Current.Resources["DetailPageFileLabelFontSize"]
             };
             // This is a dynamic resource rather than a static lookup, so a theme change recolours
             // rows that are already on screen.
