@@ -924,7 +924,7 @@ namespace BelriVo.Core.UI.Models
 
             IFlagsContainer flagsContainer = flagsContainerBuilder.Build();
 
-            DataStore.UpdateMessageFlagsRx(new List<IFlagsContainer>() {flagsContainer})
+            DataStore.UpdateMessageFlagsRx(new List<IFlagsContainer>() {flagsContainer}, true)
                 .Subscribe();
         }
         /// <summary>
