@@ -39,13 +39,13 @@ namespace BelriVo.Core.Droid
 			}
 
 			// launched tells the helpers whether this is the first start or a later intent.
-			if (intent.Action == "com.access_company.android.action.OPEN_DRAFTS")
+			if (intent.Action == IntentExtension.ActionOpenDrafts)
 			{
 				var accountId = intent.GetAccountId();
 				var currentTabbedNavService = MailListTabbedPageViewModelHelper.GetCurrentPageNavigationService(PrismApp);
 				await MailListTabbedPageViewModelHelper.ShowDraftsMailListPageAsync(currentTabbedNavService, launched, accountId);
 			}
-			else if (intent.Action == "com.access_company.android.action.OPEN_DETAIL")
+			else if (intent.Action == IntentExtension.ActionOpenDetail)
 			{
 				int accountId = intent.GetAccountId();
 				long messageId = intent.GetMessageId();
