@@ -138,6 +138,9 @@ namespace BelriVo.Core.Droid
 			container.RegisterSingletonInstance<IContactAddition>(new ContactAddition_Android(this));
 			container.RegisterSingletonInstance(new ContactsCache(new ContactsImplementation(this)));
 			container.RegisterSingletonInstance<IAddressBook>(new AddressBookImplementation(this));
+			container.RegisterSingletonInstance<Core.Common.Notification.IPlatformUnreadSender>(new Notification.PlatformUnreadSender_Android(this));
+			container.RegisterType<Core.Common.Files.IFilePicker, Files.FilePicker_Android>();
+			container.RegisterType<IContactPicker, ContactPicker_Android>();
 		}
 
 		/// <summary>
@@ -161,6 +164,7 @@ namespace BelriVo.Core.Droid
 		/// </summary>
 		protected virtual void StartBackgroundServices()
 		{
+			Core.Common.AutoComplete.ContactsAutoCompleteItemsCacheFactory.InitializeCacheIfNeeded();
 			DependencyManager.Instance.Container.Resolve<ContactsCache>().UpdateCacheAsync();
 		}
 
