@@ -11,13 +11,12 @@ namespace BelriVo.Core.Common.MailComposer
     /// </summary>
     public class AttachmentHolder : IAttachmentHolder
     {
-        public IAttachment Attachment { get; }
+        public IAttachment Attachment => AttachmentBehavior.Attachment;
 
         public IAttachmentBehavior AttachmentBehavior { get; set; }
 
         public AttachmentHolder(IAttachment attachment, IAttachmentBehavior behavior)
         {
-            Attachment = attachment;
             AttachmentBehavior = behavior;
         }
     }
