@@ -111,7 +111,7 @@ namespace BelriVo.Core.Behavior
 
         if (moveToTrashList.Any())
         {
-          await _store.MoveMessageAsync(account, moveToTrashList, primaryTrash);
+          await _store.MoveMessageAsync(account, moveToTrashList, primaryTrash, true);
         }
       });
     }
@@ -213,7 +213,7 @@ namespace BelriVo.Core.Behavior
 
           if (dstFolder != null)
           {
-            await _store.MoveMessageAsync(account, messagesByKind, dstFolder);
+            await _store.MoveMessageAsync(account, messagesByKind, dstFolder, true);
           }
         }
       });
@@ -295,7 +295,7 @@ namespace BelriVo.Core.Behavior
       {
         if (messages.Any())
         {
-          await _store.MoveMessageAsync(account, messages, dstFolder);
+          await _store.MoveMessageAsync(account, messages, dstFolder, true);
         }
       });
     }

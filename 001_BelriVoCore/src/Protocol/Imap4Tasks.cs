@@ -309,11 +309,11 @@ namespace BelriVo.Core.Protocol
 
                 if (destinationFolder.DistributionResult == DistributionResult.NoError && destinationFolder.Folder != null)
                 {
-                    moveToFolderList = (await _dataStore.MoveMessageAsync(account, messages, destinationFolder.Folder).ConfigureAwait(false)).ToList();
+                    moveToFolderList = (await _dataStore.MoveMessageAsync(account, messages, destinationFolder.Folder, true).ConfigureAwait(false)).ToList();
                 }
 
                 if (!moveToFolderList.Any())
-                    await _dataStore.MoveMessageAsync(account, messages, folder).ConfigureAwait(false);
+                    await _dataStore.MoveMessageAsync(account, messages, folder, true).ConfigureAwait(false);
             }
 
             /// <summary>
