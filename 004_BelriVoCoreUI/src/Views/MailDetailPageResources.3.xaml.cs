@@ -46,12 +46,15 @@ namespace BelriVo.Core.UI.Views
             loadingIndicator.SetBinding(VisualElement.IsVisibleProperty, "AttachmentLoading.Value");
             loadingIndicator.SetBinding(ActivityIndicator.IsRunningProperty, "AttachmentLoading.Value");
 
+            // The size is in the app's dimensions, merged into the theme; TryGetValue searches the
+            // merged dictionaries as a static resource lookup does.
+            Application.Current.Resources.TryGetValue("DetailPageFileLabelFontSize", out var fileLabelFontSize);
             var fileLabel = new Label
             {
                 StyleId = "FileLabel",
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.Center,
-                FontSize = (double)Application.Current.Resources["DetailPageFileLabelFontSize"]
+                FontSize = (double)fileLabelFontSize
             };
             // This is a dynamic resource rather than a static lookup, so a theme change recolours
             // rows that are already on screen.
