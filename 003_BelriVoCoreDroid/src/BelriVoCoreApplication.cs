@@ -141,6 +141,9 @@ namespace BelriVo.Core.Droid
 			container.RegisterSingletonInstance<IAddressBook>(new AddressBookImplementation(this));
 			container.RegisterSingletonInstance<Core.Services.IClipboardService>(new Droid.Services.ClipboardService_Android());
 			container.RegisterSingletonInstance<Core.Services.IPhoneNumberActionService>(new Droid.Services.PhoneNumberActionService_Android());
+			container.RegisterSingletonInstance<Core.Common.Notification.IPlatformUnreadSender>(new Notification.PlatformUnreadSender_Android(this));
+			container.RegisterType<Core.Common.Files.IFilePicker, Files.FilePicker_Android>();
+			container.RegisterType<IContactPicker, ContactPicker_Android>();
 		}
 
 		/// <summary>
@@ -164,6 +167,7 @@ namespace BelriVo.Core.Droid
 		/// </summary>
 		protected virtual void StartBackgroundServices()
 		{
+			Core.Common.AutoComplete.ContactsAutoCompleteItemsCacheFactory.InitializeCacheIfNeeded();
 			DependencyManager.Instance.Container.Resolve<ContactsCache>().UpdateCacheAsync();
 		}
 
