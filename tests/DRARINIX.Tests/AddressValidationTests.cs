@@ -4,9 +4,9 @@ using Xunit;
 namespace DRARINIX.Tests
 {
     /// <summary>Address checks through the factory the container holds, as the composer and account pages use it.</summary>
-    public class AddressValidationTests : IClassFixture<CoreEnvironment>
+    public class AddressValidationTests : IClassFixture<AppStart>
     {
-        public AddressValidationTests(CoreEnvironment env) { }
+        public AddressValidationTests(AppStart app) { }
 
         [Theory]
         [InlineData(ProtocolType.IMAP_SMTP, "user.name+tag@mail.example.com", AddressValidatedResult.Valid)]

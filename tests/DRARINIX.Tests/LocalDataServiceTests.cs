@@ -1,21 +1,23 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using BelriVo.Core.Data;
+using BelriVo.Core.Data.Models;
 using BelriVo.Core.Data.Models.Data;
 using Xunit;
 
 namespace DRARINIX.Tests
 {
-    public class LocalDataServiceTests : IClassFixture<CoreEnvironment>
+    /// <summary>The local store's rules, on the service as AccountManager and LocalDataStore build it, after the start.</summary>
+    public class LocalDataServiceTests : IClassFixture<AppStart>
     {
-        private readonly CoreEnvironment _env;
-        private readonly LocalDataService _service = CoreEnvironment.NewLocalDataService();
+        private readonly LocalDataService _service = new LocalDataService(BelriVo.Core.Common.Encryption.EncryptionKeyProvider.Instance,
+            (IHtmlUtilityProxy)typeof(LocalDataService).Assembly.GetType("BelriVo.Core.Datastore.HtmlUtilityProxy")
+                .GetProperty("Instance", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null));
 
-        public LocalDataServiceTests(CoreEnvironment env) { _env = env; }
+        public LocalDataServiceTests(AppStart app) { }
 
         private static FilterConditionContainer NoFilters(params long[] folders) => new FilterConditionContainer
         {
@@ -31,37 +33,6 @@ namespace DRARINIX.Tests
             };
             m.To.Add(new AddressData { Address = "test@localhost" });
             return m;
-        }
-
-        /// <summary>A store that finds its file changed on disk reloads it: the next open reads the file afresh.</summary>
-        private void MakeStoresReloadFromFile()
-        {
-            var files = Directory.GetFiles(_env.Home, "*.realm", SearchOption.AllDirectories);
-            Assert.Contains(files, f => Path.GetFileName(f) == "account.realm");
-            foreach (var file in files)
-                File.SetLastWriteTimeUtc(file, File.GetLastWriteTimeUtc(file).AddMinutes(-5));
-        }
-
-        [Fact]
-        public async Task AccountFolderAndMessage_AreReadBack_AlsoFromTheFileAfterReopen()
-        {
-            var account = await _service.CreateAccountAsync(new AccountData { AccountName = "Test", MailAddress = "test@localhost", ReceiveServerAddress = "127.0.0.1", ReceivePort = 10143 });
-            var folders = await _service.CreateFolderAsync(new List<FolderData> { new FolderData { AccountId = account.AccountId, FolderName = "INBOX", FolderType = 1 } });
-            var inbox = folders.Single().FolderId;
-            var added = await _service.AddMessageRx(new List<MessageData> { Message(inbox, account.AccountId, "Hello", "a@example.com") }, NoFilters(inbox)).ToList();
-            var messageId = added.Single().MessageId;
-
-            Assert.Equal("INBOX", (await _service.GetFolderAsync(inbox)).FolderName);
-            Assert.Equal("Hello", (await _service.GetMessageRx(new List<long> { messageId }, null).ToList()).Single().Subject);
-
-            MakeStoresReloadFromFile();
-
-            var stored = (await _service.GetAccountListAsync()).Single(a => a.AccountId == account.AccountId);
-            Assert.Equal(("Test", "test@localhost", 10143), (stored.AccountName, stored.MailAddress, stored.ReceivePort));
-            Assert.Equal(new[] { "INBOX" }, (await _service.GetFolderListAsync(account.AccountId)).Select(f => f.FolderName));
-            var read = (await _service.GetMessageRx(new List<long> { messageId }, new MessageLoadOptionData { LoadBodyData = true }).ToList()).Single();
-            Assert.Equal(("Hello", "a@example.com", inbox), (read.Subject, read.From.Address, read.FolderId));
-            Assert.Equal("Body of Hello", await _service.GetMessageBodyDataAsync(read));
         }
 
         private async Task<long> NewFolderAsync(int accountId, string name)

@@ -10,10 +10,10 @@ using Xunit;
 
 namespace DRARINIX.Tests
 {
-    /// <summary>The check the composer runs before sending, on a message built as the composer builds it.</summary>
-    public class SentMailInputCheckTests : IClassFixture<CoreEnvironment>
+    /// <summary>The check the composer runs before sending, on a message built as the composer builds it, for the account the user made.</summary>
+    public class SentMailInputCheckTests : IClassFixture<MailAccount>
     {
-        public SentMailInputCheckTests(CoreEnvironment env) { }
+        public SentMailInputCheckTests(MailAccount app) { }
 
         private static string AddressOfLength(int length) => new string('a', length - "@example.com".Length) + "@example.com";
 
@@ -25,7 +25,7 @@ namespace DRARINIX.Tests
         [InlineData(0, 20, SentMailInputErrorCode.InvalidAddress)]      // no recipient at all
         public async Task CheckSentMailInputAsync_ReportsTheFirstBrokenRule(int recipients, int addressLength, SentMailInputErrorCode expected)
         {
-            var account = new AccountBuilder().ProtocolType(ProtocolType.IMAP_SMTP).MailAddress("test@localhost").Build();
+            var account = (await new AccountManager().GetAllAccountAsync()).Single(); // the IMAP account made through the form
             var builder = new LocalMessageBuilder(account).Subject("Subject").BodyData("Body");
             for (int i = 0; i < recipients; i++)
             {

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Runtime;
+using Xamarin.Forms;
+using Xunit;
+
+// The data folder and the application are process-wide: the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DRARINIX.Tests
+{
+    /// <summary>
+    /// Per test class: a new data folder (a new user) and the program started in it as host/ starts it: DrarinixApplication
+    /// and its OnCreate, then the launcher MainActivity through OnCreate, OnStart and OnResume, on the app's main thread.
+    /// </summary>
+    public class AppStart : IDisposable
+    {
+        public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
+        public string Data { get; } = Path.Combine(Path.GetTempPath(), "drarinix-tests-" + Guid.NewGuid().ToString("N"));
+        public GooglePlay.MainActivity Activity { get; private set; }
+        private readonly MainThread _mainThread;
+        /// <summary>What the main thread threw and nobody caught: on Android, the end of the process.</summary>
+        public ConcurrentQueue<Exception> Crashes { get; } = new ConcurrentQueue<Exception>();
+
+        public AppStart()
+        {
+            _mainThread = new MainThread(Crashes);
+            // As host/ does: the app's process has its data folder as its home.
+            Environment.SetEnvironmentVariable("DRARINIX_DATA", Data);
+            Environment.SetEnvironmentVariable("HOME", Data);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Data, ".local", "share"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Data, ".config"));
+            // The app's files folder, there from its install on as on Android.
+            Directory.CreateDirectory(Path.Combine(Data, ".local", "share"));
+            Start();
+        }
+
+        /// <summary>Starts the program again on the same data folder, as a new process: the last activity ends first.</summary>
+        public void Start()
+        {
+            void Steps()
+            {
+                Activity?.Finish();
+                // What a new process would not have: the accounts cached from the last store, the first-launch flag read.
+                typeof(BelriVo.Core.Data.LocalDataService).Assembly.GetType("BelriVo.Core.Data.AccountCache")
+                    .GetMethod("ClearCache", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                typeof(BelriVo.Core.DataStore.LocalSettings).GetProperty(nameof(BelriVo.Core.DataStore.LocalSettings.IsFirstLaunch)).SetValue(null, null);
+                // and the local storage's root, which the file system stand-in reads once a process.
+                var files = Plugin.NetStandardStorage.CrossStorage.FileSystem;
+                files.GetType().GetField("<LocalStorage>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(files,
+                    files.GetFolderFromPath(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create)));
+                var instrumentation = new Instrumentation();
+                instrumentation.CallApplicationOnCreate(new GooglePlay.DrarinixApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
+                Activity = new GooglePlay.MainActivity();
+                instrumentation.CallActivityOnCreate(Activity, null);
+                instrumentation.CallActivityOnStart(Activity);
+                instrumentation.CallActivityOnResume(Activity);
+            }
+            if (SynchronizationContext.Current == _mainThread) Steps();
+            else OnMainThread(() => { Steps(); return Task.CompletedTask; }).Wait();
+        }
+
+        public BelriVo.Core.UI.App App => (BelriVo.Core.UI.App)Xamarin.Forms.Application.Current;
+        public Page Page => Prism.Common.PageUtilities.GetCurrentPage(App?.MainPage);
+
+        /// <summary>Waits until a page of this type is shown and gives its view model.</summary>
+        public async Task<TModel> Shown<TPage, TModel>() where TPage : Page
+        {
+            await Until(() => Page is TPage && Page.BindingContext is TModel, () => "page shown: " + Page?.GetType().Name);
+            return (TModel)Page.BindingContext;
+        }
+
+        /// <summary>Runs a test's steps on the app's main thread, whose awaits come back to it, as on Android's UI thread.</summary>
+        public Task OnMainThread(Func<Task> steps) => _mainThread.Run(steps);
+
+        /// <summary>Waits for the alert dialog with this text in its title or message, types into its field if given, and taps its button.</summary>
+        public static async Task TapAlert(string text, int button = DialogInterface.ButtonPositive, string typed = null)
+        {
+            AlertDialog dialog = null;
+            await Until(() => (dialog = Dialog.Shown.OfType<AlertDialog>().LastOrDefault(d => d.MessageText?.Contains(text) == true || d.TitleText?.Contains(text) == true)) != null,
+                () => "dialogs: " + string.Join(" / ", Dialog.Shown.OfType<AlertDialog>().Select(d => d.TitleText + ": " + d.MessageText)));
+            if (typed != null)
+                for (var type = dialog.GetType(); type != null; type = type.BaseType)
+                    foreach (var field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance))
+                        if (field.GetValue(dialog) is Android.Widget.EditText entry) entry.Text = typed;
+            var buttons = (System.Collections.IDictionary)typeof(AlertDialog).GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+            var (_, handler, listener) = ((string, EventHandler<DialogClickEventArgs>, IDialogInterfaceOnClickListener))buttons[button];
+            dialog.Dismiss();
+            handler?.Invoke(dialog, new DialogClickEventArgs(button));
+            listener?.OnClick(dialog, button);
+        }
+
+        /// <summary>Waits (bounded) for what the program does without being awaited.</summary>
+        public static async Task Until(Func<Task<bool>> condition, Func<string> state = null)
+        {
+            var deadline = DateTime.UtcNow + Timeout;
+            while (!await condition())
+            {
+                if (DateTime.UtcNow > deadline) throw new TimeoutException("timed out; " + state?.Invoke());
+                await Task.Delay(50);
+            }
+        }
+
+        public static Task Until(Func<bool> condition, Func<string> state = null) => Until(() => Task.FromResult(condition()), state);
+
+        public virtual void Dispose()
+        {
+            OnMainThread(() => { Activity.Finish(); return Task.CompletedTask; }).Wait();
+            try { Directory.Delete(Data, true); } catch (IOException) { }
+        }
+
+        /// <summary>Android's main thread: one thread running what is posted to it in order, its looper the main looper.</summary>
+        private sealed class MainThread : SynchronizationContext
+        {
+            private readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
+
+            public MainThread(ConcurrentQueue<Exception> crashes)
+            {
+                new Thread(() =>
+                {
+                    SetSynchronizationContext(this);
+                    Android.OS.Looper.PrepareMainLooper();
+                    foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+                    {
+                        try { callback(state); }
+                        catch (Exception e) { crashes.Enqueue(e); Console.WriteLine("Uncaught on the main thread: " + e); }
+                    }
+                }) { IsBackground = true, Name = "main" }.Start();
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (Current == this) { d(state); return; }
+                using var done = new ManualResetEventSlim();
+                Post(_ => { try { d(state); } finally { done.Set(); } }, null);
+                done.Wait();
+            }
+
+            public Task Run(Func<Task> steps)
+            {
+                var result = new TaskCompletionSource<bool>();
+                Post(async _ =>
+                {
+                    try { await steps(); result.SetResult(true); }
+                    catch (Exception e) { result.SetException(e); }
+                }, null);
+                return result.Task;
+            }
+        }
+    }
+}

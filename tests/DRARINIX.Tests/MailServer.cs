@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using BelriVo.Core.UI.ViewModels;
+using BelriVo.Core.UI.Views;
+using MailKit;
+using MailKit.Net.Imap;
+using MailKit.Security;
+using MimeKit;
+
+namespace DRARINIX.Tests
+{
+    /// <summary>The local servers of tests/servers.sh (127.0.0.1, user test, password test), and the IMAP account the user makes on them.</summary>
+    public static class MailServer
+    {
+        public const string Address = "test@drarinix.test";
+
+        /// <summary>What the user does: after the start, the IMAP account form filled for the local server (TLS) and OK; the main page comes.</summary>
+        public static async Task<MainPageViewModel> CreateImapAccountAsync(AppStart app, string password = "test")
+        {
+            await app.App.Navigation.NavigateAsync("/NavigationPage/ImapAccountCreatePage");
+            var form = await app.Shown<ImapAccountCreatePage, ImapAccountCreatePageViewModel>();
+            form.Address.Value = Address;
+            form.ImapUserName.Value = form.SmtpUserName.Value = "test";
+            form.ImapPassWord.Value = form.SmtpPassWord.Value = password;
+            form.ImapServerAddress.Value = form.SmtpServerAddress.Value = "127.0.0.1";
+            form.ImapServerPort.Value = "10993";
+            form.SmtpServerPort.Value = "10465";
+            form.OkCommand.Execute();
+            return await app.Shown<MainPage, MainPageViewModel>();
+        }
+
+        /// <summary>Mail from someone else, put into the server's INBOX (unseen).</summary>
+        public static Task DeliverAsync(string subject, string body, params string[] attachments)
+        {
+            var message = new MimeMessage { Subject = subject };
+            message.From.Add(new MailboxAddress("Sender", "sender@drarinix.test"));
+            message.To.Add(new MailboxAddress("Test", Address));
+            var builder = new BodyBuilder { TextBody = body };
+            foreach (var name in attachments) builder.Attachments.Add(name, System.Text.Encoding.UTF8.GetBytes("content of " + name));
+            message.Body = builder.ToMessageBody();
+            using var imap = Connect();
+            imap.Inbox.Append(message);
+            return Task.CompletedTask;
+        }
+
+        private static ImapClient Connect()
+        {
+            var imap = new ImapClient();
+            imap.Connect("127.0.0.1", 10143, SecureSocketOptions.None);
+            imap.Authenticate("test", "test");
+            return imap;
+        }
+
+        public static bool HasFolder(string name)
+        {
+            using var imap = Connect();
+            return imap.GetFolders(imap.PersonalNamespaces[0]).Any(f => f.Name == name);
+        }
+
+        /// <summary>Whether the server's folder holds a message with this subject (read with plain MailKit).</summary>
+        public static bool Has(string folder, string subject, bool seen = false)
+        {
+            using var imap = Connect();
+            var mailbox = folder == "INBOX" ? imap.Inbox : imap.GetFolder(folder);
+            mailbox.Open(FolderAccess.ReadOnly);
+            var query = MailKit.Search.SearchQuery.SubjectContains(subject);
+            return mailbox.Search(seen ? query.And(MailKit.Search.SearchQuery.Seen) : query).Count > 0;
+        }
+
+        public static string Unique(string what) => what + " " + Guid.NewGuid().ToString("N").Substring(0, 12);
+    }
+}
