@@ -2,16 +2,23 @@
 # Installs and starts the mail servers the tests use, on this machine only. Dovecot: IMAP on 127.0.0.1:10143
 # (plain) and 10993 (TLS), SMTP submission with login on 10587 (plain) and 10465 (TLS), relayed to OpenSMTPD on
 # 10025, which delivers into Dovecot over LMTP. Test user: test / test, address test@drarinix.test. The TLS
-# certificate is made here for 127.0.0.1 and added to the machine's trusted certificates.
+# certificate is made here for 127.0.0.1 and added to the machine's trusted certificates. The pids of the servers it
+# starts are kept in its base folder ($base/pids, with each one's config); a new run stops those, and no other.
 set -euo pipefail
 if ! command -v smtpd >/dev/null || [ ! -x /usr/lib/dovecot/submission ]; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq dovecot-imapd dovecot-lmtpd dovecot-submissiond opensmtpd openssl ca-certificates >/dev/null
 fi
 base=/tmp/drarinix-mail
-pkill -x dovecot 2>/dev/null || true
-pkill -x smtpd 2>/dev/null || true
-while pgrep -x dovecot >/dev/null || pgrep -x smtpd >/dev/null; do sleep 0.2; done
+if [ -f "$base/pids" ]; then
+  while read -r pid conf; do
+    # Still the server started here (its command names this config), not a later process with the same pid.
+    if tr '\0' ' ' < "/proc/$pid/cmdline" 2>/dev/null | grep -qF -- "$conf"; then
+      kill "$pid"
+      while kill -0 "$pid" 2>/dev/null; do sleep 0.2; done
+    fi
+  done < "$base/pids"
+fi
 rm -rf "$base"; mkdir -p "$base/run" "$base/mail"
 chmod 755 "$base" "$base/mail"
 echo "test:{PLAIN}test:$(id -u mail):$(id -g mail)::$base/mail/test" > "$base/users"
@@ -93,6 +100,8 @@ namespace inbox {
 }
 CONF
 dovecot -c "$base/dovecot.conf"
+for i in $(seq 50); do [ -s "$base/run/master.pid" ] && break; sleep 0.2; done
+echo "$(cat "$base/run/master.pid") $base/dovecot.conf" > "$base/pids"
 cat > "$base/smtpd.conf" <<CONF
 listen on 127.0.0.1 port 10025
 table vusers file:$base/vusers
@@ -101,5 +110,11 @@ match from any for any action "deliver"
 CONF
 echo "@ mail" > "$base/vusers"
 chmod 644 "$base/smtpd.conf" "$base/vusers"
-smtpd -f "$base/smtpd.conf" || echo "servers: smtpd did not start" >&2
-for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/10143) 2>/dev/null && break; sleep 0.5; done
+# In the foreground (-F, logging to syslog), in a session of its own, so that $! is its pid.
+setsid smtpd -F -f "$base/smtpd.conf" </dev/null >/dev/null 2>&1 &
+smtpd_pid=$!
+echo "$smtpd_pid $base/smtpd.conf" >> "$base/pids"
+for port in 10143 10025; do
+  for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.5; done
+done
+kill -0 "$smtpd_pid" 2>/dev/null || echo "servers: smtpd did not start" >&2
