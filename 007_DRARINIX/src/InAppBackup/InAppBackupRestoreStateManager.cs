@@ -1,4 +1,6 @@
 using System.Threading.Tasks;
+using BelriVo.Core.Dependency;
+using Unity;
 
 namespace DRARINIX.InAppBackup
 {
@@ -44,7 +46,8 @@ namespace DRARINIX.InAppBackup
         }
 
         /// <summary>
-        /// The running state is told at once; the next states get the flag.
+        /// The running state is told at once; the next states get the flag, and the backup service
+        /// that the work was handed on to hears it through SubjectToWorker.
         /// </summary>
         public void Cancel()
         {
@@ -55,6 +58,7 @@ namespace DRARINIX.InAppBackup
                 state = _state;
             }
             state?.Cancel();
+            DependencyManager.Instance.Container.Resolve<IBackupRestoreServiceSubject>().SubjectToWorker.OnNext(new InAppBackupRestoreEvent { Type = InAppBackupRestoreServiceEventType.Cancel });
         }
     }
 }

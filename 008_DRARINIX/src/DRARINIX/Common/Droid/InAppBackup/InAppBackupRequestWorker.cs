@@ -49,6 +49,7 @@ namespace DRARINIX.Common.Droid.InAppBackup
 			data.PutInt(ExtraStorageType, (int)type);
 			data.PutString(ExtraFileName, filename);
 			data.PutDouble(ExtraElapsedTime, elapsedTime);
+			data.PutBoolean("InAppBackup", true);
 			// If the expedited quota is used up, the work still runs as ordinary work instead of
 			// being dropped.
 			var workRequest = ((WorkRequest.Builder)OneTimeWorkRequest.Builder.From<InAppBackupRequestWorker>()
@@ -65,6 +66,7 @@ namespace DRARINIX.Common.Droid.InAppBackup
 			var data = new Data.Builder();
 			data.PutInt(ExtraOperationType, 1);
 			data.PutInt(ExtraStorageType, (int)type);
+			data.PutBoolean("InAppBackup", true);
 			var workRequest = ((WorkRequest.Builder)OneTimeWorkRequest.Builder.From<InAppBackupRequestWorker>()
 					.SetInputData(data.Build()))
 				.SetExpedited(OutOfQuotaPolicy.RunAsNonExpeditedWorkRequest)
