@@ -42,6 +42,12 @@ namespace DRARINIX.InAppBackup
         {
             if (canceled)
             {
+                subject.Subject.OnNext(new BackupRestoreEvent()
+                {
+                    Type = BackupRestoreEventType.Fail,
+                    DialogType = BackupRestoreEventDialogType.Ok,
+                    Wording = DrarinixResources.RestoreCancel,
+                });
                 return null;
             }
 

@@ -24,8 +24,14 @@ namespace DRARINIX.InAppBackup
             }
             else
             {
-                // The chain ends here, before any work was handed on.
+                // The chain ends here, before any work was handed on, and the page hears of the cancel.
                 DrarinixOperationRestrictManager.InAppBackupState = InAppBackupState.None;
+                subject.Subject.OnNext(new BackupRestoreEvent
+                {
+                    Type = BackupRestoreEventType.Fail,
+                    DialogType = BackupRestoreEventDialogType.Ok,
+                    Wording = DRARINIX.Resources.DrarinixResources.RestoreCancel,
+                });
             }
             return Task.FromResult<IInAppBackupRestoreState>(null);
         }
