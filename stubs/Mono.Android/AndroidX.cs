@@ -865,9 +865,40 @@ namespace Firebase.Crashlytics
 
 namespace Com.Sonymobile.Home.Resourceprovider
 {
-    /// <summary>The Sony launcher's badge provider contract (the provider exists only on Sony phones; not here).</summary>
+    /// <summary>The Sony launcher's badge provider contract.</summary>
     public static class BadgeProviderContract
     {
         public static Android.Net.Uri ContentUri { get; } = Android.Net.Uri.Parse("content://com.sonymobile.home.resourceprovider/badge");
+    }
+
+    /// <summary>The launcher's badge provider (the host's): each badge inserted is recorded in <see cref="Sent"/>.</summary>
+    public sealed class BadgeProvider : ContentProvider
+    {
+        internal const string Authority = "com.sonymobile.home.resourceprovider";
+        private static readonly List<Badge> sent = new List<Badge>();
+        /// <summary>The badges sent, in order: the last is the one the launcher shows.</summary>
+        public static IReadOnlyList<Badge> Sent { get { lock (sent) return sent.ToList(); } }
+
+        public sealed class Badge
+        {
+            public int Count { get; internal set; }
+            public string PackageName { get; internal set; }
+            public string ActivityName { get; internal set; }
+        }
+
+        public override bool OnCreate() => true;
+
+        public override Android.Net.Uri Insert(Android.Net.Uri uri, ContentValues values)
+        {
+            var badge = new Badge { Count = int.Parse(values.GetAsString("badge_count")), PackageName = values.GetAsString("package_name"), ActivityName = values.GetAsString("activity_name") };
+            lock (sent) sent.Add(badge);
+            Console.WriteLine("I/BadgeProvider: badge " + badge.Count + " " + badge.PackageName + "/" + badge.ActivityName);
+            return uri;
+        }
+
+        public override Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => null;
+        public override string GetType(Android.Net.Uri uri) => null;
+        public override int Delete(Android.Net.Uri uri, string selection, string[] selectionArgs) => 0;
+        public override int Update(Android.Net.Uri uri, ContentValues values, string selection, string[] selectionArgs) => 0;
     }
 }

@@ -73,6 +73,7 @@ namespace Android.Content
             ContactsProvider.Authority => new ContactsProvider(),
             MediaProvider.Authority => new MediaProvider(),
             DocumentsProvider.Authority => new DocumentsProvider(),
+            Com.Sonymobile.Home.Resourceprovider.BadgeProvider.Authority => new Com.Sonymobile.Home.Resourceprovider.BadgeProvider(),
             _ => null,
         };
 
