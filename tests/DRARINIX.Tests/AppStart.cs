@@ -8,6 +8,8 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
+using BelriVo.Core.UI.ViewModels;
+using BelriVo.Core.UI.Views;
 using Xamarin.Forms;
 using Xunit;
 
@@ -37,6 +39,8 @@ namespace DRARINIX.Tests
             Environment.SetEnvironmentVariable("HOME", Data);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Data, ".local", "share"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Data, ".config"));
+            // The phone holds a SIM.
+            Environment.SetEnvironmentVariable("DRARINIX_SIM", "09012345678,440101234567890");
             // The app's files folder, there from its install on as on Android.
             Directory.CreateDirectory(Path.Combine(Data, ".local", "share"));
             Start();
@@ -52,10 +56,9 @@ namespace DRARINIX.Tests
                 typeof(BelriVo.Core.Data.LocalDataService).Assembly.GetType("BelriVo.Core.Data.AccountCache")
                     .GetMethod("ClearCache", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
                 typeof(BelriVo.Core.DataStore.LocalSettings).GetProperty(nameof(BelriVo.Core.DataStore.LocalSettings.IsFirstLaunch)).SetValue(null, null);
-                // and the local storage's root, which the file system stand-in reads once a process.
+                // and the local storage's root (FilesDir, the data folder), which the file system stand-in reads once a process.
                 var files = Plugin.NetStandardStorage.CrossStorage.FileSystem;
-                files.GetType().GetField("<LocalStorage>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(files,
-                    files.GetFolderFromPath(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create)));
+                files.GetType().GetField("<LocalStorage>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(files, files.GetFolderFromPath(Data));
                 var instrumentation = new Instrumentation();
                 instrumentation.CallApplicationOnCreate(new GooglePlay.DrarinixApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
                 Activity = new GooglePlay.MainActivity();
@@ -86,15 +89,38 @@ namespace DRARINIX.Tests
             AlertDialog dialog = null;
             await Until(() => (dialog = Dialog.Shown.OfType<AlertDialog>().LastOrDefault(d => d.MessageText?.Contains(text) == true || d.TitleText?.Contains(text) == true)) != null,
                 () => "dialogs: " + string.Join(" / ", Dialog.Shown.OfType<AlertDialog>().Select(d => d.TitleText + ": " + d.MessageText)));
-            if (typed != null)
-                for (var type = dialog.GetType(); type != null; type = type.BaseType)
-                    foreach (var field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance))
-                        if (field.GetValue(dialog) is Android.Widget.EditText entry) entry.Text = typed;
-            var buttons = (System.Collections.IDictionary)typeof(AlertDialog).GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
-            var (_, handler, listener) = ((string, EventHandler<DialogClickEventArgs>, IDialogInterfaceOnClickListener))buttons[button];
-            dialog.Dismiss();
-            handler?.Invoke(dialog, new DialogClickEventArgs(button));
-            listener?.OnClick(dialog, button);
+            if (typed != null) ((Android.Widget.EditText)dialog.View).Text = typed;
+            dialog.GetButton(button).PerformClick();
+        }
+
+        /// <summary>Waits for the list dialog (action sheet) with this row and taps the row.</summary>
+        public static async Task TapRow(string row)
+        {
+            AlertDialog dialog = null;
+            await Until(() => (dialog = Dialog.Shown.OfType<AlertDialog>().LastOrDefault(d => d.Items.Contains(row))) != null,
+                () => "lists: " + string.Join(" / ", Dialog.Shown.OfType<AlertDialog>().Select(d => string.Join(", ", d.Items))));
+            dialog.ClickItem(dialog.Items.ToList().IndexOf(row));
+        }
+
+        /// <summary>What a new user does on the first pages: agrees to the usage data, and lets the system dialog grant the permissions.</summary>
+        public async Task AgreeAndGrantAsync()
+        {
+            (await Shown<AnalyticsPage, AnalyticsPageViewModel>()).AgreeCommand.Execute(null);
+            await Shown<DRARINIX.Views.RequestPermissionsPage, DRARINIX.ViewModels.RequestPermissionsPageViewModel>();
+            await TapAlert(DRARINIX.Resources.DrarinixResources.PermissionRequestTitle);
+        }
+
+        /// <summary>The start chain to the main page, as a user with a SIM goes through it: the first pages, the IMAP account made on the local
+        /// server, and a new start.</summary>
+        public async Task<MainPageViewModel> MainPageAsync()
+        {
+            if ((await new BelriVo.Core.AccountManager().GetAllAccountAsync()).Count == 0)
+            {
+                await AgreeAndGrantAsync();
+                await MailServer.CreateImapAccountAsync(this);
+            }
+            Start();
+            return await Shown<MainPage, MainPageViewModel>();
         }
 
         /// <summary>Waits (bounded) for what the program does without being awaited.</summary>

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using BelriVo.Core;
@@ -5,6 +6,7 @@ using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.UI.ViewModels;
 using BelriVo.Core.UI.Views;
+using DRARINIX.Resources;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xunit;
@@ -12,28 +14,38 @@ using Xunit;
 namespace DRARINIX.Tests
 {
     /// <summary>Jobs on the pages reached from the main page and the side menu: folders, settings kept across a start,
-    /// the side menu's pages, backup and restore.</summary>
+    /// the side menu's pages, backup.</summary>
     public class SettingsTests : IClassFixture<AppStart>
     {
         private readonly AppStart _app;
         public SettingsTests(AppStart app) { _app = app; }
 
-        private async Task<MainPageViewModel> MainPageAsync()
+        /// <summary>From the main page, the user's tap on the side menu's row with this id.</summary>
+        private async Task TapMenuAsync(string id)
         {
-            if ((await new AccountManager().GetAllAccountAsync()).Count == 0)
-                return await MailServer.CreateImapAccountAsync(_app);
-            await _app.App.Navigation.NavigateAsync("/RootPage/NavigationPage/MainPage");
-            return await _app.Shown<MainPage, MainPageViewModel>();
+            await _app.MainPageAsync();
+            var drawer = ((MasterDetailPage)_app.App.MainPage).Master;
+            var menu = drawer.LogicalChildren.OfType<Layout>().SelectMany(l => l.Children).OfType<ListView>().Single();
+            var groups = ((DrawerPageViewModel)drawer.BindingContext).DrawerItems;
+            var group = groups.Select((g, i) => (g, i)).First(x => x.g.Any(d => d.Id.Value == id));
+            menu.NotifyRowTapped(group.i, group.g.ToList().FindIndex(d => d.Id.Value == id), null);
         }
 
-        [Fact(Skip = "waits on issue 18")]
+        private static async Task<SettingItemViewModel> ItemAsync(MailSettingsPageViewModel settings, string title)
+        {
+            SettingItemViewModel item = null;
+            await AppStart.Until(() => (item = settings.SettingGroups.SelectMany(g => g).FirstOrDefault(i => i.Title == title)) != null);
+            return item;
+        }
+
+        [Fact]
         public Task CreateFolder_NamedInTheDialog_IsMadeOnTheServer() => _app.OnMainThread(async () =>
         {
-            await MainPageAsync();
+            await _app.MainPageAsync();
             var account = (await new AccountManager().GetAllAccountAsync()).Single();
             await _app.App.Navigation.NavigateAsync("/NavigationPage/MailFolderListPage", new NavigationParameters().SetAccount(account));
             var folders = await _app.Shown<MailFolderListPage, MailFolderListPageViewModel>();
-            var name = MailServer.Unique("folder").Replace(' ', '-');
+            var name = MailServer.Unique("F").Replace(" ", ""); // 16 bytes at most
 
             _ = folders.CreateFolderCommand.ExecuteAsync();
             await AppStart.TapAlert(AppResources.CreateFolder, typed: name);
@@ -41,53 +53,82 @@ namespace DRARINIX.Tests
             await AppStart.Until(() => MailServer.HasFolder(name));
         });
 
-        [Fact(Skip = "waits on issue 18")]
-        public Task Signature_SetInTheEditor_IsKeptAcrossANewStart() => _app.OnMainThread(async () =>
+        [Fact]
+        public Task SignatureAndExternalImagesOff_AreKeptAcrossANewStart() => _app.OnMainThread(async () =>
         {
-            await MainPageAsync();
+            await TapMenuAsync("Setting");
+            var settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
+            var images = await ItemAsync(settings, AppResources.LoadExternalImageSetting);
+            if (images.SwitchStatus.Value) settings.ExecuteItemCommand.Execute(images); // the user turns it off
             await _app.App.Navigation.NavigateAsync("/NavigationPage/SignatureSettingsPage");
-            var page = await _app.Shown<SignatureSettingsPage, SignatureSettingsPageViewModel>();
-            await AppStart.Until(() => page.SettingGroups.FirstOrDefault()?.Any(i => i.Title == AppResources.SetSignature) == true);
-
-            page.ExecuteItemCommand.Execute(page.SettingGroups[0].Single(i => i.Title == AppResources.SetSignature));
+            var signature = await _app.Shown<SignatureSettingsPage, SignatureSettingsPageViewModel>();
+            await AppStart.Until(() => signature.SettingGroups.FirstOrDefault()?.Any(i => i.Title == AppResources.SetSignature) == true);
+            signature.ExecuteItemCommand.Execute(signature.SettingGroups[0].Single(i => i.Title == AppResources.SetSignature));
             await AppStart.TapAlert(AppResources.SetSignature, typed: "Best regards");
-            _app.Start();
-            await _app.App.Navigation.NavigateAsync("/NavigationPage/SignatureSettingsPage");
-            page = await _app.Shown<SignatureSettingsPage, SignatureSettingsPageViewModel>();
 
-            await AppStart.Until(() => page.SettingGroups.FirstOrDefault()?.Any(i => i.DetailText.Value == "Best regards") == true);
+            await TapMenuAsync("Setting"); // a new start
+            settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
+            Assert.False((await ItemAsync(settings, AppResources.LoadExternalImageSetting)).SwitchStatus.Value);
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/SignatureSettingsPage");
+            signature = await _app.Shown<SignatureSettingsPage, SignatureSettingsPageViewModel>();
+            await AppStart.Until(() => signature.SettingGroups.FirstOrDefault()?.Any(i => i.DetailText.Value == "Best regards") == true);
         });
 
-        [Fact(Skip = "waits on issue 14")]
+        [Fact]
+        public Task UsageDataConsent_ChangedFromTheSettings_ReturnsToTheSettings() => _app.OnMainThread(async () =>
+        {
+            await TapMenuAsync("Setting");
+            var settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
+            settings.ExecuteItemCommand.Execute(await ItemAsync(settings, DrarinixResources.AnalyticsPageSettingTitle));
+
+            (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).DisagreeCommand.Execute(null);
+
+            settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
+            var consent = await ItemAsync(settings, DrarinixResources.AnalyticsPageSettingTitle);
+            await AppStart.Until(() => consent.DetailText.Value == DrarinixResources.AnalyticsDisAgree);
+        });
+
+        [Fact]
+        public Task DeleteMailOlderThan_ChosenInTheAccountsSheet_StoresNinetyDays() => _app.OnMainThread(async () =>
+        {
+            await _app.MainPageAsync();
+            var account = (await new AccountManager().GetAllAccountAsync()).Single();
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/AccountDetailsPage", new NavigationParameters().SetAccountDetailsPageModel(account));
+            var details = await _app.Shown<AccountDetailsPage, AccountDetailsPageViewModel>();
+            SettingItemViewModel period = null;
+            await AppStart.Until(() => (period = details.Items.FirstOrDefault(i => i.Title == DrarinixResources.RemoveMailPeriodDaysSetting)) != null);
+
+            details.ExecuteItemCommand.Execute(period);
+            await AppStart.TapRow(DrarinixResources.RemoveMailPeriodDaysSettingIsThreeMonths);
+
+            await AppStart.Until(async () => (await new AccountManager().GetAllAccountAsync()).Single().RemovePeriodDays == 90);
+        });
+
+        [Fact]
         public Task SideMenu_OpenSourceLicenses_ListsTheLicences() => _app.OnMainThread(async () =>
         {
-            await MainPageAsync();
-            var drawer = ((MasterDetailPage)_app.App.MainPage).Master;
-            var menu = drawer.LogicalChildren.OfType<Layout>().SelectMany(l => l.Children).OfType<ListView>().Single();
-            var groups = ((DrawerPageViewModel)drawer.BindingContext).DrawerItems;
-            var group = groups.Select((g, i) => (g, i)).First(x => x.g.Any(d => d.Id.Value == "OpenSourceLicense"));
-
-            menu.NotifyRowTapped(group.i, group.g.ToList().FindIndex(d => d.Id.Value == "OpenSourceLicense"), null); // the user's tap
+            await TapMenuAsync("OpenSourceLicense");
 
             var licences = await _app.Shown<OpenSourceLicensePage, OpenSourceLicensePageViewModel>();
             await AppStart.Until(() => licences.LicenseItems.Any());
         });
 
-        [Fact(Skip = "waits on issue 20")]
+        [Fact]
         public Task Backup_ToGoogleDrive_WritesTheBackup_AndANewStartIsNotBlocked() => _app.OnMainThread(async () =>
         {
-            await MainPageAsync();
+            await _app.MainPageAsync();
             await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
             var backup = await _app.Shown<DRARINIX.Views.DrarinixBackupPage, DRARINIX.ViewModels.DrarinixBackupPageViewModel>();
-            var drive = System.IO.Path.Combine(_app.Data, ".config", "GoogleDrive");
+            var drive = Path.Combine(_app.Data, ".config", "GoogleDrive");
 
-            backup.RadioButtonClicked2.Execute(); // Google Drive
+            backup.RadioButtonClicked2.Execute(); // Google Drive: signed in, the backup button is enabled
+            await AppStart.Until(() => _app.Page is DRARINIX.Views.DrarinixBackupPage && backup.IsEnabled.Value, () => "page shown: " + _app.Page?.GetType().Name + "; " + string.Join(" / ", _app.Crashes.Select(c => c.Message)));
             backup.ExecuteCommand.Execute();
 
-            await AppStart.Until(() => System.IO.Directory.Exists(drive) && System.IO.Directory.EnumerateFiles(drive, "*", System.IO.SearchOption.AllDirectories).Any());
-            _app.Start();
-            await AppStart.Until(() => _app.Page != null);
-            Assert.DoesNotContain(Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>(), d => d.MessageText == DRARINIX.Resources.DrarinixResources.DataMigrationCannotLaunch);
+            await AppStart.TapAlert(DrarinixResources.BackupComplete, Android.Content.DialogInterface.ButtonNegative);
+            Assert.NotEmpty(Directory.EnumerateFiles(drive, "*", SearchOption.AllDirectories));
+            await _app.MainPageAsync(); // a new start
+            Assert.DoesNotContain(Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>(), d => d.MessageText == DrarinixResources.DataMigrationCannotLaunch);
         });
     }
 }

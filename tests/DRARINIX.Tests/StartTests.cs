@@ -2,38 +2,29 @@ using System;
 using System.Threading.Tasks;
 using BelriVo.Core.UI.ViewModels;
 using BelriVo.Core.UI.Views;
+using DRARINIX.Resources;
 using DRARINIX.ViewModels;
 using DRARINIX.Views;
 using Xunit;
 
 namespace DRARINIX.Tests
 {
-    /// <summary>Job: the first start, to the first page; Deny closes the app.</summary>
+    /// <summary>Job: the first start; a user who denies the permissions closes the app.</summary>
     public class FirstStartTests : IClassFixture<AppStart>
     {
         private readonly AppStart _app;
         public FirstStartTests(AppStart app) { _app = app; }
 
         [Fact]
-        public Task NewUser_GetsTheUsageDataPage_AndAgreeing_GoesOnToThePermissions() => _app.OnMainThread(async () =>
-        {
-            var usageData = await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>();
-
-            usageData.AgreeCommand.Execute(null);
-
-            await _app.Shown<RequestPermissionsPage, RequestPermissionsPageViewModel>();
-            Assert.Empty(_app.Crashes);
-        });
-
-        [Fact(Skip = "waits on issue 12")]
         public Task DenyingThePermissions_ClosesTheApp() => _app.OnMainThread(async () =>
         {
             Environment.SetEnvironmentVariable("DRARINIX_PERMISSIONS", "deny");
             try
             {
-                _app.Start();
-                await _app.Shown<RequestPermissionsPage, RequestPermissionsPageViewModel>();
-                await AppStart.Until(() => _app.Activity.IsFinishing);
+                await _app.AgreeAndGrantAsync(); // the system dialog denies; the app explains again
+                await AppStart.TapAlert(DrarinixResources.PermissionRequestMessageForNext, Android.Content.DialogInterface.ButtonNegative);
+
+                await AppStart.Until(() => ((Android.App.ActivityManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.ActivityService)).AppTasks.Count == 0);
             }
             finally { Environment.SetEnvironmentVariable("DRARINIX_PERMISSIONS", null); }
         });
@@ -45,11 +36,11 @@ namespace DRARINIX.Tests
         private readonly AppStart _app;
         public SecondStartTests(AppStart app) { _app = app; }
 
-        [Fact(Skip = "waits on issues 12 and 14")]
+        [Fact]
         public Task SecondStart_KeepsTheConsentAndThePermissions_AndComesUpWithoutACrash() => _app.OnMainThread(async () =>
         {
-            (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).AgreeCommand.Execute(null);
-            await _app.Shown<ConfirmDrarinixAddressPortabilityPage, ConfirmDrarinixAddressPortabilityPageViewModel>(); // no SIM
+            await _app.AgreeAndGrantAsync();
+            await _app.Shown<ConfirmDrarinixAddressPortabilityPage, ConfirmDrarinixAddressPortabilityPageViewModel>(); // no account yet
 
             _app.Start();
 
