@@ -27,6 +27,7 @@ namespace DRARINIX.Tests
             var drawer = ((MasterDetailPage)_app.App.MainPage).Master;
             var menu = drawer.LogicalChildren.OfType<Layout>().SelectMany(l => l.Children).OfType<ListView>().Single();
             var groups = ((DrawerPageViewModel)drawer.BindingContext).DrawerItems;
+            await AppStart.Until(() => groups.Any(g => g.Any(d => d.Id.Value == id)));
             var group = groups.Select((g, i) => (g, i)).First(x => x.g.Any(d => d.Id.Value == id));
             menu.NotifyRowTapped(group.i, group.g.ToList().FindIndex(d => d.Id.Value == id), null);
         }
@@ -86,6 +87,29 @@ namespace DRARINIX.Tests
             settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
             var consent = await ItemAsync(settings, DrarinixResources.AnalyticsPageSettingTitle);
             await AppStart.Until(() => consent.DetailText.Value == DrarinixResources.AnalyticsDisAgree);
+        });
+
+        [Fact]
+        public Task PerSenderNotification_Registered_IsKeptAcrossANewStart() => _app.OnMainThread(async () =>
+        {
+            async Task<DRARINIX.ViewModels.DrarinixIndividualNotificationSettingPageViewModel> PerSenderPageAsync()
+            {
+                await TapMenuAsync("Setting");
+                var settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
+                settings.ExecuteItemCommand.Execute(await ItemAsync(settings, DrarinixResources.IndividualNotificationSetting));
+                return await _app.Shown<DRARINIX.Views.DrarinixIndividualNotificationSettingPage, DRARINIX.ViewModels.DrarinixIndividualNotificationSettingPageViewModel>();
+            }
+            (await PerSenderPageAsync()).AddItemCommand.Execute();
+            var register = await _app.Shown<DRARINIX.Views.DrarinixIndividualNotificationRegisterPage, DRARINIX.ViewModels.DrarinixIndividualNotificationRegisterPageViewModel>();
+            register.EntryAddress.Value = "friend@drarinix.test";
+
+            _ = register.RegisterAddressCommand.ExecuteAsync();
+            await AppStart.TapAlert(DrarinixResources.IndividualNotificationRegisterOperationExplanation);
+            // the system's settings of the sender's notification channel come up
+            await AppStart.Until(() => Android.App.Instrumentation.SentIntents.Any(i => i.Action == Android.Provider.Settings.ActionChannelNotificationSettings));
+
+            var list = await PerSenderPageAsync(); // a new start
+            await AppStart.Until(() => list.IndividualItems.Any(i => i.Address == "friend@drarinix.test"));
         });
 
         [Fact]
