@@ -216,7 +216,8 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>Creates and finds renderers for Forms elements (those named with ExportRenderer, else the base renderers here).</summary>
     public static class Platform
     {
-        private static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
+        private static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null,
+            propertyChanged: (b, o, n) => typeof(VisualElement).GetProperty("IsPlatformEnabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).SetValue(b, n != null));
         public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value) => bindable.SetValue(RendererProperty, value);
 
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
@@ -295,6 +296,8 @@ namespace Xamarin.Forms.Platform.Android
                     renderer.SetElement(page);
                     (renderer as AView)?.AttachToWindow();
                 }
+                else if (!renderers.ContainsKey(page))
+                    typeof(VisualElement).GetProperty("IsPlatformEnabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).SetValue(page, true);
                 if (!(page is IPageContainer<Page> || page is FlyoutPage))
                     ShowListViews(page);
             }
