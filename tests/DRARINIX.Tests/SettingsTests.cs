@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -138,19 +139,22 @@ namespace DRARINIX.Tests
         });
 
         [Fact]
-        public Task Backup_ToGoogleDrive_WritesTheBackup_AndANewStartIsNotBlocked() => _app.OnMainThread(async () =>
+        public Task Backup_ToTheSdCard_WritesTheBackup_AndANewStartIsNotBlocked() => _app.OnMainThread(async () =>
         {
             await _app.MainPageAsync();
+            var folder = Directory.CreateDirectory(Path.Combine(_app.Data, "storage", "0000-0000", "Backup")).FullName; // a folder on the SD card
+            Environment.SetEnvironmentVariable("DRARINIX_PICK_DOCUMENT", "Backup"); // which the user picks
             await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
             var backup = await _app.Shown<DRARINIX.Views.DrarinixBackupPage, DRARINIX.ViewModels.DrarinixBackupPageViewModel>();
-            var drive = Path.Combine(_app.Data, ".config", "GoogleDrive");
 
-            backup.RadioButtonClicked2.Execute(); // Google Drive: signed in, the backup button is enabled
-            await AppStart.Until(() => _app.Page is DRARINIX.Views.DrarinixBackupPage && backup.IsEnabled.Value, () => "page shown: " + _app.Page?.GetType().Name + "; " + string.Join(" / ", _app.Crashes.Select(c => c.Message)));
+            backup.SelectedIndex.Value = 0; // the SD card: its permission page, then the system's folder picker
+            backup.RadioButtonClicked1.Execute();
+            (await _app.Shown<DRARINIX.Views.ExternalStorageBackupPage, DRARINIX.ViewModels.ExternalStorageBackupPageViewModel>()).ExecuteCommand.Execute();
+            await AppStart.Until(() => _app.Page is DRARINIX.Views.DrarinixBackupPage && backup.IsEnabled.Value, () => "page shown: " + _app.Page?.GetType().Name);
             backup.ExecuteCommand.Execute();
 
             await AppStart.TapAlert(DrarinixResources.BackupComplete, Android.Content.DialogInterface.ButtonNegative);
-            Assert.NotEmpty(Directory.EnumerateFiles(drive, "*", SearchOption.AllDirectories));
+            Assert.Contains(Directory.EnumerateFiles(folder), f => new FileInfo(f).Length > 0);
             await _app.MainPageAsync(); // a new start
             Assert.DoesNotContain(Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>(), d => d.MessageText == DrarinixResources.DataMigrationCannotLaunch);
         });
