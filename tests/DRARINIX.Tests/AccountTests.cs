@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BelriVo.Core;
@@ -5,6 +6,8 @@ using BelriVo.Core.DataStore;
 using BelriVo.Core.Protocol;
 using BelriVo.Core.UI.ViewModels;
 using BelriVo.Core.UI.Views;
+using DRARINIX.Resources;
+using Xamarin.Forms;
 using Xunit;
 
 namespace DRARINIX.Tests
@@ -45,6 +48,84 @@ namespace DRARINIX.Tests
             Assert.Equal((ProtocolType.IMAP, MailServer.Address, 10993, 10465), (account.ProtocolType, account.MailAddress, account.ReceivePort, account.SendPort));
             await AppStart.Until(() => main.Items.SelectMany(g => g).Any(i => i.Model.Folder?.FolderType == FolderType.Inbox));
             Assert.Empty(_app.Crashes);
+        });
+    }
+
+    /// <summary>Job: a wrong password on the IMAP form ends, at the user's pull-down, in the code's own notice of the rejected login.</summary>
+    public class WrongPasswordTests : IClassFixture<AppStart>
+    {
+        private readonly AppStart _app;
+        public WrongPasswordTests(AppStart app) { _app = app; }
+
+        [Fact]
+        public Task WrongPassword_OnTheImapForm_IsNoticedAsTheAuthError() => _app.OnMainThread(async () =>
+        {
+            var main = await MailServer.CreateImapAccountAsync(_app, password: "wrong");
+            await AppStart.Until(() => main.Items.SelectMany(g => g).Any()); // the account's row
+
+            main.RefreshCommand.Execute();
+
+            await AppStart.Until(() => Android.App.NotificationManager.Posted.Values.Any(n =>
+                n.ContentTitle == BelriVo.Core.Resources.AppCoreResources.NotificationTitleReceiveError && n.ContentText.Contains("(Error code: 12101)")),
+                () => "notices: " + string.Join(" / ", Android.App.NotificationManager.Posted.Values.Select(n => n.ContentTitle + ": " + n.ContentText)));
+        });
+    }
+
+    /// <summary>Job: the M-IMAP form stores an M-IMAP account (its server, the carrier's, can't be had here).</summary>
+    public class MimapAccountTests : IClassFixture<AppStart>
+    {
+        private readonly AppStart _app;
+        public MimapAccountTests(AppStart app) { _app = app; }
+
+        [Fact]
+        public Task MimapForm_StoresAnMimapAccount() => _app.OnMainThread(async () =>
+        {
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/MimapAccountCreatePage");
+            var form = await _app.Shown<DRARINIX.Views.MimapAccountCreatePage, DRARINIX.ViewModels.MimapAccountCreatePageViewModel>();
+            form.Address.Value = "mimap@drarinix.test";
+            form.Account.Value = "mimapuser";
+            form.MimapPassWord.Value = "secret";
+            form.MimapServerAddress.Value = "127.0.0.1";
+            form.UseSsl.Value = true;
+
+            form.OkCommand.Execute();
+
+            await _app.Shown<MainPage, MainPageViewModel>();
+            var account = Assert.Single(await new AccountManager().GetAllAccountAsync());
+            Assert.Equal((ProtocolType.MIMAP, "mimap@drarinix.test"), (account.ProtocolType, account.MailAddress));
+        });
+    }
+
+    /// <summary>Job: address portability, from the start of a new user: the carrier's settings page (its load events raised as its web
+    /// view's renderer raises them) hands over the account, which ends on the main page as the address-portable account.</summary>
+    public class AddressPortabilityTests : IClassFixture<AppStart>
+    {
+        private readonly AppStart _app;
+        public AddressPortabilityTests(AppStart app) { _app = app; }
+
+        private static IEnumerable<Element> Descendants(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
+
+        [Fact]
+        public Task AddressPortability_AnsweredByTheCarriersPage_EndsOnTheMainPage_WithAnAddressPortableAccount() => _app.OnMainThread(async () =>
+        {
+            (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).AgreeCommand.Execute(null);
+            await _app.Shown<DRARINIX.Views.RequestPermissionsPage, DRARINIX.ViewModels.RequestPermissionsPageViewModel>();
+            await AppStart.TapAlert(DrarinixResources.PermissionRequestTitle);
+            var confirm = await _app.Shown<DRARINIX.Views.ConfirmDrarinixAddressPortabilityPage, DRARINIX.ViewModels.ConfirmDrarinixAddressPortabilityPageViewModel>();
+            confirm.GoToAddressPortabilitySettingPageCommand.Execute();
+            DRARINIX.CustomViews.WebSettingView carrier = null;
+            await AppStart.Until(() => (carrier = Descendants(_app.Page).OfType<DRARINIX.CustomViews.WebSettingView>().FirstOrDefault()) != null);
+
+            const string url = "https://set.mail.carrier.example/po/app/mailset";
+            carrier.OnPageLoadStarted(url);
+            carrier.OnPageLoadFinished(url, "<html><body><pre>{\"result_code\":\"000\",\"mail_addr\":\"test@drarinix.test\",\"tel_no\":\"09012345678\","
+                + "\"imap_id\":\"test\",\"imap_password\":\"test\",\"imap_address\":\"127.0.0.1\",\"imap_port\":\"10993\","
+                + "\"smtp_id\":\"test\",\"smtp_password\":\"test\",\"smtp_address\":\"127.0.0.1\",\"smtp_port\":\"10465\"}</pre></body></html>");
+
+            await AppStart.TapAlert(string.Format(DrarinixResources.AddressPortabilitySucceedScraping, MailServer.Address), Android.Content.DialogInterface.ButtonNegative);
+            await _app.Shown<MainPage, MainPageViewModel>();
+            var account = Assert.Single(await new AccountManager().GetAllAccountAsync());
+            Assert.Equal(AccountServiceType.Drarinix_AddressPortable, account.ServiceType);
         });
     }
 }

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BelriVo.Core.UI.ViewModels;
 using BelriVo.Core.UI.Views;
 using MailKit;
 using MailKit.Net.Imap;
+using MailKit.Search;
 using MailKit.Security;
 using MimeKit;
 
@@ -39,9 +41,33 @@ namespace DRARINIX.Tests
             var builder = new BodyBuilder { TextBody = body };
             foreach (var name in attachments) builder.Attachments.Add(name, System.Text.Encoding.UTF8.GetBytes("content of " + name));
             message.Body = builder.ToMessageBody();
+            return DeliverAsync(message);
+        }
+
+        /// <summary>Mail as a Japanese mailer sends it: the subject in ISO-2022-JP.</summary>
+        public static Task DeliverJapaneseAsync(string subject)
+        {
+            var message = new MimeMessage();
+            message.Headers.Replace(HeaderId.Subject, System.Text.CodePagesEncodingProvider.Instance.GetEncoding("iso-2022-jp"), subject);
+            message.From.Add(new MailboxAddress("Sender", "sender@drarinix.test"));
+            message.To.Add(new MailboxAddress("Test", Address));
+            message.Body = new TextPart("plain") { Text = "body" };
+            return DeliverAsync(message);
+        }
+
+        private static Task DeliverAsync(MimeMessage message)
+        {
             using var imap = Connect();
             imap.Inbox.Append(message);
             return Task.CompletedTask;
+        }
+
+        /// <summary>A folder of the user's own on the server, made if missing.</summary>
+        public static void MakeFolder(string name)
+        {
+            using var imap = Connect();
+            var root = imap.GetFolder(imap.PersonalNamespaces[0]);
+            if (!root.GetSubfolders().Any(f => f.Name == name)) root.Create(name, true);
         }
 
         private static ImapClient Connect()
@@ -58,14 +84,23 @@ namespace DRARINIX.Tests
             return imap.GetFolders(imap.PersonalNamespaces[0]).Any(f => f.Name == name);
         }
 
-        /// <summary>Whether the server's folder holds a message with this subject (read with plain MailKit).</summary>
-        public static bool Has(string folder, string subject, bool seen = false)
+        /// <summary>The messages in the server's folder with this subject (and these flags, if given), read with plain MailKit.</summary>
+        public static IList<MimeMessage> Messages(string folder, string subject, SearchQuery also = null)
         {
             using var imap = Connect();
             var mailbox = folder == "INBOX" ? imap.Inbox : imap.GetFolder(folder);
             mailbox.Open(FolderAccess.ReadOnly);
-            var query = MailKit.Search.SearchQuery.SubjectContains(subject);
-            return mailbox.Search(seen ? query.And(MailKit.Search.SearchQuery.Seen) : query).Count > 0;
+            var query = SearchQuery.SubjectContains(subject);
+            return mailbox.Search(also == null ? query : query.And(also)).Select(uid => mailbox.GetMessage(uid)).ToList();
+        }
+
+        public static bool Has(string folder, string subject, SearchQuery also = null) => Messages(folder, subject, also).Count > 0;
+
+        public static int UnseenInInbox()
+        {
+            using var imap = Connect();
+            imap.Inbox.Open(FolderAccess.ReadOnly);
+            return imap.Inbox.Search(SearchQuery.NotSeen).Count;
         }
 
         public static string Unique(string what) => what + " " + Guid.NewGuid().ToString("N").Substring(0, 12);

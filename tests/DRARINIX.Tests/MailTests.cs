@@ -1,29 +1,39 @@
 using System;
 using System.Linq;
 using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using BelriVo.Core;
 using BelriVo.Core.DataStore;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.UI.ViewModels;
 using BelriVo.Core.UI.Views;
+using MailKit.Search;
 using Xamarin.Forms;
 using Xunit;
 using MailItem = BelriVo.Core.UI.ViewModels.MailListPageViewModel.MailItem;
 
 namespace DRARINIX.Tests
 {
-    /// <summary>The start, then mail from someone else on the server (two attachments), then the IMAP account made through the form,
-    /// whose first sync brings that mail.</summary>
+    /// <summary>The start, then mail from others on the server (one with two attachments, one with an ISO-2022-JP subject, two to delete
+    /// and move) and a folder of the user's own, then the IMAP account made through the form, whose first sync brings that mail.</summary>
     public sealed class MailAccount : AppStart
     {
+        public const string OwnFolder = "Archive";
         public string Subject { get; } = MailServer.Unique("mail");
+        public string JapaneseSubject { get; } = MailServer.Unique("日本語の件名");
+        public string ToDelete { get; } = MailServer.Unique("delete");
+        public string ToMove { get; } = MailServer.Unique("move");
 
         public MailAccount()
         {
             OnMainThread(async () =>
             {
                 await MailServer.DeliverAsync(Subject, "body", "a.txt", "b.txt");
+                await MailServer.DeliverJapaneseAsync(JapaneseSubject);
+                await MailServer.DeliverAsync(ToDelete, "body");
+                await MailServer.DeliverAsync(ToMove, "body");
+                MailServer.MakeFolder(OwnFolder);
                 await MailServer.CreateImapAccountAsync(this);
                 // The first sync is over when the mail is in the account's store.
                 var store = new CommonDataStore();
@@ -31,114 +41,213 @@ namespace DRARINIX.Tests
                 await Until(() => Task.Run(async () =>
                 {
                     foreach (var folder in await store.GetFolderListAsync(account))
-                        if ((await store.GetMessageRx(account, folder.FolderId, 1000).ToList()).Any(m => m.Subject == Subject)) return true;
+                        if ((await store.GetMessageRx(account, folder.FolderId, 1000).ToList()).Any(m => m.Subject == ToMove)) return true;
                     return false;
                 }));
             }).Wait();
         }
+
+        public async Task<MainPageViewModel> MainPageAsync()
+        {
+            await App.Navigation.NavigateAsync("/RootPage/NavigationPage/MainPage");
+            return await Shown<MainPage, MainPageViewModel>();
+        }
+
+        /// <summary>The main page's inbox row, once the page lists it.</summary>
+        public static async Task<IMainPageItem> InboxAsync(MainPageViewModel main)
+        {
+            IMainPageItem inbox = null;
+            await Until(() => (inbox = main.Items.SelectMany(g => g).FirstOrDefault(i => i.Model.Folder?.FolderType == FolderType.Inbox)) != null);
+            return inbox;
+        }
+
+        /// <summary>The user taps the inbox on the main page; the list (the mail tab of the list page) comes.</summary>
+        public async Task<MailListPageViewModel> InboxListAsync(MainPageViewModel main)
+        {
+            await main.ItemTappedCommand.ExecuteAsync(await InboxAsync(main));
+            await Until(() => Page is TabbedPage tabs && tabs.CurrentPage?.BindingContext is MailListPageViewModel, () => "page shown: " + Page?.GetType().Name);
+            return (MailListPageViewModel)((TabbedPage)Page).CurrentPage.BindingContext;
+        }
+
+        /// <summary>Waits for the mail with this subject in the list.</summary>
+        public static async Task<MailItem> MailAsync(MailListPageViewModel list, string subject)
+        {
+            MailItem mail = null;
+            await Until(() => (mail = list.MailItems.FirstOrDefault(m => m.Subject == subject)) != null,
+                () => "list: " + string.Join(" / ", list.MailItems.Select(m => m.Subject)));
+            return mail;
+        }
+
+        /// <summary>The mail page shown (the carousel's current mail).</summary>
+        public async Task<(MailDetailCarouselPageViewModel, MailDetailPageViewModel)> DetailAsync(string subject)
+        {
+            var carousel = await Shown<DRARINIX.Views.MailDetailCarouselPage, MailDetailCarouselPageViewModel>();
+            MailDetailPageViewModel Current() => carousel.Position.Value < 0 || carousel.Position.Value >= carousel.DetailPageViewModels.Count ? null
+                : carousel.DetailPageViewModels[carousel.Position.Value] as MailDetailPageViewModel;
+            await Until(() => Current()?.Subject.Value == subject, () => "mail shown: " + Current()?.Subject.Value);
+            return (carousel, Current());
+        }
     }
 
     /// <summary>Jobs on an IMAP account made through the form on the local server: sync and the list, reading, compose and send,
-    /// delete, search, notifications.</summary>
+    /// delete and move, search, notifications.</summary>
     public class MailTests : IClassFixture<MailAccount>
     {
         private readonly MailAccount _app;
         public MailTests(MailAccount app) { _app = app; }
 
-        private async Task<MainPageViewModel> MainPageAsync()
+        [Fact]
+        public Task MainPageAppearing_SyncsNewMail_IntoTheInboxList() => _app.OnMainThread(async () =>
         {
-            await _app.App.Navigation.NavigateAsync("/RootPage/NavigationPage/MainPage");
-            return await _app.Shown<MainPage, MainPageViewModel>();
-        }
-
-        /// <summary>The user taps the inbox on the main page, and waits for the mail with this subject in the list.</summary>
-        private async Task<(MailListPageViewModel, MailItem)> InboxListAsync(MainPageViewModel main, string subject)
-        {
-            IMainPageItem inbox = null;
-            await AppStart.Until(() => (inbox = main.Items.SelectMany(g => g).FirstOrDefault(i => i.Model.Folder?.FolderType == FolderType.Inbox)) != null);
-            await main.ItemTappedCommand.ExecuteAsync(inbox);
-            var list = await _app.Shown<Page, MailListPageViewModel>();
-            MailItem mail = null;
-            await AppStart.Until(() => (mail = list.MailItems.FirstOrDefault(m => m.Subject == subject)) != null,
-                () => "list: " + string.Join(" / ", list.MailItems.Select(m => m.Subject)));
-            return (list, mail);
-        }
-
-        [Fact(Skip = "waits on issue 13")]
-        public Task PullDown_BringsNewMail_IntoTheInboxList() => _app.OnMainThread(async () =>
-        {
-            var subject = MailServer.Unique("sync");
+            var subject = MailServer.Unique("appearing");
             await MailServer.DeliverAsync(subject, "body");
-            var main = await MainPageAsync();
 
-            main.RefreshCommand.Execute();
+            var main = await _app.MainPageAsync();
 
-            var (_, mail) = await InboxListAsync(main, subject);
-            Assert.Equal("Sender", mail.Name);
+            await MailAccount.MailAsync(await _app.InboxListAsync(main), subject);
         });
 
-        [Fact(Skip = "waits on issues 13 and 15")]
-        public Task AMailWithAttachments_Opens_AndIsMarkedReadOnTheServer() => _app.OnMainThread(async () =>
+        [Fact]
+        public Task PullDown_OnTheInboxList_BringsNewMail() => _app.OnMainThread(async () =>
         {
-            var (list, mail) = await InboxListAsync(await MainPageAsync(), _app.Subject);
+            var list = await _app.InboxListAsync(await _app.MainPageAsync());
+            await MailAccount.MailAsync(list, _app.Subject);
+            var subject = MailServer.Unique("pull");
+            await MailServer.DeliverAsync(subject, "body");
 
-            list.ItemTappedCommand.Execute(mail);
+            list.RefreshCommand.Execute();
 
-            await _app.Shown<MailDetailCarouselPage, object>();
-            await AppStart.Until(() => MailServer.Has("INBOX", _app.Subject, seen: true));
+            Assert.Equal("Sender", (await MailAccount.MailAsync(list, subject)).Name);
+        });
+
+        [Fact]
+        public Task InboxUnreadCount_IsTheServersUnseenCount() => _app.OnMainThread(async () =>
+        {
+            var inbox = await MailAccount.InboxAsync(await _app.MainPageAsync());
+
+            await AppStart.Until(() => inbox.Model.UnreadCount.Value == MailServer.UnseenInInbox(),
+                () => $"main page {inbox.Model.UnreadCount.Value}, server {MailServer.UnseenInInbox()}");
+        });
+
+        [Fact]
+        public Task AnIso2022JpSubject_ReadsInJapanese() => _app.OnMainThread(async () =>
+        {
+            var list = await _app.InboxListAsync(await _app.MainPageAsync());
+
+            await MailAccount.MailAsync(list, _app.JapaneseSubject);
+        });
+
+        [Fact]
+        public Task AMailWithAttachments_ShowsTwoAttachmentRows_IsSeenOnTheServer_AndItsFlagReachesTheServer() => _app.OnMainThread(async () =>
+        {
+            var list = await _app.InboxListAsync(await _app.MainPageAsync());
+
+            list.ItemTappedCommand.Execute(await MailAccount.MailAsync(list, _app.Subject));
+
+            var (carousel, mail) = await _app.DetailAsync(_app.Subject);
+            var rows = Rows(_app.Page).Single(l => l.BindingContext == mail);
+            await AppStart.Until(() => ((ITemplatedItemsView<Cell>)rows).TemplatedItems.Count == 2);
+            Assert.Equal(new[] { "a.txt", "b.txt" }, ((ITemplatedItemsView<Cell>)rows).TemplatedItems.Select(c => Texts(((ViewCell)c).View).First().Split('(')[0]));
+            await AppStart.Until(() => MailServer.Has("INBOX", _app.Subject, SearchQuery.Seen));
+            carousel.FlagMailCommand.Execute();
+            await AppStart.Until(() => MailServer.Has("INBOX", _app.Subject, SearchQuery.Flagged));
             Assert.Empty(_app.Crashes);
         });
 
-        [Fact(Skip = "waits on issue 13")]
-        public Task ComposeAndSend_TheServerReceivesTheMail() => _app.OnMainThread(async () =>
+        private static System.Collections.Generic.IEnumerable<ListView> Rows(Element e) =>
+            (e is ListView l ? new[] { l } : Enumerable.Empty<ListView>()).Concat(((IElementController)e).LogicalChildren.SelectMany(Rows));
+
+        private static System.Collections.Generic.IEnumerable<string> Texts(Element e) =>
+            (e is Label l && !string.IsNullOrEmpty(l.Text) ? new[] { l.Text } : Enumerable.Empty<string>()).Concat(((IElementController)e).LogicalChildren.SelectMany(Texts));
+
+        /// <summary>The composer opened from the main page, once it has made the mail's draft (a user can't tap Send sooner).</summary>
+        private async Task<MailComposerPageViewModel> ComposerAsync()
+        {
+            (await _app.MainPageAsync()).CreateMailCommand.Execute();
+            var composer = await _app.Shown<MailComposerPage, MailComposerPageViewModel>();
+            var model = typeof(MailComposerPageViewModel).GetField("_model", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(composer);
+            var saveManager = typeof(BelriVo.Core.UI.Models.MailComposerModel).GetProperty("_saveManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            await AppStart.Until(() => saveManager.GetValue(model) != null);
+            return composer;
+        }
+
+        [Fact]
+        public Task ComposeAndSend_WithAPickedFile_TheServerReceivesIt_AndKeepsItsCopyInSent() => _app.OnMainThread(async () =>
         {
             var subject = MailServer.Unique("send");
-            var main = await MainPageAsync();
-            main.CreateMailCommand.Execute();
-            var composer = await _app.Shown<MailComposerPage, MailComposerPageViewModel>();
-            composer.ToEditable.Value = MailServer.Address;
-            composer.ToEntryUnfocusedCommand.Execute(null);
-            composer.Subject.Value = subject;
-            composer.Body.Value = "sent body";
+            var file = System.IO.Path.Combine(_app.Data, "report.txt");
+            System.IO.File.WriteAllText(file, "report");
+            Environment.SetEnvironmentVariable("DRARINIX_PICK_FILE", file);
+            try
+            {
+                var composer = await ComposerAsync();
+                composer.AttachCommand.Execute(null);
+                await AppStart.Until(() => composer.ComposeItems.Any());
+                composer.ToEditable.Value = MailServer.Address;
+                composer.ToEntryUnfocusedCommand.Execute(null);
+                composer.Subject.Value = subject;
+                composer.Body.Value = "sent body";
 
-            _ = composer.SendMailCommand.ExecuteAsync();
-            await AppStart.TapAlert(AppResources.SendMessageConfirmAlertMessage);
+                _ = composer.SendMailCommand.ExecuteAsync();
+                await AppStart.TapAlert(AppResources.SendMessageConfirmAlertMessage);
 
-            await AppStart.Until(() => MailServer.Has("INBOX", subject) && MailServer.Has("Sent", subject));
+                await AppStart.Until(() => MailServer.Messages("INBOX", subject).Any(m => m.Attachments.Any(a => a.ContentDisposition?.FileName == "report.txt")));
+                await AppStart.Until(() => MailServer.Has("Sent", subject));
+            }
+            finally { Environment.SetEnvironmentVariable("DRARINIX_PICK_FILE", null); }
         });
 
-        [Theory(Skip = "waits on issue 13")]
+        [Theory]
         [InlineData("", nameof(AppResources.MailComposerNotSetDestination))]
         [InlineData("someone@exam", nameof(AppResources.MailComposerNotCompleteInputDestinations))] // typed, not made a recipient
         public Task Send_WithoutARecipient_ShowsWhy(string typedTo, string message) => _app.OnMainThread(async () =>
         {
-            (await MainPageAsync()).CreateMailCommand.Execute();
-            var composer = await _app.Shown<MailComposerPage, MailComposerPageViewModel>();
+            var composer = await ComposerAsync();
             composer.ToEditable.Value = typedTo;
 
             _ = composer.SendMailCommand.ExecuteAsync();
 
-            await AppStart.TapAlert(AppResources.ResourceManager.GetString(message));
+            await AppStart.TapAlert(AppResources.ResourceManager.GetString(message), Android.Content.DialogInterface.ButtonNegative);
         });
 
-        [Fact(Skip = "waits on issues 13 and 17")]
-        public Task DeleteFromTheList_MovesTheMailToTheServersTrash() => _app.OnMainThread(async () =>
+        [Fact]
+        public Task DeleteAndMove_FromTheList_ReachTheServer_AndStayGoneAfterARefresh() => _app.OnMainThread(async () =>
         {
-            var subject = MailServer.Unique("delete");
-            await MailServer.DeliverAsync(subject, "body");
-            var main = await MainPageAsync();
-            main.RefreshCommand.Execute();
-            var (_, mail) = await InboxListAsync(main, subject);
+            var list = await _app.InboxListAsync(await _app.MainPageAsync());
+            var delete = await MailAccount.MailAsync(list, _app.ToDelete);
+            var move = await MailAccount.MailAsync(list, _app.ToMove);
 
-            mail.RemoveCommand.Execute(null);
+            list.StartMultipleSelectionCommand.Execute();
+            delete.IsSelected.Value = true;
+            list.DeleteSelectedItemCommand.Execute();
+            await AppStart.TapAlert(BelriVo.Core.UI.Utility.ResourceUtil.GetString("RemoveSelectedMailConfirmAlertMessage"));
+            await AppStart.Until(() => move.IsSelected.Value == false && list.MailItems.All(m => m.Subject != _app.ToDelete));
+            list.StartMultipleSelectionCommand.Execute();
+            move.IsSelected.Value = true;
+            list.MoveToFolderCommand.Execute();
+            await TapRowAsync(MailAccount.OwnFolder);
 
-            await AppStart.Until(() => MailServer.Has("Trash", subject) && !MailServer.Has("INBOX", subject));
+            await AppStart.Until(() => MailServer.Has("Trash", _app.ToDelete) && !MailServer.Has("INBOX", _app.ToDelete));
+            await AppStart.Until(() => MailServer.Has(MailAccount.OwnFolder, _app.ToMove) && !MailServer.Has("INBOX", _app.ToMove));
+            var refreshed = list.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).ToTask();
+            list.RefreshCommand.Execute();
+            await refreshed;
+            Assert.DoesNotContain(list.MailItems, m => m.Subject == _app.ToDelete || m.Subject == _app.ToMove);
         });
+
+        /// <summary>The user taps the row with this text in the list dialog (action sheet) shown.</summary>
+        private static async Task TapRowAsync(string row)
+        {
+            Android.App.AlertDialog sheet = null;
+            await AppStart.Until(() => (sheet = Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>().LastOrDefault(d => d.IsShowing && d.Items.Contains(row))) != null,
+                () => "lists: " + string.Join(" / ", Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>().Select(d => string.Join(", ", d.Items))));
+            sheet.ClickItem(sheet.Items.ToList().IndexOf(row));
+        }
 
         [Fact]
         public Task Search_ForAWordOfTheSubject_FindsTheMail() => _app.OnMainThread(async () =>
         {
-            (await MainPageAsync()).SearchMailCommand.Execute();
+            (await _app.MainPageAsync()).SearchMailCommand.Execute();
             var search = await _app.Shown<MailFilterConditionSettingPage, MailFilterConditionSettingPageViewModel>();
             await AppStart.Until(() => search.KeywordItems.Any());
             search.KeywordItems.First().Keyword.Value = _app.Subject.Split(' ')[1];
@@ -152,7 +261,7 @@ namespace DRARINIX.Tests
         [Fact]
         public Task SearchResults_SavedAsAFilter_ShowOnTheMainPage() => _app.OnMainThread(async () =>
         {
-            (await MainPageAsync()).SearchMailCommand.Execute();
+            (await _app.MainPageAsync()).SearchMailCommand.Execute();
             var search = await _app.Shown<MailFilterConditionSettingPage, MailFilterConditionSettingPageViewModel>();
             await AppStart.Until(() => search.KeywordItems.Any());
             search.KeywordItems.First().Keyword.Value = "Sender";
@@ -162,20 +271,49 @@ namespace DRARINIX.Tests
             results.ShowSaveFilterAlertCommand.Execute();
             await AppStart.TapAlert(AppResources.SaveFilterAlertTitle); // the name offered
 
-            var main = await MainPageAsync();
+            var main = await _app.MainPageAsync();
             await AppStart.Until(() => main.Items.SelectMany(g => g).Any(i => i.Model.IsFilter && i.Title.Contains("Sender")),
                 () => "main page: " + string.Join(" / ", main.Items.SelectMany(g => g).Select(i => i.Title)));
         });
 
-        [Fact(Skip = "waits on issue 13")]
-        public Task NewMail_BroughtByAPullDown_IsNotified() => _app.OnMainThread(async () =>
+        [Fact]
+        public Task NewMail_IsNotified_AndTappingTheNotification_OpensItInTheRunningApp() => _app.OnMainThread(async () =>
         {
+            var main = await _app.MainPageAsync();
+            await MailAccount.InboxAsync(main);
+            await AppStart.Until(() => !main.IsRefreshing.Value); // the sync of its appearing
             var subject = MailServer.Unique("notify");
             await MailServer.DeliverAsync(subject, "body");
 
-            (await MainPageAsync()).RefreshCommand.Execute();
+            main.RefreshCommand.Execute();
 
-            await AppStart.Until(() => Android.App.NotificationManager.Posted.Values.Any(n => (n.ContentTitle + " " + n.ContentText).Contains(subject)));
+            await MailAccount.MailAsync(await _app.InboxListAsync(main), subject);
+            Android.App.Notification notice = null;
+            await AppStart.Until(() => (notice = Android.App.NotificationManager.Posted.Values.FirstOrDefault(n => (n.ContentTitle + " " + n.ContentText).Contains(subject))) != null);
+            Android.App.Application.Context.StartActivity(new Android.Content.Intent(notice.ContentIntent.Intent).AddFlags(Android.Content.ActivityFlags.NewTask));
+            await _app.DetailAsync(subject);
+            Assert.Same(_app.Activity, Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity);
+        });
+    }
+
+    /// <summary>Job: another app's "send mail to" (a mailto: intent to MailToActivity) opens the composer filled.</summary>
+    public class MailToTests : IClassFixture<MailAccount>
+    {
+        private readonly MailAccount _app;
+        public MailToTests(MailAccount app) { _app = app; }
+
+        [Fact]
+        public Task MailTo_OpensTheComposer_WithTheRecipientAndSubject() => _app.OnMainThread(async () =>
+        {
+            var subject = MailServer.Unique("mailto");
+            var context = Android.App.Application.Context;
+
+            context.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionSendto, Android.Net.Uri.Parse("mailto:hanako@drarinix.test?subject=" + Uri.EscapeDataString(subject)))
+                .SetClassName(context, "com.drarinix.android.aumail.MailToActivity").AddFlags(Android.Content.ActivityFlags.NewTask));
+
+            var composer = await _app.Shown<MailComposerPage, MailComposerPageViewModel>();
+            await AppStart.Until(() => composer.Subject.Value == subject && composer.ToDestinations.Any(d => d.Address == "hanako@drarinix.test"),
+                () => $"subject '{composer.Subject.Value}', to {string.Join(",", composer.ToDestinations.Select(d => d.Address))}");
         });
     }
 }
