@@ -73,8 +73,9 @@ namespace DRARINIX.Tests
         public static async Task<MailItem> MailAsync(MailListPageViewModel list, string subject)
         {
             MailItem mail = null;
-            await Until(() => (mail = list.MailItems.FirstOrDefault(m => m.Subject == subject)) != null,
-                () => "list: " + string.Join(" / ", list.MailItems.Select(m => m.Subject)));
+            // A copy of the rows: the list is filled while the test looks.
+            await Until(() => (mail = list.MailItems.ToArray().FirstOrDefault(m => m.Subject == subject)) != null,
+                () => "list: " + string.Join(" / ", list.MailItems.ToArray().Select(m => m.Subject)));
             return mail;
         }
 
@@ -121,12 +122,20 @@ namespace DRARINIX.Tests
         });
 
         [Fact]
-        public Task InboxUnreadCount_IsTheServersUnseenCount() => _app.OnMainThread(async () =>
+        public Task InboxUnreadCount_IsTheServersUnseenCount_AfterAPullDown() => _app.OnMainThread(async () =>
         {
-            var inbox = await MailAccount.InboxAsync(await _app.MainPageAsync());
+            var main = await _app.MainPageAsync();
+            var inbox = await MailAccount.InboxAsync(main);
 
-            await AppStart.Until(() => inbox.Model.UnreadCount.Value == MailServer.UnseenInInbox(),
-                () => $"main page {inbox.Model.UnreadCount.Value}, server {MailServer.UnseenInInbox()}");
+            // The mailbox is shared with other tests, which may change it between a sync and the count read: the user pulls down again.
+            for (var pull = 0; pull < 3 && inbox.Model.UnreadCount.Value != MailServer.UnseenInInbox(); pull++)
+            {
+                var synced = main.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).Timeout(AppStart.Timeout).ToTask();
+                main.RefreshCommand.Execute();
+                await synced;
+            }
+
+            Assert.Equal(MailServer.UnseenInInbox(), inbox.Model.UnreadCount.Value);
         });
 
         [Fact]
@@ -221,7 +230,7 @@ namespace DRARINIX.Tests
             delete.IsSelected.Value = true;
             list.DeleteSelectedItemCommand.Execute();
             await AppStart.TapAlert(BelriVo.Core.UI.Utility.ResourceUtil.GetString("RemoveSelectedMailConfirmAlertMessage"));
-            await AppStart.Until(() => move.IsSelected.Value == false && list.MailItems.All(m => m.Subject != _app.ToDelete));
+            await AppStart.Until(() => move.IsSelected.Value == false && list.MailItems.ToArray().All(m => m.Subject != _app.ToDelete));
             list.StartMultipleSelectionCommand.Execute();
             move.IsSelected.Value = true;
             list.MoveToFolderCommand.Execute();
@@ -229,7 +238,7 @@ namespace DRARINIX.Tests
 
             await AppStart.Until(() => MailServer.Has("Trash", _app.ToDelete) && !MailServer.Has("INBOX", _app.ToDelete));
             await AppStart.Until(() => MailServer.Has(MailAccount.OwnFolder, _app.ToMove) && !MailServer.Has("INBOX", _app.ToMove));
-            var refreshed = list.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).ToTask();
+            var refreshed = list.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).Timeout(AppStart.Timeout).ToTask();
             list.RefreshCommand.Execute();
             await refreshed;
             Assert.DoesNotContain(list.MailItems, m => m.Subject == _app.ToDelete || m.Subject == _app.ToMove);
@@ -254,7 +263,7 @@ namespace DRARINIX.Tests
             search.NavigateToSearchResultPageCommand.Execute();
 
             var results = await _app.Shown<MailSearchResultPage, MailSearchResultPageViewModel>();
-            await AppStart.Until(() => results.MailItems.Any(m => m.Subject == _app.Subject));
+            await AppStart.Until(() => results.MailItems.ToArray().Any(m => m.Subject == _app.Subject));
             Assert.Single(results.MailItems);
         });
 
@@ -285,13 +294,16 @@ namespace DRARINIX.Tests
             var subject = MailServer.Unique("notify");
             await MailServer.DeliverAsync(subject, "body");
 
+            var before = Android.App.NotificationManager.Posted.Values.ToList();
+
             main.RefreshCommand.Execute();
 
             await MailAccount.MailAsync(await _app.InboxListAsync(main), subject);
+            // The new-mail notice (one at a time: each new mail's replaces the last, as on Android) that this sync posted.
             Android.App.Notification notice = null;
-            await AppStart.Until(() => (notice = Android.App.NotificationManager.Posted.Values.FirstOrDefault(n => (n.ContentTitle + " " + n.ContentText).Contains(subject))) != null);
+            await AppStart.Until(() => (notice = Android.App.NotificationManager.Posted.Values.FirstOrDefault(n => !before.Contains(n) && n.ContentIntent != null)) != null);
             Android.App.Application.Context.StartActivity(new Android.Content.Intent(notice.ContentIntent.Intent).AddFlags(Android.Content.ActivityFlags.NewTask));
-            await _app.DetailAsync(subject);
+            await _app.DetailAsync(notice.ContentText);
             Assert.Same(_app.Activity, Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity);
         });
     }
