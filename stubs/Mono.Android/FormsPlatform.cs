@@ -216,8 +216,10 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>Creates and finds renderers for Forms elements (those named with ExportRenderer, else the base renderers here).</summary>
     public static class Platform
     {
+        /// <summary>Forms holds back a page's alerts until its platform is enabled.</summary>
+        internal static readonly System.Reflection.PropertyInfo IsPlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
         private static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null,
-            propertyChanged: (b, o, n) => typeof(VisualElement).GetProperty("IsPlatformEnabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).SetValue(b, n != null));
+            propertyChanged: (b, o, n) => IsPlatformEnabled.SetValue(b, n != null));
         public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value) => bindable.SetValue(RendererProperty, value);
 
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
@@ -296,8 +298,7 @@ namespace Xamarin.Forms.Platform.Android
                     renderer.SetElement(page);
                     (renderer as AView)?.AttachToWindow();
                 }
-                else if (!renderers.ContainsKey(page))
-                    typeof(VisualElement).GetProperty("IsPlatformEnabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).SetValue(page, true);
+                Platform.IsPlatformEnabled.SetValue(page, true); // each page shown, with or without a renderer of its own
                 if (!(page is IPageContainer<Page> || page is FlyoutPage))
                     ShowListViews(page);
             }

@@ -28,10 +28,10 @@ namespace Android.Content
             switch (intent.Action)
             {
                 case Intent.ActionGetContent:
-                    // The chooser: the file the user picks.
+                    // The chooser (the documents app): the file the user picks, as a document with its type.
                     var file = Setting("DRARINIX_PICK_FILE");
                     if (file != null && System.IO.File.Exists(file))
-                        data = new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(System.IO.Path.GetFullPath(file))));
+                        data = new Intent().SetData(DocumentsProvider.UriOf(System.IO.Path.GetFullPath(file)));
                     break;
                 case Intent.ActionPick:
                     // The contacts app: the mail address of the contact the user picks.
