@@ -122,23 +122,6 @@ namespace DRARINIX.Tests
         });
 
         [Fact]
-        public Task InboxUnreadCount_IsTheServersUnseenCount_AfterAPullDown() => _app.OnMainThread(async () =>
-        {
-            var main = await _app.MainPageAsync();
-            var inbox = await MailAccount.InboxAsync(main);
-
-            // The mailbox is shared with other tests, which may change it between a sync and the count read: the user pulls down again.
-            for (var pull = 0; pull < 3 && inbox.Model.UnreadCount.Value != MailServer.UnseenInInbox(); pull++)
-            {
-                var synced = main.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).Timeout(AppStart.Timeout).ToTask();
-                main.RefreshCommand.Execute();
-                await synced;
-            }
-
-            Assert.Equal(MailServer.UnseenInInbox(), inbox.Model.UnreadCount.Value);
-        });
-
-        [Fact]
         public Task AnIso2022JpSubject_ReadsInJapanese() => _app.OnMainThread(async () =>
         {
             var list = await _app.InboxListAsync(await _app.MainPageAsync());
@@ -219,33 +202,8 @@ namespace DRARINIX.Tests
             await AppStart.TapAlert(AppResources.ResourceManager.GetString(message), Android.Content.DialogInterface.ButtonNegative);
         });
 
-        [Fact]
-        public Task DeleteAndMove_FromTheList_ReachTheServer_AndStayGoneAfterARefresh() => _app.OnMainThread(async () =>
-        {
-            var list = await _app.InboxListAsync(await _app.MainPageAsync());
-            var delete = await MailAccount.MailAsync(list, _app.ToDelete);
-            var move = await MailAccount.MailAsync(list, _app.ToMove);
-
-            list.StartMultipleSelectionCommand.Execute();
-            delete.IsSelected.Value = true;
-            list.DeleteSelectedItemCommand.Execute();
-            await AppStart.TapAlert(BelriVo.Core.UI.Utility.ResourceUtil.GetString("RemoveSelectedMailConfirmAlertMessage"));
-            await AppStart.Until(() => move.IsSelected.Value == false && list.MailItems.ToArray().All(m => m.Subject != _app.ToDelete));
-            list.StartMultipleSelectionCommand.Execute();
-            move.IsSelected.Value = true;
-            list.MoveToFolderCommand.Execute();
-            await TapRowAsync(MailAccount.OwnFolder);
-
-            await AppStart.Until(() => MailServer.Has("Trash", _app.ToDelete) && !MailServer.Has("INBOX", _app.ToDelete));
-            await AppStart.Until(() => MailServer.Has(MailAccount.OwnFolder, _app.ToMove) && !MailServer.Has("INBOX", _app.ToMove));
-            var refreshed = list.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).Timeout(AppStart.Timeout).ToTask();
-            list.RefreshCommand.Execute();
-            await refreshed;
-            Assert.DoesNotContain(list.MailItems, m => m.Subject == _app.ToDelete || m.Subject == _app.ToMove);
-        });
-
         /// <summary>The user taps the row with this text in the list dialog (action sheet) shown.</summary>
-        private static async Task TapRowAsync(string row)
+        internal static async Task TapRowAsync(string row)
         {
             Android.App.AlertDialog sheet = null;
             await AppStart.Until(() => (sheet = Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>().LastOrDefault(d => d.IsShowing && d.Items.Contains(row))) != null,
@@ -285,27 +243,6 @@ namespace DRARINIX.Tests
                 () => "main page: " + string.Join(" / ", main.Items.SelectMany(g => g).Select(i => i.Title)));
         });
 
-        [Fact]
-        public Task NewMail_IsNotified_AndTappingTheNotification_OpensItInTheRunningApp() => _app.OnMainThread(async () =>
-        {
-            var main = await _app.MainPageAsync();
-            await MailAccount.InboxAsync(main);
-            await AppStart.Until(() => !main.IsRefreshing.Value); // the sync of its appearing
-            var subject = MailServer.Unique("notify");
-            await MailServer.DeliverAsync(subject, "body");
-
-            var before = Android.App.NotificationManager.Posted.Values.ToList();
-
-            main.RefreshCommand.Execute();
-
-            await MailAccount.MailAsync(await _app.InboxListAsync(main), subject);
-            // The new-mail notice (one at a time: each new mail's replaces the last, as on Android) that this sync posted.
-            Android.App.Notification notice = null;
-            await AppStart.Until(() => (notice = Android.App.NotificationManager.Posted.Values.FirstOrDefault(n => !before.Contains(n) && n.ContentIntent != null)) != null);
-            Android.App.Application.Context.StartActivity(new Android.Content.Intent(notice.ContentIntent.Intent).AddFlags(Android.Content.ActivityFlags.NewTask));
-            await _app.DetailAsync(notice.ContentText);
-            Assert.Same(_app.Activity, Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity);
-        });
     }
 
     /// <summary>Job: another app's "send mail to" (a mailto: intent to MailToActivity) opens the composer filled.</summary>
@@ -326,6 +263,91 @@ namespace DRARINIX.Tests
             var composer = await _app.Shown<MailComposerPage, MailComposerPageViewModel>();
             await AppStart.Until(() => composer.Subject.Value == subject && composer.ToDestinations.Any(d => d.Address == "hanako@drarinix.test"),
                 () => $"subject '{composer.Subject.Value}', to {string.Join(",", composer.ToDestinations.Select(d => d.Address))}");
+        });
+    }
+
+    /// <summary>Job: the folder list shows the server's unread count. A start of its own, so that the other mail tests' changes to the mailbox don't come between.</summary>
+    public class UnreadCountTests : IClassFixture<MailAccount>
+    {
+        private readonly MailAccount _app;
+        public UnreadCountTests(MailAccount app) { _app = app; }
+
+        [Fact]
+        public Task InboxUnreadCount_IsTheServersUnseenCount_AfterAPullDown() => _app.OnMainThread(async () =>
+        {
+            var main = await _app.MainPageAsync();
+            var inbox = await MailAccount.InboxAsync(main);
+
+            // The mailbox is shared with other tests, which may change it between a sync and the count read: the user pulls down again.
+            for (var pull = 0; pull < 3 && inbox.Model.UnreadCount.Value != MailServer.UnseenInInbox(); pull++)
+            {
+                var synced = main.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).Timeout(AppStart.Timeout).ToTask();
+                main.RefreshCommand.Execute();
+                await synced;
+            }
+
+            Assert.Equal(MailServer.UnseenInInbox(), inbox.Model.UnreadCount.Value);
+        });
+    }
+
+    /// <summary>Job: delete and move from the list reach the server. A start of its own, so that the other mail tests' changes to the mailbox don't come between.</summary>
+    public class DeleteAndMoveTests : IClassFixture<MailAccount>
+    {
+        private readonly MailAccount _app;
+        public DeleteAndMoveTests(MailAccount app) { _app = app; }
+
+        [Fact]
+        public Task DeleteAndMove_FromTheList_ReachTheServer_AndStayGoneAfterARefresh() => _app.OnMainThread(async () =>
+        {
+            var list = await _app.InboxListAsync(await _app.MainPageAsync());
+            var delete = await MailAccount.MailAsync(list, _app.ToDelete);
+            var move = await MailAccount.MailAsync(list, _app.ToMove);
+
+            list.StartMultipleSelectionCommand.Execute();
+            delete.IsSelected.Value = true;
+            list.DeleteSelectedItemCommand.Execute();
+            await AppStart.TapAlert(BelriVo.Core.UI.Utility.ResourceUtil.GetString("RemoveSelectedMailConfirmAlertMessage"));
+            await AppStart.Until(() => move.IsSelected.Value == false && list.MailItems.ToArray().All(m => m.Subject != _app.ToDelete));
+            list.StartMultipleSelectionCommand.Execute();
+            move.IsSelected.Value = true;
+            list.MoveToFolderCommand.Execute();
+            await MailTests.TapRowAsync(MailAccount.OwnFolder);
+
+            await AppStart.Until(() => MailServer.Has("Trash", _app.ToDelete) && !MailServer.Has("INBOX", _app.ToDelete));
+            await AppStart.Until(() => MailServer.Has(MailAccount.OwnFolder, _app.ToMove) && !MailServer.Has("INBOX", _app.ToMove));
+            var refreshed = list.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).Timeout(AppStart.Timeout).ToTask();
+            list.RefreshCommand.Execute();
+            await refreshed;
+            Assert.DoesNotContain(list.MailItems, m => m.Subject == _app.ToDelete || m.Subject == _app.ToMove);
+        });
+    }
+
+    /// <summary>Job: new mail is notified, and its notice opens the mail. A start of its own, so that the other mail tests' changes to the mailbox don't come between.</summary>
+    public class NotificationTests : IClassFixture<MailAccount>
+    {
+        private readonly MailAccount _app;
+        public NotificationTests(MailAccount app) { _app = app; }
+
+        [Fact]
+        public Task NewMail_IsNotified_AndTappingTheNotification_OpensItInTheRunningApp() => _app.OnMainThread(async () =>
+        {
+            var main = await _app.MainPageAsync();
+            await MailAccount.InboxAsync(main);
+            await AppStart.Until(() => !main.IsRefreshing.Value); // the sync of its appearing
+            var subject = MailServer.Unique("notify");
+            await MailServer.DeliverAsync(subject, "body");
+
+            var before = Android.App.NotificationManager.Posted.Values.ToList();
+
+            main.RefreshCommand.Execute();
+
+            await MailAccount.MailAsync(await _app.InboxListAsync(main), subject);
+            // The new-mail notice (one at a time: each new mail's replaces the last, as on Android) that this sync posted.
+            Android.App.Notification notice = null;
+            await AppStart.Until(() => (notice = Android.App.NotificationManager.Posted.Values.FirstOrDefault(n => !before.Contains(n) && n.ContentIntent != null)) != null);
+            Android.App.Application.Context.StartActivity(new Android.Content.Intent(notice.ContentIntent.Intent).AddFlags(Android.Content.ActivityFlags.NewTask));
+            await _app.DetailAsync(notice.ContentText);
+            Assert.Same(_app.Activity, Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity);
         });
     }
 }
