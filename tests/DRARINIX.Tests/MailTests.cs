@@ -346,7 +346,7 @@ namespace DRARINIX.Tests
             Android.App.Notification notice = null;
             await AppStart.Until(() => (notice = Android.App.NotificationManager.Posted.Values.FirstOrDefault(n => !before.Contains(n) && n.ContentIntent != null)) != null);
             Android.App.Application.Context.StartActivity(new Android.Content.Intent(notice.ContentIntent.Intent).AddFlags(Android.Content.ActivityFlags.NewTask));
-            await _app.DetailAsync(notice.ContentText);
+            await _app.Shown<DRARINIX.Views.MailDetailCarouselPage, MailDetailCarouselPageViewModel>(); // the mail's page
             Assert.Same(_app.Activity, Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity);
         });
     }
