@@ -139,7 +139,7 @@ namespace DRARINIX.Tests
         });
 
         [Fact]
-        public Task Backup_ToTheSdCard_WritesTheBackup_AndANewStartIsNotBlocked() => _app.OnMainThread(async () =>
+        public Task BackupAndRestore_ThroughTheSdCard_AndANewStartIsNotBlocked() => _app.OnMainThread(async () =>
         {
             await _app.MainPageAsync();
             var folder = Directory.CreateDirectory(Path.Combine(_app.Data, "storage", "0000-0000", "Backup")).FullName; // a folder on the SD card
@@ -154,7 +154,17 @@ namespace DRARINIX.Tests
             backup.ExecuteCommand.Execute();
 
             await AppStart.TapAlert(DrarinixResources.BackupComplete, Android.Content.DialogInterface.ButtonNegative);
-            Assert.Contains(Directory.EnumerateFiles(folder), f => new FileInfo(f).Length > 0);
+            var file = Directory.EnumerateFiles(folder).Single(f => new FileInfo(f).Length > 0);
+
+            Environment.SetEnvironmentVariable("DRARINIX_PICK_DOCUMENT", Path.GetRelativePath(Path.Combine(_app.Data, "storage", "0000-0000"), file)); // the backup the user picks
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixRestorePage");
+            var restore = await _app.Shown<DRARINIX.Views.DrarinixRestorePage, DRARINIX.ViewModels.DrarinixRestorePageViewModel>();
+            restore.SelectedIndex.Value = 0;
+            restore.RadioButtonClicked1.Execute();
+            (await _app.Shown<DRARINIX.Views.ExternalStorageRestorePage, DRARINIX.ViewModels.ExternalStorageRestorePageViewModel>()).ExecuteCommand.Execute();
+            await AppStart.Until(() => _app.Page is DRARINIX.Views.DrarinixRestorePage && restore.IsEnabled.Value, () => "page shown: " + _app.Page?.GetType().Name);
+            restore.ExecuteCommand.Execute();
+            await AppStart.TapAlert(DrarinixResources.RestoreCompleteTitle, Android.Content.DialogInterface.ButtonNegative);
             await _app.MainPageAsync(); // a new start
             Assert.DoesNotContain(Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>(), d => d.MessageText == DrarinixResources.DataMigrationCannotLaunch);
         });
