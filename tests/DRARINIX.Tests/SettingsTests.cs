@@ -130,6 +130,20 @@ namespace DRARINIX.Tests
         });
 
         [Fact]
+        public Task SideMenu_MailInformation_CopiesTheAddressToTheClipboard() => _app.OnMainThread(async () =>
+        {
+            await TapMenuAsync("EmailInfo");
+            var information = await _app.Shown<DRARINIX.Views.MailInformationPage, DRARINIX.ViewModels.MailInformationPageViewModel>();
+            await AppStart.Until(() => !string.IsNullOrEmpty(information.MailAddress.Value));
+
+            information.CopyMailAddressToClipboardCommand.Execute();
+            await AppStart.TapRow(AppResources.AddressActionCopy);
+
+            var clipboard = (Android.Content.ClipboardManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.ClipboardService);
+            await AppStart.Until(() => clipboard.PrimaryClip?.GetItemAt(0).Text == information.MailAddress.Value);
+        });
+
+        [Fact]
         public Task SideMenu_OpenSourceLicenses_ListsTheLicences() => _app.OnMainThread(async () =>
         {
             await TapMenuAsync("OpenSourceLicense");
