@@ -108,9 +108,7 @@ namespace DRARINIX.Tests
         [Fact]
         public Task AddressPortability_AnsweredByTheCarriersPage_EndsOnTheMainPage_WithAnAddressPortableAccount() => _app.OnMainThread(async () =>
         {
-            (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).AgreeCommand.Execute(null);
-            await _app.Shown<DRARINIX.Views.RequestPermissionsPage, DRARINIX.ViewModels.RequestPermissionsPageViewModel>();
-            await AppStart.TapAlert(DrarinixResources.PermissionRequestTitle);
+            await _app.AgreeAndGrantAsync();
             var confirm = await _app.Shown<DRARINIX.Views.ConfirmDrarinixAddressPortabilityPage, DRARINIX.ViewModels.ConfirmDrarinixAddressPortabilityPageViewModel>();
             confirm.GoToAddressPortabilitySettingPageCommand.Execute();
             DRARINIX.CustomViews.WebSettingView carrier = null;

@@ -97,7 +97,7 @@ namespace DRARINIX.Tests
         public static async Task TapRow(string row)
         {
             AlertDialog dialog = null;
-            await Until(() => (dialog = Dialog.Shown.OfType<AlertDialog>().LastOrDefault(d => d.Items.Contains(row))) != null,
+            await Until(() => (dialog = Dialog.Shown.OfType<AlertDialog>().LastOrDefault(d => d.IsShowing && d.Items.Contains(row))) != null,
                 () => "lists: " + string.Join(" / ", Dialog.Shown.OfType<AlertDialog>().Select(d => string.Join(", ", d.Items))));
             dialog.ClickItem(dialog.Items.ToList().IndexOf(row));
         }

@@ -202,15 +202,6 @@ namespace DRARINIX.Tests
             await AppStart.TapAlert(AppResources.ResourceManager.GetString(message), Android.Content.DialogInterface.ButtonNegative);
         });
 
-        /// <summary>The user taps the row with this text in the list dialog (action sheet) shown.</summary>
-        internal static async Task TapRowAsync(string row)
-        {
-            Android.App.AlertDialog sheet = null;
-            await AppStart.Until(() => (sheet = Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>().LastOrDefault(d => d.IsShowing && d.Items.Contains(row))) != null,
-                () => "lists: " + string.Join(" / ", Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>().Select(d => string.Join(", ", d.Items))));
-            sheet.ClickItem(sheet.Items.ToList().IndexOf(row));
-        }
-
         [Fact]
         public Task Search_ForAWordOfTheSubject_FindsTheMail() => _app.OnMainThread(async () =>
         {
@@ -311,7 +302,7 @@ namespace DRARINIX.Tests
             list.StartMultipleSelectionCommand.Execute();
             move.IsSelected.Value = true;
             list.MoveToFolderCommand.Execute();
-            await MailTests.TapRowAsync(MailAccount.OwnFolder);
+            await AppStart.TapRow(MailAccount.OwnFolder);
 
             await AppStart.Until(() => MailServer.Has("Trash", _app.ToDelete) && !MailServer.Has("INBOX", _app.ToDelete));
             await AppStart.Until(() => MailServer.Has(MailAccount.OwnFolder, _app.ToMove) && !MailServer.Has("INBOX", _app.ToMove));
