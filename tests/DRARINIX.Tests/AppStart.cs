@@ -27,13 +27,15 @@ namespace DRARINIX.Tests
         public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
         public string Data { get; } = Path.Combine(Path.GetTempPath(), "drarinix-tests-" + Guid.NewGuid().ToString("N"));
         public GooglePlay.MainActivity Activity { get; private set; }
-        private readonly MainThread _mainThread;
+        /// <summary>Android's main thread is one a process, as host/ has it: the program's UI context (that ReactiveProperty and its
+        /// collections take once a process) stays the thread each start runs on.</summary>
+        private static readonly MainThread _mainThread = new MainThread();
         /// <summary>What the main thread threw and nobody caught: on Android, the end of the process.</summary>
         public ConcurrentQueue<Exception> Crashes { get; } = new ConcurrentQueue<Exception>();
 
         public AppStart()
         {
-            _mainThread = new MainThread(Crashes);
+            _mainThread.Crashes = Crashes;
             // As host/ does: the app's process has its data folder as its home.
             Environment.SetEnvironmentVariable("DRARINIX_DATA", Data);
             Environment.SetEnvironmentVariable("HOME", Data);
@@ -147,7 +149,10 @@ namespace DRARINIX.Tests
         {
             private readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
 
-            public MainThread(ConcurrentQueue<Exception> crashes)
+            /// <summary>The crashes of the program started last.</summary>
+            public ConcurrentQueue<Exception> Crashes { get; set; }
+
+            public MainThread()
             {
                 new Thread(() =>
                 {
@@ -156,7 +161,7 @@ namespace DRARINIX.Tests
                     foreach (var (callback, state) in _queue.GetConsumingEnumerable())
                     {
                         try { callback(state); }
-                        catch (Exception e) { crashes.Enqueue(e); Console.WriteLine("Uncaught on the main thread: " + e); }
+                        catch (Exception e) { Crashes?.Enqueue(e); Console.WriteLine("Uncaught on the main thread: " + e); }
                     }
                 }) { IsBackground = true, Name = "main" }.Start();
             }
