@@ -88,15 +88,19 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    /// <summary>What Forms needs of the platform: the main thread is the caller's, timers on the thread pool.</summary>
+    /// <summary>What Forms needs of the platform: BeginInvokeOnMainThread posts to the main looper, timers on the thread pool.</summary>
     public sealed class AndroidPlatformServices : IPlatformServices
     {
         private readonly Context context;
         public AndroidPlatformServices(Context context) { this.context = context; }
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => Looper.MyLooper() != Looper.MainLooper;
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
         public string RuntimePlatform => Device.Android;
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action)
+        {
+            if (Looper.MainContext != null) new Handler(Looper.MainLooper).Post(action);
+            else action();
+        }
         public Ticker CreateTicker() => new TimerTicker();
         public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
         public string GetHash(string input) => GetMD5Hash(input);

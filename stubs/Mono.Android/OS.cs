@@ -120,17 +120,24 @@ namespace Android.OS
     }
 
     /// <summary>android.os.Looper: the main looper belongs to the thread that ran PrepareMainLooper (as Android's
-    /// main thread does before it creates the Application); any other thread has a looper only once it ran Prepare.</summary>
+    /// main thread does before it creates the Application); any other thread has a looper only once it ran Prepare. What is posted
+    /// to the main looper runs on that thread, through its SynchronizationContext.</summary>
     public sealed class Looper : Java.Lang.Object
     {
         private static System.Threading.Thread mainThread;
         [ThreadStatic] private static Looper mine;
         public static Looper MainLooper { get; } = new Looper();
         public static Looper MyLooper() => System.Threading.Thread.CurrentThread == mainThread ? MainLooper : mine;
-        public static void PrepareMainLooper() => mainThread = System.Threading.Thread.CurrentThread;
+        internal static System.Threading.SynchronizationContext MainContext { get; private set; }
+        public static void PrepareMainLooper()
+        {
+            mainThread = System.Threading.Thread.CurrentThread;
+            MainContext = System.Threading.SynchronizationContext.Current;
+        }
     }
 
-    /// <summary>android.os.Handler: posted actions run on the thread pool (after the delay given).</summary>
+    /// <summary>android.os.Handler: posted actions run, after the delay given, in order on the main thread for the main looper,
+    /// else on the thread pool.</summary>
     public class Handler : Java.Lang.Object
     {
         public Handler() { }
@@ -139,7 +146,15 @@ namespace Android.OS
         public bool Post(Action action) => PostDelayed(action, 0);
         public bool PostDelayed(Action action, long delayMillis)
         {
-            System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(_ => action());
+            var main = Looper == Looper.MainLooper ? Looper.MainContext : null;
+            if (main != null && delayMillis <= 0)
+                main.Post(_ => action(), null);
+            else
+                System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(_ =>
+                {
+                    if (main != null) main.Post(__ => action(), null);
+                    else action();
+                });
             return true;
         }
     }
