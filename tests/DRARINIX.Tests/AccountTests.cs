@@ -103,7 +103,7 @@ namespace DRARINIX.Tests
         private readonly AppStart _app;
         public AddressPortabilityTests(AppStart app) { _app = app; }
 
-        private static IEnumerable<Element> Descendants(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
+        internal static IEnumerable<Element> Descendants(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
 
         [Fact]
         public Task AddressPortability_AnsweredByTheCarriersPage_EndsOnTheMainPage_WithAnAddressPortableAccount() => _app.OnMainThread(async () =>
@@ -124,6 +124,91 @@ namespace DRARINIX.Tests
             await _app.Shown<MainPage, MainPageViewModel>();
             var account = Assert.Single(await new AccountManager().GetAllAccountAsync());
             Assert.Equal(AccountServiceType.Drarinix_AddressPortable, account.ServiceType);
+        });
+    }
+
+    /// <summary>Jobs: the pages that change the product's IMAP account (made on the IMAP form with its carrier switch on) take it and go
+    /// back: the web-setting page from the side menu, answered by the carrier's page as its web view's renderer raises it; the update page
+    /// from the account's settings, whose call to the carrier's server ends in the code's own notice.</summary>
+    public class CarrierAccountPagesTests : IClassFixture<AppStart>
+    {
+        private readonly AppStart _app;
+        public CarrierAccountPagesTests(AppStart app) { _app = app; }
+
+        private async Task<IAccount> ProductImapAccountOnTheMainPageAsync()
+        {
+            if ((await new AccountManager().GetAllAccountAsync()).Count == 0)
+            {
+                await _app.AgreeAndGrantAsync();
+                await _app.App.Navigation.NavigateAsync("/NavigationPage/ImapAccountCreatePage");
+                var form = await _app.Shown<ImapAccountCreatePage, ImapAccountCreatePageViewModel>();
+                form.IsDrarinixService.Value = true;
+                form.Address.Value = MailServer.Address;
+                form.ImapUserName.Value = form.SmtpUserName.Value = form.ImapPassWord.Value = form.SmtpPassWord.Value = "test";
+                form.ImapServerAddress.Value = form.SmtpServerAddress.Value = "127.0.0.1";
+                form.ImapServerPort.Value = "10993";
+                form.SmtpServerPort.Value = "10465";
+                form.OkCommand.Execute();
+                await _app.Shown<MainPage, MainPageViewModel>();
+            }
+            _app.Start();
+            await _app.Shown<MainPage, MainPageViewModel>();
+            return (await new AccountManager().GetAllAccountAsync()).Single();
+        }
+
+        private async Task TapMenuAsync(string id)
+        {
+            var drawer = ((MasterDetailPage)_app.App.MainPage).Master;
+            var menu = drawer.LogicalChildren.OfType<Layout>().SelectMany(l => l.Children).OfType<ListView>().Single();
+            var groups = ((DrawerPageViewModel)drawer.BindingContext).DrawerItems;
+            await AppStart.Until(() => groups.Any(g => g.Any(d => d.Id.Value == id)));
+            var group = groups.Select((g, i) => (g, i)).First(x => x.g.Any(d => d.Id.Value == id));
+            menu.NotifyRowTapped(group.i, group.g.ToList().FindIndex(d => d.Id.Value == id), null);
+        }
+
+        [Fact]
+        public Task WebSettingPage_AnsweredByTheCarriersPage_ChangesTheAddress_AndGoesBack() => _app.OnMainThread(async () =>
+        {
+            var account = await ProductImapAccountOnTheMainPageAsync();
+            await TapMenuAsync(DRARINIX.Models.DrarinixDrawerItemProvider.AddressChangeAndFilterSettingId);
+            await AppStart.TapAlert(string.Format(DrarinixResources.WebSettingConfirmMessage, account.MailAddress));
+            await _app.Shown<DRARINIX.Views.DrarinixWebSettingPage, DRARINIX.ViewModels.DrarinixWebSettingPageViewModel>();
+            var carrier = AddressPortabilityTests.Descendants(_app.Page).OfType<DRARINIX.CustomViews.WebSettingView>().Single();
+            await AppStart.Until(() => carrier.Source != null); // the carrier's page asked for
+
+            var changed = MailServer.Unique("changed").Replace(" ", "") + "@drarinix.test";
+            const string url = "https://set.mail.carrier.example/po/app/mailset";
+            carrier.OnPageLoadStarted(url);
+            carrier.OnPageLoadFinished(url, "<html><body><pre>{\"result_code\":\"000\",\"mail_addr\":\"" + changed + "\",\"tel_no\":\"09012345678\","
+                + "\"imap_id\":\"test\",\"imap_password\":\"test\",\"imap_address\":\"127.0.0.1\",\"imap_port\":\"10993\","
+                + "\"smtp_id\":\"test\",\"smtp_password\":\"test\",\"smtp_address\":\"127.0.0.1\",\"smtp_port\":\"10465\"}</pre></body></html>");
+
+            await AppStart.TapAlert(string.Format(DrarinixResources.AddressChangedMessage, changed), Android.Content.DialogInterface.ButtonNegative);
+            await _app.Shown<MainPage, MainPageViewModel>();
+            Assert.Equal(changed, (await new AccountManager().GetAllAccountAsync()).Single().MailAddress);
+        });
+
+        [Fact]
+        public Task UpdatePage_FromTheAccountsSettings_AsksTheCarrier_AndGoesBack() => _app.OnMainThread(async () =>
+        {
+            var account = await ProductImapAccountOnTheMainPageAsync();
+            await TapMenuAsync("Setting");
+            var settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
+            SettingItemViewModel item = null;
+            await AppStart.Until(() => (item = settings.SettingGroups.SelectMany(g => g).FirstOrDefault(i => i.Title == BelriVo.Core.UI.Resources.AppResources.AccountSetting)) != null);
+            settings.ExecuteItemCommand.Execute(item);
+            var accounts = await _app.Shown<AccountSettingsPage, AccountSettingsPageViewModel>();
+            await AppStart.Until(() => (item = accounts.SettingGroups.SelectMany(g => g).FirstOrDefault(i => i.Title == account.MailAddress)) != null);
+            accounts.ExecuteItemCommand.Execute(item);
+            var details = await _app.Shown<AccountDetailsPage, AccountDetailsPageViewModel>();
+            await AppStart.Until(() => (item = details.Items.FirstOrDefault(i => i.Title == DrarinixResources.AccountDetailUpdateSettings)) != null);
+
+            details.ExecuteItemCommand.Execute(item);
+
+            await _app.Shown<DRARINIX.Views.DrarinixUpdateAccountPage, DRARINIX.ViewModels.DrarinixUpdateAccountPageViewModel>();
+            // The carrier's server can't be had: the code's own notice of it (not that the account is not the carrier's).
+            await AppStart.TapAlert(DrarinixResources.ProvErrorOffline, Android.Content.DialogInterface.ButtonNegative);
+            await _app.Shown<AccountDetailsPage, AccountDetailsPageViewModel>();
         });
     }
 }
