@@ -90,11 +90,17 @@ namespace Android.App
             var type = Resolve(intent, typeof(Activity)) ?? (intent.Component == null ? Filtered(intent) : null);
             if (type == null)
             {
-                // Another app's screen: the system's own pickers answer as the user would; nothing else is on this phone.
+                // Another app's screen: the system's own pickers answer as the user would; a browser shows web pages.
                 if (requestCode >= 0 && from is Activity caller && SystemScreens.Answer(intent, out var result, out var data))
                 {
                     Log("ActivityManager", "System screen for " + intent + ": " + result);
                     Post(() => caller.OnActivityResult(requestCode, result, data));
+                    return;
+                }
+                // The phone's browser shows a web page (in its own task: the program's activities stay as they are).
+                if (intent.Action == Intent.ActionView && (intent.Data?.Scheme == "http" || intent.Data?.Scheme == "https"))
+                {
+                    Log("ActivityManager", "Browser for " + intent);
                     return;
                 }
                 throw new ActivityNotFoundException("No Activity found to handle " + intent);
