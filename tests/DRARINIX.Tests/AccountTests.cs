@@ -211,4 +211,38 @@ namespace DRARINIX.Tests
             await _app.Shown<AccountDetailsPage, AccountDetailsPageViewModel>();
         });
     }
+
+    /// <summary>Job: the Google Drive sign-in (backup page, Google Drive): the browser's redirect to the redirect URI the sign-in registered,
+    /// with a code, is taken by the interceptor and handed to the sign-in, whose token request (Google's, which can't be had here) ends in
+    /// the code's own error path: the sign-in page goes back to the backup page.</summary>
+    public class OAuth2RedirectTests : IClassFixture<AppStart>
+    {
+        private readonly AppStart _app;
+        public OAuth2RedirectTests(AppStart app) { _app = app; }
+
+        [Fact]
+        public Task GoogleDriveSignIn_TheBrowsersRedirectWithACode_EndsTheSignIn_BackOnTheBackupPage() => _app.OnMainThread(async () =>
+        {
+            // A user who declined the usage data at the first start goes to the sign-in without the page's consent step.
+            (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).DisagreeCommand.Execute(null);
+            await _app.Shown<DRARINIX.Views.RequestPermissionsPage, DRARINIX.ViewModels.RequestPermissionsPageViewModel>();
+            await AppStart.TapAlert(DrarinixResources.PermissionRequestTitle);
+            await MailServer.CreateImapAccountAsync(_app);
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
+            var backup = await _app.Shown<DRARINIX.Views.DrarinixBackupPage, DRARINIX.ViewModels.DrarinixBackupPageViewModel>();
+            backup.SelectedIndex.Value = 1; // Google Drive
+            backup.RadioButtonClicked2.Execute();
+            await _app.Shown<DRARINIX.Views.GoogleDriveAuthenticationPage, DRARINIX.ViewModels.GoogleDriveAuthenticationPageViewModel>();
+            Android.Content.Intent browser = null;
+            await AppStart.Until(() => (browser = Android.App.Instrumentation.SentIntents.LastOrDefault(i => i.Data?.Scheme == "https")) != null);
+            var signIn = System.Web.HttpUtility.ParseQueryString(new System.Uri(browser.Data.ToString()).Query);
+
+            // The user signs in; the browser goes to the redirect URI with the code.
+            Android.App.Application.Context.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView,
+                Android.Net.Uri.Parse(signIn["redirect_uri"] + "?state=" + signIn["state"] + "&code=4%2F0AbCdEf")).AddFlags(Android.Content.ActivityFlags.NewTask));
+
+            await _app.Shown<DRARINIX.Views.DrarinixBackupPage, DRARINIX.ViewModels.DrarinixBackupPageViewModel>();
+            Assert.Empty(_app.Crashes);
+        });
+    }
 }
