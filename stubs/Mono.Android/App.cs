@@ -90,6 +90,14 @@ namespace Android.App
             var type = Resolve(intent, typeof(Activity)) ?? (intent.Component == null ? Filtered(intent) : null);
             if (type == null)
             {
+                // The phone's own settings screens are shown; the user backs out of them.
+                if (intent.Action?.StartsWith("android.settings.") == true)
+                {
+                    Log("ActivityManager", "System settings screen for " + intent + ": backed out");
+                    if (requestCode >= 0 && from is Activity asker)
+                        Post(() => asker.OnActivityResult(requestCode, Result.Canceled, null));
+                    return;
+                }
                 // Another app's screen: the system's own pickers answer as the user would; nothing else is on this phone.
                 if (requestCode >= 0 && from is Activity caller && SystemScreens.Answer(intent, out var result, out var data))
                 {

@@ -168,9 +168,8 @@ namespace Android.OS
     public class PowerManager : Java.Lang.Object
     {
         public bool IsPowerSaveMode => false;
-        /// <summary>Whether the app is exempt from battery optimizations; settable for a host or test.</summary>
-        public static bool IgnoringBatteryOptimizations { get; set; } = true;
-        public bool IsIgnoringBatteryOptimizations(string packageName) => IgnoringBatteryOptimizations;
+        /// <summary>Whether the app is exempt from battery optimizations: yes, unless DRARINIX_BATTERY=optimized.</summary>
+        public bool IsIgnoringBatteryOptimizations(string packageName) => System.Environment.GetEnvironmentVariable("DRARINIX_BATTERY")?.Trim() != "optimized";
         public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag) => new WakeLock(tag);
 
         public sealed class WakeLock : Java.Lang.Object
