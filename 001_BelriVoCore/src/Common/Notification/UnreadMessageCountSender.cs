@@ -7,7 +7,7 @@ using Unity;
 namespace BelriVo.Core.Common.Notification
 {
     /// <summary>
-    /// Sends the number of unread messages in every account's inbox to the platform's badge.
+    /// Sends the number of unread messages in every account's inbox, as the folder list shows it (the server's count), to the platform's badge.
     /// </summary>
     public class UnreadMessageCountSender
     {
@@ -16,12 +16,11 @@ namespace BelriVo.Core.Common.Notification
         public async Task SendCurrentUnreadMessageCountAsync()
         {
             var dataStore = new CommonDataStore();
-            var folderIds = new System.Collections.Generic.List<long>();
+            var unreadCount = 0;
             foreach (var account in await new AccountManager().GetAllAccountAsync())
             {
-                folderIds.AddRange((await dataStore.GetFolderListAsync(account)).Where(f => f.FolderType == FolderType.Inbox).Select(f => f.FolderId));
+                unreadCount += (await dataStore.GetFolderListAsync(account)).Where(f => f.FolderType == FolderType.Inbox).Sum(f => f.RemoteUnreadCount);
             }
-            var unreadCount = (await dataStore.GetFolderMessageCountListAsync(folderIds)).Sum(c => c.UnreadCount);
             DependencyManager.Instance.Container.Resolve<IPlatformUnreadSender>().SendUnreadMessageCountBroadcast(unreadCount);
         }
     }
