@@ -19,6 +19,8 @@ namespace Realms
     internal sealed class Store
     {
         private static readonly Dictionary<string, Store> sStores = new Dictionary<string, Store>();
+        /// <summary>Held while a file is written and its stamp taken, so that an open never sees a store's own write as another's.</summary>
+        private static readonly object sFiles = new object();
 
         private readonly object Sync = new object();
         private readonly SemaphoreSlim _writeLock = new SemaphoreSlim(1, 1);
@@ -43,7 +45,10 @@ namespace Realms
             lock (sStores)
             {
                 var path = config.DatabasePath;
-                if (!sStores.TryGetValue(path, out var store) || store._stamp != Stamp(path))
+                Store store;
+                bool stale;
+                lock (sFiles) stale = !sStores.TryGetValue(path, out store) || store._stamp != Stamp(path);
+                if (stale)
                 {
                     store = new Store(path);
                     if (File.Exists(path))
@@ -348,8 +353,12 @@ namespace Realms
             {
                 var dir = Path.GetDirectoryName(_path);
                 if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-                File.WriteAllText(_path + ".tmp", text);
-                File.Move(_path + ".tmp", _path, true);
+                lock (sFiles)
+                {
+                    File.WriteAllText(_path + ".tmp", text);
+                    File.Move(_path + ".tmp", _path, true);
+                    _stamp = Stamp(_path);
+                }
             }
             catch (IOException e) when (e.HResult == 28 || e.HResult == unchecked((int)0x80070070))
             {
@@ -360,7 +369,6 @@ namespace Realms
                 throw new RealmFileAccessErrorException($"Unable to write the realm at path '{_path}': {e.Message}", e);
             }
             _committed = text;
-            _stamp = Stamp(_path);
         }
 
         private JToken Ref(RealmObjectBase o) => o != null && o._store == this && !o._removed ? new JValue(o._id) : JValue.CreateNull();
