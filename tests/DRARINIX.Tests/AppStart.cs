@@ -33,7 +33,9 @@ namespace DRARINIX.Tests
 
         public AppStart()
         {
-            _mainThread = new MainThread(Crashes);
+            // One main thread a process, as on Android: the UI schedulers (ReactiveProperty's) keep the first one they meet.
+            _mainThread = Process ??= new MainThread();
+            _mainThread.Crashes = Crashes;
             // As host/ does: the app's process has its data folder as its home.
             Environment.SetEnvironmentVariable("DRARINIX_DATA", Data);
             Environment.SetEnvironmentVariable("HOME", Data);
@@ -147,7 +149,9 @@ namespace DRARINIX.Tests
         {
             private readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
 
-            public MainThread(ConcurrentQueue<Exception> crashes)
+            public ConcurrentQueue<Exception> Crashes;
+
+            public MainThread()
             {
                 new Thread(() =>
                 {
@@ -156,7 +160,7 @@ namespace DRARINIX.Tests
                     foreach (var (callback, state) in _queue.GetConsumingEnumerable())
                     {
                         try { callback(state); }
-                        catch (Exception e) { crashes.Enqueue(e); Console.WriteLine("Uncaught on the main thread: " + e); }
+                        catch (Exception e) { Crashes.Enqueue(e); Console.WriteLine("Uncaught on the main thread: " + e); }
                     }
                 }) { IsBackground = true, Name = "main" }.Start();
             }
@@ -182,5 +186,8 @@ namespace DRARINIX.Tests
                 return result.Task;
             }
         }
+
+        /// <summary>The process's main thread, started by the first test class.</summary>
+        private static MainThread Process;
     }
 }

@@ -1,5 +1,11 @@
 using System;
+using System.Linq;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
+using BelriVo.Core;
+using BelriVo.Core.DataStore;
+using BelriVo.Core.UI.Debug.ViewModels;
+using BelriVo.Core.UI.Resources;
 using BelriVo.Core.UI.ViewModels;
 using BelriVo.Core.UI.Views;
 using DRARINIX.Resources;
@@ -46,6 +52,104 @@ namespace DRARINIX.Tests
 
             await _app.Shown<ConfirmDrarinixAddressPortabilityPage, ConfirmDrarinixAddressPortabilityPageViewModel>();
             Assert.Empty(_app.Crashes);
+        });
+    }
+
+    /// <summary>Job: a secondary IMAP account deleted from the settings (settings, account settings, the account, delete).</summary>
+    public class AccountDeletionTests : IClassFixture<AppStart>
+    {
+        private readonly AppStart _app;
+        public AccountDeletionTests(AppStart app) { _app = app; }
+
+        [Fact]
+        public Task SecondaryAccount_DeletedFromItsSettings_LeavesTheStore_AndThePageCloses() => _app.OnMainThread(async () =>
+        {
+            await _app.MainPageAsync();
+            var second = MailServer.Unique("second").Replace(" ", "") + "@drarinix.test";
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/ImapAccountCreatePage"); // a second account on the form
+            var form = await _app.Shown<ImapAccountCreatePage, ImapAccountCreatePageViewModel>();
+            form.Address.Value = second;
+            form.ImapUserName.Value = form.SmtpUserName.Value = form.ImapPassWord.Value = form.SmtpPassWord.Value = "test";
+            form.ImapServerAddress.Value = form.SmtpServerAddress.Value = "127.0.0.1";
+            form.ImapServerPort.Value = "10993";
+            form.SmtpServerPort.Value = "10465";
+            form.OkCommand.Execute();
+            await _app.Shown<MainPage, MainPageViewModel>();
+            Assert.Equal(2, (await new AccountManager().GetAllAccountAsync()).Count);
+
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/MailSettingsPage");
+            var settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
+            await AppStart.Until(() => settings.SettingGroups.SelectMany(g => g).Any(i => i.Title == AppResources.AccountSetting));
+            settings.ExecuteItemCommand.Execute(settings.SettingGroups.SelectMany(g => g).First(i => i.Title == AppResources.AccountSetting));
+            var accounts = await _app.Shown<AccountSettingsPage, AccountSettingsPageViewModel>();
+            await AppStart.Until(() => accounts.SettingGroups.SelectMany(g => g).Any(i => i.Title == second));
+            accounts.ExecuteItemCommand.Execute(accounts.SettingGroups.SelectMany(g => g).First(i => i.Title == second));
+            var details = await _app.Shown<AccountDetailsPage, AccountDetailsPageViewModel>();
+            await AppStart.Until(() => details.AccountAddress.Value == second && details.IsEnableDeleteAccount.Value);
+
+            details.DeleteAccountCommand.Execute(null);
+            await AppStart.TapAlert(AppResources.AccountDeleteConfirmAlertMessage);
+
+            await _app.Shown<AccountSettingsPage, AccountSettingsPageViewModel>();
+            Assert.DoesNotContain(await new AccountManager().GetAllAccountAsync(), a => a.MailAddress == second);
+        });
+    }
+
+    /// <summary>Jobs of the Debug build (the configuration `dotnet test` builds): the debug menu and its pages; the daily update-message
+    /// worker, started from the debug menu's page for it.</summary>
+    public class DebugMenuTests : IClassFixture<AppStart>
+    {
+        private readonly AppStart _app;
+        public DebugMenuTests(AppStart app) { _app = app; }
+
+        private async Task<DebugBaseMenuPageViewModel> TapAsync(DebugBaseMenuPageViewModel menu, string title)
+        {
+            await AppStart.Until(() => menu.Items.Any(i => i.Title == title), () => "items: " + string.Join(", ", menu.Items.Select(i => i.Title)));
+            var page = _app.Page;
+            menu.ExecuteItemCommand.Execute(menu.Items.First(i => i.Title == title));
+            await AppStart.Until(() => _app.Page != page, () => "page shown: " + _app.Page?.GetType().Name);
+            return _app.Page.BindingContext as DebugBaseMenuPageViewModel;
+        }
+
+        [Fact]
+        public Task DebugMenu_AndEachOfItsPages_ShowTheirItems() => _app.OnMainThread(async () =>
+        {
+            await _app.MainPageAsync();
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/DebugMenuPage");
+            var menu = await _app.Shown<BelriVo.Core.UI.Debug.Views.DebugMenuPage, DebugMenuPageViewModel>();
+            await AppStart.Until(() => menu.Items.Count == 5);
+
+            foreach (var title in menu.Items.Select(i => i.Title).ToList())
+            {
+                var page = await TapAsync(menu, title);
+                await AppStart.Until(() => page.Items.Count > 0, () => title + " is empty");
+                await _app.Page.Navigation.PopAsync();
+                await _app.Shown<BelriVo.Core.UI.Debug.Views.DebugMenuPage, DebugMenuPageViewModel>();
+            }
+        });
+
+        [Fact]
+        public Task UpdateMessageWorker_Started_PostsItsNotice_AndItsDailySyncBringsNewMail() => _app.OnMainThread(async () =>
+        {
+            await _app.MainPageAsync();
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/DebugMenuPage");
+            var other = await TapAsync(await _app.Shown<BelriVo.Core.UI.Debug.Views.DebugMenuPage, DebugMenuPageViewModel>(), "Other Operations");
+            await TapAsync(other, "Start Update Message Worker");
+            var starter = await _app.Shown<DRARINIX.Debug.Views.DebugUpdateMessageWorkerPage, DRARINIX.Debug.ViewModels.DebugUpdateMessageWorkerPageViewModel>();
+            starter.DelaySeconds.Value = "0";
+            var subject = MailServer.Unique("daily"); // mail that comes while the main page is not shown
+            await MailServer.DeliverAsync(subject, "body");
+
+            starter.StartWorkerCommand.Execute();
+
+            await AppStart.Until(() => Android.App.NotificationManager.Posted.Values.Any(n => n.ContentTitle == DrarinixResources.UpdateMessageNotification));
+            var account = (await new AccountManager().GetAllAccountAsync()).Single();
+            var store = new CommonDataStore();
+            await AppStart.Until(() => Task.Run(async () =>
+            {
+                var inbox = (await store.GetFolderListAsync(account)).First(f => f.FolderType == FolderType.Inbox);
+                return (await store.GetMessageRx(account, inbox.FolderId, 1000).ToList()).Any(m => m.Subject == subject);
+            }));
         });
     }
 }
