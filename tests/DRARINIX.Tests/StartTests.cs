@@ -152,4 +152,28 @@ namespace DRARINIX.Tests
             }));
         });
     }
+
+    /// <summary>Job: the dialogs of the Android parts read their Android strings as text, not names.</summary>
+    public class AndroidStringsTests : IClassFixture<AppStart>
+    {
+        private readonly AppStart _app;
+        public AndroidStringsTests(AppStart app) { _app = app; }
+
+        [Fact]
+        public Task BackupCancelDialog_OpenedFromItsNotice_WithTheAppClosed_AsksInWords() => _app.OnMainThread(async () =>
+        {
+            _app.Activity.Finish(); // the user has left the app
+            var context = Android.App.Application.Context;
+            var intent = new Android.Content.Intent().SetComponent(new Android.Content.ComponentName(context.PackageName, // as the progress notice opens it
+                DRARINIX.Common.Droid.GooglePlayBackupRestoreCancelDialogActivity.ACTIVITY_CLASS_NAME)).PutExtra("type", "export");
+
+            context.StartActivity(intent.AddFlags(Android.Content.ActivityFlags.NewTask));
+
+            Android.App.AlertDialog dialog = null;
+            await AppStart.Until(() => (dialog = Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>()
+                .FirstOrDefault(d => d.Context is DRARINIX.Common.Droid.GooglePlayBackupRestoreCancelDialogActivity)) != null);
+            Assert.Matches(@"\w+ \w+", dialog.MessageText); // words, not a resource name
+            dialog.GetButton(Android.Content.DialogInterface.ButtonNegative).PerformClick();
+        });
+    }
 }
