@@ -162,8 +162,9 @@ namespace DRARINIX.Tests
         [Fact]
         public Task BackupCancelDialog_OpenedFromItsNotice_WithTheAppClosed_AsksInWords() => _app.OnMainThread(async () =>
         {
-            _app.Activity.Finish(); // the user has left the app
             var context = Android.App.Application.Context;
+            foreach (var task in ((Android.App.ActivityManager)context.GetSystemService(Android.Content.Context.ActivityService)).AppTasks)
+                task.FinishAndRemoveTask(); // the user has closed the app
             var intent = new Android.Content.Intent().SetComponent(new Android.Content.ComponentName(context.PackageName, // as the progress notice opens it
                 DRARINIX.Common.Droid.GooglePlayBackupRestoreCancelDialogActivity.ACTIVITY_CLASS_NAME)).PutExtra("type", "export");
 
@@ -171,7 +172,8 @@ namespace DRARINIX.Tests
 
             Android.App.AlertDialog dialog = null;
             await AppStart.Until(() => (dialog = Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>()
-                .FirstOrDefault(d => d.Context is DRARINIX.Common.Droid.GooglePlayBackupRestoreCancelDialogActivity)) != null);
+                .FirstOrDefault(d => d.Context is DRARINIX.Common.Droid.GooglePlayBackupRestoreCancelDialogActivity)) != null,
+                () => "paused: " + string.Join(", ", BelriVo.Core.Droid.BelriVoCoreApplication.Instance.GetPausedActivities().Select(a => a.GetType().Name)));
             Assert.Matches(@"\w+ \w+", dialog.MessageText); // words, not a resource name
             dialog.GetButton(Android.Content.DialogInterface.ButtonNegative).PerformClick();
         });
