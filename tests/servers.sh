@@ -48,6 +48,10 @@ auth_username_format = %Ln
 first_valid_uid = 1
 first_valid_gid = 1
 mail_location = maildir:~/Maildir
+# Every test class starts the program anew in one process, each start with its own connections for the one test user.
+protocol imap {
+  mail_max_userip_connections = 100
+}
 passdb {
   driver = passwd-file
   args = $base/users
