@@ -95,7 +95,7 @@ namespace Realms
     /// The list behind an IList property. An object put into the list of a managed object is
     /// added to that object's realm, as Realm does.
     /// </summary>
-    internal sealed class RealmList<T> : Collection<T>, IRealmList
+    internal sealed class RealmList<T> : Collection<T>, IRealmList, IEnumerable<T>
     {
         private readonly RealmObjectBase _owner;
 
@@ -105,6 +105,10 @@ namespace Realms
         }
 
         public IList Raw => (IList)Items;
+
+        // A realm reads a consistent view: a reader enumerates a copy, so another thread's write doesn't break it.
+        IEnumerator<T> IEnumerable<T>.GetEnumerator() { lock (Raw) return new List<T>(Items).GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() => ((IEnumerable<T>)this).GetEnumerator();
 
         private void Adopt(T item)
         {
@@ -116,10 +120,10 @@ namespace Realms
             }
         }
 
-        protected override void InsertItem(int index, T item) { Adopt(item); base.InsertItem(index, item); }
-        protected override void SetItem(int index, T item) { Adopt(item); base.SetItem(index, item); }
-        protected override void RemoveItem(int index) { _owner._store?.CheckWrite(); base.RemoveItem(index); }
-        protected override void ClearItems() { _owner._store?.CheckWrite(); base.ClearItems(); }
+        protected override void InsertItem(int index, T item) { Adopt(item); lock (Raw) base.InsertItem(index, item); }
+        protected override void SetItem(int index, T item) { Adopt(item); lock (Raw) base.SetItem(index, item); }
+        protected override void RemoveItem(int index) { _owner._store?.CheckWrite(); lock (Raw) base.RemoveItem(index); }
+        protected override void ClearItems() { _owner._store?.CheckWrite(); lock (Raw) base.ClearItems(); }
     }
 }
 
