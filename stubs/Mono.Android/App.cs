@@ -97,6 +97,8 @@ namespace Android.App
                     Post(() => caller.OnActivityResult(requestCode, result, data));
                     return;
                 }
+                if (SystemScreens.Browse(intent))
+                    return;
                 throw new ActivityNotFoundException("No Activity found to handle " + intent);
             }
             var mode = type.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? default;

@@ -1,11 +1,12 @@
 // Stand-in for Android (Mono.Android): not the real Mono.Android. What the phone's own apps answer for the
-// program: the system pickers that an implicit intent started for a result reaches (answered as the user would,
+// program: the browser on Google's sign-in page, the system pickers that an implicit intent started for a result reaches (answered as the user would,
 // as the settings say), the contacts provider (the phone's contacts, kept in contacts.tsv in the data folder),
 // the media store (files saved to the shared Download folder) and the documents of the removable volume.
 // Settings: DRARINIX_PICK_FILE (the file the user picks, a path), DRARINIX_PICK_CONTACT (the contact the user
 // picks: "Name <address>" or an address of one of the phone's contacts), DRARINIX_PICK_DOCUMENT (the document the
 // user picks or the folder where the user creates one, a path on the removable volume); each unset: the user
-// backs out (Canceled).
+// backs out (Canceled). DRARINIX_GOOGLE_ACCOUNT: the Google account the user signs in with on Google's sign-in page in the
+// browser (default none: the user backs out).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,6 +65,27 @@ namespace Android.Content
             }
             if (data != null)
                 result = Result.Ok;
+            return true;
+        }
+
+        /// <summary>The browser, when the intent opens Google's sign-in page (accounts.google.com): the user signs in with the phone's
+        /// Google account ($DRARINIX_GOOGLE_ACCOUNT) and Google sends the browser on to the page's redirect URI with a code and the
+        /// request's state; unset, the user backs out of the browser. Other pages: false.</summary>
+        internal static bool Browse(Intent intent)
+        {
+            if (intent.Action != Intent.ActionView || !System.Uri.TryCreate(intent.DataString, UriKind.Absolute, out var page) || page.Host != "accounts.google.com" || !page.AbsolutePath.StartsWith("/o/oauth2/"))
+                return false;
+            var app = AndroidHost.Top;
+            app?.Stop();
+            var query = page.Query.TrimStart('?').Split('&').Select(p => p.Split('=', 2)).Where(p => p.Length == 2)
+                .ToDictionary(p => System.Uri.UnescapeDataString(p[0]), p => System.Uri.UnescapeDataString(p[1]));
+            if (Setting("DRARINIX_GOOGLE_ACCOUNT") == null || !query.TryGetValue("redirect_uri", out var redirect))
+            {
+                AndroidHost.Post(() => app?.Show());
+                return true;
+            }
+            var answer = redirect + "?code=" + Guid.NewGuid().ToString("N") + (query.TryGetValue("state", out var state) ? "&state=" + System.Uri.EscapeDataString(state) : "");
+            AndroidHost.Post(() => Application.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(answer)).AddFlags(ActivityFlags.NewTask)));
             return true;
         }
 

@@ -39,7 +39,7 @@ namespace Xamarin.Auth
 
     public class OAuth2Authenticator
     {
-        static readonly HttpClient Http = new HttpClient();
+        static readonly HttpClient Http = new HttpClient(new GoogleTokenEndpoint());
 
         readonly string _clientId;
         readonly string _clientSecret;
