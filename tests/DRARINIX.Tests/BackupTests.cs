@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Android.Content;
+using BelriVo.Core;
+using BelriVo.Core.UI.Extensions;
+using Prism.Navigation;
 using BelriVo.Core.UI.ViewModels;
 using BelriVo.Core.UI.Views;
 using DRARINIX.Resources;
@@ -17,26 +21,55 @@ namespace DRARINIX.Tests
         private readonly AppStart _app;
         public BackupTests(AppStart app) { _app = app; }
 
+        /// <summary>The user's choice of Google Drive on the backup or restore page: the usage data question first (on the first
+        /// visit), then Google's sign-in in the browser, back on the page with its button enabled.</summary>
+        private async Task ChooseGoogleDriveAsync(dynamic page)
+        {
+            page.SelectedIndex.Value = 1;
+            page.RadioButtonClicked2.Execute();
+            if (await new BelriVo.Core.Utility.AgreementVersionCodeManager().GetAnalyticsConsentStatusAsync() != BelriVo.Core.Utility.AgreementVersionCodeManager.AnalyticsConsentStatus.NoConsent)
+            {
+                var signIn = await _app.Shown<GoogleDriveAuthenticationPage, GoogleDriveAuthenticationPageViewModel>();
+                await AppStart.Until(() => signIn.IsVisibleAnalyticsInfo.Value);
+                signIn.GoToAnalyticsPageCommand.Execute();
+                (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).DisagreeCommand.Execute(null);
+            }
+            Func<bool> ready = () => _app.Page.BindingContext == page && page.IsEnabled.Value;
+            await AppStart.Until(ready, () => "page shown: " + _app.Page?.GetType().Name);
+        }
+
+        private static async Task<int?> RemovePeriodDaysAsync() => (await new AccountManager().GetAllAccountAsync()).Single().RemovePeriodDays;
+
         [Fact]
-        public Task GoogleDrive_SignedInThroughTheBrowser_BacksUpIntoTheDrive() => _app.OnMainThread(async () =>
+        public Task GoogleDrive_BackupThenRestore_BringsTheSettingBack() => _app.OnMainThread(async () =>
         {
             Environment.SetEnvironmentVariable("DRARINIX_GOOGLE_ACCOUNT", "user@gmail.test"); // the phone's Google account
             await _app.MainPageAsync();
+            var before = await RemovePeriodDaysAsync();
             await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
             var backup = await _app.Shown<DrarinixBackupPage, DrarinixBackupPageViewModel>();
-
-            backup.SelectedIndex.Value = 1; // Google Drive: the usage data question first, then Google's sign-in in the browser
-            backup.RadioButtonClicked2.Execute();
-            var signIn = await _app.Shown<GoogleDriveAuthenticationPage, GoogleDriveAuthenticationPageViewModel>();
-            await AppStart.Until(() => signIn.IsVisibleAnalyticsInfo.Value);
-            signIn.GoToAnalyticsPageCommand.Execute();
-            (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).DisagreeCommand.Execute(null);
-            await AppStart.Until(() => _app.Page is DrarinixBackupPage && backup.IsEnabled.Value, () => "page shown: " + _app.Page?.GetType().Name);
+            await ChooseGoogleDriveAsync(backup);
             backup.ExecuteCommand.Execute();
-
-            await AppStart.TapAlert(DrarinixResources.BackupComplete, Android.Content.DialogInterface.ButtonNegative);
+            await AppStart.TapAlert(DrarinixResources.BackupComplete, DialogInterface.ButtonNegative);
             var drive = Path.Combine(_app.Data, ".config", "GoogleDrive");
             Assert.Contains(Directory.EnumerateFiles(drive), f => !f.EndsWith(".json") && new FileInfo(f).Length > 0); // the backup beside the folders' records
+
+            var account = (await new AccountManager().GetAllAccountAsync()).Single(); // the user changes a setting
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/AccountDetailsPage", new NavigationParameters().SetAccountDetailsPageModel(account));
+            var details = await _app.Shown<AccountDetailsPage, AccountDetailsPageViewModel>();
+            SettingItemViewModel period = null;
+            await AppStart.Until(() => (period = details.Items.FirstOrDefault(i => i.Title == DrarinixResources.RemoveMailPeriodDaysSetting)) != null);
+            details.ExecuteItemCommand.Execute(period);
+            var other = before == 90 ? DrarinixResources.RemoveMailPeriodDaysSettingIsSixMonths : DrarinixResources.RemoveMailPeriodDaysSettingIsThreeMonths;
+            await AppStart.TapRow(other);
+            await AppStart.Until(async () => await RemovePeriodDaysAsync() != before);
+
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixRestorePage");
+            var restore = await _app.Shown<DrarinixRestorePage, DrarinixRestorePageViewModel>();
+            await ChooseGoogleDriveAsync(restore);
+            restore.ExecuteCommand.Execute();
+            await AppStart.TapAlert(DrarinixResources.RestoreCompleteTitle, DialogInterface.ButtonNegative);
+            Assert.Equal(before, await RemovePeriodDaysAsync());
             await _app.MainPageAsync(); // a new start
             Assert.DoesNotContain(Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>(), d => d.MessageText == DrarinixResources.DataMigrationCannotLaunch);
         });
