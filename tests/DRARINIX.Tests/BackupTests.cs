@@ -40,6 +40,19 @@ namespace DRARINIX.Tests
 
         private static async Task<int?> RemovePeriodDaysAsync() => (await new AccountManager().GetAllAccountAsync()).Single().RemovePeriodDays;
 
+        /// <summary>The user changes a setting: "delete mail older than", in the account's details.</summary>
+        private async Task ChangeRemovePeriodAsync(int? before)
+        {
+            var account = (await new AccountManager().GetAllAccountAsync()).Single();
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/AccountDetailsPage", new NavigationParameters().SetAccountDetailsPageModel(account));
+            var details = await _app.Shown<AccountDetailsPage, AccountDetailsPageViewModel>();
+            SettingItemViewModel period = null;
+            await AppStart.Until(() => (period = details.Items.FirstOrDefault(i => i.Title == DrarinixResources.RemoveMailPeriodDaysSetting)) != null);
+            details.ExecuteItemCommand.Execute(period);
+            await AppStart.TapRow(before == 90 ? DrarinixResources.RemoveMailPeriodDaysSettingIsSixMonths : DrarinixResources.RemoveMailPeriodDaysSettingIsThreeMonths);
+            await AppStart.Until(async () => await RemovePeriodDaysAsync() != before);
+        }
+
         [Fact]
         public Task GoogleDrive_BackupThenRestore_BringsTheSettingBack() => _app.OnMainThread(async () =>
         {
@@ -54,15 +67,7 @@ namespace DRARINIX.Tests
             var drive = Path.Combine(_app.Data, ".config", "GoogleDrive");
             Assert.Contains(Directory.EnumerateFiles(drive), f => !f.EndsWith(".json") && new FileInfo(f).Length > 0); // the backup beside the folders' records
 
-            var account = (await new AccountManager().GetAllAccountAsync()).Single(); // the user changes a setting
-            await _app.App.Navigation.NavigateAsync("/NavigationPage/AccountDetailsPage", new NavigationParameters().SetAccountDetailsPageModel(account));
-            var details = await _app.Shown<AccountDetailsPage, AccountDetailsPageViewModel>();
-            SettingItemViewModel period = null;
-            await AppStart.Until(() => (period = details.Items.FirstOrDefault(i => i.Title == DrarinixResources.RemoveMailPeriodDaysSetting)) != null);
-            details.ExecuteItemCommand.Execute(period);
-            var other = before == 90 ? DrarinixResources.RemoveMailPeriodDaysSettingIsSixMonths : DrarinixResources.RemoveMailPeriodDaysSettingIsThreeMonths;
-            await AppStart.TapRow(other);
-            await AppStart.Until(async () => await RemovePeriodDaysAsync() != before);
+            await ChangeRemovePeriodAsync(before);
 
             await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixRestorePage");
             var restore = await _app.Shown<DrarinixRestorePage, DrarinixRestorePageViewModel>();
@@ -72,6 +77,36 @@ namespace DRARINIX.Tests
             Assert.Equal(before, await RemovePeriodDaysAsync());
             await _app.MainPageAsync(); // a new start
             Assert.DoesNotContain(Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>(), d => d.MessageText == DrarinixResources.DataMigrationCannotLaunch);
+        });
+
+        [Fact]
+        public Task CarriersBackupApp_ExportThenImport_WritesItsZipAndRestoresTheSetting() => _app.OnMainThread(async () =>
+        {
+            const string carrier = "com.carrier.backup"; // installed beside the program, signed as it is
+            Environment.SetEnvironmentVariable("DRARINIX_BACKUP_APP", carrier);
+            await _app.MainPageAsync();
+            var before = await RemovePeriodDaysAsync();
+            // The backup app's folders: outside the data folder, which is the program's FilesDir (where the program takes no request to write).
+            var folder = Path.Combine(Path.GetTempPath(), "drarinix-carrier-" + Guid.NewGuid().ToString("N"), "ausdbackupTemporary");
+            Intent Request(string action) => new Intent("com.drarinix.android.aumail." + action)
+                .SetComponent(new ComponentName(Android.App.Application.Context.PackageName, "com.drarinix.android.elralio.Backup"))
+                .PutExtra("calling_package", carrier).PutExtra("calling_class", carrier + ".ResultReceiver");
+            Intent Result(string action) => Android.App.Instrumentation.SentIntents.LastOrDefault(i => i.Action?.EndsWith("." + action) == true && i.Component?.ClassName == carrier + ".ResultReceiver");
+
+            Android.App.Application.Context.SendBroadcast(Request("export_request").PutExtra("path", Path.Combine(folder, ".exportEmail")).PutExtra("fileName", "mail.zip"));
+            await AppStart.Until(() => Result("export_result") != null);
+            var zip = Path.Combine(folder, ".exportEmail", Result("export_result").GetStringExtra("fileName"));
+            Assert.True(File.Exists(zip) && new FileInfo(zip).Length > 0, Result("export_result").GetStringExtra("wording"));
+            Directory.CreateDirectory(Path.Combine(folder, ".importEmail")); // where the app puts it back for a restore
+            File.Copy(zip, Path.Combine(folder, ".importEmail", "mail.zip"));
+
+            await _app.MainPageAsync(); // the app closed while its data was moved: the user starts it again
+            await ChangeRemovePeriodAsync(before);
+            Android.App.Application.Context.SendBroadcast(Request("import_request").PutExtra("format", "zip")
+                .PutExtra("path", new Java.Util.ArrayList { Path.Combine(folder, ".importEmail", "mail.zip") }));
+            await AppStart.Until(() => Result("import_result") != null);
+            Assert.Equal(before, await RemovePeriodDaysAsync());
+            Directory.Delete(Path.GetDirectoryName(folder), true);
         });
     }
 }
