@@ -108,5 +108,25 @@ namespace DRARINIX.Tests
             Assert.Equal(before, await RemovePeriodDaysAsync());
             Directory.Delete(Path.GetDirectoryName(folder), true);
         });
+
+        [Fact]
+        public Task Backup_ShowsItsProgress_AndCancelStopsIt() => _app.OnMainThread(async () =>
+        {
+            Environment.SetEnvironmentVariable("DRARINIX_GOOGLE_ACCOUNT", "user@gmail.test");
+            await _app.MainPageAsync();
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
+            var backup = await _app.Shown<DrarinixBackupPage, DrarinixBackupPageViewModel>();
+            await ChooseGoogleDriveAsync(backup);
+            var drive = Path.Combine(_app.Data, ".config", "GoogleDrive");
+            var before = Directory.Exists(drive) ? Directory.GetFiles(drive).Length : 0;
+
+            backup.ExecuteCommand.Execute();
+            var progress = Android.App.Dialog.Shown.OfType<Android.App.ProgressDialog>().Last(d => d.IsShowing);
+            Assert.Equal(DrarinixResources.BackupExecutingTitle, progress.TitleText);
+            progress.Cancel(); // the user backs out of it
+
+            await AppStart.TapAlert(DrarinixResources.BackupFailCancelled, DialogInterface.ButtonNegative);
+            Assert.Equal(before, Directory.Exists(drive) ? Directory.GetFiles(drive).Length : 0);
+        });
     }
 }

@@ -22,6 +22,8 @@ namespace DRARINIX.InAppBackup
             Type = type;
         }
 
+        private bool _canceled;
+
         public async Task<IInAppBackupRestoreState> ExecuteAsync(IBackupRestoreEventSubject subject, bool canceled)
         {
             if (canceled)
@@ -43,7 +45,8 @@ namespace DRARINIX.InAppBackup
             Action.StartBackup();
             var arg = await answer;
 
-            if (arg.Result == (int)ExportResultValue.Success)
+            // A cancel that came while the export ran, and that the export did not take, ends the chain here too.
+            if (arg.Result == (int)ExportResultValue.Success && !_canceled)
             {
                 Action.StartService(Type, arg.FileName, arg.ElapsedTime);
             }
@@ -55,7 +58,7 @@ namespace DRARINIX.InAppBackup
                 {
                     Type = BackupRestoreEventType.Fail,
                     DialogType = BackupRestoreEventDialogType.Ok,
-                    Wording = arg.Wording,
+                    Wording = _canceled ? DRARINIX.Resources.DrarinixResources.BackupFailCancelled : arg.Wording,
                 });
             }
             return null;
@@ -63,6 +66,7 @@ namespace DRARINIX.InAppBackup
 
         public void Cancel()
         {
+            _canceled = true;
             Action.Cancel();
         }
     }
