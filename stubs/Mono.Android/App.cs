@@ -105,6 +105,8 @@ namespace Android.App
                     Post(() => caller.OnActivityResult(requestCode, result, data));
                     return;
                 }
+                if (SystemScreens.Browse(intent))
+                    return;
                 // The phone's browser shows a web page (in its own task: the program's activities stay as they are).
                 if (intent.Action == Intent.ActionView && (intent.Data?.Scheme == "http" || intent.Data?.Scheme == "https"))
                 {
