@@ -366,7 +366,12 @@ namespace Android.App
         public void SetResult(Result resultCode) => this.resultCode = resultCode;
         public virtual void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.StartActivity(this, intent, requestCode);
         public virtual T FindViewById<T>(int id) where T : Android.Views.View => null;
-        public void RunOnUiThread(Action action) => action();
+        /// <summary>Runs at once on the main thread; from another thread, posted to it (as Android does).</summary>
+        public void RunOnUiThread(Action action)
+        {
+            if (Android.OS.Looper.MyLooper() == Android.OS.Looper.MainLooper || Android.OS.Looper.MainContext == null) action();
+            else Android.OS.Looper.MainContext.Post(_ => action(), null);
+        }
         /// <summary>The system's dialog asks the user (see PackageManager.Request); the answer comes back later, on the main thread.</summary>
         public void RequestPermissions(string[] permissions, int requestCode)
         {

@@ -223,10 +223,8 @@ namespace DRARINIX.Tests
         [Fact]
         public Task GoogleDriveSignIn_TheBrowsersRedirectWithACode_EndsTheSignIn_BackOnTheBackupPage() => _app.OnMainThread(async () =>
         {
-            // A user who declined the usage data at the first start goes to the sign-in without the page's consent step.
-            (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).DisagreeCommand.Execute(null);
-            await _app.Shown<DRARINIX.Views.RequestPermissionsPage, DRARINIX.ViewModels.RequestPermissionsPageViewModel>();
-            await AppStart.TapAlert(DrarinixResources.PermissionRequestTitle);
+            // A user who agreed to the usage data at the first start goes to the sign-in without the page's consent step.
+            await _app.AgreeAndGrantAsync();
             await MailServer.CreateImapAccountAsync(_app);
             await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
             var backup = await _app.Shown<DRARINIX.Views.DrarinixBackupPage, DRARINIX.ViewModels.DrarinixBackupPageViewModel>();

@@ -32,7 +32,7 @@ namespace DRARINIX.Tests
                 var signIn = await _app.Shown<GoogleDriveAuthenticationPage, GoogleDriveAuthenticationPageViewModel>();
                 await AppStart.Until(() => signIn.IsVisibleAnalyticsInfo.Value);
                 signIn.GoToAnalyticsPageCommand.Execute();
-                (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).DisagreeCommand.Execute(null);
+                (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).AgreeCommand.Execute(null);
             }
             Func<bool> ready = () => _app.Page.BindingContext == page && page.IsEnabled.Value;
             await AppStart.Until(ready, () => "page shown: " + _app.Page?.GetType().Name);
@@ -121,7 +121,8 @@ namespace DRARINIX.Tests
             var before = Directory.Exists(drive) ? Directory.GetFiles(drive).Length : 0;
 
             backup.ExecuteCommand.Execute();
-            var progress = Android.App.Dialog.Shown.OfType<Android.App.ProgressDialog>().Last(d => d.IsShowing);
+            Android.App.ProgressDialog progress = null;
+            await AppStart.Until(() => (progress = Android.App.Dialog.Shown.OfType<Android.App.ProgressDialog>().LastOrDefault(d => d.IsShowing)) != null);
             Assert.Equal(DrarinixResources.BackupExecutingTitle, progress.TitleText);
             progress.Cancel(); // the user backs out of it
 

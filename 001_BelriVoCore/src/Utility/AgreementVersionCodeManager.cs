@@ -26,7 +26,7 @@ namespace BelriVo.Core.Utility
             AGREED_OLD_VERSION, //! 旧バージョンに同意している(アップデートの可能性あり)
             DISAGREE,           //! 不同意
             UNVERIFIED,         //! 未確認
-            NoConsent = DISAGREE,
+            NoConsent = AGREED,
             Show = AGREED_OLD_VERSION,
             ShowOnlyNewUser = UNVERIFIED,
         }
