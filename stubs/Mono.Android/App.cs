@@ -97,6 +97,11 @@ namespace Android.App
                     Post(() => caller.OnActivityResult(requestCode, result, data));
                     return;
                 }
+                if (requestCode < 0 && SystemScreens.Shows(intent))
+                {
+                    Log("ActivityManager", "System screen for " + intent);
+                    return;
+                }
                 throw new ActivityNotFoundException("No Activity found to handle " + intent);
             }
             var mode = type.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? default;

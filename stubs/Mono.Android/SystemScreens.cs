@@ -1,6 +1,6 @@
 // Stand-in for Android (Mono.Android): not the real Mono.Android. What the phone's own apps answer for the
 // program: the system pickers that an implicit intent started for a result reaches (answered as the user would,
-// as the settings say), the contacts provider (the phone's contacts, kept in contacts.tsv in the data folder),
+// as the settings say), the dialer (ACTION_DIAL), the contacts provider (the phone's contacts, kept in contacts.tsv in the data folder),
 // the media store (files saved to the shared Download folder) and the documents of the removable volume.
 // Settings: DRARINIX_PICK_FILE (the file the user picks, a path), DRARINIX_PICK_CONTACT (the contact the user
 // picks: "Name <address>" or an address of one of the phone's contacts), DRARINIX_PICK_DOCUMENT (the document the
@@ -66,6 +66,10 @@ namespace Android.Content
                 result = Result.Ok;
             return true;
         }
+
+        /// <summary>True when one of the phone's own apps shows the intent started without a result: the dialer, with the
+        /// number of its tel: data filled in (the user places the call there).</summary>
+        internal static bool Shows(Intent intent) => intent.Action == Intent.ActionDial && (intent.Data == null || intent.Data.Scheme == "tel");
 
         /// <summary>The phone's own providers, by authority.</summary>
         internal static ContentProvider Provider(string authority) => authority switch
