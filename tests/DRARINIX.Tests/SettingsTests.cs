@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using BelriVo.Core;
+using BelriVo.Core.UI.CustomViews;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.UI.ViewModels;
@@ -77,11 +79,13 @@ namespace DRARINIX.Tests
         });
 
         [Fact]
-        public Task UsageDataConsent_ChangedFromTheSettings_ReturnsToTheSettings() => _app.OnMainThread(async () =>
+        public Task UsageDataConsent_AgreedAtTheFirstStart_ShowsAgreed_AndChangedFromTheSettings_ReturnsToTheSettings() => _app.OnMainThread(async () =>
         {
             await TapMenuAsync("Setting");
             var settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
-            settings.ExecuteItemCommand.Execute(await ItemAsync(settings, DrarinixResources.AnalyticsPageSettingTitle));
+            var agreed = await ItemAsync(settings, DrarinixResources.AnalyticsPageSettingTitle);
+            Assert.Equal(DrarinixResources.AnalyticsAgree, agreed.DetailText.Value); // the ad-ID and the usage consent both agreed
+            settings.ExecuteItemCommand.Execute(agreed);
 
             (await _app.Shown<AnalyticsPage, AnalyticsPageViewModel>()).DisagreeCommand.Execute(null);
 
@@ -181,6 +185,52 @@ namespace DRARINIX.Tests
             await AppStart.TapAlert(DrarinixResources.RestoreCompleteTitle, Android.Content.DialogInterface.ButtonNegative);
             await _app.MainPageAsync(); // a new start
             Assert.DoesNotContain(Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>(), d => d.MessageText == DrarinixResources.DataMigrationCannotLaunch);
+        });
+    }
+
+    /// <summary>Jobs on the links in a mail's body: their menu (004 UriAction) calls a number, copies an address.</summary>
+    public class MailLinkTests : IClassFixture<MailAccount>
+    {
+        private readonly MailAccount _app;
+        public MailLinkTests(MailAccount app) { _app = app; }
+
+        /// <summary>Mail with this body opened from the inbox, and the user's tap on its body's link of this scheme.</summary>
+        private async Task TapLinkAsync(string body, string scheme)
+        {
+            var subject = MailServer.Unique("link");
+            await MailServer.DeliverAsync(subject, body);
+            var list = await _app.InboxListAsync(await _app.MainPageAsync());
+            list.ItemTappedCommand.Execute(await MailAccount.MailAsync(list, subject));
+            var (_, mail) = await _app.DetailAsync(subject);
+            MessageBodyWebView view = null;
+            var link = "";
+            await AppStart.Until(() => (view = Bodies(_app.Page).FirstOrDefault(v => v.BindingContext == mail)) != null
+                && (link = Regex.Match(view.MessageSource?.Data ?? "", "href=\"(" + scheme + ":[^\"]*)\"").Groups[1].Value) != "");
+            view.OnLinkClicked(new Uri(link)); // as the body's web view hands on a tapped link
+        }
+
+        private static System.Collections.Generic.IEnumerable<MessageBodyWebView> Bodies(Element e) =>
+            (e is MessageBodyWebView v ? new[] { v } : Enumerable.Empty<MessageBodyWebView>()).Concat(((IElementController)e).LogicalChildren.SelectMany(Bodies));
+
+        [Fact]
+        public Task APhoneNumberInTheBody_OffersTheCall_WhichOpensTheDialerWithIt() => _app.OnMainThread(async () =>
+        {
+            await TapLinkAsync("Call me at 03-1234-5678 today.", "tel");
+
+            await AppStart.TapRow(AppResources.PhoneActionCall);
+
+            await AppStart.Until(() => Android.App.Instrumentation.SentIntents.Any(i => i.Action == Android.Content.Intent.ActionDial && i.DataString == "tel:03-1234-5678"));
+        });
+
+        [Fact]
+        public Task AMailAddressInTheBody_ItsMenuCopiesItToTheClipboard() => _app.OnMainThread(async () =>
+        {
+            await TapLinkAsync("Write to hanako@drarinix.test please.", "mailto");
+
+            await AppStart.TapRow(AppResources.AddressActionCopy);
+
+            var clipboard = (Android.Content.ClipboardManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.ClipboardService);
+            await AppStart.Until(() => clipboard.PrimaryClip?.GetItemAt(0).Text == "hanako@drarinix.test");
         });
     }
 }
