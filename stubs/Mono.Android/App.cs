@@ -113,6 +113,11 @@ namespace Android.App
                     Log("ActivityManager", "Browser for " + intent);
                     return;
                 }
+                if (requestCode < 0 && SystemScreens.Shows(intent))
+                {
+                    Log("ActivityManager", "System screen for " + intent);
+                    return;
+                }
                 throw new ActivityNotFoundException("No Activity found to handle " + intent);
             }
             var mode = type.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? default;
