@@ -199,20 +199,14 @@ namespace DRARINIX.Tests
         {
             var subject = MailServer.Unique("link");
             await MailServer.DeliverAsync(subject, body);
+            var list = await _app.InboxListAsync(await _app.MainPageAsync());
+            list.ItemTappedCommand.Execute(await MailAccount.MailAsync(list, subject));
+            var (_, mail) = await _app.DetailAsync(subject);
             MessageBodyWebView view = null;
             var link = "";
-            // A mail whose body is fetched as it opens at times never shows it on that page (the body is in the store, the page misses
-            // it: a fault of reading, reported); the user opens the mail again, when the body comes from the store.
-            for (var open = 0; open < 2 && link == ""; open++)
-            {
-                var list = await _app.InboxListAsync(await _app.MainPageAsync());
-                list.ItemTappedCommand.Execute(await MailAccount.MailAsync(list, subject));
-                var (_, mail) = await _app.DetailAsync(subject);
-                for (var waited = 0; waited < 200 && link == ""; waited++, await Task.Delay(50))
-                    if ((view = Bodies(_app.Page).FirstOrDefault(v => v.BindingContext == mail)) != null)
-                        link = Regex.Match(view.MessageSource?.Data ?? "", "href=\"(" + scheme + ":[^\"]*)\"").Groups[1].Value;
-            }
-            Assert.NotEqual("", link);
+            await AppStart.Until(() => (view = Bodies(_app.Page).FirstOrDefault(v => v.BindingContext == mail)) != null
+                && (link = Regex.Match(view.MessageSource?.Data ?? "", "href=\"(" + scheme + ":[^\"]*)\"").Groups[1].Value) != "",
+                () => "body shown: " + view?.MessageSource?.Data);
             view.OnLinkClicked(new Uri(link)); // as the body's web view hands on a tapped link
         }
 

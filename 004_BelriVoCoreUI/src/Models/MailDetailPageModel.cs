@@ -669,12 +669,13 @@ namespace BelriVo.Core.UI.Models
             {
                 return;
             }
-#pragma warning disable 4014
-            // The comparison runs against the current Message. Message is replaced only after the
-            // checks complete.
-            await Task.Run(async () => { await CheckUpdateDetailItemAsync(Message, mes); });
-#pragma warning restore 4014
+            // Message is replaced before the checks, so a body load they start reads the updated message
+            // (the old one may not yet hold the body just received).
+            var current = Message;
             Message = mes;
+#pragma warning disable 4014
+            await Task.Run(async () => { await CheckUpdateDetailItemAsync(current, mes); });
+#pragma warning restore 4014
         }
 
         private async Task CheckUpdateDetailItemAsync(IMessage currentMessage, IMessage newMessage)
