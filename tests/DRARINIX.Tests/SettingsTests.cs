@@ -69,6 +69,9 @@ namespace DRARINIX.Tests
             await AppStart.Until(() => signature.SettingGroups.FirstOrDefault()?.Any(i => i.Title == AppResources.SetSignature) == true);
             signature.ExecuteItemCommand.Execute(signature.SettingGroups[0].Single(i => i.Title == AppResources.SetSignature));
             await AppStart.TapAlert(AppResources.SetSignature, typed: "Best regards");
+            // The user starts the app again once both are kept (a save waits its turn behind the sync's writes to the store).
+            await AppStart.Until(async () => await new BelriVo.Core.DataStore.CommonDataStore().GetSettingsDataAsync() is var kept
+                && !kept.IsLoadExternalImage && kept.SignatureText == "Best regards");
 
             await TapMenuAsync("Setting"); // a new start
             settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
