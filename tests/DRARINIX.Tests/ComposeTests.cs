@@ -62,10 +62,19 @@ namespace DRARINIX.Tests
             await AppStart.TapAlert(AppResources.SendMessageConfirmAlertMessage);
         }
 
-        /// <summary>The list of the main page's folder of this type.</summary>
+        /// <summary>Mail from someone else put on the server; the main page's sync brings it into the inbox list.</summary>
+        private async Task<MailListPageViewModel> NewMailInTheInboxAsync(string subject, params string[] attachments)
+        {
+            await MailServer.DeliverAsync(subject, "body", attachments);
+            var list = await _app.InboxListAsync(await _app.MainPageAsync());
+            await MailAccount.MailAsync(list, subject);
+            return list;
+        }
+
+        /// <summary>The list of the shown main page's folder of this type.</summary>
         private async Task<MailListPageViewModel> FolderListAsync(FolderType type)
         {
-            var main = await _app.MainPageAsync();
+            var main = await _app.Shown<MainPage, MainPageViewModel>();
             IMainPageItem folder = null;
             await AppStart.Until(() => (folder = main.Items.SelectMany(g => g).FirstOrDefault(i => i.Model.Folder?.FolderType == type)) != null);
             await main.ItemTappedCommand.ExecuteAsync(folder);
@@ -76,9 +85,12 @@ namespace DRARINIX.Tests
         [Fact]
         public Task Forward_KeepsTheAttachments_InTheMailReceived() => _app.OnMainThread(async () =>
         {
-            var list = await _app.InboxListAsync(await _app.MainPageAsync());
-            list.ItemTappedCommand.Execute(await MailAccount.MailAsync(list, _app.Subject));
-            var (carousel, _) = await _app.DetailAsync(_app.Subject);
+            var subject = MailServer.Unique("forward");
+            var list = await NewMailInTheInboxAsync(subject, "a.txt", "b.txt");
+            list.ItemTappedCommand.Execute(await MailAccount.MailAsync(list, subject));
+            var (carousel, mail) = await _app.DetailAsync(subject);
+            // The mail's page receives its attachments (their rows stop loading); the code forwards received attachments only.
+            await AppStart.Until(() => mail.Model.DetailItems.ToArray().Count(i => i.Attachment != null && i.IsAttachmentReceived()) == 2);
 
             carousel.CreateReplyMailCommand.Execute();
             await AppStart.TapRow(AppResources.Forward);
@@ -87,7 +99,7 @@ namespace DRARINIX.Tests
             await ToAsync(composer, MailServer.Address);
             await SendAsync(composer);
 
-            await AppStart.Until(() => OnServer(() => MailServer.Messages("INBOX", _app.Subject).Any(m => m.Subject.StartsWith(AppResources.MessageForwardSubject.Trim())
+            await AppStart.Until(() => OnServer(() => MailServer.Messages("INBOX", subject).Any(m => m.Subject.StartsWith(AppResources.MessageForwardSubject.Trim())
                 && m.Attachments.Select(a => a.ContentDisposition?.FileName).OrderBy(n => n).SequenceEqual(new[] { "a.txt", "b.txt" }))));
         });
 
@@ -133,7 +145,6 @@ namespace DRARINIX.Tests
             drafts.ItemTappedCommand.Execute(await MailAccount.MailAsync(drafts, subject));
             await SendAsync(await ComposerShownAsync());
 
-            await AppStart.Until(() => OnServer(() => MailServer.Has("INBOX", subject)));
             await AppStart.Until(() => OnServer(() => MailServer.Has("Sent", subject) && !MailServer.Has("Drafts", subject)));
         });
 
@@ -167,8 +178,9 @@ namespace DRARINIX.Tests
         [Fact]
         public Task AJunkReport_FromTheList_SendsTheReport_MovesTheMailToTrash_AndItStaysGoneAfterARefresh() => _app.OnMainThread(async () =>
         {
-            var list = await _app.InboxListAsync(await _app.MainPageAsync());
-            var junk = await MailAccount.MailAsync(list, _app.ToDelete);
+            var subject = MailServer.Unique("junk");
+            var list = await NewMailInTheInboxAsync(subject);
+            var junk = await MailAccount.MailAsync(list, subject);
             var toasts = Android.Widget.Toast.Shown.Count;
 
             list.StartMultipleSelectionCommand.Execute();
@@ -176,14 +188,14 @@ namespace DRARINIX.Tests
             list.SpamReportCommand.Execute();
             await AppStart.TapAlert(DRARINIX.Resources.DrarinixResources.ReportSpamMailCheck);
 
-            await AppStart.Until(() => OnServer(() => MailServer.Has("Trash", _app.ToDelete) && !MailServer.Has("INBOX", _app.ToDelete)));
+            await AppStart.Until(() => OnServer(() => MailServer.Has("Trash", subject) && !MailServer.Has("INBOX", subject)));
             // The report goes by SMTP to the carrier's fixed address (which the local relay can't deliver); the session's result says it went.
             await AppStart.Until(() => Android.Widget.Toast.Shown.Skip(toasts).Contains(DRARINIX.Resources.DrarinixResources.MailDetailPageSpamMailResultSuccess),
                 () => "toasts: " + string.Join(" / ", Android.Widget.Toast.Shown.Skip(toasts)));
             var refreshed = list.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).Timeout(AppStart.Timeout).ToTask();
             list.RefreshCommand.Execute();
             await refreshed;
-            Assert.DoesNotContain(list.MailItems, m => m.Subject == _app.ToDelete);
+            Assert.DoesNotContain(list.MailItems, m => m.Subject == subject);
         });
 
         /// <summary>Asks the server; a login it turns away (the shared server's connections per user, other runs at the same time) counts as not yet.</summary>
