@@ -95,7 +95,7 @@ namespace Realms
     /// The list behind an IList property. An object put into the list of a managed object is
     /// added to that object's realm, as Realm does.
     /// </summary>
-    internal sealed class RealmList<T> : Collection<T>, IRealmList
+    internal sealed class RealmList<T> : Collection<T>, IRealmList, IEnumerable<T>
     {
         private readonly RealmObjectBase _owner;
 
@@ -116,10 +116,16 @@ namespace Realms
             }
         }
 
-        protected override void InsertItem(int index, T item) { Adopt(item); base.InsertItem(index, item); }
-        protected override void SetItem(int index, T item) { Adopt(item); base.SetItem(index, item); }
-        protected override void RemoveItem(int index) { _owner._store?.CheckWrite(); base.RemoveItem(index); }
-        protected override void ClearItems() { _owner._store?.CheckWrite(); base.ClearItems(); }
+        protected override void InsertItem(int index, T item) { Adopt(item); lock (Items) base.InsertItem(index, item); }
+        protected override void SetItem(int index, T item) { Adopt(item); lock (Items) base.SetItem(index, item); }
+        protected override void RemoveItem(int index) { _owner._store?.CheckWrite(); lock (Items) base.RemoveItem(index); }
+        protected override void ClearItems() { _owner._store?.CheckWrite(); lock (Items) base.ClearItems(); }
+
+        // A write on another thread may change the list while a reader goes over it: the reader gets the items as they were
+        // when it began, as a Realm list read on its own thread does.
+        private T[] Snapshot() { lock (Items) return new List<T>(Items).ToArray(); }
+        IEnumerator<T> IEnumerable<T>.GetEnumerator() => ((IEnumerable<T>)Snapshot()).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => Snapshot().GetEnumerator();
     }
 }
 
