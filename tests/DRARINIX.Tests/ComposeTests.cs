@@ -62,11 +62,12 @@ namespace DRARINIX.Tests
             await AppStart.TapAlert(AppResources.SendMessageConfirmAlertMessage);
         }
 
-        /// <summary>Mail from someone else put on the server; the main page's sync brings it into the inbox list.</summary>
-        private async Task<MailListPageViewModel> NewMailInTheInboxAsync(string subject, params string[] attachments)
+        /// <summary>Mail from someone else put on the server, and the inbox list pulled down until it shows it.</summary>
+        private async Task<MailListPageViewModel> NewMailInTheInboxAsync(string subject)
         {
-            await MailServer.DeliverAsync(subject, "body", attachments);
+            await MailServer.DeliverAsync(subject, "body");
             var list = await _app.InboxListAsync(await _app.MainPageAsync());
+            list.RefreshCommand.Execute();
             await MailAccount.MailAsync(list, subject);
             return list;
         }
@@ -85,8 +86,8 @@ namespace DRARINIX.Tests
         [Fact]
         public Task Forward_KeepsTheAttachments_InTheMailReceived() => _app.OnMainThread(async () =>
         {
-            var subject = MailServer.Unique("forward");
-            var list = await NewMailInTheInboxAsync(subject, "a.txt", "b.txt");
+            var subject = _app.Subject; // from someone else, with a.txt and b.txt
+            var list = await _app.InboxListAsync(await _app.MainPageAsync());
             list.ItemTappedCommand.Execute(await MailAccount.MailAsync(list, subject));
             var (carousel, mail) = await _app.DetailAsync(subject);
             // The mail's page receives its attachments (their rows stop loading); the code forwards received attachments only.
@@ -127,6 +128,9 @@ namespace DRARINIX.Tests
                 await composer.ToPickContactCommand.ExecuteAsync();
 
                 await AppStart.Until(() => composer.ToDestinations.Any(d => d.Address == ContactAddress));
+                // The activity resumed from the picker checks the storage and writes it down, unawaited (an async OnResume): a moment
+                // for that write before the test ends and its data folder is deleted.
+                await Task.Delay(TimeSpan.FromSeconds(1));
             }
             finally { Environment.SetEnvironmentVariable("DRARINIX_PICK_CONTACT", null); }
         });
