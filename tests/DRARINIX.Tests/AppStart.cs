@@ -141,7 +141,8 @@ namespace DRARINIX.Tests
         public virtual void Dispose()
         {
             OnMainThread(() => { Activity.Finish(); return Task.CompletedTask; }).Wait();
-            try { Directory.Delete(Data, true); } catch (IOException) { }
+            // The program's background work may still write into its data folder: it goes when the process ends.
+            AppDomain.CurrentDomain.ProcessExit += (_, __) => { try { Directory.Delete(Data, true); } catch (IOException) { } };
         }
 
         /// <summary>Android's main thread: one thread running what is posted to it in order, its looper the main looper.</summary>

@@ -128,9 +128,6 @@ namespace DRARINIX.Tests
                 await composer.ToPickContactCommand.ExecuteAsync();
 
                 await AppStart.Until(() => composer.ToDestinations.Any(d => d.Address == ContactAddress));
-                // The activity resumed from the picker checks the storage and writes it down, unawaited (an async OnResume): a moment
-                // for that write before the test ends and its data folder is deleted.
-                await Task.Delay(TimeSpan.FromSeconds(1));
             }
             finally { Environment.SetEnvironmentVariable("DRARINIX_PICK_CONTACT", null); }
         });
