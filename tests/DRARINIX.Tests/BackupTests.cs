@@ -121,8 +121,11 @@ namespace DRARINIX.Tests
             var before = Directory.Exists(drive) ? Directory.GetFiles(drive).Length : 0;
 
             backup.ExecuteCommand.Execute();
-            Android.App.ProgressDialog progress = null;
-            await AppStart.Until(() => (progress = Android.App.Dialog.Shown.OfType<Android.App.ProgressDialog>().LastOrDefault(d => d.IsShowing)) != null);
+            // The user taps Cancel as soon as the dialog shows: the main thread looks after each thing it runs.
+            Android.App.ProgressDialog progress;
+            var until = DateTime.Now + AppStart.Timeout;
+            while ((progress = Android.App.Dialog.Shown.OfType<Android.App.ProgressDialog>().LastOrDefault(d => d.IsShowing)) == null && DateTime.Now < until)
+                await Task.Yield();
             Assert.Equal(DrarinixResources.BackupExecutingTitle, progress.TitleText);
             progress.Cancel(); // the user backs out of it
 
