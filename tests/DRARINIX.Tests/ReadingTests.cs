@@ -27,8 +27,12 @@ namespace DRARINIX.Tests
             var (_, mail) = await _app.DetailAsync(_app.Subject);
             MailDetailItem Row() => mail.DetailItems.ToArray().FirstOrDefault(i => i.Model.Attachment?.FileName == "a.txt"); // made anew when it changes
             await AppStart.Until(() => Row() != null);
-            if (!Row().Model.IsAttachmentReceived()) Row().SelectAttachmentCommand.Execute(); // the first tap fetches it
-            await AppStart.Until(() => Row().Model.IsAttachmentReceived());
+            // A tap fetches it; the user taps again when a fetch ended without it (the server busy).
+            await AppStart.Until(() =>
+            {
+                if (!Row().Model.IsAttachmentReceived() && !Row().Model.AttachmentLoading.Value) Row().SelectAttachmentCommand.Execute();
+                return Row().Model.IsAttachmentReceived();
+            });
 
             var toasts = Android.Widget.Toast.Shown.Count;
             Row().SelectAttachmentCommand.Execute();
