@@ -53,7 +53,7 @@ namespace DRARINIX.Tests
         {
             void Steps()
             {
-                Activity?.Finish();
+                CloseApp();
                 // What a new process would not have: the accounts cached from the last store, the first-launch flag read.
                 typeof(BelriVo.Core.Data.LocalDataService).Assembly.GetType("BelriVo.Core.Data.AccountCache")
                     .GetMethod("ClearCache", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
@@ -70,6 +70,13 @@ namespace DRARINIX.Tests
             }
             if (SynchronizationContext.Current == _mainThread) Steps();
             else OnMainThread(() => { Steps(); return Task.CompletedTask; }).Wait();
+        }
+
+        /// <summary>The app's task ends, all its activities with it, as when its process ends.</summary>
+        private static void CloseApp()
+        {
+            foreach (var task in ((ActivityManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.ActivityService)).AppTasks)
+                task.FinishAndRemoveTask();
         }
 
         public BelriVo.Core.UI.App App => (BelriVo.Core.UI.App)Xamarin.Forms.Application.Current;
@@ -140,7 +147,7 @@ namespace DRARINIX.Tests
 
         public virtual void Dispose()
         {
-            OnMainThread(() => { Activity.Finish(); return Task.CompletedTask; }).Wait();
+            OnMainThread(() => { CloseApp(); return Task.CompletedTask; }).Wait();
             // The program's background work may still write into its data folder: it goes when the process ends.
             AppDomain.CurrentDomain.ProcessExit += (_, __) => { try { Directory.Delete(Data, true); } catch (IOException) { } };
         }
