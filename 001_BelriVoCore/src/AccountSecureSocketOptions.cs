@@ -11,6 +11,8 @@ namespace BelriVo.Core {
 		SslOnConnect,
 		StartTls,
 		StartTlsWhenAvailable,
-		SSL = SslOnConnect,
+		// The product's fixed choice (the IMAP form, the carrier's migration with its SMTP port 587): SSL/TLS as the port
+		// asks, on connect for 993/465, STARTTLS on the others.
+		SSL = Auto,
 	}
 }

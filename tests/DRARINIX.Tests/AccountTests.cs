@@ -29,8 +29,8 @@ namespace DRARINIX.Tests
             form.Address.Value = MailServer.Address;
             form.ImapUserName.Value = form.SmtpUserName.Value = form.ImapPassWord.Value = form.SmtpPassWord.Value = "test";
             form.ImapServerAddress.Value = form.SmtpServerAddress.Value = "127.0.0.1";
-            form.ImapServerPort.Value = "10993";
-            form.SmtpServerPort.Value = "10465";
+            form.ImapServerPort.Value = "10143";
+            form.SmtpServerPort.Value = "10587";
             ((Reactive.Bindings.ReactiveProperty<string>)form.GetType().GetProperty(field).GetValue(form)).Value = value;
 
             form.OkCommand.Execute(); // completes before its first await on these inputs
@@ -45,7 +45,7 @@ namespace DRARINIX.Tests
             var main = await MailServer.CreateImapAccountAsync(_app);
 
             var account = Assert.Single(await new AccountManager().GetAllAccountAsync());
-            Assert.Equal((ProtocolType.IMAP, MailServer.Address, 10993, 10465), (account.ProtocolType, account.MailAddress, account.ReceivePort, account.SendPort));
+            Assert.Equal((ProtocolType.IMAP, MailServer.Address, 10143, 10587), (account.ProtocolType, account.MailAddress, account.ReceivePort, account.SendPort));
             await AppStart.Until(() => main.Items.SelectMany(g => g).Any(i => i.Model.Folder?.FolderType == FolderType.Inbox));
             Assert.Empty(_app.Crashes);
         });
@@ -117,8 +117,8 @@ namespace DRARINIX.Tests
             const string url = "https://set.mail.carrier.example/po/app/mailset";
             carrier.OnPageLoadStarted(url);
             carrier.OnPageLoadFinished(url, "<html><body><pre>{\"result_code\":\"000\",\"mail_addr\":\"test@drarinix.test\",\"tel_no\":\"09012345678\","
-                + "\"imap_id\":\"test\",\"imap_password\":\"test\",\"imap_address\":\"127.0.0.1\",\"imap_port\":\"10993\","
-                + "\"smtp_id\":\"test\",\"smtp_password\":\"test\",\"smtp_address\":\"127.0.0.1\",\"smtp_port\":\"10465\"}</pre></body></html>");
+                + "\"imap_id\":\"test\",\"imap_password\":\"test\",\"imap_address\":\"127.0.0.1\",\"imap_port\":\"10143\","
+                + "\"smtp_id\":\"test\",\"smtp_password\":\"test\",\"smtp_address\":\"127.0.0.1\",\"smtp_port\":\"10587\"}</pre></body></html>");
 
             await AppStart.TapAlert(string.Format(DrarinixResources.AddressPortabilitySucceedScraping, MailServer.Address), Android.Content.DialogInterface.ButtonNegative);
             await _app.Shown<MainPage, MainPageViewModel>();
@@ -180,8 +180,8 @@ namespace DRARINIX.Tests
             const string url = "https://set.mail.carrier.example/po/app/mailset";
             carrier.OnPageLoadStarted(url);
             carrier.OnPageLoadFinished(url, "<html><body><pre>{\"result_code\":\"000\",\"mail_addr\":\"" + changed + "\",\"tel_no\":\"09012345678\","
-                + "\"imap_id\":\"test\",\"imap_password\":\"test\",\"imap_address\":\"127.0.0.1\",\"imap_port\":\"10993\","
-                + "\"smtp_id\":\"test\",\"smtp_password\":\"test\",\"smtp_address\":\"127.0.0.1\",\"smtp_port\":\"10465\"}</pre></body></html>");
+                + "\"imap_id\":\"test\",\"imap_password\":\"test\",\"imap_address\":\"127.0.0.1\",\"imap_port\":\"10143\","
+                + "\"smtp_id\":\"test\",\"smtp_password\":\"test\",\"smtp_address\":\"127.0.0.1\",\"smtp_port\":\"10587\"}</pre></body></html>");
 
             await AppStart.TapAlert(string.Format(DrarinixResources.AddressChangedMessage, changed), Android.Content.DialogInterface.ButtonNegative);
             await _app.Shown<MainPage, MainPageViewModel>();

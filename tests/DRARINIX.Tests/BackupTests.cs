@@ -106,7 +106,7 @@ namespace DRARINIX.Tests
                 .PutExtra("path", new Java.Util.ArrayList { Path.Combine(folder, ".importEmail", "mail.zip") }));
             await AppStart.Until(() => Result("import_result") != null);
             Assert.Equal(before, await RemovePeriodDaysAsync());
-            Directory.Delete(Path.GetDirectoryName(folder), true);
+            try { Directory.Delete(Path.GetDirectoryName(folder), true); } catch (IOException) { } // the app may still be clearing its import
         });
 
         [Fact]

@@ -26,8 +26,8 @@ namespace DRARINIX.Tests
             form.ImapUserName.Value = form.SmtpUserName.Value = "test";
             form.ImapPassWord.Value = form.SmtpPassWord.Value = password;
             form.ImapServerAddress.Value = form.SmtpServerAddress.Value = "127.0.0.1";
-            form.ImapServerPort.Value = "10993";
-            form.SmtpServerPort.Value = "10465";
+            form.ImapServerPort.Value = "10143";
+            form.SmtpServerPort.Value = "10587";
             form.OkCommand.Execute();
             return await app.Shown<MainPage, MainPageViewModel>();
         }

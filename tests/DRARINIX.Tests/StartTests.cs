@@ -71,8 +71,8 @@ namespace DRARINIX.Tests
             form.Address.Value = second;
             form.ImapUserName.Value = form.SmtpUserName.Value = form.ImapPassWord.Value = form.SmtpPassWord.Value = "test";
             form.ImapServerAddress.Value = form.SmtpServerAddress.Value = "127.0.0.1";
-            form.ImapServerPort.Value = "10993";
-            form.SmtpServerPort.Value = "10465";
+            form.ImapServerPort.Value = "10143";
+            form.SmtpServerPort.Value = "10587";
             form.OkCommand.Execute();
             await _app.Shown<MainPage, MainPageViewModel>();
             Assert.Equal(2, (await new AccountManager().GetAllAccountAsync()).Count);

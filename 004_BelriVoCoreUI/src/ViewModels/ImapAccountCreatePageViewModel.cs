@@ -201,10 +201,10 @@ namespace BelriVo.Core.UI.ViewModels
             // Authentication and SSL settings are fixed here for both directions, not taken from
             // the form.
             builder.SendAuthentication(AccountAuthenticationType.UserNamePassword);
-            builder.SendSecurity(AccountSecureSocketOptions.SslOnConnect);
+            builder.SendSecurity(AccountSecureSocketOptions.SSL);
 
             builder.ReceiveAuthentication(AccountAuthenticationType.UserNamePassword);
-            builder.ReceiveSecurity(AccountSecureSocketOptions.SslOnConnect);
+            builder.ReceiveSecurity(AccountSecureSocketOptions.SSL);
 
             builder.PushAccountId("aaafeefw");
 
