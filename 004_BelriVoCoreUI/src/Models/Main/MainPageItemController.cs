@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using BelriVo.Core.Common.DataStore;
 using BelriVo.Core.DataStore;
@@ -43,23 +42,6 @@ namespace BelriVo.Core.UI.Models.Main
         /// Throws the old operators away and reads every group anew from the data store.
         /// </summary>
         public virtual async Task<IList<MainPageGroupModel>> FetchItems()
-        {
-            // The page's first fetch runs on a worker thread while later ones run on the UI thread: one at a time, or
-            // both fill the operator lists.
-            await _fetching.WaitAsync();
-            try
-            {
-                return await FetchItemsOnce();
-            }
-            finally
-            {
-                _fetching.Release();
-            }
-        }
-
-        private readonly SemaphoreSlim _fetching = new SemaphoreSlim(1, 1);
-
-        private async Task<IList<MainPageGroupModel>> FetchItemsOnce()
         {
             DisposeOperators();
 
