@@ -24,13 +24,7 @@ namespace DRARINIX.Tests
         [InlineData(nameof(ImapAccountCreatePageViewModel.SmtpServerPort), "3000000000")]
         public Task Ok_WithAnIncompleteFormOrABadPort_StoresNothingAndStaysOnTheForm(string field, string value) => _app.OnMainThread(async () =>
         {
-            await _app.App.Navigation.NavigateAsync("/NavigationPage/ImapAccountCreatePage");
-            var form = await _app.Shown<ImapAccountCreatePage, ImapAccountCreatePageViewModel>();
-            form.Address.Value = MailServer.Address;
-            form.ImapUserName.Value = form.SmtpUserName.Value = form.ImapPassWord.Value = form.SmtpPassWord.Value = "test";
-            form.ImapServerAddress.Value = form.SmtpServerAddress.Value = "127.0.0.1";
-            form.ImapServerPort.Value = "10143";
-            form.SmtpServerPort.Value = "10587";
+            var form = await MailServer.FillImapAccountFormAsync(_app);
             ((Reactive.Bindings.ReactiveProperty<string>)form.GetType().GetProperty(field).GetValue(form)).Value = value;
 
             form.OkCommand.Execute(); // completes before its first await on these inputs

@@ -73,7 +73,7 @@ namespace DRARINIX.Tests
         }
 
         /// <summary>The app's task ends, all its activities with it, as when its process ends.</summary>
-        private static void CloseApp()
+        public static void CloseApp()
         {
             foreach (var task in ((ActivityManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.ActivityService)).AppTasks)
                 task.FinishAndRemoveTask();

@@ -17,19 +17,26 @@ namespace DRARINIX.Tests
     {
         public const string Address = "test@drarinix.test";
 
-        /// <summary>What the user does: after the start, the IMAP account form filled for the local server (TLS) and OK; the main page comes.</summary>
-        public static async Task<MainPageViewModel> CreateImapAccountAsync(AppStart app, string password = "test")
+        /// <summary>What the user does: after the start, the IMAP account form filled for the local server (its plain ports, STARTTLS) and OK;
+        /// the main page comes.</summary>
+        public static async Task<MainPageViewModel> CreateImapAccountAsync(AppStart app, string password = "test", string address = Address)
+        {
+            (await FillImapAccountFormAsync(app, password, address)).OkCommand.Execute();
+            return await app.Shown<MainPage, MainPageViewModel>();
+        }
+
+        /// <summary>The IMAP account form opened and filled for the local server, not yet sent.</summary>
+        public static async Task<ImapAccountCreatePageViewModel> FillImapAccountFormAsync(AppStart app, string password = "test", string address = Address)
         {
             await app.App.Navigation.NavigateAsync("/NavigationPage/ImapAccountCreatePage");
             var form = await app.Shown<ImapAccountCreatePage, ImapAccountCreatePageViewModel>();
-            form.Address.Value = Address;
+            form.Address.Value = address;
             form.ImapUserName.Value = form.SmtpUserName.Value = "test";
             form.ImapPassWord.Value = form.SmtpPassWord.Value = password;
             form.ImapServerAddress.Value = form.SmtpServerAddress.Value = "127.0.0.1";
             form.ImapServerPort.Value = "10143";
             form.SmtpServerPort.Value = "10587";
-            form.OkCommand.Execute();
-            return await app.Shown<MainPage, MainPageViewModel>();
+            return form;
         }
 
         /// <summary>Mail from someone else, put into the server's INBOX (unseen).</summary>

@@ -66,15 +66,7 @@ namespace DRARINIX.Tests
         {
             await _app.MainPageAsync();
             var second = MailServer.Unique("second").Replace(" ", "") + "@drarinix.test";
-            await _app.App.Navigation.NavigateAsync("/NavigationPage/ImapAccountCreatePage"); // a second account on the form
-            var form = await _app.Shown<ImapAccountCreatePage, ImapAccountCreatePageViewModel>();
-            form.Address.Value = second;
-            form.ImapUserName.Value = form.SmtpUserName.Value = form.ImapPassWord.Value = form.SmtpPassWord.Value = "test";
-            form.ImapServerAddress.Value = form.SmtpServerAddress.Value = "127.0.0.1";
-            form.ImapServerPort.Value = "10143";
-            form.SmtpServerPort.Value = "10587";
-            form.OkCommand.Execute();
-            await _app.Shown<MainPage, MainPageViewModel>();
+            await MailServer.CreateImapAccountAsync(_app, address: second); // a second account on the form
             Assert.Equal(2, (await new AccountManager().GetAllAccountAsync()).Count);
 
             await _app.App.Navigation.NavigateAsync("/NavigationPage/MailSettingsPage");
@@ -163,8 +155,7 @@ namespace DRARINIX.Tests
         public Task BackupCancelDialog_OpenedFromItsNotice_WithTheAppClosed_AsksInWords() => _app.OnMainThread(async () =>
         {
             var context = Android.App.Application.Context;
-            foreach (var task in ((Android.App.ActivityManager)context.GetSystemService(Android.Content.Context.ActivityService)).AppTasks)
-                task.FinishAndRemoveTask(); // the user has closed the app
+            AppStart.CloseApp(); // the user has closed the app
             var intent = new Android.Content.Intent().SetComponent(new Android.Content.ComponentName(context.PackageName, // as the progress notice opens it
                 DRARINIX.Common.Droid.GooglePlayBackupRestoreCancelDialogActivity.ACTIVITY_CLASS_NAME)).PutExtra("type", "export");
 
