@@ -90,15 +90,7 @@ namespace Android.App
             var type = Resolve(intent, typeof(Activity)) ?? (intent.Component == null ? Filtered(intent) : null);
             if (type == null)
             {
-                // The phone's own settings screens are shown; the user backs out of them.
-                if (intent.Action?.StartsWith("android.settings.") == true)
-                {
-                    Log("ActivityManager", "System settings screen for " + intent + ": backed out");
-                    if (requestCode >= 0 && from is Activity asker)
-                        Post(() => asker.OnActivityResult(requestCode, Result.Canceled, null));
-                    return;
-                }
-                // Another app's screen: the system's own pickers answer as the user would; a browser shows web pages.
+                // Another app's screen: the system's own pickers answer as the user would.
                 if (requestCode >= 0 && from is Activity caller && SystemScreens.Answer(intent, out var result, out var data))
                 {
                     Log("ActivityManager", "System screen for " + intent + ": " + result);
@@ -107,15 +99,12 @@ namespace Android.App
                 }
                 if (SystemScreens.Browse(intent))
                     return;
-                // The phone's browser shows a web page (in its own task: the program's activities stay as they are).
-                if (intent.Action == Intent.ActionView && (intent.Data?.Scheme == "http" || intent.Data?.Scheme == "https"))
+                // The phone's own screens (in their own task: the program's activities stay as they are); the user backs out of them.
+                if (SystemScreens.Shows(intent))
                 {
-                    Log("ActivityManager", "Browser for " + intent);
-                    return;
-                }
-                if (requestCode < 0 && SystemScreens.Shows(intent))
-                {
-                    Log("ActivityManager", "System screen for " + intent);
+                    Log("ActivityManager", "System screen for " + intent + ": backed out");
+                    if (requestCode >= 0 && from is Activity asker)
+                        Post(() => asker.OnActivityResult(requestCode, Result.Canceled, null));
                     return;
                 }
                 throw new ActivityNotFoundException("No Activity found to handle " + intent);

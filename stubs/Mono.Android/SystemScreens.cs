@@ -89,9 +89,11 @@ namespace Android.Content
             return true;
         }
 
-        /// <summary>True when one of the phone's own apps shows the intent started without a result: the dialer, with the
-        /// number of its tel: data filled in (the user places the call there).</summary>
-        internal static bool Shows(Intent intent) => intent.Action == Intent.ActionDial && (intent.Data == null || intent.Data.Scheme == "tel");
+        /// <summary>True when one of the phone's own apps shows the intent: its settings screens (android.settings.*), the dialer
+        /// with the number of its tel: data filled in (the user places the call there), the browser on a web page.</summary>
+        internal static bool Shows(Intent intent) => intent.Action?.StartsWith("android.settings.") == true
+            || intent.Action == Intent.ActionDial && (intent.Data == null || intent.Data.Scheme == "tel")
+            || intent.Action == Intent.ActionView && (intent.Data?.Scheme == "http" || intent.Data?.Scheme == "https");
 
         /// <summary>The phone's own providers, by authority.</summary>
         internal static ContentProvider Provider(string authority) => authority switch
