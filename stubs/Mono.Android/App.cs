@@ -364,7 +364,7 @@ namespace Android.App
         public void RunOnUiThread(Action action)
         {
             if (Android.OS.Looper.MyLooper() == Android.OS.Looper.MainLooper || Android.OS.Looper.MainContext == null) action();
-            else Android.OS.Looper.MainContext.Post(_ => action(), null);
+            else new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(action);
         }
         /// <summary>The system's dialog asks the user (see PackageManager.Request); the answer comes back later, on the main thread.</summary>
         public void RequestPermissions(string[] permissions, int requestCode)
