@@ -47,6 +47,7 @@ namespace BelriVo.Core.Droid
 
 		protected virtual void InitializeXamarinFormsInternal(Bundle savedInstanceState)
 			{
+			Xamarin.Essentials.Platform.Init(this, savedInstanceState);
 			}
 
 		#endregion
@@ -59,6 +60,7 @@ namespace BelriVo.Core.Droid
 		/// </summary>
 		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
 			{
+			Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 			base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 			}
 

@@ -79,11 +79,13 @@ namespace BelriVo.Core.Droid
 
 		protected override void InitializeXamarinForms(Bundle savedInstanceState)
 		{
+			Xamarin.Essentials.Platform.Init(this, savedInstanceState);
 		}
 
 		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
 		{
 			// Xamarin.Essentials gets the result first, then Plugin.Permissions through the base.
+			Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 			base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 		}
 
