@@ -109,7 +109,7 @@ namespace BelriVo.Core.Data {
                             }
 
                             string innerText;
-                            if (messageObject.ContentType == (int)MessageData.MessageContentType.Html) {
+                            if (messageObject.ContentType == (int)MessageData.ContentTypes.Html) {
                                 innerText = msg.HtmlInnerText; // ここではmsgから取得する（messageObjectから取得すると、msgを取得しにいくため処理が長くなる）
                             } else {
                                 innerText = msg.BodyData;

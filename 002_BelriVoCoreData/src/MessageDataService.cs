@@ -237,8 +237,6 @@ namespace BelriVo.Core.Data
     public class MessageData
     {
         /// <summary>Values of ContentType: 0 plain text, 1 HTML.</summary>
-        public enum MessageContentType { Text, Html }
-
         public enum ContentTypes { Text, Html }
 
         public long MessageId { get; set; }

@@ -11,7 +11,6 @@ using DRARINIX.Common.Droid.InAppBackup;
 using Android.Content.Res;
 using BelriVo.Core.Logging;
 using DRARINIX.MImap.Droid.Secure;
-using DRARINIX.MImap.Droid.Secure;
 using BelriVo.Core.Droid.Utility;
 using DRARINIX.Common.Droid;
 using DRARINIX.Common.Droid.Security;
