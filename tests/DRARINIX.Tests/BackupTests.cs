@@ -54,27 +54,35 @@ namespace DRARINIX.Tests
         }
 
         [Fact]
-        public Task GoogleDrive_BackupThenRestore_BringsTheSettingBack() => _app.OnMainThread(async () =>
+        public Task GoogleDrive_BackupThenRestore_OnWifiWithoutASim_AsksNothing_AndBringsTheSettingBack() => _app.OnMainThread(async () =>
         {
             Environment.SetEnvironmentVariable("DRARINIX_GOOGLE_ACCOUNT", "user@gmail.test"); // the phone's Google account
             await _app.MainPageAsync();
-            var before = await RemovePeriodDaysAsync();
-            await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
-            var backup = await _app.Shown<DrarinixBackupPage, DrarinixBackupPageViewModel>();
-            await ChooseGoogleDriveAsync(backup);
-            backup.ExecuteCommand.Execute();
-            await AppStart.TapAlert(DrarinixResources.BackupComplete, DialogInterface.ButtonNegative);
-            var drive = Path.Combine(_app.Data, ".config", "GoogleDrive");
-            Assert.Contains(Directory.EnumerateFiles(drive), f => !f.EndsWith(".json") && new FileInfo(f).Length > 0); // the backup beside the folders' records
+            var sim = Environment.GetEnvironmentVariable("DRARINIX_SIM");
+            Environment.SetEnvironmentVariable("DRARINIX_SIM", null); // the SIM taken out: Wi-Fi alone, no mobile network
+            var shown = Android.App.Dialog.Shown;
+            try
+            {
+                var before = await RemovePeriodDaysAsync();
+                await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
+                var backup = await _app.Shown<DrarinixBackupPage, DrarinixBackupPageViewModel>();
+                await ChooseGoogleDriveAsync(backup);
+                backup.ExecuteCommand.Execute();
+                await AppStart.TapAlert(DrarinixResources.BackupComplete, DialogInterface.ButtonNegative);
+                var drive = Path.Combine(_app.Data, ".config", "GoogleDrive");
+                Assert.Contains(Directory.EnumerateFiles(drive), f => !f.EndsWith(".json") && new FileInfo(f).Length > 0); // the backup beside the folders' records
 
-            await ChangeRemovePeriodAsync(before);
+                await ChangeRemovePeriodAsync(before);
 
-            await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixRestorePage");
-            var restore = await _app.Shown<DrarinixRestorePage, DrarinixRestorePageViewModel>();
-            await ChooseGoogleDriveAsync(restore);
-            restore.ExecuteCommand.Execute();
-            await AppStart.TapAlert(DrarinixResources.RestoreCompleteTitle, DialogInterface.ButtonNegative);
-            Assert.Equal(before, await RemovePeriodDaysAsync());
+                await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixRestorePage");
+                var restore = await _app.Shown<DrarinixRestorePage, DrarinixRestorePageViewModel>();
+                await ChooseGoogleDriveAsync(restore);
+                restore.ExecuteCommand.Execute();
+                await AppStart.TapAlert(DrarinixResources.RestoreCompleteTitle, DialogInterface.ButtonNegative);
+                Assert.Equal(before, await RemovePeriodDaysAsync());
+                Assert.DoesNotContain(Android.App.Dialog.Shown.Except(shown).OfType<Android.App.AlertDialog>(), d => d.TitleText == DrarinixResources.ConfirmToUseMobileNetwork);
+            }
+            finally { Environment.SetEnvironmentVariable("DRARINIX_SIM", sim); }
             await _app.MainPageAsync(); // a new start
             Assert.DoesNotContain(Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>(), d => d.MessageText == DrarinixResources.DataMigrationCannotLaunch);
         });
@@ -107,6 +115,28 @@ namespace DRARINIX.Tests
             await AppStart.Until(() => Result("import_result") != null);
             Assert.Equal(before, await RemovePeriodDaysAsync());
             try { Directory.Delete(Path.GetDirectoryName(folder), true); } catch (IOException) { } // the app may still be clearing its import
+        });
+
+        [Fact]
+        public Task GoogleDrive_OnMobileData_AsksFirst_AndCancelStopsTheBackup() => _app.OnMainThread(async () =>
+        {
+            Environment.SetEnvironmentVariable("DRARINIX_GOOGLE_ACCOUNT", "user@gmail.test");
+            await _app.MainPageAsync();
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
+            var backup = await _app.Shown<DrarinixBackupPage, DrarinixBackupPageViewModel>();
+            await ChooseGoogleDriveAsync(backup);
+            var shown = Android.App.Dialog.Shown;
+            Environment.SetEnvironmentVariable("DRARINIX_NETWORK", "mobile"); // the SIM's mobile data, no Wi-Fi
+            try
+            {
+                backup.ExecuteCommand.Execute();
+                Android.App.AlertDialog question = null;
+                await AppStart.Until(() => (question = Android.App.Dialog.Shown.Except(shown).OfType<Android.App.AlertDialog>().FirstOrDefault(d => d.TitleText == DrarinixResources.ConfirmToUseMobileNetwork)) != null);
+                question.GetButton(DialogInterface.ButtonNegative).PerformClick(); // Cancel
+                await Task.Delay(1000);
+                Assert.Empty(Android.App.Dialog.Shown.Except(shown)); // no backup started: neither its progress nor its result shown
+            }
+            finally { Environment.SetEnvironmentVariable("DRARINIX_NETWORK", null); }
         });
 
         [Fact]

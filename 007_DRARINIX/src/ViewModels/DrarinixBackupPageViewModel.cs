@@ -183,7 +183,7 @@ namespace DRARINIX.ViewModels
                     break;
                 case 1: // Googleドライブ
                     var networkInfo = DependencyManager.Instance.Container.Resolve<INetworkInfo>();
-                    if (networkInfo.IsOutOfRange(NetworkType.Mobile))
+                    if (networkInfo.IsOutOfRange(NetworkType.Wifi))
                     {
                         if (!await _dialogService.DisplayAlertAsync(
                             DrarinixResources.ConfirmToUseMobileNetwork,

@@ -168,7 +168,7 @@ namespace DRARINIX.ViewModels
             if (SelectedIndex.Value == 1)
             {
                 var networkInfo = DependencyManager.Instance.Container.Resolve<INetworkInfo>();
-                if (networkInfo.IsOutOfRange(NetworkType.Mobile))
+                if (networkInfo.IsOutOfRange(NetworkType.Wifi))
                 {
                     if (!await _dialogService.DisplayAlertAsync(
                         DrarinixResources.ConfirmToUseMobileNetwork,
