@@ -92,9 +92,13 @@ namespace DRARINIX.Models
                 // Redistribution.
                 group.Insert(0, new DrawerItemInfo{Id=AddressChangeAndFilterSettingId, Title = DrarinixResources.AddressChangeAndFilterSetting, Icon = "slidemenu_ic_address"});
                 group.Insert(1, new DrawerItemInfo{Id=SyncSettingId, Title = DrarinixResources.SyncSetting, Icon = "sidemenu_ic_sync"});
-                // Appended after OpenSourceLicense, so it ends up last in the group.
+                // Appended after OpenSourceLicense, so it ends up last in the group (before the Debug build's item).
                 group.Add(new DrawerItemInfo{Id=AddressPortabilityId, Title = DrarinixResources.AddressPortability, Icon = "sidemenu_ic_mailporta"});
             }
+#if DEBUG
+            // The Debug build's way into its debug pages: the group's last item.
+            group.Add(new DrawerItemInfo{Id=DebugSettingsId, Title = DrarinixResources.DebugSettings});
+#endif
             
             return new DrawerItemGroupInfo("AppInfoGroup", DrarinixResources.EmailMenu, group.ToArray());
         }

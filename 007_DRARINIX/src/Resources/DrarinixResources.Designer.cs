@@ -311,6 +311,12 @@ namespace DRARINIX.Resources {
             }
         }
         
+        public static string DebugSettings {
+            get {
+                return ResourceManager.GetString("DebugSettings", resourceCulture);
+            }
+        }
+        
         public static string EmailInfo {
             get {
                 return ResourceManager.GetString("EmailInfo", resourceCulture);
