@@ -654,9 +654,154 @@ namespace AndroidX.Fragment.App
 
 namespace AndroidX.ViewPager.Widget
 {
+    /// <summary>androidx.viewpager.widget.PagerAdapter: the pages of a ViewPager, made and dropped by position.</summary>
+    public abstract class PagerAdapter : Java.Lang.Object
+    {
+        public const int PositionUnchanged = -1;
+        public const int PositionNone = -2;
+        internal event EventHandler DataSetChanged;
+        public abstract int Count { get; }
+        public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position) => throw new NotSupportedException("Required method instantiateItem was not overridden");
+        public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) => throw new NotSupportedException("Required method destroyItem was not overridden");
+        /// <summary>Where a page's item now is (PositionNone: gone) after the data set changed.</summary>
+        public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
+        public void NotifyDataSetChanged() => DataSetChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>
+    /// androidx.viewpager.widget.ViewPager: shows the adapter's page at CurrentItem and keeps OffscreenPageLimit pages made on each side.
+    /// A user's swipe: a horizontal drag past the touch slop (dragging), its release settles on the next page (a swipe to the left) or the
+    /// previous one (settling, the page selected), and the pager comes to rest (idle). When the data set changes, each page goes where
+    /// the adapter says its item now is, the current one with it.
+    /// </summary>
     public class ViewPager : ViewGroup
     {
+        public const int ScrollStateIdle = 0;
+        public const int ScrollStateDragging = 1;
+        public const int ScrollStateSettling = 2;
+        private Dictionary<int, Java.Lang.Object> pages = new Dictionary<int, Java.Lang.Object>();
+        private PagerAdapter adapter;
+        private int scrollState;
+        private float downX;
+
         public ViewPager(Context context) : base(context) { }
+        public int OffscreenPageLimit { get; set; } = 1;
+        public int CurrentItem { get; private set; }
+        public event EventHandler<PageSelectedEventArgs> PageSelected;
+        public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
+
+        public PagerAdapter Adapter
+        {
+            get => adapter;
+            set
+            {
+                if (adapter != null)
+                {
+                    adapter.DataSetChanged -= OnDataSetChanged;
+                    foreach (var page in pages) adapter.DestroyItem(this, page.Key, page.Value);
+                    pages.Clear();
+                }
+                adapter = value;
+                CurrentItem = 0;
+                if (adapter != null)
+                {
+                    adapter.DataSetChanged += OnDataSetChanged;
+                    Populate();
+                }
+            }
+        }
+
+        public void SetCurrentItem(int item, bool smoothScroll)
+        {
+            item = Math.Max(0, Math.Min(item, (adapter?.Count ?? 0) - 1));
+            if (smoothScroll) SetScrollState(ScrollStateSettling);
+            if (item != CurrentItem)
+            {
+                CurrentItem = item;
+                Populate();
+                PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
+            }
+            if (smoothScroll) SetScrollState(ScrollStateIdle);
+        }
+
+        public override bool OnInterceptTouchEvent(MotionEvent ev)
+        {
+            if (ev.ActionMasked == MotionEventActions.Down) downX = ev.GetX();
+            return scrollState == ScrollStateDragging || ev.ActionMasked == MotionEventActions.Move && Dragged(ev);
+        }
+
+        public override bool OnTouchEvent(MotionEvent ev)
+        {
+            switch (ev.ActionMasked)
+            {
+                case MotionEventActions.Down:
+                    downX = ev.GetX();
+                    return true;
+                case MotionEventActions.Move:
+                    if (Dragged(ev)) SetScrollState(ScrollStateDragging);
+                    return true;
+                case MotionEventActions.Up:
+                case MotionEventActions.Cancel:
+                    if (scrollState == ScrollStateDragging)
+                        SetCurrentItem(ev.ActionMasked == MotionEventActions.Up && Dragged(ev) ? CurrentItem + (ev.GetX() < downX ? 1 : -1) : CurrentItem, true);
+                    return true;
+            }
+            return false;
+        }
+
+        private bool Dragged(MotionEvent ev) => Math.Abs(ev.GetX() - downX) > ViewConfiguration.Get(Context).ScaledTouchSlop;
+
+        private void SetScrollState(int state)
+        {
+            if (scrollState == state) return;
+            scrollState = state;
+            PageScrollStateChanged?.Invoke(this, new PageScrollStateChangedEventArgs(state));
+        }
+
+        private void OnDataSetChanged(object sender, EventArgs e)
+        {
+            var current = CurrentItem;
+            var moved = new Dictionary<int, Java.Lang.Object>();
+            foreach (var page in pages)
+            {
+                var position = adapter.GetItemPosition(page.Value);
+                if (position == PagerAdapter.PositionNone) { adapter.DestroyItem(this, page.Key, page.Value); continue; }
+                if (position == PagerAdapter.PositionUnchanged) position = page.Key;
+                moved[position] = page.Value;
+                if (page.Key == CurrentItem) current = position;
+            }
+            pages = moved;
+            current = Math.Max(0, Math.Min(current, adapter.Count - 1));
+            var selected = current != CurrentItem;
+            CurrentItem = current;
+            Populate();
+            if (selected) PageSelected?.Invoke(this, new PageSelectedEventArgs(current));
+        }
+
+        /// <summary>Drops the pages beyond OffscreenPageLimit of the current one and makes the missing ones within it.</summary>
+        private void Populate()
+        {
+            var count = adapter?.Count ?? 0;
+            foreach (var page in pages.Where(p => Math.Abs(p.Key - CurrentItem) > OffscreenPageLimit || p.Key >= count).ToList())
+            {
+                pages.Remove(page.Key);
+                adapter.DestroyItem(this, page.Key, page.Value);
+            }
+            for (var i = Math.Max(0, CurrentItem - OffscreenPageLimit); i <= Math.Min(count - 1, CurrentItem + OffscreenPageLimit); i++)
+                if (!pages.ContainsKey(i)) pages[i] = adapter.InstantiateItem(this, i);
+        }
+
+        public class PageSelectedEventArgs : EventArgs
+        {
+            public PageSelectedEventArgs(int position) { Position = position; }
+            public int Position { get; }
+        }
+
+        public class PageScrollStateChangedEventArgs : EventArgs
+        {
+            public PageScrollStateChangedEventArgs(int state) { State = state; }
+            public int State { get; }
+        }
     }
 }
 

@@ -225,6 +225,7 @@ namespace Xamarin.Forms.Platform.Android
         private static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null,
             propertyChanged: (b, o, n) => IsPlatformEnabled.SetValue(b, n != null));
         public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value) => bindable.SetValue(RendererProperty, value);
+        public static IVisualElementRenderer GetRenderer(VisualElement bindable) => (IVisualElementRenderer)bindable.GetValue(RendererProperty);
 
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
         {
@@ -243,9 +244,10 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>
     /// What the platform does with the application's pages: each page shown (the main page or the top modal page,
     /// a navigation page's or a tabbed or carousel page's current page, a flyout page's flyout and detail) gets the
-    /// renderer registered for it (none where none is) and Appearing as it comes, Disappearing as it goes; the
-    /// renderer of a page that leaves the application is disposed. A ListView on a page shown has the cells of its
-    /// items made from its template, as its renderer does, and kept.
+    /// renderer registered for it (none where none is) and Appearing as it comes, Disappearing as it goes; so does
+    /// each view on a page shown, as it is there or comes; the renderers of a page that leaves the application, and
+    /// of its views, are disposed. A ListView on a page shown has the cells of its items made from its template, as
+    /// its renderer does, and kept.
     /// </summary>
     internal sealed class PagePresenter
     {
@@ -254,6 +256,7 @@ namespace Xamarin.Forms.Platform.Android
         private readonly Context context;
         private readonly Application application;
         private readonly Dictionary<Page, IVisualElementRenderer> renderers = new Dictionary<Page, IVisualElementRenderer>();
+        private readonly Dictionary<View, (Page Page, IVisualElementRenderer Renderer)> viewRenderers = new Dictionary<View, (Page, IVisualElementRenderer)>();
         private readonly HashSet<Page> containers = new HashSet<Page>();
         private List<Page> shown = new List<Page>();
 
@@ -285,6 +288,11 @@ namespace Xamarin.Forms.Platform.Android
                 renderers[page].Dispose();
                 renderers.Remove(page);
             }
+            foreach (var view in viewRenderers.Where(v => !inApplication.Contains(v.Value.Page)).Select(v => v.Key).ToList())
+            {
+                viewRenderers[view].Renderer.Dispose();
+                viewRenderers.Remove(view);
+            }
             foreach (var page in containers.Except(inApplication).ToList())
             {
                 page.PropertyChanged -= OnShownChanged;
@@ -304,7 +312,7 @@ namespace Xamarin.Forms.Platform.Android
                 }
                 Platform.IsPlatformEnabled.SetValue(page, true); // each page shown, with or without a renderer of its own
                 if (!(page is IPageContainer<Page> || page is FlyoutPage))
-                    ShowListViews(page);
+                    ShowViews(page);
             }
             foreach (var page in coming)
                 page.SendAppearing();
@@ -319,17 +327,24 @@ namespace Xamarin.Forms.Platform.Android
         private static IEnumerable<Page> InApplication(Page page) =>
             page == null ? Enumerable.Empty<Page>() : new[] { page }.Concat(((IElementController)page).LogicalChildren.OfType<Page>().SelectMany(InApplication));
 
-        private static void ShowListViews(Page page)
+        private void ShowViews(Page page)
         {
             if (Realized.TryGetValue(page, out _))
                 return;
             Realized.Add(page, null);
-            page.DescendantAdded += (s, e) => ShowListViews(e.Element);
-            ShowListViews((Element)page);
+            page.DescendantAdded += (s, e) => ShowViews(page, e.Element);
+            ShowViews(page, page);
         }
 
-        private static void ShowListViews(Element element)
+        private void ShowViews(Page page, Element element)
         {
+            if (element is View view && !viewRenderers.ContainsKey(view)
+                && Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(view, context) is IVisualElementRenderer renderer)
+            {
+                viewRenderers[view] = (page, renderer);
+                renderer.SetElement(view);
+                (renderer as AView)?.AttachToWindow();
+            }
             if (element is ListView listView && !Realized.TryGetValue(listView, out _))
             {
                 var cells = new List<Cell>();
@@ -340,7 +355,7 @@ namespace Xamarin.Forms.Platform.Android
                 RealizeCells(listView, cells, null);
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
-                ShowListViews(child);
+                ShowViews(page, child);
         }
 
         /// <summary>One cell for each item (and group header), made once; added items get theirs, other changes remake them.</summary>

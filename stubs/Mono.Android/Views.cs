@@ -52,6 +52,7 @@ namespace Android.Views
     {
         private MotionEvent(MotionEventActions action, float x, float y) { Action = action; X = x; Y = y; RawX = x; RawY = y; }
         public static MotionEvent Obtain(MotionEvent other) => new MotionEvent(other.Action, other.X, other.Y) { DownTime = other.DownTime, EventTime = other.EventTime };
+        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y) { DownTime = downTime, EventTime = eventTime };
         public MotionEventActions Action { get; set; }
         public MotionEventActions ActionMasked => Action & MotionEventActions.Mask;
         public float X { get; private set; }
