@@ -1,10 +1,14 @@
 // Stand-in for CarouselView.FormsPlugin.Abstractions (CarouselViewControl): not the real library; shows the
 // item at Position through ItemTemplate, one page at a time; a swipe along Orientation moves to the next or
-// previous item and updates Position; inserts and removes before the item shown keep it shown.
+// previous item and updates Position; inserts and removes before the item shown keep it shown. A control the Android part's
+// renderer shows (in its ViewPager) is left to it: the Forms part then shows nothing and takes no swipes.
 using System.Collections;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Xamarin.Forms;
+
+[assembly: InternalsVisibleTo("CarouselView.FormsPlugin.Android")]
 
 namespace CarouselView.FormsPlugin.Abstractions
 {
@@ -33,6 +37,7 @@ namespace CarouselView.FormsPlugin.Abstractions
         public static readonly BindableProperty ShowArrowsProperty = BindableProperty.Create(nameof(ShowArrows), typeof(bool), typeof(CarouselViewControl), false);
 
         object _shownItem;
+        bool _rendered;
 
         public CarouselViewControl()
         {
@@ -75,6 +80,13 @@ namespace CarouselView.FormsPlugin.Abstractions
             set { SetValue(ShowArrowsProperty, value); }
         }
 
+        /// <summary>Set by the Android part's renderer that shows this control.</summary>
+        internal bool Rendered
+        {
+            get { return _rendered; }
+            set { _rendered = value; UpdateSwipes(); ShowPosition(true); }
+        }
+
         void OnItemsSourceChanged(object oldValue, object newValue)
         {
             if (oldValue is INotifyCollectionChanged oldCollection)
@@ -88,6 +100,8 @@ namespace CarouselView.FormsPlugin.Abstractions
         /// (Position follows it).</summary>
         void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (_rendered)
+                return;
             var index = _shownItem == null ? -1 : ItemsSource.Cast<object>().ToList().FindIndex(item => ReferenceEquals(item, _shownItem));
             if (index >= 0 && index != Position)
                 Position = index;
@@ -102,7 +116,7 @@ namespace CarouselView.FormsPlugin.Abstractions
             if (!templateChanged && item != null && ReferenceEquals(item, _shownItem) && Content != null)
                 return;
             _shownItem = item;
-            if (item == null || ItemTemplate == null)
+            if (item == null || ItemTemplate == null || _rendered)
             {
                 Content = null;
                 return;
@@ -117,6 +131,8 @@ namespace CarouselView.FormsPlugin.Abstractions
         void UpdateSwipes()
         {
             GestureRecognizers.Clear();
+            if (_rendered)
+                return;
             var horizontal = Orientation == CarouselViewOrientation.Horizontal;
             AddSwipe(horizontal ? SwipeDirection.Left : SwipeDirection.Up, 1);
             AddSwipe(horizontal ? SwipeDirection.Right : SwipeDirection.Down, -1);
