@@ -11,6 +11,8 @@ using Tag = CarouselView.FormsPlugin.Android.Tag;
 using BelriVo.Core.UI.Extensions;
 using Device = Xamarin.Forms.Device;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(CustomCarouselView), typeof(BelriVo.Core.Droid.Renderers.CustomCarouselViewRenderer))]
+
 namespace BelriVo.Core.Droid.Renderers
 {
     /// <summary>
