@@ -88,6 +88,21 @@ namespace DRARINIX.Tests
             await Until(() => Current()?.Subject.Value == subject, () => "mail shown: " + Current()?.Subject.Value);
             return (carousel, Current());
         }
+
+        /// <summary>The pager of the mail page's carousel (its renderer's), which the user swipes.</summary>
+        public AndroidX.ViewPager.Widget.ViewPager Pager() => ((BelriVo.Core.Droid.CarouselView.FormsPlugin.Android.CarouselViewRenderer)Xamarin.Forms.Platform.Android.Platform
+            .GetRenderer(((Grid)((ContentPage)Page).Content).Children.OfType<BelriVo.Core.UI.CustomViews.CustomCarouselView>().Single())).Control;
+
+        /// <summary>The mail's view the pager shows: its page at the current item.</summary>
+        public static Layout<View> ShownPage(AndroidX.ViewPager.Widget.ViewPager pager) => Enumerable.Range(0, pager.ChildCount).Select(pager.GetChildAt)
+            .Where(p => pager.Adapter.GetItemPosition(p) == pager.CurrentItem).Select(p => (Layout<View>)((Xamarin.Forms.Platform.Android.VisualElementRenderer<View>)p).Element).SingleOrDefault();
+
+        /// <summary>A user's swipe across the pager: the finger down, moved to the left (to the next mail, step 1) or to the right (step -1), and lifted.</summary>
+        public static void Swipe(AndroidX.ViewPager.Widget.ViewPager pager, int step)
+        {
+            foreach (var (action, x) in new[] { (Android.Views.MotionEventActions.Down, 600f), (Android.Views.MotionEventActions.Move, 600f - 400 * step), (Android.Views.MotionEventActions.Up, 600f - 400 * step) })
+                pager.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(0, 0, action, x, 800, 0));
+        }
     }
 
     /// <summary>Jobs on an IMAP account made through the form on the local server: sync and the list, reading, compose and send,
@@ -137,7 +152,7 @@ namespace DRARINIX.Tests
             list.ItemTappedCommand.Execute(await MailAccount.MailAsync(list, _app.Subject));
 
             var (carousel, mail) = await _app.DetailAsync(_app.Subject);
-            var rows = Rows(_app.Page).Single(l => l.BindingContext == mail);
+            var rows = Rows(MailAccount.ShownPage(_app.Pager())).Single(l => l.BindingContext == mail);
             await AppStart.Until(() => ((ITemplatedItemsView<Cell>)rows).TemplatedItems.Count == 2);
             Assert.Equal(new[] { "a.txt", "b.txt" }, ((ITemplatedItemsView<Cell>)rows).TemplatedItems.Select(c => Texts(((ViewCell)c).View).First().Split('(')[0]));
             await AppStart.Until(() => MailServer.Has("INBOX", _app.Subject, SearchQuery.Seen));

@@ -2,17 +2,19 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using BelriVo.Core.UI.CustomViews;
 using BelriVo.Core.UI.Extensions;
 using BelriVo.Core.UI.Resources;
 using BelriVo.Core.UI.ViewModels;
 using BelriVo.Core.UI.Views;
 using DRARINIX.ViewModels;
 using DRARINIX.Views;
+using MailKit.Search;
 using Xunit;
 
 namespace DRARINIX.Tests
 {
-    /// <summary>Jobs on the mail read: an attachment's Open/Save sheet, the launcher badge, and a folder's notification, which opens the phone's own settings screen.</summary>
+    /// <summary>Jobs on the mail read: swiping from mail to mail, an attachment's Open/Save sheet, the launcher badge, and a folder's notification, which opens the phone's own settings screen.</summary>
     public class ReadingTests : IClassFixture<MailAccount>
     {
         private readonly MailAccount _app;
@@ -49,6 +51,37 @@ namespace DRARINIX.Tests
             using (var content = new StreamReader(Android.App.Application.Context.ContentResolver.OpenInputStream(view.Data)))
                 Assert.Equal("content of a.txt", content.ReadToEnd());
             Assert.Equal(crashes, _app.Crashes.Count); // no viewer on this phone: the code's own notice, not a crash
+        });
+
+        [Fact]
+        public Task SwipingThroughMails_OneAtATime_ShowsEachNextMail_AndEachShownIsSeenOnTheServer() => _app.OnMainThread(async () =>
+        {
+            var crashes = _app.Crashes.Count;
+            var subjects = Enumerable.Range(1, 6).Select(i => MailServer.Unique("swipe" + i)).ToList();
+            foreach (var subject in subjects) await MailServer.DeliverAsync(subject, "body of " + subject);
+            var list = await _app.InboxListAsync(await _app.MainPageAsync());
+            foreach (var subject in subjects) await MailAccount.MailAsync(list, subject);
+            var order = list.MailItems.ToArray().Select(m => m.Subject).ToList(); // the swipes go through the list's order
+            var (first, last) = (order.FindIndex(subjects.Contains), order.FindLastIndex(subjects.Contains));
+            list.ItemTappedCommand.Execute(await MailAccount.MailAsync(list, order[first]));
+            await _app.DetailAsync(order[first]);
+            var pager = _app.Pager();
+
+            var shown = first;
+            foreach (var next in Enumerable.Range(first + 1, last - first).Concat(Enumerable.Range(first, last - first).Reverse()))
+            {
+                var step = next - shown;
+                await AppStart.Until(() => pager.CurrentItem + step >= 0 && pager.CurrentItem + step < pager.Adapter.Count); // the page to swipe to is there
+                MailAccount.Swipe(pager, step);
+                (string Subject, string Body) Shown() => (MailAccount.ShownPage(pager)?.Children.OfType<MailDetailHeaderView>().Single().Subject,
+                    MailAccount.ShownPage(pager)?.Children.OfType<MessageBodyWebView>().Single().MessageSource?.Data);
+                await AppStart.Until(() => Shown().Subject == order[next] && (!subjects.Contains(order[next]) || Shown().Body?.Contains("body of " + order[next]) == true),
+                    () => $"shown {Shown()}, expected {order[next]}");
+                shown = next;
+            }
+            foreach (var subject in subjects)
+                await AppStart.Until(() => MailServer.Has("INBOX", subject, SearchQuery.Seen));
+            Assert.Equal(crashes, _app.Crashes.Count);
         });
 
         [Fact]
