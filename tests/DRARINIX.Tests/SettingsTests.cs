@@ -207,7 +207,7 @@ namespace DRARINIX.Tests
             var (_, mail) = await _app.DetailAsync(subject);
             MessageBodyWebView view = null;
             var link = "";
-            await AppStart.Until(() => (view = Bodies(_app.Page).FirstOrDefault(v => v.BindingContext == mail)) != null
+            await AppStart.Until(() => (view = Bodies(MailAccount.ShownPage(_app.Pager())).FirstOrDefault(v => v.BindingContext == mail)) != null
                 && (link = Regex.Match(view.MessageSource?.Data ?? "", "href=\"(" + scheme + ":[^\"]*)\"").Groups[1].Value) != "",
                 () => "body shown: " + view?.MessageSource?.Data);
             view.OnLinkClicked(new Uri(link)); // as the body's web view hands on a tapped link
