@@ -99,12 +99,20 @@ namespace Android.App
                 }
                 if (SystemScreens.Browse(intent))
                     return;
-                // The phone's own screens (in their own task: the program's activities stay as they are); the user backs out of them.
+                // The phone's own screens (in their own task): the activity under them is paused and stopped; the user backs out of
+                // them, and it is restarted and resumed.
                 if (SystemScreens.Shows(intent))
                 {
                     Log("ActivityManager", "System screen for " + intent + ": backed out");
-                    if (requestCode >= 0 && from is Activity asker)
-                        Post(() => asker.OnActivityResult(requestCode, Result.Canceled, null));
+                    var under = Top;
+                    under?.Stop();
+                    Post(() =>
+                    {
+                        if (requestCode >= 0 && from is Activity asker)
+                            asker.OnActivityResult(requestCode, Result.Canceled, null);
+                        if (under?.IsFinishing == false)
+                            under.Show();
+                    });
                     return;
                 }
                 throw new ActivityNotFoundException("No Activity found to handle " + intent);

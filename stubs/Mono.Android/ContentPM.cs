@@ -1,5 +1,6 @@
 // Stand-in for Android (Mono.Android): not the real Mono.Android. android.content.pm (this program is
-// the installed package, with the carrier's backup app when $DRARINIX_BACKUP_APP names it; permissions are granted unless a host denies them) and the manifest
+// the installed package, with the carrier's backup app when $DRARINIX_BACKUP_APP names it, and the phone's own apps that take its intents;
+// permissions are granted unless a host denies them) and the manifest
 // attributes the program's classes carry.
 using System;
 using System.Collections.Generic;
@@ -180,6 +181,9 @@ namespace Android.Content.PM
                         // MainLauncher = true puts the MAIN/LAUNCHER filter in the manifest.
                         || intent.Action == Intent.ActionMain && t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true)))
                     list.Add(new ResolveInfo { ActivityInfo = new ActivityInfo { Name = t.GetCustomAttribute<Android.App.ActivityAttribute>()?.Name ?? t.FullName, PackageName = Own } });
+            // Else the phone's own apps, as StartActivity shows them (settings, dialer, browser, the contacts editor).
+            if (list.Count == 0 && SystemScreens.ShownBy(intent) is string phoneApp)
+                list.Add(new ResolveInfo { ActivityInfo = new ActivityInfo { Name = phoneApp, PackageName = phoneApp } });
             return list;
         }
         public ProviderInfo ResolveContentProvider(string name, PackageInfoFlags flags) =>

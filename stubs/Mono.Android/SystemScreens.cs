@@ -1,7 +1,8 @@
 // Stand-in for Android (Mono.Android): not the real Mono.Android. What the phone's own apps answer for the
 // program: the browser on Google's sign-in page, the system pickers that an implicit intent started for a result reaches (answered as the user would,
 // as the settings say), the dialer (ACTION_DIAL), the contacts provider (the phone's contacts, kept in contacts.tsv in the data folder),
-// the media store (files saved to the shared Download folder) and the documents of the removable volume.
+// the media store (files saved to the shared Download folder) and the documents of the removable volume; the phone's own screens
+// (settings, dialer, browser, the contacts editor) in front of the program until the user backs out.
 // Settings: DRARINIX_PICK_FILE (the file the user picks, a path), DRARINIX_PICK_CONTACT (the contact the user
 // picks: "Name <address>" or an address of one of the phone's contacts), DRARINIX_PICK_DOCUMENT (the document the
 // user picks or the folder where the user creates one, a path on the removable volume); each unset: the user
@@ -89,11 +90,20 @@ namespace Android.Content
             return true;
         }
 
-        /// <summary>True when one of the phone's own apps shows the intent: its settings screens (android.settings.*), the dialer
-        /// with the number of its tel: data filled in (the user places the call there), the browser on a web page.</summary>
-        internal static bool Shows(Intent intent) => intent.Action?.StartsWith("android.settings.") == true
-            || intent.Action == Intent.ActionDial && (intent.Data == null || intent.Data.Scheme == "tel")
-            || intent.Action == Intent.ActionView && (intent.Data?.Scheme == "http" || intent.Data?.Scheme == "https");
+        /// <summary>True when one of the phone's own apps shows the intent (see <see cref="ShownBy"/>).</summary>
+        internal static bool Shows(Intent intent) => ShownBy(intent) != null;
+
+        /// <summary>The package of the phone's own app that shows the intent, else null: the settings app's screens (android.settings.*,
+        /// the app's details screen among them), the dialer with the number of its tel: data filled in (the user places the call there),
+        /// the browser on a web page, the contacts app's editor of a contact (ACTION_INSERT_OR_EDIT of a contact item, ACTION_INSERT
+        /// into the contacts) filled in from the intent's extras.</summary>
+        internal static string ShownBy(Intent intent) =>
+            intent.Action?.StartsWith("android.settings.") == true ? "com.android.settings"
+            : intent.Action == Intent.ActionDial && (intent.Data == null || intent.Data.Scheme == "tel") ? "com.android.dialer"
+            : intent.Action == Intent.ActionView && (intent.Data?.Scheme == "http" || intent.Data?.Scheme == "https") ? "com.android.browser"
+            : intent.Action == Intent.ActionInsertOrEdit && intent.Type == Android.Provider.ContactsContract.Contacts.ContentItemType
+                || intent.Action == "android.intent.action.INSERT" && intent.Type == "vnd.android.cursor.dir/contact" ? "com.android.contacts"
+            : null;
 
         /// <summary>The phone's own providers, by authority.</summary>
         internal static ContentProvider Provider(string authority) => authority switch

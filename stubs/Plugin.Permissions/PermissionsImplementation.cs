@@ -1,7 +1,7 @@
 // Stand-in for Plugin.Permissions (CrossPermissions, PermissionsImplementation): not the real library.
 // A permission group is Granted when the platform grants each of its Android permissions (CheckSelfPermission);
 // a request asks the platform through the current activity and waits for its OnRequestPermissionsResult; the
-// rationale is the platform's answer too.
+// rationale is the platform's answer too; the app's settings are the platform's app details screen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -66,8 +66,14 @@ namespace Plugin.Permissions
             return Task.FromResult(activity != null && Names[permission].Any(activity.ShouldShowRequestPermissionRationale));
         }
 
-        /// <summary>There is no settings screen to open here.</summary>
-        public bool OpenAppSettings() => false;
+        /// <summary>Opens the app's details screen of the phone's settings (where the user allows its permissions).</summary>
+        public bool OpenAppSettings()
+        {
+            var context = Android.App.Application.Context;
+            context.StartActivity(new Android.Content.Intent("android.settings.APPLICATION_DETAILS_SETTINGS", Android.Net.Uri.Parse("package:" + context.PackageName))
+                .AddFlags(Android.Content.ActivityFlags.NewTask | Android.Content.ActivityFlags.NoHistory));
+            return true;
+        }
 
         /// <summary>The platform's answer to a request: the waiting request goes on.</summary>
         public void OnRequestPermissionsResult(int requestCode, string[] permissions, Array grantResults)
