@@ -191,7 +191,8 @@ namespace DRARINIX.Tests
         });
     }
 
-    /// <summary>Jobs on the links in a mail's body: their menu (004 UriAction) calls a number, copies an address.</summary>
+    /// <summary>Jobs on the links in a mail's body: their menu (004 UriAction) calls a number, adds a number or an address to the contacts,
+    /// copies an address.</summary>
     public class MailLinkTests : IClassFixture<MailAccount>
     {
         private readonly MailAccount _app;
@@ -224,6 +225,28 @@ namespace DRARINIX.Tests
             await AppStart.TapRow(AppResources.PhoneActionCall);
 
             await AppStart.Until(() => Android.App.Instrumentation.SentIntents.Any(i => i.Action == Android.Content.Intent.ActionDial && i.DataString == "tel:03-1234-5678"));
+        });
+
+        [Fact]
+        public Task APhoneNumberInTheBody_AddContact_OpensTheContactsEditorWithIt() => _app.OnMainThread(async () =>
+        {
+            await TapLinkAsync("Call me at 03-2345-6789 today.", "tel");
+
+            await AppStart.TapRow(AppResources.AddressActionAddContact);
+
+            await AppStart.Until(() => Android.App.Instrumentation.SentIntents.Any(i => i.Action == Android.Content.Intent.ActionInsertOrEdit
+                && i.GetStringExtra(Android.Provider.ContactsContract.Intents.Insert.Phone) == "03-2345-6789"));
+        });
+
+        [Fact]
+        public Task AMailAddressInTheBody_AddContact_OpensTheContactsEditorWithIt() => _app.OnMainThread(async () =>
+        {
+            await TapLinkAsync("Write to taro@drarinix.test please.", "mailto");
+
+            await AppStart.TapRow(AppResources.AddressActionAddContact);
+
+            await AppStart.Until(() => Android.App.Instrumentation.SentIntents.Any(i => i.Action == Android.Content.Intent.ActionInsertOrEdit
+                && i.GetStringExtra(Android.Provider.ContactsContract.Intents.Insert.Email) == "taro@drarinix.test"));
         });
 
         [Fact]

@@ -36,6 +36,33 @@ namespace DRARINIX.Tests
         });
     }
 
+    /// <summary>Job: the first start, where the permissions denied twice are allowed in the app's settings.</summary>
+    public class AppSettingsTests : IClassFixture<AppStart>
+    {
+        private readonly AppStart _app;
+        public AppSettingsTests(AppStart app) { _app = app; }
+
+        [Fact]
+        public Task DeniedTwice_SettingsOpensTheAppsDetails_AndBackFromThemTheAppAsksAgain() => _app.OnMainThread(async () =>
+        {
+            Environment.SetEnvironmentVariable("DRARINIX_PERMISSIONS", "deny");
+            try
+            {
+                await _app.AgreeAndGrantAsync(); // the system dialog denies; the app explains again
+                await AppStart.TapAlert(DrarinixResources.PermissionRequestMessageForNext); // denied twice: not asked again
+
+                await AppStart.TapAlert(DrarinixResources.PermissionRequestMessageForSetting);
+
+                var context = Android.App.Application.Context;
+                await AppStart.Until(() => Android.App.Instrumentation.SentIntents.Any(i => i.Action == "android.settings.APPLICATION_DETAILS_SETTINGS" && i.DataString == "package:" + context.PackageName));
+                // The user backs out of the settings: the app asks again, and Deny closes it.
+                await AppStart.TapAlert(DrarinixResources.PermissionRequestMessageForSetting, Android.Content.DialogInterface.ButtonNegative);
+                await AppStart.Until(() => ((Android.App.ActivityManager)context.GetSystemService(Android.Content.Context.ActivityService)).AppTasks.Count == 0);
+            }
+            finally { Environment.SetEnvironmentVariable("DRARINIX_PERMISSIONS", null); }
+        });
+    }
+
     /// <summary>Job: a second start on the same data folder.</summary>
     public class SecondStartTests : IClassFixture<AppStart>
     {
