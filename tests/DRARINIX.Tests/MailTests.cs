@@ -244,7 +244,7 @@ namespace DRARINIX.Tests
             results.ShowSaveFilterAlertCommand.Execute();
             await AppStart.TapAlert(AppResources.SaveFilterAlertTitle); // the name offered
 
-            var main = await _app.MainPageAsync();
+            var main = await _app.Shown<MainPage, MainPageViewModel>(); // the page the save goes on to, not a second navigation racing it
             await AppStart.Until(() => main.Items.SelectMany(g => g).Any(i => i.Model.IsFilter && i.Title.Contains("Sender")),
                 () => "main page: " + string.Join(" / ", main.Items.SelectMany(g => g).Select(i => i.Title)));
         });
