@@ -58,7 +58,8 @@ namespace DRARINIX.Tests
         {
             var crashes = _app.Crashes.Count;
             var subjects = Enumerable.Range(1, 6).Select(i => MailServer.Unique("swipe" + i)).ToList();
-            foreach (var subject in subjects) await MailServer.DeliverAsync(subject, "body of " + subject);
+            string Body(string subject) => "body of swipe" + (subjects.IndexOf(subject) + 1); // no digits of the unique part: a long run of them becomes a tel: link
+            foreach (var subject in subjects) await MailServer.DeliverAsync(subject, Body(subject));
             var list = await _app.InboxListAsync(await _app.MainPageAsync());
             foreach (var subject in subjects) await MailAccount.MailAsync(list, subject);
             var order = list.MailItems.ToArray().Select(m => m.Subject).ToList(); // the swipes go through the list's order
@@ -75,7 +76,7 @@ namespace DRARINIX.Tests
                 MailAccount.Swipe(pager, step);
                 (string Subject, string Body) Shown() => (MailAccount.ShownPage(pager)?.Children.OfType<MailDetailHeaderView>().Single().Subject,
                     MailAccount.ShownPage(pager)?.Children.OfType<MessageBodyWebView>().Single().MessageSource?.Data);
-                await AppStart.Until(() => Shown().Subject == order[next] && (!subjects.Contains(order[next]) || Shown().Body?.Contains("body of " + order[next]) == true),
+                await AppStart.Until(() => Shown().Subject == order[next] && (!subjects.Contains(order[next]) || Shown().Body?.Contains(Body(order[next])) == true),
                     () => $"shown {Shown()}, expected {order[next]}");
                 shown = next;
             }
