@@ -150,21 +150,11 @@ namespace DRARINIX.Tests
             return (await new AccountManager().GetAllAccountAsync()).Single();
         }
 
-        private async Task TapMenuAsync(string id)
-        {
-            var drawer = ((MasterDetailPage)_app.App.MainPage).Master;
-            var menu = drawer.LogicalChildren.OfType<Layout>().SelectMany(l => l.Children).OfType<ListView>().Single();
-            var groups = ((DrawerPageViewModel)drawer.BindingContext).DrawerItems;
-            await AppStart.Until(() => groups.Any(g => g.Any(d => d.Id.Value == id)));
-            var group = groups.Select((g, i) => (g, i)).First(x => x.g.Any(d => d.Id.Value == id));
-            menu.NotifyRowTapped(group.i, group.g.ToList().FindIndex(d => d.Id.Value == id), null);
-        }
-
         [Fact]
         public Task WebSettingPage_AnsweredByTheCarriersPage_ChangesTheAddress_AndGoesBack() => _app.OnMainThread(async () =>
         {
             var account = await ProductImapAccountOnTheMainPageAsync();
-            await TapMenuAsync(DRARINIX.Models.DrarinixDrawerItemProvider.AddressChangeAndFilterSettingId);
+            await _app.TapMenuAsync(DRARINIX.Models.DrarinixDrawerItemProvider.AddressChangeAndFilterSettingId);
             await AppStart.TapAlert(string.Format(DrarinixResources.WebSettingConfirmMessage, account.MailAddress));
             await _app.Shown<DRARINIX.Views.DrarinixWebSettingPage, DRARINIX.ViewModels.DrarinixWebSettingPageViewModel>();
             var carrier = AddressPortabilityTests.Descendants(_app.Page).OfType<DRARINIX.CustomViews.WebSettingView>().Single();
@@ -186,7 +176,7 @@ namespace DRARINIX.Tests
         public Task UpdatePage_FromTheAccountsSettings_AsksTheCarrier_AndGoesBack() => _app.OnMainThread(async () =>
         {
             var account = await ProductImapAccountOnTheMainPageAsync();
-            await TapMenuAsync("Setting");
+            await _app.TapMenuAsync("Setting");
             var settings = await _app.Shown<MailSettingsPage, MailSettingsPageViewModel>();
             SettingItemViewModel item = null;
             await AppStart.Until(() => (item = settings.SettingGroups.SelectMany(g => g).FirstOrDefault(i => i.Title == BelriVo.Core.UI.Resources.AppResources.AccountSetting)) != null);

@@ -102,6 +102,19 @@ namespace DRARINIX.Tests
             dialog.GetButton(button).PerformClick();
         }
 
+        /// <summary>The user's tap on the side menu's row with this id; its group and row.</summary>
+        public async Task<(DrawerItemGroup Group, int Row)> TapMenuAsync(string id)
+        {
+            var drawer = ((MasterDetailPage)App.MainPage).Master;
+            var menu = drawer.LogicalChildren.OfType<Layout>().SelectMany(l => l.Children).OfType<ListView>().Single();
+            var groups = ((DrawerPageViewModel)drawer.BindingContext).DrawerItems;
+            await Until(() => groups.Any(g => g.Any(d => d.Id.Value == id)));
+            var group = groups.Select((g, i) => (g, i)).First(x => x.g.Any(d => d.Id.Value == id));
+            var row = group.g.ToList().FindIndex(d => d.Id.Value == id);
+            menu.NotifyRowTapped(group.i, row, null);
+            return (group.g, row);
+        }
+
         /// <summary>Waits for the list dialog (action sheet) with this row and taps the row.</summary>
         public static async Task TapRow(string row)
         {

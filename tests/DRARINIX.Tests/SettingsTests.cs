@@ -27,12 +27,7 @@ namespace DRARINIX.Tests
         private async Task TapMenuAsync(string id)
         {
             await _app.MainPageAsync();
-            var drawer = ((MasterDetailPage)_app.App.MainPage).Master;
-            var menu = drawer.LogicalChildren.OfType<Layout>().SelectMany(l => l.Children).OfType<ListView>().Single();
-            var groups = ((DrawerPageViewModel)drawer.BindingContext).DrawerItems;
-            await AppStart.Until(() => groups.Any(g => g.Any(d => d.Id.Value == id)));
-            var group = groups.Select((g, i) => (g, i)).First(x => x.g.Any(d => d.Id.Value == id));
-            menu.NotifyRowTapped(group.i, group.g.ToList().FindIndex(d => d.Id.Value == id), null);
+            await _app.TapMenuAsync(id);
         }
 
         private static async Task<SettingItemViewModel> ItemAsync(MailSettingsPageViewModel settings, string title)

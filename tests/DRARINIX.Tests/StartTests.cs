@@ -134,11 +134,8 @@ namespace DRARINIX.Tests
         public Task DebugMenu_FromTheSideMenusLastItem_AndEachOfItsPages_ShowTheirItems() => _app.OnMainThread(async () =>
         {
             await _app.MainPageAsync();
-            var drawer = ((Xamarin.Forms.MasterDetailPage)_app.App.MainPage).Master; // the user taps the last item of the side menu's mail group
-            var groups = ((BelriVo.Core.UI.ViewModels.DrawerPageViewModel)drawer.BindingContext).DrawerItems;
-            await AppStart.Until(() => groups.Any(g => g.Title == DrarinixResources.EmailMenu));
-            var group = groups.Select((g, i) => (g, i)).First(x => x.g.Title == DrarinixResources.EmailMenu);
-            drawer.LogicalChildren.OfType<Xamarin.Forms.Layout>().SelectMany(l => l.Children).OfType<Xamarin.Forms.ListView>().Single().NotifyRowTapped(group.i, group.g.Count - 1, null);
+            var (group, row) = await _app.TapMenuAsync(BelriVo.Core.UI.Models.DrawerItemProvider.DebugSettingsId); // the side menu's mail group's last item
+            Assert.Equal((DrarinixResources.EmailMenu, group.Count - 1), (group.Title, row));
             var menu = await _app.Shown<BelriVo.Core.UI.Debug.Views.DebugMenuPage, DebugMenuPageViewModel>();
             await AppStart.Until(() => menu.Items.Count == 5);
 
