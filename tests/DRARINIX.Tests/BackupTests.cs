@@ -21,6 +21,17 @@ namespace DRARINIX.Tests
         private readonly AppStart _app;
         public BackupTests(AppStart app) { _app = app; }
 
+        /// <summary>From the main page, the backup page with Google Drive chosen, signed in with the phone's Google account.</summary>
+        private async Task<DrarinixBackupPageViewModel> GoogleDriveBackupAsync()
+        {
+            Environment.SetEnvironmentVariable("DRARINIX_GOOGLE_ACCOUNT", "user@gmail.test");
+            await _app.MainPageAsync();
+            await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
+            var backup = await _app.Shown<DrarinixBackupPage, DrarinixBackupPageViewModel>();
+            await ChooseGoogleDriveAsync(backup);
+            return backup;
+        }
+
         /// <summary>The user's choice of Google Drive on the backup or restore page: the usage data question first (on the first
         /// visit), then Google's sign-in in the browser, back on the page with its button enabled.</summary>
         private async Task ChooseGoogleDriveAsync(dynamic page)
@@ -120,11 +131,7 @@ namespace DRARINIX.Tests
         [Fact]
         public Task GoogleDrive_OnMobileData_AsksFirst_AndCancelStopsTheBackup() => _app.OnMainThread(async () =>
         {
-            Environment.SetEnvironmentVariable("DRARINIX_GOOGLE_ACCOUNT", "user@gmail.test");
-            await _app.MainPageAsync();
-            await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
-            var backup = await _app.Shown<DrarinixBackupPage, DrarinixBackupPageViewModel>();
-            await ChooseGoogleDriveAsync(backup);
+            var backup = await GoogleDriveBackupAsync();
             var shown = Android.App.Dialog.Shown;
             Environment.SetEnvironmentVariable("DRARINIX_NETWORK", "mobile"); // the SIM's mobile data, no Wi-Fi
             try
@@ -142,11 +149,7 @@ namespace DRARINIX.Tests
         [Fact]
         public Task Backup_ShowsItsProgress_AndCancelStopsIt() => _app.OnMainThread(async () =>
         {
-            Environment.SetEnvironmentVariable("DRARINIX_GOOGLE_ACCOUNT", "user@gmail.test");
-            await _app.MainPageAsync();
-            await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
-            var backup = await _app.Shown<DrarinixBackupPage, DrarinixBackupPageViewModel>();
-            await ChooseGoogleDriveAsync(backup);
+            var backup = await GoogleDriveBackupAsync();
             var drive = Path.Combine(_app.Data, ".config", "GoogleDrive");
             var before = Directory.Exists(drive) ? Directory.GetFiles(drive).Length : 0;
 
