@@ -39,4 +39,20 @@ namespace DRARINIX.Backup
         PartialFail = 2,
         Fail = 3,
     }
+
+    public static class ImportErrorCodeUtil
+    {
+        public static int ToInt(this ImportErrorCode self)
+        {
+            return (int)self;
+        }
+    }
+
+    public static class ImportResultValueUtil
+    {
+        public static int ToInt(this ImportResultValue self)
+        {
+            return (int)self;
+        }
+    }
 }

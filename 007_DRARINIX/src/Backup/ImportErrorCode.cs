@@ -1,7 +1,6 @@
 namespace DRARINIX.Backup
 {
     /// 入力エラーコード
-#if false // ImportErrorCode.2.cs declares the ImportErrorCode its callers use
     public enum ImportErrorCode
     {
         /// <summary>
@@ -24,14 +23,5 @@ namespace DRARINIX.Backup
         BadPath = 7,
         // アカウントが消えている
         NoAccount = 8,
-    }
-#endif
-
-    public static class ImportErrorCodeUtil
-    {
-        public static int ToInt(this ImportErrorCode self)
-        {
-            return (int)self;
-        }
     }
 }

@@ -12,7 +12,7 @@ namespace DRARINIX.Views
             public object[] parentValues;
             public MailDetailCarouselPage root;
 
-            // Each carousel item gets its own view tree (MailDetailCarouselPage.4.xaml.cs).
+            // Each carousel item gets its own view tree (LoadDataTemplate, MailDetailCarouselPage.2.xaml.cs).
             public object LoadDataTemplate() => root.LoadDataTemplate();
         }
     }
