@@ -284,15 +284,23 @@ namespace DRARINIX.Tests
             var main = await _app.MainPageAsync();
             var inbox = await MailAccount.InboxAsync(main);
 
-            // The mailbox is shared with other tests, which may change it between a sync and the count read: the user pulls down again.
-            for (var pull = 0; pull < 3 && inbox.Model.UnreadCount.Value != MailServer.UnseenInInbox(); pull++)
-            {
-                var synced = main.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).Timeout(AppStart.Timeout).ToTask();
-                main.RefreshCommand.Execute();
-                await synced;
-            }
+            await MailServer.DeliverAsync(MailServer.Unique("unread"), "body"); // an unseen mail that only a pull-down brings
 
-            Assert.Equal(MailServer.UnseenInInbox(), inbox.Model.UnreadCount.Value);
+            // The main page rebuilds its items about 3 s after a sync's changes. The mailbox is shared with other tests, which may
+            // change it again after a pull: the user pulls down again when the count has had its time.
+            var unseen = -1;
+            var pulled = DateTime.MinValue;
+            await AppStart.Until(async () =>
+            {
+                if ((inbox = await MailAccount.InboxAsync(main)).Model.UnreadCount.Value == unseen) return true;
+                if (!main.IsRefreshing.Value && DateTime.UtcNow - pulled > TimeSpan.FromSeconds(5))
+                {
+                    unseen = await Task.Run(MailServer.UnseenInInbox); // what the pull-down finds
+                    main.RefreshCommand.Execute();
+                    pulled = DateTime.UtcNow;
+                }
+                return false;
+            }, () => $"unread {inbox.Model.UnreadCount.Value}, unseen on the server {unseen}");
         });
     }
 
