@@ -67,17 +67,13 @@ namespace DRARINIX.Tests
         [Fact]
         public Task GoogleDrive_BackupThenRestore_OnWifiWithoutASim_AsksNothing_AndBringsTheSettingBack() => _app.OnMainThread(async () =>
         {
-            Environment.SetEnvironmentVariable("DRARINIX_GOOGLE_ACCOUNT", "user@gmail.test"); // the phone's Google account
-            await _app.MainPageAsync();
+            var backup = await GoogleDriveBackupAsync();
             var sim = Environment.GetEnvironmentVariable("DRARINIX_SIM");
             Environment.SetEnvironmentVariable("DRARINIX_SIM", null); // the SIM taken out: Wi-Fi alone, no mobile network
-            var shown = Android.App.Dialog.Shown;
             try
             {
+                var shown = Android.App.Dialog.Shown;
                 var before = await RemovePeriodDaysAsync();
-                await _app.App.Navigation.NavigateAsync("/NavigationPage/DrarinixBackupPage");
-                var backup = await _app.Shown<DrarinixBackupPage, DrarinixBackupPageViewModel>();
-                await ChooseGoogleDriveAsync(backup);
                 backup.ExecuteCommand.Execute();
                 await AppStart.TapAlert(DrarinixResources.BackupComplete, DialogInterface.ButtonNegative);
                 var drive = Path.Combine(_app.Data, ".config", "GoogleDrive");
