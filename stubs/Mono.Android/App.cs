@@ -79,10 +79,13 @@ namespace Android.App
             else System.Threading.Tasks.Task.Run(action);
         }
 
-        /// <summary>An activity of the program whose [IntentFilter] takes the implicit intent (action, and scheme if given).</summary>
+        /// <summary>An activity of the program whose [IntentFilter] takes the implicit intent (see <see cref="Takes"/>).</summary>
         internal static Type Filtered(Intent intent) => intent?.Action == null ? null : AppTypes.FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && !t.IsAbstract
-            && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action) && (f.DataScheme == null && f.DataSchemes == null
-                || intent.Data != null && (f.DataScheme == intent.Data.Scheme || f.DataSchemes?.Contains(intent.Data.Scheme) == true))));
+            && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => Takes(f, intent)));
+
+        /// <summary>Whether an [IntentFilter] takes the implicit intent: its action, and its data's scheme when the filter names schemes.</summary>
+        internal static bool Takes(IntentFilterAttribute f, Intent intent) => f.Actions.Contains(intent.Action) && (f.DataScheme == null && f.DataSchemes == null
+            || intent.Data != null && (f.DataScheme == intent.Data.Scheme || f.DataSchemes?.Contains(intent.Data.Scheme) == true));
 
         internal static void StartActivity(Context from, Intent intent, int requestCode)
         {

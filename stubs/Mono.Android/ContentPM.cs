@@ -177,11 +177,11 @@ namespace Android.Content.PM
                 list.Add(new ResolveInfo { ActivityInfo = new ActivityInfo { Name = type.FullName, PackageName = Own } });
             else if (intent.Action != null)
                 foreach (var t in Android.App.AndroidHost.AppTypes.Where(t => typeof(Android.App.Activity).IsAssignableFrom(t)
-                    && (t.GetCustomAttributes<Android.App.IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action))
+                    && (t.GetCustomAttributes<Android.App.IntentFilterAttribute>().Any(f => Android.App.AndroidHost.Takes(f, intent))
                         // MainLauncher = true puts the MAIN/LAUNCHER filter in the manifest.
                         || intent.Action == Intent.ActionMain && t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true)))
                     list.Add(new ResolveInfo { ActivityInfo = new ActivityInfo { Name = t.GetCustomAttribute<Android.App.ActivityAttribute>()?.Name ?? t.FullName, PackageName = Own } });
-            // Else the phone's own apps, as StartActivity shows them (settings, dialer, browser, the contacts editor).
+            // Else the phone's own apps, as StartActivity shows them (settings, dialer, browser, the contacts app's editor and contact view).
             if (list.Count == 0 && SystemScreens.ShownBy(intent) is string phoneApp)
                 list.Add(new ResolveInfo { ActivityInfo = new ActivityInfo { Name = phoneApp, PackageName = phoneApp } });
             return list;

@@ -2,7 +2,7 @@
 // program: the browser on Google's sign-in page, the system pickers that an implicit intent started for a result reaches (answered as the user would,
 // as the settings say), the dialer (ACTION_DIAL), the contacts provider (the phone's contacts, kept in contacts.tsv in the data folder),
 // the media store (files saved to the shared Download folder) and the documents of the removable volume; the phone's own screens
-// (settings, dialer, browser, the contacts editor) in front of the program until the user backs out.
+// (settings, dialer, browser, the contacts app's editor and contact view) in front of the program until the user backs out.
 // Settings: DRARINIX_PICK_FILE (the file the user picks, a path), DRARINIX_PICK_CONTACT (the contact the user
 // picks: "Name <address>" or an address of one of the phone's contacts), DRARINIX_PICK_DOCUMENT (the document the
 // user picks or the folder where the user creates one, a path on the removable volume); each unset: the user
@@ -96,13 +96,14 @@ namespace Android.Content
         /// <summary>The package of the phone's own app that shows the intent, else null: the settings app's screens (android.settings.*,
         /// the app's details screen among them), the dialer with the number of its tel: data filled in (the user places the call there),
         /// the browser on a web page, the contacts app's editor of a contact (ACTION_INSERT_OR_EDIT of a contact item, ACTION_INSERT
-        /// into the contacts) filled in from the intent's extras.</summary>
+        /// into the contacts) filled in from the intent's extras, and its view of a contact (ACTION_VIEW of content://com.android.contacts/contacts/&lt;id&gt;).</summary>
         internal static string ShownBy(Intent intent) =>
             intent.Action?.StartsWith("android.settings.") == true ? "com.android.settings"
             : intent.Action == Intent.ActionDial && (intent.Data == null || intent.Data.Scheme == "tel") ? "com.android.dialer"
             : intent.Action == Intent.ActionView && (intent.Data?.Scheme == "http" || intent.Data?.Scheme == "https") ? "com.android.browser"
             : intent.Action == Intent.ActionInsertOrEdit && intent.Type == Android.Provider.ContactsContract.Contacts.ContentItemType
-                || intent.Action == "android.intent.action.INSERT" && intent.Type == "vnd.android.cursor.dir/contact" ? "com.android.contacts"
+                || intent.Action == "android.intent.action.INSERT" && intent.Type == "vnd.android.cursor.dir/contact"
+                || intent.Action == Intent.ActionView && intent.DataString?.StartsWith(Android.Provider.ContactsContract.Contacts.ContentUri + "/") == true ? "com.android.contacts"
             : null;
 
         /// <summary>The phone's own providers, by authority.</summary>

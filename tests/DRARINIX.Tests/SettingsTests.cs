@@ -186,8 +186,8 @@ namespace DRARINIX.Tests
         });
     }
 
-    /// <summary>Jobs on the links in a mail's body: their menu (004 UriAction) calls a number, adds a number or an address to the contacts,
-    /// copies an address.</summary>
+    /// <summary>Jobs on the links in a mail's body: their menu (004 UriAction) calls a number, adds a number or an address to the contacts
+    /// (or shows the contact an address is in), copies an address.</summary>
     public class MailLinkTests : IClassFixture<MailAccount>
     {
         private readonly MailAccount _app;
@@ -234,14 +234,30 @@ namespace DRARINIX.Tests
         });
 
         [Fact]
-        public Task AMailAddressInTheBody_AddContact_OpensTheContactsEditorWithIt() => _app.OnMainThread(async () =>
+        public Task AMailAddressInTheBody_AddContact_OpensTheContactsEditorWithIt_OrTheContactsAppOnItsContact() => _app.OnMainThread(async () =>
         {
+            // The phone has a contact (contacts.tsv in the data folder) when the program starts.
+            File.WriteAllText(Path.Combine(_app.Data, "contacts.tsv"), "Jiro Yamada\tjiro@drarinix.test\n");
+            _app.Start();
+            await _app.AgreeAndGrantAsync(); // the fixture's account was made without the first pages
             await TapLinkAsync("Write to taro@drarinix.test please.", "mailto");
 
             await AppStart.TapRow(AppResources.AddressActionAddContact);
 
             await AppStart.Until(() => Android.App.Instrumentation.SentIntents.Any(i => i.Action == Android.Content.Intent.ActionInsertOrEdit
                 && i.GetStringExtra(Android.Provider.ContactsContract.Intents.Insert.Email) == "taro@drarinix.test"));
+
+            // An address already in the contacts: the contacts app shows its contact, and the user backs out of it to the app.
+            await TapLinkAsync("Write to jiro@drarinix.test please.", "mailto");
+            var (crashes, toasts) = (_app.Crashes.Count, Android.Widget.Toast.Shown.Count);
+            await AppStart.TapRow(AppResources.AddressActionAddContact);
+
+            await AppStart.Until(() => Android.App.Instrumentation.SentIntents.Any(i => i.Action == Android.Content.Intent.ActionView && i.DataString == "content://com.android.contacts/contacts/1"));
+            var application = (BelriVo.Core.Droid.BelriVoCoreApplication)Android.App.Application.Context;
+            Assert.DoesNotContain(_app.Activity, application.GetResumedActivities()); // the contacts app in front
+            await AppStart.Until(() => application.GetResumedActivities().Contains(_app.Activity)); // the app again once the user backs out
+            Assert.Equal(crashes, _app.Crashes.Count);
+            Assert.DoesNotContain(Android.App.Application.Context.Resources.GetString(BelriVo.Core.Droid.Resource.String.notification_no_app_found), Android.Widget.Toast.Shown.Skip(toasts));
         });
 
         [Fact]
