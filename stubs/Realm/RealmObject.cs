@@ -18,6 +18,9 @@ namespace Realms
         internal long _id;
         internal bool _removed;
         internal readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        /// <summary>The values the object was last saved with, and the text saved (see Store.Saved).</summary>
+        internal object[] _saved;
+        internal Newtonsoft.Json.Linq.JRaw _json;
 
         protected RealmObjectBase()
         {

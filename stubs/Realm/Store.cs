@@ -344,7 +344,7 @@ namespace Realms
             foreach (var table in _tables)
             {
                 var meta = Meta.For(table.Key);
-                tables[meta.Name] = new JArray(table.Value.Where(o => !o._removed).Select(o => ToJson(meta, o)));
+                tables[meta.Name] = new JArray(table.Value.Where(o => !o._removed).Select(o => Saved(meta, o)));
             }
             foreach (var raw in _raw) tables[raw.Key] = raw.Value;
             var root = new JObject { ["version"] = Version, ["nextId"] = _nextId, ["tables"] = tables };
@@ -369,6 +369,19 @@ namespace Realms
                 throw new RealmFileAccessErrorException($"Unable to write the realm at path '{_path}': {e.Message}", e);
             }
             _committed = text;
+        }
+
+        /// <summary>The object's saved text, made again only when one of its values changed since it was made, so that a commit
+        /// costs what it changed, as Realm's does, not the size of the whole file.</summary>
+        private JRaw Saved(Meta meta, RealmObjectBase o)
+        {
+            var values = meta.Props.Select(pm => (pm.Kind, Value: pm.Get(o))).Select(p => p.Kind == Kind.List ? ((IEnumerable)p.Value).Cast<object>().ToArray() : p.Value).ToArray();
+            if (o._saved == null || !o._saved.Zip(values, (a, b) => a is object[] x && b is object[] y ? x.SequenceEqual(y) : Equals(a, b)).All(same => same))
+            {
+                o._json = new JRaw(ToJson(meta, o).ToString(Formatting.None));
+                o._saved = values;
+            }
+            return o._json;
         }
 
         private JToken Ref(RealmObjectBase o) => o != null && o._store == this && !o._removed ? new JValue(o._id) : JValue.CreateNull();
