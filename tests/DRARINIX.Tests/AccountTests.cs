@@ -145,7 +145,7 @@ namespace DRARINIX.Tests
                 form.OkCommand.Execute();
                 await _app.Shown<MainPage, MainPageViewModel>();
             }
-            _app.Start();
+            await _app.StartAsync();
             await _app.Shown<MainPage, MainPageViewModel>();
             return (await new AccountManager().GetAllAccountAsync()).Single();
         }

@@ -45,31 +45,36 @@ namespace DRARINIX.Tests
             Environment.SetEnvironmentVariable("DRARINIX_SIM", "09012345678,440101234567890");
             // The app's files folder, there from its install on as on Android.
             Directory.CreateDirectory(Path.Combine(Data, ".local", "share"));
-            Start();
+            OnMainThread(StartAsync).Wait();
         }
 
-        /// <summary>Starts the program again on the same data folder, as a new process: the last activity ends first.</summary>
-        public void Start()
+        /// <summary>Starts the program again on the same data folder, as a new process: the last one ends first.</summary>
+        public async Task StartAsync()
         {
-            void Steps()
-            {
-                CloseApp();
-                // What a new process would not have: the accounts cached from the last store, the first-launch flag read.
-                typeof(BelriVo.Core.Data.LocalDataService).Assembly.GetType("BelriVo.Core.Data.AccountCache")
-                    .GetMethod("ClearCache", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-                typeof(BelriVo.Core.DataStore.LocalSettings).GetProperty(nameof(BelriVo.Core.DataStore.LocalSettings.IsFirstLaunch)).SetValue(null, null);
-                // and the local storage's root (FilesDir, the data folder), which the file system stand-in reads once a process.
-                var files = Plugin.NetStandardStorage.CrossStorage.FileSystem;
-                files.GetType().GetField("<LocalStorage>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(files, files.GetFolderFromPath(Data));
-                var instrumentation = new Instrumentation();
-                instrumentation.CallApplicationOnCreate(new GooglePlay.DrarinixApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
-                Activity = new GooglePlay.MainActivity();
-                instrumentation.CallActivityOnCreate(Activity, null);
-                instrumentation.CallActivityOnStart(Activity);
-                instrumentation.CallActivityOnResume(Activity);
-            }
-            if (SynchronizationContext.Current == _mainThread) Steps();
-            else OnMainThread(() => { Steps(); return Task.CompletedTask; }).Wait();
+            await EndAsync();
+            // What a new process would not have: the accounts cached from the last store, the first-launch flag read.
+            typeof(BelriVo.Core.Data.LocalDataService).Assembly.GetType("BelriVo.Core.Data.AccountCache")
+                .GetMethod("ClearCache", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(BelriVo.Core.DataStore.LocalSettings).GetProperty(nameof(BelriVo.Core.DataStore.LocalSettings.IsFirstLaunch)).SetValue(null, null);
+            // and the local storage's root (FilesDir, the data folder), which the file system stand-in reads once a process.
+            var files = Plugin.NetStandardStorage.CrossStorage.FileSystem;
+            files.GetType().GetField("<LocalStorage>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(files, files.GetFolderFromPath(Data));
+            var instrumentation = new Instrumentation();
+            instrumentation.CallApplicationOnCreate(new GooglePlay.DrarinixApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
+            Activity = new GooglePlay.MainActivity();
+            instrumentation.CallActivityOnCreate(Activity, null);
+            instrumentation.CallActivityOnStart(Activity);
+            instrumentation.CallActivityOnResume(Activity);
+        }
+
+        /// <summary>As when the app's process ends: its task closes, and the mail work it still has running or queued for each account
+        /// is cancelled and waited for, so that none of it writes into the next start's data (the data folder is the process's).</summary>
+        private async Task EndAsync()
+        {
+            CloseApp();
+            if (Activity != null)
+                foreach (var account in await new BelriVo.Core.AccountManager().GetAllAccountAsync())
+                    await BelriVo.Core.Protocol.ProtocolTaskManager.CancelAndFreezeAsync(account);
         }
 
         /// <summary>The app's task ends, all its activities with it, as when its process ends.</summary>
@@ -141,7 +146,7 @@ namespace DRARINIX.Tests
                 await AgreeAndGrantAsync();
                 await MailServer.CreateImapAccountAsync(this);
             }
-            Start();
+            await StartAsync();
             return await Shown<MainPage, MainPageViewModel>();
         }
 
@@ -160,8 +165,7 @@ namespace DRARINIX.Tests
 
         public virtual void Dispose()
         {
-            OnMainThread(() => { CloseApp(); return Task.CompletedTask; }).Wait();
-            // The program's background work may still write into its data folder: it goes when the process ends.
+            OnMainThread(EndAsync).Wait();
             AppDomain.CurrentDomain.ProcessExit += (_, __) => { try { Directory.Delete(Data, true); } catch (IOException) { } };
         }
 

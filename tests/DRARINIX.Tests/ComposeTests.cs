@@ -27,7 +27,7 @@ namespace DRARINIX.Tests
             var file = Path.Combine(_app.Data, "contacts.tsv");
             if (File.Exists(file)) return;
             File.WriteAllText(file, Contact + "\t" + ContactAddress + "\t09011112222\n");
-            _app.Start();
+            await _app.StartAsync();
             await _app.AgreeAndGrantAsync(); // the fixture's account was made without the first pages
             await _app.Shown<MainPage, MainPageViewModel>();
         }

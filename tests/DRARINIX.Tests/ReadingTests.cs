@@ -90,7 +90,7 @@ namespace DRARINIX.Tests
         {
             var sent = Com.Sonymobile.Home.Resourceprovider.BadgeProvider.Sent.Count;
 
-            _app.Start();
+            await _app.StartAsync();
             await _app.AgreeAndGrantAsync();
 
             var main = await _app.Shown<MainPage, MainPageViewModel>(); // the start chain's end sends the badge

@@ -238,7 +238,7 @@ namespace DRARINIX.Tests
         {
             // The phone has a contact (contacts.tsv in the data folder) when the program starts.
             File.WriteAllText(Path.Combine(_app.Data, "contacts.tsv"), "Jiro Yamada\tjiro@drarinix.test\n");
-            _app.Start();
+            await _app.StartAsync();
             await _app.AgreeAndGrantAsync(); // the fixture's account was made without the first pages
             await TapLinkAsync("Write to taro@drarinix.test please.", "mailto");
 

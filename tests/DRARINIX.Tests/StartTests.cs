@@ -75,7 +75,7 @@ namespace DRARINIX.Tests
             await _app.AgreeAndGrantAsync();
             await _app.Shown<ConfirmDrarinixAddressPortabilityPage, ConfirmDrarinixAddressPortabilityPageViewModel>(); // no account yet
 
-            _app.Start();
+            await _app.StartAsync();
 
             await _app.Shown<ConfirmDrarinixAddressPortabilityPage, ConfirmDrarinixAddressPortabilityPageViewModel>();
             Assert.Empty(_app.Crashes);
