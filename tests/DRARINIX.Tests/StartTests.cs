@@ -167,8 +167,8 @@ namespace DRARINIX.Tests
             var store = new CommonDataStore();
             await AppStart.Until(() => Task.Run(async () =>
             {
-                var inbox = (await store.GetFolderListAsync(account)).First(f => f.FolderType == FolderType.Inbox);
-                return (await store.GetMessageRx(account, inbox.FolderId, 1000).ToList()).Any(m => m.Subject == subject);
+                var inbox = (await store.GetFolderListAsync(account)).FirstOrDefault(f => f.FolderType == FolderType.Inbox);
+                return inbox != null && (await store.GetMessageRx(account, inbox.FolderId, 1000).ToList()).Any(m => m.Subject == subject);
             }));
         });
     }
