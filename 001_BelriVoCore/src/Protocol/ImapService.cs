@@ -1822,6 +1822,17 @@ namespace BelriVo.Core.Protocol
 
             var serverUids = Search(this, account, folder, Factory.GetSearchQueryFactory().DeliveredAfter(binaryAfter), cancellationToken);
 
+            // A mail moved or deleted out of this folder whose operation has not reached the server yet is gone from the local
+            // list but still in the server's folder: it is not new. The queue is read after the local list, so that it holds the
+            // operation of every move or delete that the local list already shows.
+            foreach (var operation in await new SyncOperationService().GetAllSyncOperationsAsync(account) ?? new List<ISyncOperation>())
+            {
+                if ((operation as MoveMessageOperation)?.SrcFolderId == folder.FolderId || (operation as DeleteMessageOperation)?.FolderId == folder.FolderId)
+                {
+                    localUidsSet.UnionWith(((BaseOperation)operation).GetUintUids().Select(arg => arg.Uid));
+                }
+            }
+
             // The highest UIDs come first, so taking a prefix keeps the newest mail.
             var addedUids = serverUids.Distinct().Where(arg => !localUidsSet.Contains(arg)).OrderByDescending(arg => arg).ToList();
 
