@@ -188,9 +188,19 @@ namespace Realms
             return table;
         }
 
+        /// <summary>A read on a flow that is not writing waits for another's write to end: Realm's readers see the last commit, not
+        /// a write half done (the objects are shared, so a write's changes show as it makes them).</summary>
+        private void AwaitCommit()
+        {
+            if (_inWrite.Value) return;
+            _writeLock.Wait();
+            _writeLock.Release();
+        }
+
         /// <summary>A copy taken when enumeration starts, without removed objects.</summary>
         internal IEnumerable<RealmObjectBase> Objects(Type type)
         {
+            AwaitCommit();
             RealmObjectBase[] copy;
             lock (Sync) copy = _tables.TryGetValue(type, out var table) ? table.ToArray() : Array.Empty<RealmObjectBase>();
             foreach (var o in copy)
@@ -214,6 +224,7 @@ namespace Realms
                 throw new RealmClassLacksPrimaryKeyException($"Class {meta.Name} does not have a primary key.");
             }
             key = Key(key);
+            AwaitCommit();
             lock (Sync)
             {
                 for (int attempt = 0; attempt < 2; attempt++)
