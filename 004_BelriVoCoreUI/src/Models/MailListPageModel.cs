@@ -124,6 +124,9 @@ namespace BelriVo.Core.UI.Models
         protected DateTime LastSyncPeriodStart { get; set; }
         internal bool _disposed { get; set; }
 
+        /// <summary>A reload asked for while one runs: it is made once that one ends, whose store read may be older than the change.</summary>
+        private bool _reloadAgain;
+
         public MailListPageModel()
             : this(new AccountManager(), new NullProfileIconProvider(), TaskScheduler.FromCurrentSynchronizationContext())
         {
@@ -657,9 +660,11 @@ namespace BelriVo.Core.UI.Models
             {
                 if (IsLoadingFromLocal.Value)
                 {
+                    _reloadAgain = true;
                     return Task.CompletedTask;
                 }
                 IsLoadingFromLocal.Value = true;
+                _reloadAgain = false;
             }
 
             return Task.Run(() =>
@@ -723,7 +728,7 @@ namespace BelriVo.Core.UI.Models
                                 // The loading flag is cleared only after the removal has run. This
                                 // keeps a new fetch from starting against a half-pruned list.
                                 RemoveMailItemsAsync(willDeleteMessageIds)
-                                .ContinueWith((arg) => { lock (IsLoadingFromLocal) { IsLoadingFromLocal.Value = false; } });
+                                .ContinueWith((arg) => { lock (IsLoadingFromLocal) { IsLoadingFromLocal.Value = false; } if (_reloadAgain) { ReloadMailItemsAsync(); } });
                             }
                         });
             });
