@@ -88,7 +88,7 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    /// <summary>What Forms needs of the platform: BeginInvokeOnMainThread posts to the main looper, timers on the thread pool.</summary>
+    /// <summary>What Forms needs of the platform: BeginInvokeOnMainThread, timers and animation ticks post to the main looper.</summary>
     public sealed class AndroidPlatformServices : IPlatformServices
     {
         private readonly Context context;
@@ -143,19 +143,18 @@ namespace Xamarin.Forms.Platform.Android
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
-            Timer timer = null;
-            timer = new Timer(_ =>
-            {
-                if (!callback())
-                    timer.Dispose();
-            }, null, interval, interval);
+            var handler = new Handler(Looper.MainLooper);
+            void Tick() { if (callback()) handler.PostDelayed(Tick, (long)interval.TotalMilliseconds); }
+            handler.PostDelayed(Tick, (long)interval.TotalMilliseconds);
         }
 
+        /// <summary>Forms' animation ticks, on the main thread one after another, as on Android.</summary>
         private sealed class TimerTicker : Ticker
         {
-            private Timer timer;
-            protected override void DisableTimer() { timer?.Dispose(); timer = null; }
-            protected override void EnableTimer() => timer ??= new Timer(_ => SendSignals(), null, 16, 16);
+            private int run;
+            protected override void DisableTimer() => run++;
+            protected override void EnableTimer() => Tick(++run);
+            private void Tick(int mine) => new Handler(Looper.MainLooper).PostDelayed(() => { if (mine == run) { SendSignals(); Tick(mine); } }, 16);
         }
 
         private sealed class IsolatedStorage : IIsolatedStorageFile
