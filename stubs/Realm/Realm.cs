@@ -78,6 +78,7 @@ namespace Realms
         internal readonly Store _store;
         private readonly JObject _old;
         internal Transaction _transaction;
+        private bool _read;
 
         internal Realm(RealmConfiguration config, Store store, JObject old)
         {
@@ -112,12 +113,20 @@ namespace Realms
         public IQueryable<T> All<T>() where T : RealmObject
         {
             Meta.For(typeof(T));
-            return _store.Objects(typeof(T)).Cast<T>().AsQueryable();
+            return Reading().Objects(typeof(T)).Cast<T>().AsQueryable();
         }
 
-        public T Find<T>(long? primaryKey) where T : RealmObject => (T)_store.Find(typeof(T), primaryKey);
+        public T Find<T>(long? primaryKey) where T : RealmObject => (T)Reading().Find(typeof(T), primaryKey);
 
-        public T Find<T>(string primaryKey) where T : RealmObject => (T)_store.Find(typeof(T), primaryKey);
+        public T Find<T>(string primaryKey) where T : RealmObject => (T)Reading().Find(typeof(T), primaryKey);
+
+        /// <summary>The store, once this Realm's first read has waited for the write under way.</summary>
+        private Store Reading()
+        {
+            if (!_read) _store.AwaitCommit();
+            _read = true;
+            return _store;
+        }
 
         public T Add<T>(T obj, bool update = false) where T : RealmObject => (T)_store.Add(obj, update);
 

@@ -25,6 +25,7 @@ namespace Realms
         private readonly object Sync = new object();
         private readonly SemaphoreSlim _writeLock = new SemaphoreSlim(1, 1);
         private readonly AsyncLocal<bool> _inWrite = new AsyncLocal<bool>();
+        private long _writesBegun, _writesEnded;
         private readonly string _path;
         private Dictionary<Type, List<RealmObjectBase>> _tables = new Dictionary<Type, List<RealmObjectBase>>();
         private Dictionary<long, RealmObjectBase> _byId = new Dictionary<long, RealmObjectBase>();
@@ -126,6 +127,7 @@ namespace Realms
                 throw new RealmInvalidTransactionException("The Realm is already in a write transaction");
             }
             _writeLock.Wait();
+            lock (Sync) _writesBegun++;
             _inWrite.Value = true;
         }
 
@@ -174,6 +176,11 @@ namespace Realms
         private void EndWrite()
         {
             _inWrite.Value = false;
+            lock (Sync)
+            {
+                _writesEnded++;
+                Monitor.PulseAll(Sync);
+            }
             _writeLock.Release();
         }
         // }}}
@@ -188,19 +195,22 @@ namespace Realms
             return table;
         }
 
-        /// <summary>A read on a flow that is not writing waits for another's write to end: Realm's readers see the last commit, not
-        /// a write half done (the objects are shared, so a write's changes show as it makes them).</summary>
-        private void AwaitCommit()
+        /// <summary>A Realm's first read, on a flow that is not writing, waits for the write under way to end: a Realm reads the last
+        /// commit, not a write half done (the objects are shared, so a write's changes show as it makes them). Writes begun after it
+        /// are not waited for, as Realm's readers are never held back by writers.</summary>
+        internal void AwaitCommit()
         {
             if (_inWrite.Value) return;
-            _writeLock.Wait();
-            _writeLock.Release();
+            lock (Sync)
+            {
+                var underWay = _writesBegun;
+                while (_writesEnded < underWay) Monitor.Wait(Sync);
+            }
         }
 
         /// <summary>A copy taken when enumeration starts, without removed objects.</summary>
         internal IEnumerable<RealmObjectBase> Objects(Type type)
         {
-            AwaitCommit();
             RealmObjectBase[] copy;
             lock (Sync) copy = _tables.TryGetValue(type, out var table) ? table.ToArray() : Array.Empty<RealmObjectBase>();
             foreach (var o in copy)
@@ -224,7 +234,6 @@ namespace Realms
                 throw new RealmClassLacksPrimaryKeyException($"Class {meta.Name} does not have a primary key.");
             }
             key = Key(key);
-            AwaitCommit();
             lock (Sync)
             {
                 for (int attempt = 0; attempt < 2; attempt++)
