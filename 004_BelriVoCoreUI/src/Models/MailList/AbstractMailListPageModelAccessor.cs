@@ -213,7 +213,7 @@ namespace BelriVo.Core.UI.Models.MailList
                         .Where(arg => olderToMillis <= arg.Date)
                         .Take(num)
                         .Where(arg => messageIdFilter?.Contains(arg.MessageId) != true)
-                        .Select(arg => arg.MessageId);
+                        .Select(arg => arg.MessageId).ToList();
                 }
             }
 
