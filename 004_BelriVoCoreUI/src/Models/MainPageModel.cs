@@ -75,7 +75,7 @@ namespace BelriVo.Core.UI.Models
         /// Ticks once a second while started. It drives the delayed reload below.
         /// </summary>
         private ReactiveTimer _timer { get; } = new ReactiveTimer(TimeSpan.FromSeconds(1));
-        private int _timerCount { get; set; } = 0;
+        private int _timerCount { get; set; } = -2;
 
         public MainPageModel()
         {
@@ -120,10 +120,11 @@ namespace BelriVo.Core.UI.Models
             {
                 lock (this)
                 {
-                    // While the count is 1 a reload is already pending, so further events change
-                    // nothing. Once a tick has taken it to 0 or below, a new event puts it back to
-                    // 1 and the reload moves later.
-                    if (_timerCount <= 0)
+                    // While the count is 1, 0 or -1 a reload is already pending, so further events
+                    // change nothing (a stream of them, as a first sync stores its mail, does not
+                    // put the reload off). Once the reload has run (-2), a new event puts it back
+                    // to 1.
+                    if (_timerCount < -1)
                     {
                         _timerCount = 1;
                         _timer.Start();
