@@ -138,13 +138,16 @@ namespace DRARINIX.Tests
         }
 
         /// <summary>The start chain to the main page, as a user with a SIM goes through it: the first pages, the IMAP account made on the local
-        /// server, and a new start.</summary>
+        /// server, its Inbox shown, and a new start.</summary>
         public async Task<MainPageViewModel> MainPageAsync()
         {
             if ((await new BelriVo.Core.AccountManager().GetAllAccountAsync()).Count == 0)
             {
                 await AgreeAndGrantAsync();
-                await MailServer.CreateImapAccountAsync(this);
+                var main = await MailServer.CreateImapAccountAsync(this);
+                // As a user would, before the app is closed: the account's first sync has stored its folders (the program syncs them
+                // on the account's creation and on a pull-down, not on a start), the main page shows its Inbox row.
+                await Until(() => main.Items.SelectMany(g => g).Any(i => i.Model.Folder?.FolderType == BelriVo.Core.DataStore.FolderType.Inbox));
             }
             await StartAsync();
             return await Shown<MainPage, MainPageViewModel>();
