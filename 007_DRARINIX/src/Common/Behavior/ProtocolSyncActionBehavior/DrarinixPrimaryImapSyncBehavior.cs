@@ -35,11 +35,11 @@ namespace DRARINIX.Common.Behavior.ProtocolSyncActionBehavior
         public override Task<List<IFolder>> GetSyncTargetFolder(CommonDataStore dataStore)
         {
             // Drafts, address-portable messages and personal data are left out of the general
-            // target set.
+            // target set, and so is the app's local folder, which the server does not have.
             return Task.Run(async () =>
                 (await dataStore.GetFolderListAsync(Account)).Where(arg =>
                     arg.FolderType != FolderType.Draft && arg.FolderType != FolderType.AddressPortableMessage &&
-                    !(arg.FolderType == FolderType.PersonalData)).ToList());
+                    !(arg.FolderType == FolderType.PersonalData) && arg.FolderType != FolderType.LocalBox).ToList());
         }
 
         internal Task<List<IFolder>> GetPrimarySyncTargetFolder(CommonDataStore dataStore)
