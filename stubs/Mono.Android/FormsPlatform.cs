@@ -153,8 +153,11 @@ namespace Xamarin.Forms.Platform.Android
         {
             private int run;
             protected override void DisableTimer() => run++;
-            protected override void EnableTimer() => Tick(++run);
-            private void Tick(int mine) => new Handler(Looper.MainLooper).PostDelayed(() => { if (mine == run) { SendSignals(); Tick(mine); } }, 16);
+            protected override void EnableTimer()
+            {
+                var mine = ++run;
+                Device.StartTimer(TimeSpan.FromMilliseconds(16), () => { if (mine != run) return false; SendSignals(); return true; });
+            }
         }
 
         private sealed class IsolatedStorage : IIsolatedStorageFile
