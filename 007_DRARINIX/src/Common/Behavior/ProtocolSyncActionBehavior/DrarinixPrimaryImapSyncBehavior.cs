@@ -108,10 +108,7 @@ namespace DRARINIX.Common.Behavior.ProtocolSyncActionBehavior
             // Refreshes the folder list before reading it, though the read follows immediately and
             // is not awaited on the sync.
             ProtocolTaskManager.SyncFolder(Account);
-            var folderList = TaskUtil.GetResult(() => dataStore.GetFolderListAsync(Account))
-                .Where(f =>
-                    f.FolderType != FolderType.AddressPortableMessage && f.FolderType != FolderType.Draft &&
-                    !(f.FolderType == FolderType.PersonalData)).ToList();
+            var folderList = TaskUtil.GetResult(() => GetSyncTargetFolder(dataStore));
 
             if (folderList.Any())
             {
