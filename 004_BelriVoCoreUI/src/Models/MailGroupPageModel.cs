@@ -177,8 +177,6 @@ namespace BelriVo.Core.UI.Models
                 }
             })
             .AddTo(_disposable);
-
-            _timer.AddTo(_disposable);
         }
 
         public MailGroupPageModel() : this(new NullProfileIconProvider())
@@ -912,6 +910,9 @@ namespace BelriVo.Core.UI.Models
             // are released only through Dispose().
             if (disposing)
             {
+                // The timer is stopped, not disposed: a tick already under way on the thread pool
+                // would reach its disposed subject and end the process. Its subscription goes
+                // with _disposable.
                 _timer.Stop();
                 _messagingCenter.Unsubscribe(HandleDataStoreEvent);
 

@@ -123,8 +123,9 @@ namespace BelriVo.Core.UI.Models
                     // While the count is 1, 0 or -1 a reload is already pending, so further events
                     // change nothing (a stream of them, as a first sync stores its mail, does not
                     // put the reload off). Once the reload has run (-2), a new event puts it back
-                    // to 1.
-                    if (_timerCount < -1)
+                    // to 1. A disposed model's timer is not started again: its first tick would
+                    // reach the disposed timer.
+                    if (_timerCount < -1 && !_disposed)
                     {
                         _timerCount = 1;
                         _timer.Start();
@@ -241,7 +242,6 @@ namespace BelriVo.Core.UI.Models
                     }
                 })
                 .AddTo(_disposable);
-            _disposable.Add(_timer);
             PerformanceLogger.LogR($"{nameof(MainPageModel)}#Initialize() [end]");
         }
 
@@ -416,8 +416,14 @@ namespace BelriVo.Core.UI.Models
             if (disposing)
             {
                 // The timer is stopped and the handlers removed before the collections are
-                // disposed, so no tick or event runs against disposed state.
-                _timer.Stop();
+                // disposed, so no tick or event runs against disposed state. It is stopped under
+                // the lock in which an event, on the thread that stored the data, starts it. It is
+                // not disposed: a tick already under way on the thread pool would reach its
+                // disposed subject and end the process. Its subscription goes with _disposable.
+                lock (this)
+                {
+                    _timer.Stop();
+                }
                 _messagingCenter.Unsubscribe(HandleDataStoreEvent);
                 _accountMessagingCenter.Unsubscribe(HandleAccountEvent);
                 _disposable.Dispose();
