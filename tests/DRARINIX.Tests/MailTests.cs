@@ -356,9 +356,10 @@ namespace DRARINIX.Tests
             main.RefreshCommand.Execute();
 
             await MailAccount.MailAsync(await _app.InboxListAsync(main), subject);
-            // The new-mail notice (one at a time: each new mail's replaces the last, as on Android) that this sync posted.
+            // The new-mail notice of the mail just delivered, that this sync posted. Not any new notice: the sync also notifies older
+            // mail it had not stored yet, and a sync of an earlier start (another data folder, as another phone) may still post its own.
             Android.App.Notification notice = null;
-            await AppStart.Until(() => (notice = Android.App.NotificationManager.Posted.Values.FirstOrDefault(n => !before.Contains(n) && n.ContentIntent != null)) != null);
+            await AppStart.Until(() => (notice = Android.App.NotificationManager.Posted.Values.FirstOrDefault(n => !before.Contains(n) && n.ContentIntent != null && n.ContentText.StartsWith(subject))) != null);
             Android.App.Application.Context.StartActivity(new Android.Content.Intent(notice.ContentIntent.Intent).AddFlags(Android.Content.ActivityFlags.NewTask));
             await _app.Shown<DRARINIX.Views.MailDetailCarouselPage, MailDetailCarouselPageViewModel>(); // the mail's page
             Assert.Same(_app.Activity, Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity);
