@@ -73,15 +73,16 @@ namespace DRARINIX.Tests
         private async Task EndAsync()
         {
             CloseApp();
-            if (Activity != null && App?.MainPage is Page main)
+            if (Activity == null)
+                return;
+            if (App?.MainPage is Page main)
             {
                 foreach (var modal in main.Navigation.ModalStack.Reverse())
                     Prism.Common.PageUtilities.DestroyPage(modal);
                 Prism.Common.PageUtilities.DestroyPage(main);
             }
-            if (Activity != null)
-                foreach (var account in await new BelriVo.Core.AccountManager().GetAllAccountAsync())
-                    await BelriVo.Core.Protocol.ProtocolTaskManager.CancelAndFreezeAsync(account);
+            foreach (var account in await new BelriVo.Core.AccountManager().GetAllAccountAsync())
+                await BelriVo.Core.Protocol.ProtocolTaskManager.CancelAndFreezeAsync(account);
         }
 
         /// <summary>The app's task ends, all its activities with it, as when its process ends.</summary>
