@@ -67,22 +67,14 @@ namespace DRARINIX.Tests
             instrumentation.CallActivityOnResume(Activity);
         }
 
-        /// <summary>As when the app's process ends: its task closes, its pages and their models go (a mail's page left alive went on
-        /// acting on body-loading reports once the next start had begun), and the mail work it still has running or queued for each
-        /// account is cancelled and waited for, so that none of it writes into the next start's data (the data folder is the process's).</summary>
+        /// <summary>As when the app's process ends: its task closes, and the mail work it still has running or queued for each account
+        /// is cancelled and waited for, so that none of it writes into the next start's data (the data folder is the process's).</summary>
         private async Task EndAsync()
         {
             CloseApp();
-            if (Activity == null)
-                return;
-            if (App?.MainPage is Page main)
-            {
-                foreach (var modal in main.Navigation.ModalStack.Reverse())
-                    Prism.Common.PageUtilities.DestroyPage(modal);
-                Prism.Common.PageUtilities.DestroyPage(main);
-            }
-            foreach (var account in await new BelriVo.Core.AccountManager().GetAllAccountAsync())
-                await BelriVo.Core.Protocol.ProtocolTaskManager.CancelAndFreezeAsync(account);
+            if (Activity != null)
+                foreach (var account in await new BelriVo.Core.AccountManager().GetAllAccountAsync())
+                    await BelriVo.Core.Protocol.ProtocolTaskManager.CancelAndFreezeAsync(account);
         }
 
         /// <summary>The app's task ends, all its activities with it, as when its process ends.</summary>
