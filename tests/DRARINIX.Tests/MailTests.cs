@@ -167,14 +167,12 @@ namespace DRARINIX.Tests
         private static System.Collections.Generic.IEnumerable<string> Texts(Element e) =>
             (e is Label l && !string.IsNullOrEmpty(l.Text) ? new[] { l.Text } : Enumerable.Empty<string>()).Concat(((IElementController)e).LogicalChildren.SelectMany(Texts));
 
-        /// <summary>The composer opened from the main page, once it has made the mail's draft (a user can't tap Send sooner).</summary>
+        /// <summary>The composer opened from the main page, once it has filled its fields: it shows the sender, set with the first subject and body, so what is typed from then on stays.</summary>
         private async Task<MailComposerPageViewModel> ComposerAsync()
         {
             (await _app.MainPageAsync()).CreateMailCommand.Execute();
             var composer = await _app.Shown<MailComposerPage, MailComposerPageViewModel>();
-            var model = typeof(MailComposerPageViewModel).GetField("_model", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(composer);
-            var saveManager = typeof(BelriVo.Core.UI.Models.MailComposerModel).GetProperty("_saveManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            await AppStart.Until(() => saveManager.GetValue(model) != null);
+            await AppStart.Until(() => composer.From.Value != null);
             return composer;
         }
 
