@@ -360,7 +360,7 @@ namespace DRARINIX.Tests
             await AppStart.Until(() => (notice = Android.App.NotificationManager.Posted.Values.FirstOrDefault(n => !before.Contains(n) && n.ContentIntent != null && n.ContentText.StartsWith(subject))) != null);
             Android.App.Application.Context.StartActivity(new Android.Content.Intent(notice.ContentIntent.Intent).AddFlags(Android.Content.ActivityFlags.NewTask));
             var (_, mail) = await _app.DetailAsync(subject); // the mail's page
-            // As its reader, until the page has loaded the mail: its body, then its parts' structure. A page closed sooner makes its mail's
+            // As its reader, until the page has loaded the mail: its parts' structure is in, and no load is running. A page closed sooner makes its mail's
             // model after it is closed, and nothing ends that model's loads, as a process's end would: they ran into the next start's data.
             await AppStart.Until(() => ((BelriVo.Core.UI.Models.MailDetailPageModel)mail.Model).Message.IsBodyStructureReceived && !mail.IsDataLoading.Value);
             Assert.Same(_app.Activity, Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity);
