@@ -172,9 +172,8 @@ namespace BelriVo.Core.Common.Encryption
             var encryptionKeyString = Convert.ToBase64String(encryptionKey ?? new byte[0]);
             try
             {
-                // Properties.Add throws if the entry already exists; the failure is reported and
-                // rethrown.
-                account.Properties.Add(KeyEncryptionKey, encryptionKeyString);
+                // The entry is set or replaced; any failure is reported and rethrown.
+                account.Properties[KeyEncryptionKey] = encryptionKeyString;
             }
             catch (Exception)
             {
