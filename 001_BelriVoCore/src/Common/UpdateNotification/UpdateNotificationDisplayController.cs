@@ -99,8 +99,12 @@ namespace BelriVo.Core.Common.UpdateNotification
 
             var notification = information.Notifications.FirstOrDefault();
 
-            // FirstOrDefault can return null here, and this call runs before any null check,
-            // unlike in ShowUpdateNotificationIfNeededAsync.
+            // FirstOrDefault can return null here, so it is checked before this call,
+            // as in ShowUpdateNotificationIfNeededAsync.
+            if (notification == null)
+            {
+                return;
+            }
             INotifyCondition notifyCondition = notification.GetNotifyCondition(settings);
 
             // With a null page, no dialog is shown and no settings are written, so the condition
