@@ -240,13 +240,14 @@ namespace BelriVo.Core.Common.Utility
                 {
                     foreach (var attachment in resizableImagesList)
                     {
-                        // Each image gets remaining capacity in proportion to its original share;
-                        // e.g. a capacity of 1 MB with a 300 KB image out of 1.2 MB of images
-                        // gives 250 KB, but never below 51200.
+                        // Each image gets remaining capacity in proportion to its share of the images
+                        // not yet sized; e.g. a capacity of 1 MB with a 300 KB image out of 1.2 MB of
+                        // images gives 250 KB, but never below 51200.
                         var targetImageSize =
                             Math.Max(
                                 (int) ((double) attachmentsCapacity * attachment.Size / totalOfImageAttachmentsSize),
                                 MinResizableImageSize);
+                        totalOfImageAttachmentsSize -= attachment.Size;
 
                         //Resize
                         var resizedItem =
@@ -281,7 +282,10 @@ namespace BelriVo.Core.Common.Utility
                     {
                         foreach (var item in resizedItems)
                         {
-                            await ReplaceAttachment(item);
+                            if (!await ReplaceAttachment(item))
+                            {
+                                throw new InvalidOperationException("Failed to replace resized image to new attachment.");
+                            }
                         }
                     }
                 } catch (Exception e)
