@@ -488,15 +488,16 @@ namespace BelriVo.Core.DataStore
                                 // The count covers messages chosen for moving. It is added when a
                                 // batch is scheduled, not when its move finishes.
                                 num += messages.Count();
-                            });
-                        // This waits for the move tasks that have been added so far, under the
-                        // same lock the callbacks use to add them.
+                            }, ex => tcs.TrySetException(ex));
+                        // Resolves to the number of moved messages once the stream has finished.
+                        var count = await tcs.Task;
+                        // This waits for every move task added by the stream, under the same lock
+                        // the callbacks use to add them.
                         lock (tasks)
                         {
                             Task.WaitAll(tasks.ToArray());
                         }
-                        // Resolves to the number of moved messages once the stream has finished.
-                        return await tcs.Task;
+                        return count;
                     }));
             }
         }
