@@ -64,14 +64,17 @@ namespace BelriVo.Core.DataStore.Imap4Store
             var result = BaseStore.UpdateMessageFlagsRx(flagsContainers, false);
             if (syncRemote)
             {
-                // This task enumerates the returned stream a second time to record flag
-                // operations. The method does not wait for it.
-                Task.Run(async () => 
-                {
-                    // ToEnumerable blocks this pool thread until the stream completes.
-                    var messages = result.Where(arg => arg.AccountId == _account.AccountId).ToEnumerable().ToList();
-                    await AddUpdateFlagsRequest(_account, messages);
-                });
+                // Updated messages are collected as they pass through the returned stream, and the
+                // flag operations are recorded in Finally, after the stream completes or fails.
+                var messages = new List<IMessage>();
+                result = result.Do(arg =>
+                                {
+                                    if (arg.AccountId == _account.AccountId)
+                                    {
+                                        messages.Add(arg);
+                                    }
+                                })
+                               .Finally(() => TaskUtil.Wait(() => AddUpdateFlagsRequest(_account, messages)));
             }
 
             return result;
