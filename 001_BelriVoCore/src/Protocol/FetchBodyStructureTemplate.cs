@@ -184,7 +184,7 @@ namespace BelriVo.Core.Protocol
                     if (messageSummary.Any())
                     {
                         await TaskUtil.SetStopwatchAsync("ImapService", "FetchBodyStructureTemplate._strategy.FetchPartAsync()",
-                            _strategy.FetchPartAsync(service, notification, _type, client, dataStore, account, imapFolder, folder, messageSummary, messages, trigger, cancellationToken));
+                            _strategy.FetchPartAsync(service, notification, _type, client, dataStore, account, imapFolder, folder, messageSummary, partMessages, trigger, cancellationToken));
                     }
                 }
                 catch (BelriVoImapException e) when (e.IsBodyStructureException() || e.IsDisconnectedException() || e.IsEnvelopException())
