@@ -30,8 +30,8 @@ namespace BelriVo.Core.Protocol
 			srcFolder.Open(BelriVoFolderAccess.ReadWrite);
 			var dstFolder = client.GetFolder(this.DstFolderName);
 			var longUids = GetUintUids();
-			// Any server error yields an empty map instead of an exception; the code then falls
-			// back to searching by header.
+			// A server error is passed on to the caller; an empty map from a completed move makes
+			// the code fall back to searching by header.
 			var uidMap =  MoveMessage(srcFolder, longUids, dstFolder);
 			// The source folder is closed before the search because the search opens the
 			// destination folder itself.
@@ -54,6 +54,7 @@ namespace BelriVo.Core.Protocol
 				uidMap = srcFolder.MoveMessage(uids, dstFolder);
 			}
 			catch(Exception) {
+				throw;
 			}
 			return uidMap;
 		}
