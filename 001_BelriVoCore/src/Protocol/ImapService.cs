@@ -687,7 +687,7 @@ namespace BelriVo.Core.Protocol
                                        await dataStore.UpdateMessageBodyRx(account, message, container);
 
                                        notification.OnBodyReceived(account, sessionType, folder, message.MessageId);
-                                   });
+                                   }).Unwrap();
         }
 
         internal virtual async Task GetMessageBodyInternalAsync(IBelriVoImapClient client, IProtocolNotification notification, SessionType sessionType, CommonDataStore dataStore, IAccount account,
@@ -1568,7 +1568,7 @@ namespace BelriVo.Core.Protocol
                         // await async 状態へすぐに移行させる用のタスク
                         var task = Task.Run(() =>
                         {
-                            TaskUtil.SetStopwatchAsync("ImapService", nameof(UpdateMessagesFromServerAsync) + "()", UpdateMessagesFromServerAsync(dataStore, account, comparisionSummariesList, localMessages));
+                            return TaskUtil.SetStopwatchAsync("ImapService", nameof(UpdateMessagesFromServerAsync) + "()", UpdateMessagesFromServerAsync(dataStore, account, comparisionSummariesList, localMessages));
                         });
 
                         tasks.Add(task);
@@ -1783,12 +1783,13 @@ namespace BelriVo.Core.Protocol
             var onError = OnErrorAction(dataStore, account, folder, null, null, null);
 
             var source = new TaskCompletionSource<bool>();
+            var taskList = new List<Task>();
 
             var unit = AccountBehaviorResolver.Resolve(account).SyncActionBehavior.SyncMessageUnit;
 
             Fetch(account, folder, determineResult.Item1.ToList(), MESSAGE_SUMMARY_ITEMS_HEADER, unit, onError, cancellationToken)
                 .Subscribe(
-                    async(summaries) =>
+                    (summaries) =>
                     {
                         // Only UIDs not already stored locally in the period are converted and
                         // added, so a repeated run does not duplicate messages.
@@ -1796,13 +1797,15 @@ namespace BelriVo.Core.Protocol
                             .Where(arg => !arg.IsRemoved && !localUidsInPeriodSet.Contains((uint) arg.Uid))
                             .Select(arg => ConvertMessageSummary(arg, dataStore, account, folder)).ToList();
 
-                        await Task.Run(() => dataStore.AddMessageRx(account, addedMessages, false).ToEnumerable().Select(arg => arg.MessageId).ToList());
+                        taskList.Add(Task.Run(() => dataStore.AddMessageRx(account, addedMessages, false).ToEnumerable().Select(arg => arg.MessageId).ToList()));
                     },
                     error => { source.SetResult(false); },
                     () => { source.SetResult(true); });
 
             // Blocks until the header fetch signals completion or error.
             TaskUtil.GetResult(() => source.Task);
+
+            await Task.WhenAll(taskList);
         }
 
         internal virtual async Task FetchNewMessagesAsync(IProtocolNotification notification, CommonDataStore dataStore,
@@ -1993,7 +1996,10 @@ namespace BelriVo.Core.Protocol
 
                             // Collects every folder the new messages ended up in, so body
                             // structures are requested for the move targets too.
-                            syncFolderIds.UnionWith(distributedMessages.Select(message => message.FolderId));
+                            lock (syncFolderIds)
+                            {
+                                syncFolderIds.UnionWith(distributedMessages.Select(message => message.FolderId));
+                            }
                         });
 
                         taskList.Add(task);
