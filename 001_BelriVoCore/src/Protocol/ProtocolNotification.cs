@@ -29,11 +29,7 @@ namespace BelriVo.Core.Protocol
         {
         }
 
-        /// <summary>
-        /// This one is not virtual, so a subclass cannot react to interrupts through an override
-        /// here.
-        /// </summary>
-        public void OnSessionInterrupt(IAccount account, SessionType sessionType, TriggerType trigger) { }
+        public virtual void OnSessionInterrupt(IAccount account, SessionType sessionType, TriggerType trigger) { }
 
         public virtual void OnNewMessages(IAccount account, SessionType sessionType, IFolder folder, IList<long> messageIds, TriggerType trigger)
         {
