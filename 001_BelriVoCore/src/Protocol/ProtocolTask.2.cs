@@ -106,35 +106,41 @@ namespace BelriVo.Core.Protocol
                 Interrupted = false;
             }
 
-            // A task cancelled before it started never reaches ExecuteAsyncImpl. Listeners get an
-            // interrupt or a CANCEL result instead.
-            if (_tokenSource.IsCancellationRequested)
+            try
             {
-                if (interrupted)
+                // A task cancelled before it started never reaches ExecuteAsyncImpl. Listeners get
+                // an interrupt or a CANCEL result instead.
+                if (_tokenSource.IsCancellationRequested)
                 {
-                    Notification.OnSessionInterrupt(Account, SessionType, Trigger);
+                    if (interrupted)
+                    {
+                        Notification.OnSessionInterrupt(Account, SessionType, Trigger);
+                    }
+                    else
+                    {
+                        var result = new SessionResult {ErrorCodes = ProtocolErrorCodes.CANCEL};
+                        Notification.OnSessionResult(Account, SessionType, result, Trigger);
+                    }
                 }
                 else
                 {
-                    var result = new SessionResult {ErrorCodes = ProtocolErrorCodes.CANCEL};
-                    Notification.OnSessionResult(Account, SessionType, result, Trigger);
+                    await ExecuteAsyncImpl();
                 }
             }
-            else
+            finally
             {
-                await ExecuteAsyncImpl();
-            }
-
-            // Replaces a cancelled token source under the same lock as Cancel, so the task can be
-            // dispatched again. A cancel that arrives after this point affects only the next run.
-            lock (_lock)
-            {
-                if (_tokenSource.IsCancellationRequested)
+                // Replaces a cancelled token source under the same lock as Cancel, also when the run
+                // threw, so the task can be dispatched again. A cancel that arrives after this
+                // point affects only the next run.
+                lock (_lock)
                 {
-                    _tokenSource.Dispose();
-                    _disposable.Remove(_tokenSource);
-                    _tokenSource = new CancellationTokenSource();
-                    _disposable.Add(_tokenSource);
+                    if (_tokenSource.IsCancellationRequested)
+                    {
+                        _tokenSource.Dispose();
+                        _disposable.Remove(_tokenSource);
+                        _tokenSource = new CancellationTokenSource();
+                        _disposable.Add(_tokenSource);
+                    }
                 }
             }
         }
