@@ -88,8 +88,13 @@ namespace BelriVo.Core.Utility.Image
 
         protected virtual SKBitmap LoadBitmap(SKData imageData, out SKEncodedOrigin origin)
         {
+            origin = SKEncodedOrigin.TopLeft;
+            if (imageData == null)
+                return null;
             using (var codec = SKCodec.Create(imageData))
             {
+                if (codec == null)
+                    return null;
                 origin = codec.EncodedOrigin;
                 var info = codec.Info;
                 var bitmap = new SKBitmap(info.Width, info.Height, SKImageInfo.PlatformColorType,
@@ -176,7 +181,7 @@ namespace BelriVo.Core.Utility.Image
 
                     using (var surface = new SKCanvas(result))
                     {
-                        surface.Translate(result.Width, 0);
+                        surface.Translate(result.Width, result.Height);
                         surface.RotateDegrees(90);
                         surface.Scale(-1, 1);
                         surface.DrawBitmap(bitmap, 0, 0);
@@ -191,7 +196,7 @@ namespace BelriVo.Core.Utility.Image
                     {
                         surface.Translate(0, result.Height);
                         surface.RotateDegrees(270);
-                        surface.Scale(-1, 1);
+                        surface.Scale(-1, 1, result.Height / 2f, 0);
                         surface.DrawBitmap(bitmap, 0, 0);
                     }
 
@@ -200,7 +205,7 @@ namespace BelriVo.Core.Utility.Image
                 case SKEncodedOrigin.BottomLeft:
                     using (var surface = new SKCanvas(bitmap))
                     {
-                        surface.Scale(-1, 1);
+                        surface.Scale(1, -1, 0, bitmap.Height / 2f);
                         // The source is a copy, so pixels are not read from the bitmap while they
                         // are being overwritten.
                         surface.DrawBitmap(bitmap.Copy(), 0, 0);
@@ -220,7 +225,7 @@ namespace BelriVo.Core.Utility.Image
                 case SKEncodedOrigin.TopRight:
                     using (var surface = new SKCanvas(bitmap))
                     {
-                        surface.Scale(1, -1);
+                        surface.Scale(-1, 1, bitmap.Width / 2f, 0);
                         surface.DrawBitmap(bitmap.Copy(), 0, 0);
                     }
 
