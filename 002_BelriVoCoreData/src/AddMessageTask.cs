@@ -50,11 +50,13 @@ namespace BelriVo.Core.Data {
             return Observable.Create<MessageData>((observer) => {
                 try {
                     this.AddMessages(observer);
-                } finally {
-                    // OnCompleted is sent in finally, so an exception while saving still ends the
-                    // sequence as complete, without OnError.
-                    observer.OnCompleted();
+                } catch (Exception e) {
+                    // An exception while saving ends the sequence with OnError, without OnCompleted.
+                    observer.OnError(e);
+                    return () => {
+                    };
                 }
+                observer.OnCompleted();
 
                 return () => {
                 };
