@@ -308,6 +308,7 @@ namespace BelriVo.Core.Data
                 using (Stream dest = await GetWritableStreamAsync(destPath))
                 {
                     // The copy itself is synchronous; only the flush is awaited.
+                    dest.SetLength(0);
                     source.CopyTo(dest);
                     await dest.FlushAsync();
                 }
