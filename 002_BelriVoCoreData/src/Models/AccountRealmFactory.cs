@@ -168,15 +168,16 @@ namespace BelriVo.Core.Data.Models
                 if (oldSchemaVersion < 1)
                 {
                     // Before version 1 the user id lived on the account; it is copied onto every
-                    // message.
+                    // message of that account.
                     var userId = oldObject.UserId;
+                    var accountId = newObject.AccountId;
 
                     var accountRealmFactory = new DefaultRealmFactory(_defaultDbPath, _searchDbPath);
                     using (var realm = accountRealmFactory.GetInstance())
                     {
                         using (var transaction = realm.BeginWrite())
                         {
-                            realm.All<MessageObject>().ForEach(obj => { obj.UserId = userId; });
+                            realm.All<MessageObject>().Where(obj => obj.AccountId == accountId).ForEach(obj => { obj.UserId = userId; });
                             transaction.Commit();
                         }
                     }
