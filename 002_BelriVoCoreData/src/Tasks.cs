@@ -106,6 +106,7 @@ namespace BelriVo.Core.Data
                             // so the stored record keeps its earlier values.
                             LocalStorageUtility.DeleteFile(messageObject.BodyOriginalDataUrl);
                             LocalStorageUtility.DeleteFile(messageObject.BodyDataUrl);
+                            throw;
                         }
                     }
                     // Returns one item when the message exists and an empty sequence when it does
@@ -747,7 +748,7 @@ namespace BelriVo.Core.Data
                         try
                         {
                             // The old file is deleted only after Commit. On failure the new file
-                            // is deleted and the method still returns true.
+                            // is deleted and false is returned.
                             transaction.Commit();
                             foreach (var path in storagePathAdd)
                             {
@@ -760,10 +761,11 @@ namespace BelriVo.Core.Data
                             {
                                 LocalStorageUtility.DeleteFile(path);
                             }
+                            return false;
                         }
                         return true;
                     }
-                    // False means no message has this id; nothing is written in that case.
+                    // Here false means no message has this id; nothing is written in that case.
                     return false;
                 }
             }
