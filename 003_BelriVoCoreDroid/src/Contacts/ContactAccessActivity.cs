@@ -50,6 +50,7 @@ namespace BelriVo.Core.Droid.Contacts
                 // MoveToNext places the cursor on the first row; only that row is used.
                 if (cursor == null || !cursor.MoveToNext())
                 {
+                    activity.SendContactBroadcast(false);
                     activity.RunOnUiThread(() => activity.Finish());
                 }
                 else
@@ -58,8 +59,15 @@ namespace BelriVo.Core.Droid.Contacts
                     // blocking provider query.
                     Task.Run(() =>
                     {
-                        var contact = ContactAccessActivity.CreateParcelableContact(activity.ApplicationContext, cursor);
-                        activity.SendContactBroadcast(true, contact);
+                        try
+                        {
+                            var contact = ContactAccessActivity.CreateParcelableContact(activity.ApplicationContext, cursor);
+                            activity.SendContactBroadcast(true, contact);
+                        }
+                        catch (Exception)
+                        {
+                            activity.SendContactBroadcast(false);
+                        }
                         activity.RunOnUiThread(() => activity.Finish());
                     });
                 }
