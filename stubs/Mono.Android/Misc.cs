@@ -318,6 +318,11 @@ namespace Android.Provider
 
         public static class CommonDataKinds
         {
+            public static class StructuredName
+            {
+                public const string ContentItemType = "vnd.android.cursor.item/name";
+            }
+
             public static class Phone
             {
                 public static readonly Android.Net.Uri ContentUri = Android.Net.Uri.Parse("content://com.android.contacts/data/phones");

@@ -152,7 +152,7 @@ namespace BelriVo.Core.Droid.Contacts
 
         /// <summary>
         /// Queries the Data table, which holds one row per data item rather than one per contact,
-        /// so a contact with several rows appears several times in the result.
+        /// restricted to structured-name rows so each contact appears once in the result.
         /// </summary>
         internal virtual List<Contact> GetSummaries()
         {
@@ -161,8 +161,8 @@ namespace BelriVo.Core.Droid.Contacts
             // middle and the phonetic names; they only carry those meanings on structured-name
             // rows.
             var projection = new[] { "contact_id", "display_name", "photo_id", "photo_uri", "data3", "data2", "data5", "data9", "data7", "data8" };
-            string selection = null;
-            string[] selectionArgs = null;
+            string selection = "mimetype = ?";
+            string[] selectionArgs = new[] { ContactsContract.CommonDataKinds.StructuredName.ContentItemType };
             // Sorted by contact_id so the rows of one contact come out next to each other.
             var sortOrder = "contact_id";
 
