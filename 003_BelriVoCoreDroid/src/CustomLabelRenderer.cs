@@ -269,13 +269,20 @@ namespace BelriVo.Core.Droid
         private void UpdateClickCommand()
         {
             var control = Control;
-            CustomViews.CustomLabel newOne;
+            CustomViews.CustomLabel newOne = null;
 
-            // Without a command or text there is nothing to make clickable, and any spans set
-            // before stay.
+            // Without a command or text there is nothing to make clickable, and any command span
+            // set before is removed.
             if (control == null || (newOne = Element as CustomViews.CustomLabel) == null ||
                 newOne.ClickCommand == null || String.IsNullOrEmpty(newOne.Text))
             {
+                if (newOne != null && control?.TextFormatted is ISpannable spannable)
+                {
+                    foreach (var span in spannable.GetSpans(0, spannable.Length(), Java.Lang.Class.FromType(typeof(CommandClickableSpan))))
+                    {
+                        spannable.RemoveSpan(span);
+                    }
+                }
                 return;
             }
 
