@@ -220,7 +220,7 @@ namespace BelriVo.Core.Droid
 		{
 			var view = Window.DecorView;
 #pragma warning disable 618
-			view.SystemUiVisibility = (StatusBarVisibility)((int)view.SystemUiVisibility - (int)SystemUiFlags.LightStatusBar);
+			view.SystemUiVisibility = (StatusBarVisibility)((int)view.SystemUiVisibility & ~(int)SystemUiFlags.LightStatusBar);
 #pragma warning restore 618
 
 			TypedValue outValue = new TypedValue();
