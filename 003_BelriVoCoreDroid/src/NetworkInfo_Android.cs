@@ -94,9 +94,9 @@ namespace BelriVo.Core.Droid
 			var network = connectivityManagerWrapper.GetAllNetworks().FirstOrDefault(
 				arg => {
 					info = connectivityManagerWrapper.GetNetworkInfo(arg);
-					// GetNetworkInfo can return null for a network, and dereferencing it here
-					// would then throw.
-					return info.Type == activeConnectivityType;
+					// GetNetworkInfo can return null for a network, and such a network is
+					// skipped.
+					return info != null && info.Type == activeConnectivityType;
 				}
 				);
 
