@@ -49,12 +49,11 @@ namespace BelriVo.Core.Droid
             // A corner radius of -1 is the Forms default; it is replaced here with 5 units.
             if (Math.Abs(radius - (-1)) < float.Epsilon)
             {
-                radius = 5;
+                radius = Android.App.Application.Context.ToPixels(5);
             }
             else
             {
-                // This already converts to pixels, and DrawOutline converts again, so an explicit
-                // radius is scaled by density twice.
+                // This converts to pixels; DrawOutline takes the radius already in pixels.
                 radius = Android.App.Application.Context.ToPixels(radius);
             }
             DrawOutline(canvas, canvas.Width, canvas.Height, radius);
@@ -68,9 +67,9 @@ namespace BelriVo.Core.Droid
             using (var paintStyle = Paint.Style.Stroke)
             using (var rect = new RectF(0, 0, width, height))
             {
-                // With density 3, a radius of 5 becomes 15 px here.
-                var rx = Android.App.Application.Context.ToPixels(cornerRadius);
-                var ry = Android.App.Application.Context.ToPixels(cornerRadius);
+                // The corner radius arrives already in pixels.
+                var rx = cornerRadius;
+                var ry = cornerRadius;
 
                 pathOvl.AddRoundRect(rect, rx, ry, pathDir);
 
