@@ -141,6 +141,10 @@ namespace BelriVo.Core.Droid.Renderers
             {
                 UpdateAutoCompleteSet();
             }
+            else
+            {
+                return;
+            }
 
             // Update control property.
             _autoCompleteTextView.Hint = Element.Placeholder;
