@@ -7,7 +7,7 @@ using Debug = Xamarin.Forms.Internals.Log;
 
 namespace BelriVo.Core.Droid.Renderers
 {
-    public class CustomImageRenderer : ImageRenderer
+    public class CustomImageRenderer : Xamarin.Forms.Platform.Android.FastRenderers.ImageRenderer
     {
         private bool _disposed;
 
