@@ -100,9 +100,7 @@ namespace BelriVo.Core.Droid.Renderers
                 tabbedPage.CurrentPageChanged -= this.CurrentPageChanged;
                 tabbedPage.CurrentPageChanged += this.CurrentPageChanged;
 
-                (CurrentChildPage as IPageChangedHandler)?.OnPageDisappeared();
                 CurrentChildPage = tabbedPage.CurrentPage;
-                (CurrentChildPage as IPageChangedHandler)?.OnPageAppeared();
             }
             else
             {
