@@ -110,9 +110,17 @@ namespace BelriVo.Core.Droid.Renderers
 
             base.OnElementChanged(e);
 
+            if (e.OldElement != null)
+            {
+                e.OldElement.BindingContextChanged -= Element_BindingContextChanged;
+            }
+
             // A new binding context means a new message, so the cached web view lookup has to be
             // dropped.
-            Element.BindingContextChanged += Element_BindingContextChanged;
+            if (e.NewElement != null)
+            {
+                e.NewElement.BindingContextChanged += Element_BindingContextChanged;
+            }
         }
 
         private void Element_BindingContextChanged(object sender, EventArgs e)
