@@ -51,6 +51,11 @@ namespace BelriVo.Core.Droid.Renderers
             }
 
             _disposed = true;
+            if (Element is UnscrollableListView listView)
+            {
+                listView.ReloadDataEvent -= ReloadData;
+            }
+
             base.Dispose(disposing);
         }
 
@@ -79,6 +84,11 @@ namespace BelriVo.Core.Droid.Renderers
             }
 
             base.OnElementChanged(e);
+
+            if (e.OldElement is UnscrollableListView oldListView)
+            {
+                oldListView.ReloadDataEvent -= ReloadData;
+            }
 
             if (e.NewElement is UnscrollableListView customListView)
             {
