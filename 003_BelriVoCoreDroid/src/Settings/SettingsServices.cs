@@ -25,9 +25,9 @@ namespace BelriVo.Core.Droid.Settings
         public void OpenStorageSettings()
         {
             Android.Content.Context context = global::Android.App.Application.Context;
-            // The intent is started from the application context with no NewTask flag, so the call
-            // relies on the platform accepting that.
-            var intent = new Intent(Android.Provider.Settings.ActionInternalStorageSettings);
+            // The intent is started from the application context, which is why NewTask is required.
+            var intent = new Intent(Android.Provider.Settings.ActionInternalStorageSettings)
+                .AddFlags(ActivityFlags.NewTask);
             context.StartActivity(intent);
         }
     }
