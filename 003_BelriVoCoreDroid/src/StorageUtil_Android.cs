@@ -190,7 +190,7 @@ namespace BelriVo.Core.Droid
                 if (mimeType == null)
                 {
                     // GetExtension includes the leading dot, as in ".pdf".
-                    mimeType = MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(fileName));
+                    mimeType = MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(fileName).TrimStart('.'));
                 }
                 contentValues.Put(Android.Provider.MediaStore.IMediaColumns.MimeType, mimeType);
 
@@ -218,7 +218,7 @@ namespace BelriVo.Core.Droid
                     }
                     result = true;
                 }
-                catch (Java.Lang.Exception e)
+                catch (Exception e)
                 {
                     // 失敗したらDBからも削除
                     Logging.Logging.Error("FileUtil", "Failed to insert to MediaStore: " + e.Message, null);
