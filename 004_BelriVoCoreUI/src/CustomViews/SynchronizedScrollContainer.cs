@@ -43,12 +43,12 @@ namespace BelriVo.Core.UI.CustomViews
             /// </summary>
             internal double ComputeHeaderHeight()
             {
-                return HeaderViewSizes.Values.Max(arg => arg.Request.Height);
+                return HeaderViewSizes.Values.Select(arg => arg.Request.Height).DefaultIfEmpty(0).Max();
             }
 
             internal double ComputeFooterHeight()
             {
-                return FooterViewSizes.Values.Max(arg => arg.Request.Height);
+                return FooterViewSizes.Values.Select(arg => arg.Request.Height).DefaultIfEmpty(0).Max();
             }
         }
 
@@ -145,8 +145,8 @@ namespace BelriVo.Core.UI.CustomViews
         {
             Dictionary<View, SizeRequest>.ValueCollection viewSizeRequests = MeasureChildren(ViewType.FillParent, widthConstraint, heightConstraint).Values;
 
-            double maxWidth = viewSizeRequests.Max(arg => arg.Request.Width);
-            double maxHeight = viewSizeRequests.Max(arg => arg.Request.Height);
+            double maxWidth = viewSizeRequests.Select(arg => arg.Request.Width).DefaultIfEmpty(0).Max();
+            double maxHeight = viewSizeRequests.Select(arg => arg.Request.Height).DefaultIfEmpty(0).Max();
 
             double width = double.IsPositiveInfinity(widthConstraint) ? maxWidth : widthConstraint;
             double height = double.IsPositiveInfinity(heightConstraint) ? maxHeight : heightConstraint;
