@@ -182,7 +182,7 @@ namespace BelriVo.Core.UI.Models
         {
             // Nothing is saved unless both servers accept the settings, so a failed check leaves
             // no partial account behind.
-            string errorMessage = await CheckConnection(imapConnectionInfo, smtpConnectionInfo);
+            string errorMessage = await CheckConnection(imapConnectionInfo, smtpConnectionInfo, cancellationToken);
 
             if (errorMessage != null)
             {
@@ -209,10 +209,10 @@ namespace BelriVo.Core.UI.Models
         protected internal virtual async Task<string> CheckConnection(IBelriVoImapConnectionInfo imapConnectionInfo, IBelriVoSmtpConnectionInfo smtpConnectionInfo, CancellationToken cancellationToken = default)
         {
             // 両方のアカウント認証エラーをみたいので、smtpの処理は省略せず行う
-            string imapError = await CheckImapConnection(imapConnectionInfo);
+            string imapError = await CheckImapConnection(imapConnectionInfo, cancellationToken);
             // SMTP is checked even when IMAP already failed, so the user sees both failures at
             // once.
-            string smtpError = await CheckSmtpConnection(smtpConnectionInfo);
+            string smtpError = await CheckSmtpConnection(smtpConnectionInfo, cancellationToken);
 
             if (imapError != null || smtpError != null)
             {
