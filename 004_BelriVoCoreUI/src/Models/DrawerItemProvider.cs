@@ -52,7 +52,7 @@ namespace BelriVo.Core.UI.Models
         /// </summary>
         protected virtual DrawerItemGroupInfo GetVersionInfoGroup()
         {
-            return new DrawerItemGroupInfo(AppInfoGroupId, null, new[]
+            return new DrawerItemGroupInfo(VersionInfoGroupId, null, new[]
             {
                 new DrawerItemInfo()
                 {
