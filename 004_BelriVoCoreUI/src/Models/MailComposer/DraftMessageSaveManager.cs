@@ -5,6 +5,7 @@ using System.Linq;
 using System.Numerics;
 using System.Reactive.Linq;
 using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading.Tasks;
 using BelriVo.Core.Common.DataStore;
@@ -30,6 +31,7 @@ namespace BelriVo.Core.UI.Models.MailComposer
 		public long? DraftMessageId => this.LatestMessage?.MessageId;
 
 		private UpdateData _executing { get; set; } = null;
+		private Exception _lastError { get; set; } = null;
 		private bool _disposed { get; set; } = false;
 		public DraftMessageSaveManager(CommonDataStore dataStore, IAccount account)
 		{
@@ -60,17 +62,20 @@ namespace BelriVo.Core.UI.Models.MailComposer
 						{
 							break;
 						}
+						Exception error = null;
 						try
 						{
 							await this.SaveInternalAsync(data.TargetMessage, data.BodyMessage, data.Attachments, data.ForceSyncRemote);
 						}
-						catch (Exception)
+						catch (Exception ex)
 						{
+							error = ex;
 						}
 						// Updating is set and the item queued under the same lock in SaveAsync, so
 						// Complete is only set once no save queued meanwhile is left.
 						lock (this)
 						{
+							this._lastError = error;
 							if (!this._queue.Any())
 							{
 								this._state = DraftUpdateState.Complete;
@@ -158,11 +163,11 @@ namespace BelriVo.Core.UI.Models.MailComposer
 		{
 			lock(this)
 			{
-				this._state = DraftUpdateState.Updating;
 				// Adding after Dispose throws, and that request is dropped.
 				try
 				{
 					this._queue.Add(new UpdateData(targetMessage, bodyMessage, attachments, forceSyncRemote));
+					this._state = DraftUpdateState.Updating;
 				}
 				catch (InvalidOperationException)
 				{
@@ -180,6 +185,15 @@ namespace BelriVo.Core.UI.Models.MailComposer
 				while (this.GetUpdateState() != DraftUpdateState.Complete)
 				{
 					await Task.Delay(100);
+				}
+				Exception error;
+				lock (this)
+				{
+					error = this._lastError;
+				}
+				if (error != null)
+				{
+					ExceptionDispatchInfo.Capture(error).Throw();
 				}
 			});
 		}
