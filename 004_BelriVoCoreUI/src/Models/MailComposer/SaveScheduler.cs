@@ -65,6 +65,7 @@ namespace BelriVo.Core.UI.Models.MailComposer
                 {
                     // Runs on the captured context before raising OnSave, and clears the source so
                     // a later request finds nothing to cancel.
+                    if (token.IsCancellationRequested) return;
                     _tokenSource.Dispose();
                     _tokenSource = null;
                     OnSave?.Invoke(forceSyncRemote);
