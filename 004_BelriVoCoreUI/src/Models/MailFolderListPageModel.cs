@@ -189,7 +189,7 @@ namespace BelriVo.Core.UI.Models
                                 Observable.FromAsync(async () => {
                                     if(!token.IsCancellationRequested) await _dataStore.MoveMessageAsync(_account, messages, trashFolder, true, ClearUidFlag.Clear, container); }
                                 )
-                            ).GetAwaiter();
+                            ).DefaultIfEmpty().GetAwaiter();
                     }
                     // Checked after the moves, so a cancel leaves the folder and any messages that
                     // were not moved.
