@@ -184,9 +184,9 @@ namespace BelriVo.Core.UI.Models.MailGroup
                 // 一つの要素数が500個を超えると処理に時間がかかりすぎるのでバッファリング
                 foreach (var bufferedContainer in containers.Buffer(100))
                 {
-                    // Subscribe starts the update without awaiting its completion, so this task
-                    // can finish before the flags are written.
-                    await Task.Run(() => DataStore.UpdateMessageFlagsRx(bufferedContainer, true).Subscribe());
+                    // Each batch is awaited until the update completes, so this task finishes
+                    // only after the flags are written.
+                    await DataStore.UpdateMessageFlagsRx(bufferedContainer, true).LastOrDefaultAsync();
                 }
             });
         }
