@@ -380,11 +380,13 @@ namespace BelriVo.Core.UI.Models
                 return Task.CompletedTask;
             }
 
-            // Cleared before the first fetch, so a repeated Initialize does not keep items from
-            // the earlier accessor.
+            // Cleared before the first fetch, so a repeated Initialize does not keep items or
+            // paging state from the earlier accessor.
             lock (MailGroupItems)
             {
                 MailGroupItems.Clear();
+                AppendMailGroupsOffset.Value = 0;
+                IsFetchLocalMessagesAll.Value = false;
             }
 
             return _taskFactory.StartNew(() =>
