@@ -737,11 +737,15 @@ namespace BelriVo.Core.UI.Models
 
         private Task DispatchContinueWith(Action action)
         {
-            return _task.ContinueWith((_) =>
-               {
-                   if (_disposed) { return; }
-                   action();
-               });
+            lock (this)
+            {
+                _task = _task.ContinueWith((_) =>
+                   {
+                       if (_disposed) { return; }
+                       action();
+                   });
+                return _task;
+            }
         }
 
         public Task AddMailItemsAsync(IList<IMessage> targetMessages)
@@ -1336,13 +1340,13 @@ namespace BelriVo.Core.UI.Models
 
         public async Task ChangeFlagStatusAsync(IList<IFlagsContainer> flagsContainers)
         {
-            // Updates are sent in batches of 100, so 250 containers go as 100, 100 and 50. The
-            // await covers only the Subscribe call for each batch.
+            // Updates are sent in batches of 100, so 250 containers go as 100, 100 and 50. Each
+            // batch is awaited until its update completes.
             foreach (var bufferedContainer in flagsContainers.Buffer(UpdateFlagsUnit))
             {
-                await Task.Run(() =>
+                await Task.Run(async () =>
                 {
-                    return DataStore.UpdateMessageFlagsRx(bufferedContainer, true).Subscribe();
+                    return await DataStore.UpdateMessageFlagsRx(bufferedContainer, true).LastOrDefaultAsync();
                 });
             }
         }
