@@ -35,11 +35,12 @@ namespace BelriVo.Core.UI.ProfileIcon
         }
 
         /// <summary>
-        /// This constructor leaves the contact action unset, so subscribing passes null.
+        /// This constructor sets the same contact action as the default one.
         /// </summary>
         public ProfileIconProvider(IProfileIconService service)
         {
             _iconService = service;
+            _contactReceiverAction = obj => ClearCache();
         }
 
         internal string CreateFormattedAddressList(IList<IAddress> list)
