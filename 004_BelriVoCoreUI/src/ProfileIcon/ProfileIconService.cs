@@ -50,8 +50,15 @@ namespace BelriVo.Core.UI.ProfileIcon
             var source = new TaskCompletionSource<byte[]>();
             _taskFactory.StartNew(() =>
             {
-                var data = Painter.GetIcon(100, 100, drawers);
-                source.SetResult(data);
+                try
+                {
+                    var data = Painter.GetIcon(100, 100, drawers);
+                    source.SetResult(data);
+                }
+                catch (System.Exception e)
+                {
+                    source.SetException(e);
+                }
             });
 
             // Blocks until the render task completes; if this runs on the same context's thread,
