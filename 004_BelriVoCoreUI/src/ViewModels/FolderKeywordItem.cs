@@ -28,12 +28,11 @@ namespace BelriVo.Core.UI.ViewModels
         public ICommand RemoveKeywordCommand { get; }
         /// <summary>
         /// Uses the parent's shared category list while the parent is alive, else an empty one.
-        /// Either is added to _disposable, so disposing one row also disposes the parent's shared
-        /// list.
+        /// Only the empty one is added to _disposable; the parent's shared list is left to the parent.
         /// </summary>
         public ReadOnlyReactiveCollection<CategoryItemModel> Categories 
             => _parent.TryGetTarget(out var target) 
-                ? target.AllCategoryModels.AddTo(_disposable) 
+                ? target.AllCategoryModels 
                 : new ReactiveCollection<CategoryItemModel>().ToReadOnlyReactiveCollection().AddTo(_disposable);
         public ReactiveProperty<CategoryItemModel> Category => ItemModel.Category;
         public ReactiveProperty<IList<IAutoCompleteItem>> AutoCompleteSet => ItemModel.AutoCompleteSet.AddTo(_disposable);
