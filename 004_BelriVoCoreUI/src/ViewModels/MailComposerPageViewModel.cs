@@ -668,7 +668,7 @@ namespace BelriVo.Core.UI.ViewModels
                 return;
 
             // Only the first address of the picked contact is used.
-            var mailAddress = contactPickedResult.Contact?.MailAddresses[0];
+            var mailAddress = contactPickedResult.Contact?.MailAddresses.FirstOrDefault();
             var displayName = contactPickedResult.Contact?.DisplayName;
             var validAddress = _model.ValidateAndReturn(mailAddress, displayName);
             if (validAddress == null)
