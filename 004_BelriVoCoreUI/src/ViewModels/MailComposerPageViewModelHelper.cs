@@ -54,13 +54,14 @@ namespace BelriVo.Core.UI.ViewModels
             actionSheetButtons.Add(CreateActionSheetButton(navigationService, AppResources.ReplyAllWithoutQuote, MailComposerType.AllReplyWithoutQuote, account, messageId, ret));
             actionSheetButtons.Add(CreateActionSheetButton(navigationService, AppResources.ReplyAll, MailComposerType.AllReply, account, messageId, ret));
             actionSheetButtons.Add(CreateActionSheetButton(navigationService, AppResources.Forward, MailComposerType.Forward, account, messageId, ret));
-            // Cancel does nothing, so it leaves the reply task pending.
+            // Cancel does nothing itself; an unset result is filled in once the sheet closes.
             actionSheetButtons.Add(ActionSheetButton.CreateCancelButton(AppResources.Cancel, new DelegateCommand(() => { })));
 
             await pageDialogService.DisplayActionSheetAsync(null, actionSheetButtons.ToArray());
 
-            // Completes only when a reply choice runs its command; the cancel button and any other
-            // dismissal never set a result, so this await can wait indefinitely.
+            // A reply choice sets its mode through its command; the cancel button and any other
+            // dismissal leave it unset, so it is completed here with Unknown.
+            ret.TrySetResult(MailComposerType.Unknown);
             return await ret.Task;
         }
 
