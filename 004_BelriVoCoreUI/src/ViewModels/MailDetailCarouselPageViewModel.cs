@@ -627,6 +627,7 @@ namespace BelriVo.Core.UI.ViewModels
                 var vm = CreateItemViewModel(centerMsgId.Value);
 
                 DetailPageViewModels.Add(vm);
+                Position.Value = -1;
                 Position.Value = 0;
             }
 
