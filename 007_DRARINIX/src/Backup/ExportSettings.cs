@@ -91,7 +91,7 @@ namespace DRARINIX.Backup
             var settings = await _dataStore.GetSettingsDataAsync();
 
             var isLoadExternalImage = settings.IsLoadExternalImage;
-            var removePeriodDays = (await DrarinixAccountManager.GetPrimaryAccountAsync(_accountManager)).RemovePeriodDays;
+            var removePeriodDays = (await DrarinixAccountManager.GetPrimaryAccountAsync(_accountManager))?.RemovePeriodDays;
 
             return new SettingsData
             {
