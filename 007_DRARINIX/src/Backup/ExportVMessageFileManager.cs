@@ -244,10 +244,10 @@ namespace DRARINIX.Backup
             {
                 file = folder.CreateFile(fileName, CreationCollisionOption.FailIfExists);
             }
-            catch (IOException)
+            catch (IOException) when (File.Exists(Path.Combine(folder.FullPath, fileName)))
             {
-                // Recursion has no upper bound; it keeps increasing ex until a free name is found
-                // or a different exception escapes.
+                // Only a name collision is retried; recursion keeps increasing ex until a free name
+                // is found or a different error escapes.
                 file = await CreateVmgFileAsync(folder, dateTime, isExt, ex + 1);
             }
 
