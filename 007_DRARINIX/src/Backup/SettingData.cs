@@ -116,6 +116,7 @@ namespace DRARINIX.Backup {
 		/// <returns>The restore result.</returns>
 		/// <param name="filePaths">File paths.</param>
 		public async Task<SettingDataResult> StartRestore(List<string> filePaths) {
+			string jsonFilePath = null;
 			try {
 				// Data is cleared first, so it stays null when the JSON file is absent or the read
 				// fails, and stale bytes from an earlier restore are never left behind.
@@ -125,7 +126,7 @@ namespace DRARINIX.Backup {
 				this.FilePaths = filePaths;
 
 				// json file取得
-				string jsonFilePath = GetFilePath(DIR_NAME + JSON_FILE_NAME);
+				jsonFilePath = GetFilePath(DIR_NAME + JSON_FILE_NAME);
 				// A null path means no entry in the list ends with "/settings/setting_data.json";
 				// this returns ERROR_INVALID_PATH without any clean-up.
 				if (jsonFilePath != null) {
@@ -138,7 +139,9 @@ namespace DRARINIX.Backup {
 				}
 			} catch (SettingDataException e) {
 				// クリーニングして関数を抜ける
-				await CleanFolder(RootPath);
+				if (jsonFilePath != null) {
+					await CleanFolder(jsonFilePath.Substring(0, jsonFilePath.Length - (DIR_NAME + JSON_FILE_NAME).Length));
+				}
 				// リストア失敗
 				return e.Result;
 			} finally {
