@@ -346,7 +346,15 @@ namespace DRARINIX.Backup
 
                 // The offset and window are adjusted before the failure check, so a failed decode
                 // still moves the offset or grows the window for the next read.
+                int readSize = maxVMessageReadSize;
                 AdjustOffsetAndReadSize(ref offset, ref maxVMessageReadSize, result, vMessage.NextPosition);
+
+                // When the window already held all remaining bytes, a larger window cannot help,
+                // so the remaining data is passed over.
+                if (result < 0 && result != VMessageNotFoundError && buffer.Length < readSize)
+                {
+                    offset += buffer.Length;
+                }
 
                 // VMessageが見つからないときは処理をスキップしてすすむ
                 if (result < 0)
