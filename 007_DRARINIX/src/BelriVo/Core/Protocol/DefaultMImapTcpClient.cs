@@ -32,11 +32,13 @@ namespace BelriVo.Core.Protocol
 
 		public int Read(byte[] buffer, int offset, int count)
 		{
+			NetworkStream stream;
 			lock (this)
 			{
 				// GetStream throws when the socket is not connected.
-				return Client.GetStream().Read(buffer, offset, count);
+				stream = Client.GetStream();
 			}
+			return stream.Read(buffer, offset, count);
 		}
 
 		public bool CanRead()
