@@ -17,9 +17,8 @@ namespace DRARINIX.Filter
     public class DrarinixFilterTask
     {
         /// <summary>
-        /// Only the parameterless and data-store constructors assign this; an instance built from
-        /// an AccountManager has no data store, so every filter method on it fails when it reads
-        /// the filter list.
+        /// Every constructor assigns this; an instance built from an AccountManager uses a new
+        /// data store.
         /// </summary>
         private CommonDataStore _dataStore { get; }
 
@@ -52,6 +51,7 @@ namespace DRARINIX.Filter
         /// <param name="accountManager">AccountManagerのインスタンス</param>
         internal DrarinixFilterTask(AccountManager accountManager)
         {
+            _dataStore = new CommonDataStore();
             _accountManager = accountManager;
         }
 
