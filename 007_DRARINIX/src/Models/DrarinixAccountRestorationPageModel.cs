@@ -95,10 +95,10 @@ namespace DRARINIX.Models
 
             var accounts = await AccountManager.GetAllAccountAsync();
             // Archiving is considered only with two or more accounts, and only the first MIMAP
-            // account in the list is archived.
+            // account in the list other than the primary is archived.
             if (accounts.Count >= 2)
             {
-                var subMimapAccount = accounts.FirstOrDefault(a => a.ProtocolType == ProtocolType.MIMAP);
+                var subMimapAccount = accounts.FirstOrDefault(a => a.AccountId != primaryAccount.AccountId && a.ProtocolType == ProtocolType.MIMAP);
                 if (subMimapAccount != null)
                 {
                     await SetAccountArchiveAsync(subMimapAccount);
