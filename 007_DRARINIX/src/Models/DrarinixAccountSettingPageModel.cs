@@ -125,8 +125,22 @@ namespace DRARINIX.Models
             _state?.Dispose();
             _state = state;
             // The returned task is not awaited. Each state's Execute runs until its first await,
-            // and the rest continues without the caller waiting on it.
-            _state.Execute(this);
+            // and the rest continues without the caller waiting on it. RunStateAsync observes the
+            // task and ends setup with an error when the state fails.
+            _ = RunStateAsync(_state);
+        }
+
+        private async Task RunStateAsync(State state)
+        {
+            try
+            {
+                await state.Execute(this);
+            }
+            catch (Exception) when (!(state is FinishState))
+            {
+                IsLoading.Value = false;
+                SetState(new FinishState(Result.Error, new AccountSettingErrorInfo { Message = MailSecondLetterResources.ProvErrorOffline }));
+            }
         }
 
         public Task ExecuteUrl(string url)
