@@ -121,7 +121,31 @@ namespace DRARINIX.Models
 
             // The returned task is not awaited: SetState returns at the first await inside
             // Execute, and the next transition happens from that continuation.
-            _state.Execute(this);
+            ObserveExecute(state, _state.Execute(this));
+        }
+
+        /// <summary>
+        /// Ends the flow with an error when a state's Execute fails while it is still current.
+        /// </summary>
+        private async void ObserveExecute(State state, Task task)
+        {
+            try
+            {
+                await task;
+            }
+            catch (Exception)
+            {
+                if (state is FinishState || _state != state)
+                {
+                    return;
+                }
+
+                IsLoading.Value = false;
+                SetState(new FinishState(Result.Error, new AccountSettingErrorInfo
+                {
+                    Message = DrarinixResources.ProvErrorOffline
+                }));
+            }
         }
         #region IDisposable Support
 
