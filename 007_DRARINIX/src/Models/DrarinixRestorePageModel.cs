@@ -30,9 +30,23 @@ namespace DRARINIX.Models
 			// StartRestore returns at once; progress is reported through EventSubject.
 			Task.Run(async () =>
 			{
-				// The directory is cleaned up before the state machine runs.
-				await InAppBackupUtil.CleanUpDirectoryAsync();
-				await StateManager.ExecuteAsync(EventSubject);
+				try
+				{
+					// The directory is cleaned up before the state machine runs.
+					await InAppBackupUtil.CleanUpDirectoryAsync();
+					await StateManager.ExecuteAsync(EventSubject);
+				}
+				catch (Exception ex)
+				{
+					DrarinixOperationRestrictManager.InAppBackupState = InAppBackupState.None;
+					System.Diagnostics.Debug.WriteLine($"{LogTag}: {ex}");
+					EventSubject.Subject.OnNext(new BackupRestoreEvent
+					{
+						Type = BackupRestoreEventType.Fail,
+						DialogType = BackupRestoreEventDialogType.Ok,
+						Wording = ex.Message,
+					});
+				}
 
 				// Nothing to do when finished
 			});
