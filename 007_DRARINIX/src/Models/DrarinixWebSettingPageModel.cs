@@ -104,9 +104,27 @@ namespace DRARINIX.Models
             // subscriptions so it cannot react to events meant for the new state.
             _state?.Dispose();
             _state = state;
-            // The returned Task is not awaited. Any exception in an async Execute stays on that
-            // Task instead of reaching the caller.
-            _state.Execute(this);
+            // The returned Task is not awaited. Any exception in an async Execute is observed
+            // separately and ends the setup with an error while that state is still current.
+            ObserveExecute(state, _state.Execute(this));
+        }
+
+        private async void ObserveExecute(State state, Task task)
+        {
+            try
+            {
+                await task;
+            }
+            catch (Exception)
+            {
+                if (_state == state && !(state is FinishState))
+                {
+                    SetState(new FinishState(Result.Error, new AccountSettingErrorInfo
+                    {
+                        Message = Resources.DrarinixResources.ProvErrorOffline
+                    }));
+                }
+            }
         }
 
         #region DrarinixWebSettingPageModel.State
