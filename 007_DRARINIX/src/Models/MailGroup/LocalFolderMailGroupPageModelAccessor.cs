@@ -139,7 +139,6 @@ namespace DRARINIX.Models.MailGroup
             // with no such folder are skipped.
             Task task = Task.Run(async () =>
             {
-                var accountDictionary = _accounts.ToDictionary(a => a.AccountId);
                 foreach (var model in items)
                 {
                     foreach (var account in _accounts)
@@ -153,9 +152,9 @@ namespace DRARINIX.Models.MailGroup
 
                         var messages = DataStore.GetMessageListInMailGroupRx(account, folder.FolderId, model.AddressHash, int.MaxValue, new HashSet<long>()).ToEnumerable().ToList();
 
-                        // Messages come from the account being looped, but the target account is
-                        // taken from the item's folder account.
-                        await resolver.Resolve(account).MessageBehavior.DeleteMessagesAsync(accountDictionary[model.Folder.AccountId], messages);
+                        // Messages come from the account being looped, and are deleted against
+                        // that same account.
+                        await resolver.Resolve(account).MessageBehavior.DeleteMessagesAsync(account, messages);
                     }
                 }
             });
