@@ -36,9 +36,9 @@ namespace DRARINIX.Models.MailList
 
         /// <summary>
         /// Each account's local folder is queried on its own, and the results are merged and sorted
-        /// newest first. Up to num messages per account may be returned, so the total can be as
-        /// many as accounts × num (for example 3 accounts with num 20 give up to 60). The folder
-        /// list is read again on every call instead of using the cached IDs.
+        /// newest first. Up to num messages per account are read, and only the newest num of the
+        /// merged results are returned. The folder list is read again on every call instead of
+        /// using the cached IDs.
         /// </summary>
         protected internal override IObservable<IMessage> GetMessageAllLocalboxRx(CommonDataStore dataStore, int num, HashSet<long> messageIdFilter, DateTime olderTo = default, bool loadMinimum = false)
         {
@@ -59,7 +59,7 @@ namespace DRARINIX.Models.MailList
                 }
             }
 
-            return result.OrderByDescending(a => a.Date).ToObservable();
+            return result.OrderByDescending(a => a.Date).Take(num).ToObservable();
         }
 
         public override bool HasMessage(CommonDataStore dataStore, IMessage message)
