@@ -29,6 +29,7 @@ namespace DRARINIX.Models
         public event Action Canceled;
 
         private RequestPermissionsPageModel.State _state;
+        private bool _readSmsRequested;
 
         internal IPermissions PermissionsMgr { get; private set; }
         internal ShowRequestPermissionConfirmation ShowConfirmation { get; private set; }
@@ -127,13 +128,16 @@ namespace DRARINIX.Models
                         var smsPermissionService = DependencyManager.Instance.Container.Resolve<ISmsPermissionUtil>();
                         // The one exception to going to settings: SMS is the only ungranted
                         // permission, receiving SMS is already granted and only reading is
-                        // missing, so a direct request is tried instead.
+                        // missing, so a direct request is tried once instead; if reading is still
+                        // missing after it, the next check goes to settings.
                         if (ungrantedPermissions.Count == 1
                             && ungrantedPermissions.Contains(Permission.Sms)
                             && smsPermissionService.IsReceiveSmsPermissionGranted()
-                            && (!smsPermissionService.IsReadSmsPermissionGranted()))
+                            && (!smsPermissionService.IsReadSmsPermissionGranted())
+                            && !model._readSmsRequested)
                         {
                             // 未許可はSMSのみ、さらに端末で受信は許可、読取りは未許可の場合
+                            model._readSmsRequested = true;
                             model.SetState(new RequestPermissionsPageModel.RequestPermissionsReadSmsState(ungrantedPermissions));
                         }
                         else
