@@ -53,9 +53,10 @@ namespace DRARINIX.Utility
 
 		public override async Task ShowActionSheetAsync(INavigationService navigationService, IPageDialogService pageDialogService)
 		{
-			// The returned task finishes only once the user cancels, reports no numbers or picks a
-			// number, because the sheet call itself may return before any button runs.
+			// The returned task finishes when the sheet closes without Make call, or after Make call
+			// once its number sheet or no-number alert closes, which comes after this sheet call returns.
 			var completion = new TaskCompletionSource<bool>();
+			var callChosen = false;
 			var buttons = new List<IActionSheetButton>(){
 				ActionSheetButton.CreateCancelButton(AppResources.Cancel, () =>
 				{
@@ -63,11 +64,16 @@ namespace DRARINIX.Utility
 				}),
 				ActionSheetButton.CreateButton(DrarinixResources.SenderActionMakeCall, () =>
 				{
+					callChosen = true;
 					CallRegisteredPhoneNumbers(completion, pageDialogService);
 				})
 			};
 
 			await pageDialogService.DisplayActionSheetAsync(Title, buttons.ToArray());
+			if (!callChosen)
+			{
+				completion.TrySetResult(true);
+			}
 			await completion.Task;
 		}
 
@@ -104,7 +110,10 @@ namespace DRARINIX.Utility
 					completion.TrySetResult(true);
 				})));
 
-			pageDialogService.DisplayActionSheetAsync(null, buttons.ToArray());
+			pageDialogService.DisplayActionSheetAsync(null, buttons.ToArray()).ContinueWith(arg =>
+			{
+				completion.TrySetResult(true);
+			});
 		}
 	}
 }
