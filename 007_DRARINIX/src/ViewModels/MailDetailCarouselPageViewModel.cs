@@ -49,17 +49,16 @@ namespace DRARINIX.ViewModels
                 this.CurrentPageViewModel?.ShowOthersMenuDialog(pageDialogService);
             });
 
-            // Evaluated only once, in the constructor; if no page is current at that point,
-            // SpamMailCommand stays null.
-            if (this.CurrentPageViewModel != null)
+            // Always created; the current page is looked up when the command runs.
+            SpamMailCommand = new DelegateCommand(async () =>
             {
-                SpamMailCommand = new DelegateCommand(async () =>
+                // Does nothing while no page is current or the position is outside the list.
+                var page = this.CurrentPageViewModel;
+                if (page != null)
                 {
-                    // No null check here, so this call fails if the position later points outside
-                    // the list.
-                    await this.CurrentPageViewModel.ShowConfirmSpamReportDialog(pageDialogService);
-                });
-            }
+                    await page.ShowConfirmSpamReportDialog(pageDialogService);
+                }
+            });
         }
 
         /// <summary>
