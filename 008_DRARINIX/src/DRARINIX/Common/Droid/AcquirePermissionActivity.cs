@@ -65,7 +65,7 @@ namespace DRARINIX.Common.Droid
                     SetResult((Result)RESULT_CODE_DENIED);
                 }
             }
-            else if (grantResults.Cast<Permission>().All(arg => arg == Permission.Granted))
+            else if (grantResults.Length > 0 && grantResults.Cast<Permission>().All(arg => arg == Permission.Granted))
             {
                 SetResult((Result)RESULT_CODE_GRANTED);
             }
