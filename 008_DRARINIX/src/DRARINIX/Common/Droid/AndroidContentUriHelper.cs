@@ -69,9 +69,9 @@ namespace DRARINIX.Common.Droid
                 // OriginalString keeps the URI text as it was given, so the Android parser sees
                 // the same form.
                 var uri = Android.Net.Uri.Parse(targetUri.OriginalString);
-                // Mode "w" opens for writing; the auto-close stream closes the descriptor when it
+                // Mode "wt" opens for writing and truncates; the auto-close stream closes the descriptor when it
                 // is disposed.
-                var fileDescriptor = _contentResolver.OpenFileDescriptor(uri, "w");
+                var fileDescriptor = _contentResolver.OpenFileDescriptor(uri, "wt");
                 using (var fileOutputStream = new ParcelFileDescriptor.AutoCloseOutputStream(fileDescriptor))
                 using (System.IO.Stream inputStream = sourceFile.Open(System.IO.FileAccess.Read))
                 {
