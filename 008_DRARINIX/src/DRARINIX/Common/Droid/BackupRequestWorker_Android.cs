@@ -201,10 +201,11 @@ namespace DRARINIX.Common.Droid
 
 		private IListenableFuture CreateForegroundInfo(Data data)
 		{
-			// Only the auemail export action selects the first cancel dialog; every other action,
-			// including auemail import, gets the other activity.
+			// Only the auemail export and import actions select the first cancel dialog; every
+			// other action gets the other activity.
 			string callingClass =
-				data.GetString("KeyAction") == "com.drarinix.android.auemail.export_request"
+				data.GetString("KeyAction") == "com.drarinix.android.auemail.export_request" ||
+				data.GetString("KeyAction") == "com.drarinix.android.auemail.import_request"
 				? "com.drarinix.android.auemail.BackupRestoreCancelDialogActivity"
 				: "com.drarinix.android.aumail.GooglePlayBackupRestoreCancelDialogActivity";
 
