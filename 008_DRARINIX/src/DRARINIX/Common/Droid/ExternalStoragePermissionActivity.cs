@@ -41,6 +41,8 @@ namespace DRARINIX.Common.Droid
             // still arrives in OnActivityResult.
             if (savedInstanceState != null)
             {
+                _uuid = savedInstanceState.GetString("uuid");
+                _operationType = savedInstanceState.GetString(ExtraOperationType);
                 return;
             }
 
@@ -95,6 +97,13 @@ namespace DRARINIX.Common.Droid
 
                 this.Finish();
             }
+        }
+
+        protected override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutString("uuid", _uuid);
+            outState.PutString(ExtraOperationType, _operationType);
         }
 
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
