@@ -84,7 +84,7 @@ namespace DRARINIX.Common.Droid.InAppBackup
             {
                 throw new IOException();
             }
-            using (var stream = contentResolver.OpenOutputStream(uri))
+            using (var stream = contentResolver.OpenOutputStream(uri, "wt"))
             {
                 from.CopyTo(stream);
             }
