@@ -51,6 +51,12 @@ namespace DRARINIX.Common.Droid
             AppDomain.CurrentDomain.UnhandledException += HandleUnhandledException;
         }
 
+        protected override void OnDestroy()
+        {
+            AppDomain.CurrentDomain.UnhandledException -= HandleUnhandledException;
+            base.OnDestroy();
+        }
+
         private void HandleUnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             var exception = e.ExceptionObject;
