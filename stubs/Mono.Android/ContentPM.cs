@@ -139,6 +139,10 @@ namespace Android.Content.PM
 
         public Permission CheckPermission(string permName, string pkgName) => !runtime.Contains(permName) || Answer(permName) == "granted" ? Permission.Granted : Permission.Denied;
 
+        /// <summary>The user id Android gives this program's package.</summary>
+        internal const int AppUid = 10000;
+        public string[] GetPackagesForUid(int uid) => uid == AppUid ? new[] { Own } : null;
+
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             if (!Installed(packageName))

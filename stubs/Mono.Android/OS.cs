@@ -117,6 +117,8 @@ namespace Android.OS
     public class Binder : Java.Lang.Object, IBinder
     {
         public static int CallingPid => System.Environment.ProcessId;
+        /// <summary>Binder calls come from this program's own process, under the app's user id.</summary>
+        public static int CallingUid => Android.Content.PM.PackageManager.AppUid;
     }
 
     /// <summary>android.os.Looper: the main looper belongs to the thread that ran PrepareMainLooper (as Android's

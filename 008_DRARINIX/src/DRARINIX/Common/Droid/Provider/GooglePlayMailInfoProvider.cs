@@ -46,9 +46,9 @@ namespace DRARINIX.Common.Droid.Provider
             // hash list it receives is not used here.
             Logger.Debug(LOG_TAG, "Query() Signature check Start");
 
-            // CallingPid is valid only while handling a binder call; it is read synchronously
+            // CallingUid is valid only while handling a binder call; it is read synchronously
             // inside the query path.
-            var packageName = GetPackageNameFromPid(Context, Binder.CallingPid);
+            var packageName = Context.PackageManager.GetPackagesForUid(Binder.CallingUid)?.FirstOrDefault();
             var isPublisherSignatureValid = SignatureChecker.IsValidSignature(Context, packageName);
 
             Logger.Debug(LOG_TAG, string.Format("Query() Signature check result = {0}", isPublisherSignatureValid));
