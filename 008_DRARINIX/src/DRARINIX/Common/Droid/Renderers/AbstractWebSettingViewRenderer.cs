@@ -48,7 +48,10 @@ namespace DRARINIX.Common.Droid.Renderers
                 Control.SetWebViewClient(_webViewClient);
                 Control.SetDownloadListener(this);
             }
-            UpdateUserAgent();
+            if (e.NewElement != null)
+            {
+                UpdateUserAgent();
+            }
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
