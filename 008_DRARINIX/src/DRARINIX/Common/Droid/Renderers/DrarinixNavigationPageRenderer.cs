@@ -73,6 +73,7 @@ namespace DRARINIX.Common.Droid.Renderers
             //これ以前にLayoutを操作するとポップアップメニューが表示されない。
             //200msだと致命的だったため、KeyboardHelper先に遅延を追加
             await Task.Delay(50);
+            if (_disposed) return;
 
             // Each of these re-registers the layout listener; the actual toolbar build happens
             // later in OnGlobalLayout, not here.
