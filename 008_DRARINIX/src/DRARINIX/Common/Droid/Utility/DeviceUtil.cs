@@ -224,20 +224,18 @@ namespace DRARINIX.Common.Droid.Utility
                 return DrarinixSimState.UNKNOWN;
             }
 
-            // Set before the stored-data comparison, so even a CHANGED result is cached as READY
-            // for later calls.
-            this.IsAlreadySimChecked = true;
-
             // 本体アプリで色々動いて、保存するべきは保存している場合の処理
             var deviceInformation = await _dataStore.GetDeviceInformationAsync();
 
             // nullは様々なパターンがありえるが（アカウント情報は存在するがDB情報は存在しない等）、アカウント情報取得時に番号を設定しているはずなので、端末情報取得系は取れていることを前提とする。
             if (deviceInformation?.SubscriberId == null)
             {
-                if (deviceInformation?.Line1Number != null)
+                if (deviceInformation?.Line1Number != null && line1Number != deviceInformation.Line1Number)
                 {
                     return DrarinixSimState.CHANGED_NUMBER;
                 }
+                // Only a READY result is cached for later calls.
+                this.IsAlreadySimChecked = true;
                 return DrarinixSimState.READY;
             }
             else
@@ -256,6 +254,7 @@ namespace DRARINIX.Common.Droid.Utility
                     return DrarinixSimState.CHANGED_IMSI;
                 }
 
+                this.IsAlreadySimChecked = true;
                 return DrarinixSimState.READY;
             }
         }
