@@ -274,6 +274,7 @@ namespace Java.IO
         public string Path { get; }
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
         public string CanonicalPath => System.IO.Path.GetFullPath(Path);
+        public File CanonicalFile => new File(CanonicalPath);
         public string Name => System.IO.Path.GetFileName(Path.TrimEnd('/'));
         public string Parent => System.IO.Path.GetDirectoryName(AbsolutePath.TrimEnd('/'));
         public bool IsDirectory => System.IO.Directory.Exists(Path);

@@ -143,7 +143,7 @@ namespace DRARINIX.Common.Droid
 				return false;
 			}
 
-			File file = new File(path);
+			File file = new File(path).CanonicalFile;
 			File parentDirectory = new File(file.Parent);
 			path = parentDirectory.CanonicalPath;
 
