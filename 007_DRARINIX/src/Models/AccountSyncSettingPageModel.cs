@@ -72,7 +72,23 @@ namespace DRARINIX.Models
             if (this._state == state) throw new ArgumentException();
             this._state?.Dispose();
             this._state = state;
-            this._state.Execute(this);
+            _ = this.RunStateAsync(state);
+        }
+
+        /// <summary>
+        /// Ends the flow with an error when a state other than FinishState fails.
+        /// </summary>
+        async Task RunStateAsync(AccountSyncState state)
+        {
+            try
+            {
+                await state.Execute(this);
+            }
+            catch (Exception) when (!(state is FinishState))
+            {
+                this.IsLoading.Value = false;
+                this.SetState(new FinishState(Result.Error, new AccountSyncSettingErrorInfo { Message = DrarinixResources.ProvErrorOffline, ButtonText = DrarinixResources.ProvErrorClose }));
+            }
         }
 
         public void Dispose()
