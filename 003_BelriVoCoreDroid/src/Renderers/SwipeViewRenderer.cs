@@ -65,7 +65,10 @@ namespace BelriVo.Core.Droid.Renderers
             }
             // A new binding context means the cell is being reused for another item, so it is made
             // swipeable again.
-            e.NewElement.BindingContextChanged += this.OnBindingContextChanged;
+            if (e.NewElement != null)
+            {
+                e.NewElement.BindingContextChanged += this.OnBindingContextChanged;
+            }
         }
 
         private void OnBindingContextChanged(object sender, EventArgs e)
