@@ -51,8 +51,18 @@ namespace BelriVo.Core.Droid.Renderers
 
 			base.OnElementChanged(e);
 
+			if (e.OldElement != null)
+			{
+				e.OldElement.BindingContextChanged -= Element_BindingContextChanged;
+			}
+
+			if (e.NewElement == null)
+			{
+				return;
+			}
+
 			InitNativeView();
-			Element!.BindingContextChanged += Element_BindingContextChanged;
+			e.NewElement.BindingContextChanged += Element_BindingContextChanged;
 		}
 
 		private void Element_BindingContextChanged(object sender, EventArgs e)
