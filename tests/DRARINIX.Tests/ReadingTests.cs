@@ -127,6 +127,20 @@ namespace DRARINIX.Tests
             Assert.Same(settings, _app.Page.BindingContext);
             Assert.Equal(crashes, _app.Crashes.Count);
         });
+
+        [Fact]
+        public Task AMailsScrollContainer_MeasuredWithItsHeaderInAndItsBodyNotYet_IsMeasuredEmpty() => _app.OnMainThread(() =>
+        {
+            var container = new SynchronizedScrollContainer();
+            var header = new MailDetailHeaderView();
+            SynchronizedScrollContainer.SetViewType(header, SynchronizedScrollContainer.ViewType.Header);
+            container.Children.Add(header);
+
+            var size = container.Measure(double.PositiveInfinity, double.PositiveInfinity).Request;
+
+            Assert.Equal(new Xamarin.Forms.Size(0, 0), size); // only the body gives it a size
+            return Task.CompletedTask;
+        });
     }
 
     /// <summary>Job: a new user on a phone that optimizes the app's battery use is asked to exempt it, and the start goes on.</summary>

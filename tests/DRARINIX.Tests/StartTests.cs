@@ -80,6 +80,47 @@ namespace DRARINIX.Tests
             await _app.Shown<ConfirmDrarinixAddressPortabilityPage, ConfirmDrarinixAddressPortabilityPageViewModel>();
             Assert.Empty(_app.Crashes);
         });
+
+        [Fact]
+        public Task Start_WithAStoredKeyOfTheWrongLength_StoresANewKey() => _app.OnMainThread(async () =>
+        {
+            // The key store holds a 3-byte key where 64 bytes belong; a new process has no key cached.
+            var store = Xamarin.Auth.AccountStore.Create();
+            var entry = store.FindAccountsForService("BelriVoAccountEncryptionKeyProvider").FirstOrDefault() ?? new Xamarin.Auth.Account();
+            entry.Properties["ENCRYPTION_KEY"] = "AAAA";
+            store.Save(entry, "BelriVoAccountEncryptionKeyProvider");
+            var provider = BelriVo.Core.Common.Encryption.EncryptionKeyProvider.Instance;
+            typeof(BelriVo.Core.Common.Encryption.EncryptionKeyProvider).GetField("_encryptionKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(provider, null);
+
+            var key = provider.GetEncryptionKey();
+
+            Assert.Equal(64, key.Length);
+            Assert.Equal(Convert.ToBase64String(key), store.FindAccountsForService("BelriVoAccountEncryptionKeyProvider").Single().Properties["ENCRYPTION_KEY"]);
+        });
+    }
+
+    /// <summary>Job: the start's check of the phone's SIM against the one the setup saved.</summary>
+    public class SimCheckTests : IClassFixture<AppStart>
+    {
+        private readonly AppStart _app;
+        public SimCheckTests(AppStart app) { _app = app; }
+
+        [Fact]
+        public Task SameNumberSavedWithoutSubscriberId_IsReady_AndAChangedNumber_StaysChangedOnTheNextCheck() => _app.OnMainThread(async () =>
+        {
+            await _app.AgreeAndGrantAsync();
+            await _app.Shown<ConfirmDrarinixAddressPortabilityPage, ConfirmDrarinixAddressPortabilityPageViewModel>(); // the permissions granted
+            var store = new CommonDataStore();
+            var fragments = _app.Activity.FragmentManager;
+            await store.UpdateDeviceInformationAsync(new DeviceInformationContainerBuilder().Line1Number("09012345678").Build()); // the SIM's number
+
+            Assert.Equal("/NavigationPage/DrarinixAccountSettingPage", (await new DRARINIX.Common.Droid.Utility.DeviceUtil(_app.Activity).CheckSimStateAsync(fragments))?.PagePath);
+
+            await store.UpdateDeviceInformationAsync(new DeviceInformationContainerBuilder().Line1Number("09087654321").SubscriberId("440101234567890").Build());
+            var deviceUtil = new DRARINIX.Common.Droid.Utility.DeviceUtil(_app.Activity);
+            Assert.Null(await deviceUtil.CheckSimStateAsync(fragments)); // the app-close dialog, no setup
+            Assert.Null(await deviceUtil.CheckSimStateAsync(fragments));
+        });
     }
 
     /// <summary>Job: a secondary IMAP account deleted from the settings (settings, account settings, the account, delete).</summary>
