@@ -163,5 +163,17 @@ namespace DRARINIX.Tests
             Assert.Empty(await _service.GetMessageRx(new List<long> { id }, null).ToList());
             Assert.Equal(0, await _service.GetMessageCountAsync(folder));
         }
+
+        [Fact]
+        public async Task CopyFileAsync_OntoALongerFile_LeavesOnlyTheSourceBytes()
+        {
+            foreach (var (path, text) in new[] { ("copy/short.txt", "New"), ("copy/long.txt", "Old and longer") })
+                using (var stream = await LocalStorage.GetWritableStreamAsync(path))
+                    stream.Write(System.Text.Encoding.UTF8.GetBytes(text));
+
+            Assert.True(await LocalStorage.CopyFileAsync("copy/short.txt", "copy/long.txt"));
+            using (var reader = new System.IO.StreamReader(await LocalStorage.GetReadableStreamAsync("copy/long.txt")))
+                Assert.Equal("New", reader.ReadToEnd());
+        }
     }
 }
