@@ -101,7 +101,7 @@ namespace BelriVo.Core.UI.Models.MailGroup
 
                 foreach (var bufferedContainer in containers.Buffer(UpdateFlagsUnit))
                 {
-                    await Task.Run(() => DataStore.UpdateMessageFlagsRx(bufferedContainer, true).Subscribe());
+                    await DataStore.UpdateMessageFlagsRx(bufferedContainer, true).LastOrDefaultAsync();
                 }
             });
         }
