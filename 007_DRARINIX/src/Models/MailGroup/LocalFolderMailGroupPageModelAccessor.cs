@@ -169,11 +169,11 @@ namespace DRARINIX.Models.MailGroup
             var containers = messages.Select(arg => new FlagsContainerBuilder(arg.AccountId, arg.MessageId, arg.FolderId)
                                                                        .Read(newStatus).Build());
 
-            // Updates are sent in batches of 100, so 250 messages make 3 calls. Subscribe starts
-            // each update without waiting for it to finish.
+            // Updates are sent in batches of 100, so 250 messages make 3 calls. Each update is
+            // awaited until it completes.
             foreach (var bufferedContainer in containers.Buffer(100))
             {
-                await Task.Run(() => DataStore.UpdateMessageFlagsRx(bufferedContainer, true).Subscribe());
+                await Task.Run(async () => await DataStore.UpdateMessageFlagsRx(bufferedContainer, true).LastOrDefaultAsync());
             }
         }
 
