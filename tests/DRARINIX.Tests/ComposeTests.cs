@@ -103,6 +103,21 @@ namespace DRARINIX.Tests
         });
 
         [Fact]
+        public Task TheReplyMenu_Cancelled_EndsWithNoReplyMode() => _app.OnMainThread(async () =>
+        {
+            await _app.MainPageAsync();
+            var dialogs = Unity.UnityContainerExtensions.Resolve<Prism.Services.IPageDialogService>(_app.App.Container);
+            var menu = MailComposerPageViewModelHelper.ShowReplyPatternDialog(dialogs, null, null, null);
+            Android.App.AlertDialog sheet = null;
+            await AppStart.Until(() => (sheet = Android.App.Dialog.Shown.OfType<Android.App.AlertDialog>().LastOrDefault(d => d.IsShowing && d.Items.Contains(AppResources.Forward))) != null);
+
+            sheet.GetButton(Android.Content.DialogInterface.ButtonNegative).PerformClick(); // Cancel
+
+            await AppStart.Until(() => menu.IsCompleted, () => "the reply menu's task is still waiting");
+            Assert.Equal(BelriVo.Core.UI.Models.MailComposerType.Unknown, await menu);
+        });
+
+        [Fact]
         public Task TwoLettersOfAContact_TypedInTo_OfferIt() => _app.OnMainThread(async () =>
         {
             await WithAContactAsync();
