@@ -52,11 +52,25 @@ namespace DRARINIX.Models
             StateManager.SetInitialState(new InAppBackupStateStartExport(type));
 
             // StartBackup returns without waiting. The working directory is cleaned before the
-            // export runs.
+            // export runs; a failure in either ends the backup and is reported to the page.
             Task.Run(async () =>
             {
-                await InAppBackupUtil.CleanUpDirectoryAsync();
-                await ExecuteAsync();
+                try
+                {
+                    await InAppBackupUtil.CleanUpDirectoryAsync();
+                    await ExecuteAsync();
+                }
+                catch (Exception ex)
+                {
+                    DrarinixOperationRestrictManager.InAppBackupState = InAppBackupState.None;
+                    System.Diagnostics.Debug.WriteLine($"{LogTag}: {ex}");
+                    EventSubject.Subject.OnNext(new BackupRestoreEvent
+                    {
+                        Type = BackupRestoreEventType.Fail,
+                        DialogType = BackupRestoreEventDialogType.Ok,
+                        Wording = ex.Message,
+                    });
+                }
             });
         }
 
