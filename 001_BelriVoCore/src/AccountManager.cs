@@ -27,14 +27,14 @@ namespace BelriVo.Core
 
         private IAccountMessagingCenter _accountMessagingCenter { get; }
 
-        private IDataStoreMessagingCenter _dataStoreMessingCenter { get; }
+        private IDataStoreMessagingCenter _dataStoreMessagingCenter { get; }
 
         public AccountManager()
         {
             this._localDataService = new LocalDataService(EncryptionKeyProvider.Instance, HtmlUtilityProxy.Instance);
             this.AccountBehaviorResolver = DependencyManager.Instance.Container.Resolve<IAccountBehaviorResolver>();
             this._accountMessagingCenter = new AccountMessagingCenter();
-            this._dataStoreMessingCenter = new DataStoreMessagingCenter();
+            this._dataStoreMessagingCenter = new DataStoreMessagingCenter();
         }
 
         public AccountManager(IAccountBehaviorResolver resolver)
@@ -42,7 +42,7 @@ namespace BelriVo.Core
             this._localDataService = new LocalDataService(EncryptionKeyProvider.Instance, HtmlUtilityProxy.Instance);
             this.AccountBehaviorResolver = resolver;
             this._accountMessagingCenter = new AccountMessagingCenter();
-            this._dataStoreMessingCenter = new DataStoreMessagingCenter();
+            this._dataStoreMessagingCenter = new DataStoreMessagingCenter();
         }
 
         internal AccountManager(ILocalDataService service)
@@ -50,7 +50,7 @@ namespace BelriVo.Core
             _localDataService = service;
             this.AccountBehaviorResolver = DependencyManager.Instance.Container.Resolve<IAccountBehaviorResolver>();
             this._accountMessagingCenter = new AccountMessagingCenter();
-            this._dataStoreMessingCenter = new DataStoreMessagingCenter();
+            this._dataStoreMessagingCenter = new DataStoreMessagingCenter();
         }
 
         /// <summary>
@@ -60,23 +60,23 @@ namespace BelriVo.Core
         internal AccountManager(ILocalDataService service, IAccountBehaviorResolver accountBehaviorResolver) : this(service)
         {
             this.AccountBehaviorResolver = accountBehaviorResolver;
-            this._dataStoreMessingCenter = new DataStoreMessagingCenter();
+            this._dataStoreMessagingCenter = new DataStoreMessagingCenter();
         }
 
         internal AccountManager(ILocalDataService service, IAccountBehaviorResolver accountBehaviorResolver, IAccountMessagingCenter accountMessagingCenter) : this(service, accountBehaviorResolver)
         {
             this._accountMessagingCenter = accountMessagingCenter;
-            this._dataStoreMessingCenter = new DataStoreMessagingCenter();
+            this._dataStoreMessagingCenter = new DataStoreMessagingCenter();
         }
 
         /// <summary>
         /// Takes every dependency from the caller, as needed when none of the defaults may be
         /// created.
         /// </summary>
-        internal AccountManager(ILocalDataService service, IAccountBehaviorResolver accountBehaviorResolver, IAccountMessagingCenter accountMessagingCenter, IDataStoreMessagingCenter dataStoreMessingCenter) : this(service, accountBehaviorResolver)
+        internal AccountManager(ILocalDataService service, IAccountBehaviorResolver accountBehaviorResolver, IAccountMessagingCenter accountMessagingCenter, IDataStoreMessagingCenter dataStoreMessagingCenter) : this(service, accountBehaviorResolver)
         {
             this._accountMessagingCenter = accountMessagingCenter;
-            this._dataStoreMessingCenter = dataStoreMessingCenter;
+            this._dataStoreMessagingCenter = dataStoreMessagingCenter;
         }
 
         /// <summary>
@@ -140,8 +140,8 @@ namespace BelriVo.Core
                 DeleteFolderResult deleteResult = await _localDataService.DeleteFolderAsync(folderIdList);
                 if (deleteResult != null)
                 {
-                    this._dataStoreMessingCenter.NotifyDeleteFolders(deleteResult.FolderIds);
-                    this._dataStoreMessingCenter.NotifyDeleteMessages(deleteResult.MessageIds);
+                    this._dataStoreMessagingCenter.NotifyDeleteFolders(deleteResult.FolderIds);
+                    this._dataStoreMessagingCenter.NotifyDeleteMessages(deleteResult.MessageIds);
                 }
 
                 var accountResult = await _localDataService.DeleteAccountAsync(account.AccountId);

@@ -1894,10 +1894,10 @@ namespace BelriVo.Core.Protocol
             foreach (var group in distributionGroup)
             {
                 var messageIds = group.Select(m => m.MessageId);
-                var result2 = await dataStore.GetFolderAsync(group.Key);
+                var distributionFolder = await dataStore.GetFolderAsync(group.Key);
                 
                 // An unknown target folder id falls back to the fetch folder.
-                var targetFolder = result2 ?? folder;
+                var targetFolder = distributionFolder ?? folder;
                 var targetMessages = group.ToList();
 
                 var trigger = Trigger ?? TriggerType.SCHEDULED;

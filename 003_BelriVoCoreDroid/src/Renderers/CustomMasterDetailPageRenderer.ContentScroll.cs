@@ -8,7 +8,7 @@ namespace BelriVo.Core.Droid.Renderers
     public partial class CustomMasterDetailPageRenderer
     {
         /// <summary>
-        /// While the drawer's list is scrolled by touch the drawer stays open (see tt); the master
+        /// While the drawer's list is scrolled by touch the drawer stays open (see OnTouchScrollingChanged); the master
         /// page's DrawerPageViewModel reports the scrolling.
         /// </summary>
         private void HandleContentScrollOfMaster(MasterDetailPage page)
@@ -16,7 +16,7 @@ namespace BelriVo.Core.Droid.Renderers
             if (page?.Master?.BindingContext is DrawerPageViewModel viewModel)
             {
                 viewModel.IsTouchScrolling
-                    .Subscribe(scrolling => Device.BeginInvokeOnMainThread(() => tt(scrolling)))
+                    .Subscribe(scrolling => Device.BeginInvokeOnMainThread(() => OnTouchScrollingChanged(scrolling)))
                     .AddTo(_disposable);
             }
         }

@@ -91,7 +91,7 @@ namespace BelriVo.Core.Droid.Renderers
             Dispose(false);
         }
 
-        private void tt(bool scrolling)
+        private void OnTouchScrollingChanged(bool scrolling)
         {
             Logging.Logging.DebugR(LogTag, "IsTouchScrolling = " + scrolling.ToString(), null);
             if (scrolling)

@@ -6,7 +6,7 @@ using BelriVo.Core.UI.Triggers;
 namespace BelriVo.Core.UI.Views {
 	public partial class MailListPage : global::Xamarin.Forms.ContentPage, global::Prism.Navigation.IDestructible, global::BelriVo.Core.UI.Views.INavigateUpHandler, global::BelriVo.Core.UI.Views.IPageChangedHandler, global::System.IDisposable, global::BelriVo.Core.UI.Views.ITabbedPageChild, global::Prism.Navigation.INavigationAware, global::Prism.Navigation.INavigatedAware, global::Prism.Navigation.INavigatingAware {
 
-		private sealed partial class bh {
+		private sealed partial class FooterTemplateLoader {
 			internal object LoadDataTemplate ()
 			{
 				// Three full-size children are stacked here. Their visibility comes from separate
@@ -85,16 +85,16 @@ namespace BelriVo.Core.UI.Views {
 				// The binding reads the page's BindingContext by way of the named page and not
 				// through the row's own context. Value is the string "True", so the trigger relies
 				// on the bound bool being converted to match that text.
-				var mailListMultIActionTrigger = new DataTrigger(typeof(AbsoluteLayout))
+				var mailListMultiActionTrigger = new DataTrigger(typeof(AbsoluteLayout))
 				{
 					Binding = new Binding("BindingContext.IsSelectionMode.Value", source: FindReference("mailListPage")),
 					Value = "True",
 				};
 				// While selection mode is on, the layout is shifted by 56 units, and the exit
 				// action undoes the shift when selection mode ends.
-				mailListMultIActionTrigger.EnterActions.Add(new OffsetTriggerEnterAction { Offset = 56d });
-				mailListMultIActionTrigger.ExitActions.Add(new OffsetTriggerExitAction());
-				return mailListMultIActionTrigger;
+				mailListMultiActionTrigger.EnterActions.Add(new OffsetTriggerEnterAction { Offset = 56d });
+				mailListMultiActionTrigger.ExitActions.Add(new OffsetTriggerExitAction());
+				return mailListMultiActionTrigger;
 			}
 
 			/// <summary>

@@ -20,7 +20,7 @@ namespace BelriVo.Core.UI.Views
             InitializeComponent();
             // The list footer is built in code by its template loader.
             var footerTemplate = new DataTemplate();
-            ((Xamarin.Forms.Internals.IDataTemplate)footerTemplate).LoadTemplate = new bh { parentValues = new object[] { footerTemplate, MailListView, this } }.LoadDataTemplate;
+            ((Xamarin.Forms.Internals.IDataTemplate)footerTemplate).LoadTemplate = new FooterTemplateLoader { parentValues = new object[] { footerTemplate, MailListView, this } }.LoadDataTemplate;
             MailListView.FooterTemplate = footerTemplate;
         }
 

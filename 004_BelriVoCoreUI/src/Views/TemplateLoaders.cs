@@ -15,7 +15,7 @@ namespace BelriVo.Core.UI.Views
 
     public partial class MailListPage
     {
-        private sealed partial class bh
+        private sealed partial class FooterTemplateLoader
         {
             internal object[] parentValues;
         }

@@ -199,9 +199,9 @@ namespace BelriVo.Core.Common.Encryption
                 {
                     SendEvent($"KeyStore is broken.: {error.Message}");
                     TaskUtil.RunSync(() => LocalStorage.DeleteFileAsync("Xamarin.Social.Accounts"));
-                    var sill = GenerateRandomKey();
-                    StoreEncryptionKey(sill);
-                    return sill;
+                    var newKey = GenerateRandomKey();
+                    StoreEncryptionKey(newKey);
+                    return newKey;
                 }
                 throw;
             }

@@ -156,8 +156,8 @@ namespace BelriVo.Core.LibraryAdapter.Utility
             {
                 // Message IDs are split on single spaces, and empty pieces left by repeated spaces
                 // are dropped.
-                var result2 = message.HeaderReferences.Split(' ').Where(arg => !String.IsNullOrEmpty(arg));
-                result.References.AddRange(result2);
+                var references = message.HeaderReferences.Split(' ').Where(arg => !String.IsNullOrEmpty(arg));
+                result.References.AddRange(references);
             }
 
             result.Subject = message.Subject ?? "";

@@ -169,7 +169,7 @@ namespace DRARINIX.Common.Droid.Backup
         private static readonly object _lock = new object();
         private static CipherStreamIOFactory Instance;
 
-        private static readonly ArrayBlockingQueue ParrayBlockingQueue = new ArrayBlockingQueue(5);
+        private static readonly ArrayBlockingQueue PoolOfCipherForDecode = new ArrayBlockingQueue(5);
         private static readonly ArrayBlockingQueue PoolOfCipherForEncode = new ArrayBlockingQueue(5);
 
         private byte[] Key;
@@ -258,7 +258,7 @@ namespace DRARINIX.Common.Droid.Backup
         /// <returns>復号化入力用のCipherInputStreamインスタンス</returns>
         public CipherInputStream CreateInputStream(System.IO.Stream inputStream)
         {
-            Cipher cipher = (Cipher)ParrayBlockingQueue.Poll();
+            Cipher cipher = (Cipher)PoolOfCipherForDecode.Poll();
             if (cipher == null)
             {
                 try
@@ -293,7 +293,7 @@ namespace DRARINIX.Common.Droid.Backup
                 }
                 else
                 {
-                    CipherStreamIOFactory.ParrayBlockingQueue.Offer(_cipher);
+                    CipherStreamIOFactory.PoolOfCipherForDecode.Offer(_cipher);
                 }
             }
         }
@@ -310,7 +310,7 @@ namespace DRARINIX.Common.Droid.Backup
             public override void Close()
             {
                 base.Close();
-                CipherStreamIOFactory.ParrayBlockingQueue.Offer(_cipher);
+                CipherStreamIOFactory.PoolOfCipherForDecode.Offer(_cipher);
             }
         }
     }
