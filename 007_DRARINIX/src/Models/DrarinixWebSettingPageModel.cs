@@ -150,7 +150,7 @@ namespace DRARINIX.Models
         {
             public async override Task Execute(DrarinixWebSettingPageModel owner)
             {
-                // IMSIの取得失敗に時間がかかる端末がある = NDD-1988
+                // IMSIの取得失敗に時間がかかる端末がある
                 owner.IsLoading.Value = true;
                 // The wait for SIM readiness is capped at 10 seconds. A device that never becomes
                 // ready is treated as having no SIM.

@@ -58,7 +58,7 @@ namespace BelriVo.Core
             CommonDataStore dataStore = new CommonDataStore();
 
             // ローカルボックス作成
-            // #129.新受および送信失敗箱を作らないように修正
+            // 新受および送信失敗箱は作らない
             IFolder localBoxFolder = dataStore.GetFolderBuilder(account)
                 .FolderName("LOCALBOX")
                 .FolderType(FolderType.LocalBox)
@@ -87,7 +87,7 @@ namespace BelriVo.Core
             CommonDataStore dataStore = new CommonDataStore();
 
             // ローカルボックス作成
-            // #129.新受および送信失敗箱を作らないように修正
+            // 新受および送信失敗箱は作らない
             IFolder localBoxFolder = dataStore.GetFolderBuilder(account)
                 .FolderName("LOCALBOX")
                 .FolderType(FolderType.LocalBox)

@@ -1405,7 +1405,6 @@ namespace BelriVo.Core.Protocol {
 
     internal long GetDate(MImapMessage src) {
       if (!src.IsValidDate) {
-        //  Issue #14973.
         return 0;
       }
 
@@ -1424,7 +1423,6 @@ namespace BelriVo.Core.Protocol {
           DateTimeKind.Utc);
       }
       catch (System.ArgumentOutOfRangeException) {
-        //  Issue #14973.
         return 0;
       }
 
@@ -1762,7 +1760,7 @@ namespace BelriVo.Core.Protocol {
     }
 
     /// <summary>
-    /// (public since 3.0) #26502
+    /// (public since 3.0)
     /// </summary>
     /// <param name="msgId"></param>
     public void SetMdbMailIsSent(long msgId) {
@@ -3132,7 +3130,7 @@ namespace BelriVo.Core.Protocol {
 
         CreateReceiptHeader(builder, src);
 
-        // #23172 Set from as user's address if src.from is empty.
+        // Set from as user's address if src.from is empty.
         if (src.From.Address == IntPtr.Zero || src.From.AddressLen == 0) {
           if (!string.IsNullOrEmpty(account.MailAddress)) {
             MailAddressBuilder fromBuilder = new MailAddressBuilder();
