@@ -2,7 +2,7 @@ using BelriVo.Core.UI.CustomViews;
 
 namespace DRARINIX.Views
 {
-    // The carousel and its item-template loader that InitializeComponent (MailDetailCarouselPage.2.xaml.cs) builds.
+    // The carousel and its item-template loader that InitializeComponent (MailDetailCarouselPage.InitializeComponent.cs) builds.
     public partial class MailDetailCarouselPage
     {
         private CustomCarouselView Carousel;
@@ -12,7 +12,7 @@ namespace DRARINIX.Views
             public object[] parentValues;
             public MailDetailCarouselPage root;
 
-            // Each carousel item gets its own view tree (LoadDataTemplate, MailDetailCarouselPage.2.xaml.cs).
+            // Each carousel item gets its own view tree (LoadDataTemplate, MailDetailCarouselPage.InitializeComponent.cs).
             public object LoadDataTemplate() => root.LoadDataTemplate();
         }
     }
