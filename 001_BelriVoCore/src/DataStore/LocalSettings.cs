@@ -46,7 +46,7 @@ namespace BelriVo.Core.DataStore
             get
             {
                 // Nulls pass straight through, so a caller can tell "never recorded" from false.
-                return _settingsData.IsShowedIntroduction == null ? null : (bool?)_settingsData.IsShowedIntroduction;
+                return _settingsData.IsShowedIntroduction == null ? null : _settingsData.IsShowedIntroduction;
             }
         }
 
@@ -69,7 +69,7 @@ namespace BelriVo.Core.DataStore
         {
             get
             {
-                return _settingsData.AgreedAnalyticsVersionCode == null ? null : (int?)_settingsData.AgreedAnalyticsVersionCode;
+                return _settingsData.AgreedAnalyticsVersionCode == null ? null : _settingsData.AgreedAnalyticsVersionCode;
             }
         }
 
@@ -80,7 +80,7 @@ namespace BelriVo.Core.DataStore
         {
             get
             {
-                return _settingsData.AgreedAdIDVersionCode == null ? null : (int?)_settingsData.AgreedAdIDVersionCode;
+                return _settingsData.AgreedAdIDVersionCode == null ? null : _settingsData.AgreedAdIDVersionCode;
             }
         }
 

@@ -20,7 +20,7 @@ namespace BelriVo.Core.UI.Models
         {
             // The folder-limit validator is resolved from the container on each call, so it is
             // checked against the account as it is at that moment.
-            IFolderValidator validator = ((IUnityContainer)DependencyManager.Instance.Container).Resolve<IFolderValidatorFactory>().GetFolderNumberLimitValidator(Account);
+            IFolderValidator validator = DependencyManager.Instance.Container.Resolve<IFolderValidatorFactory>().GetFolderNumberLimitValidator(Account);
             return CanGoToNextPageAsync(validator);
         }
 

@@ -424,7 +424,7 @@ namespace BelriVo.Core.UI.Views
 			/// </summary>
 			static string Translate(string key)
 			{
-				return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+				return (string)new TranslateExtension { Text = key }.ProvideValue(null);
 			}
 		}
 	}

@@ -273,7 +273,7 @@ namespace BelriVo.Core.UI.Views
             button.ImageSource = imageSource;
             // The label is translated once, when the cell is built. A language change after that
             // does not update buttons that already exist.
-            button.Text = (string)((IMarkupExtension)new TranslateExtension { Text = textKey }).ProvideValue(null);
+            button.Text = (string)new TranslateExtension { Text = textKey }.ProvideValue(null);
             button.SetBinding(Button.CommandProperty, commandPath);
             // The action buttons are disabled in selection mode, so reply or flag cannot run while
             // rows are being picked.

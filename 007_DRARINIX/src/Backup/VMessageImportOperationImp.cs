@@ -461,7 +461,7 @@ namespace DRARINIX.Backup
             else if (decodeResult < 0)
             {
                 // 失敗は次のデータもあるので、次は前より多めに読む
-                maxReadSize += (int) AddReadVMessageSize;
+                maxReadSize += AddReadVMessageSize;
             }
             else
             {
@@ -470,7 +470,7 @@ namespace DRARINIX.Backup
                 offset += nextPosition;
 
                 // デフォルトに戻す
-                maxReadSize = (int) AddReadVMessageSize;
+                maxReadSize = AddReadVMessageSize;
             }
         }
         

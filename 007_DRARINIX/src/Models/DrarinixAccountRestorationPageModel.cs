@@ -146,10 +146,10 @@ namespace DRARINIX.Models
                         tcs.TrySetResult((true, null));
                         break;
                     case MimapSettingEventType.NoUim:
-                        tcs.TrySetResult((false, (string)DrarinixResources.ErrorNoUim));
+                        tcs.TrySetResult((false, DrarinixResources.ErrorNoUim));
                         break;
                     case MimapSettingEventType.PermissionDenial:
-                        tcs.TrySetResult((false, (string)AppResources.PermissionDeniedForPhone));
+                        tcs.TrySetResult((false, AppResources.PermissionDeniedForPhone));
                         break;
                     default:
                         tcs.TrySetResult((false, null));

@@ -142,7 +142,7 @@ namespace DRARINIX.Views
         {
             // The text is resolved once here, with no service provider, so it does not refresh if
             // the language changes later.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         // Builds the view shown for each message in the carousel.

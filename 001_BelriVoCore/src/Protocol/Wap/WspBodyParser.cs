@@ -9,82 +9,82 @@ namespace BelriVo.Core.Protocol.Wap
     public static class WspBodyParser
     {
         // MMSメッセージタイプ
-        private const byte MESSAGE_TYPE = (byte)0x0C;
+        private const byte MESSAGE_TYPE = 0x0C;
 
         // トランザクションID
-        private const byte TRANS_ID = (byte)0x18;
+        private const byte TRANS_ID = 0x18;
 
         // MMS仕様バージョン
-        private const byte MMS_VERSION = (byte)0x0D;
+        private const byte MMS_VERSION = 0x0D;
 
         // メッセージクラス
-        private const byte MESSAGE_CLASS = (byte)0x0A;
+        private const byte MESSAGE_CLASS = 0x0A;
 
         // メッセージサイズ
-        private const byte MESSAGE_SIZE = (byte)0x0E;
+        private const byte MESSAGE_SIZE = 0x0E;
 
         // 有効期限
-        private const byte EXPIRY = (byte)0x08;
+        private const byte EXPIRY = 0x08;
 
         // リモートコンテントロケーション
-        private const byte CONTENT_LOCATION = (byte)0x03;
+        private const byte CONTENT_LOCATION = 0x03;
 
         // from
-        private const byte FROM = (byte)0x09;
+        private const byte FROM = 0x09;
 
         // サブジェクト
-        private const byte SUBJECT = (byte)0x16;
+        private const byte SUBJECT = 0x16;
 
         // 配信確認
-        private const byte DELIVERY_REPORT = (byte)0x06;
+        private const byte DELIVERY_REPORT = 0x06;
 
         // 保存
-        private const byte STORED = (byte)0x27;
+        private const byte STORED = 0x27;
 
         // 優先順位
-        private const byte PRIORITY = (byte)0x0F;
+        private const byte PRIORITY = 0x0F;
 
         // （料金課金情報）
-        private const byte REPLY_CHARGING = (byte)0x1c;
+        private const byte REPLY_CHARGING = 0x1c;
 
         // （料金課金情報締め切り時間）
-        private const byte REPLY_CHARGING_DEADLINE = (byte)0x1d;
+        private const byte REPLY_CHARGING_DEADLINE = 0x1d;
 
         // （料金課金情報締め切りサイズ）
-        private const byte REPLY_CHARGING_SIZE = (byte)0x1f;
+        private const byte REPLY_CHARGING_SIZE = 0x1f;
 
         // （料金課金情報ID）
-        private const byte REPLY_CHARGING_ID = (byte)0x1e;
+        private const byte REPLY_CHARGING_ID = 0x1e;
 
         // 配信インジケータ
-        private const byte DISTRIBUTION_INDICATOR = (byte)0x31;
+        private const byte DISTRIBUTION_INDICATOR = 0x31;
 
         // エレメントデスクリプタ
-        private const byte ELEMENT_DESCRIPTOR = (byte)0x32;
+        private const byte ELEMENT_DESCRIPTOR = 0x32;
 
         // 推奨取得モード
-        private const byte RECOMMENDED_RETRIEVAL_MODE = (byte)0x34;
+        private const byte RECOMMENDED_RETRIEVAL_MODE = 0x34;
 
         // 推奨取得モードテキスト
-        private const byte RECOMMENDED_RETRIEVAL_MODE_TEXT = (byte)0x35;
+        private const byte RECOMMENDED_RETRIEVAL_MODE_TEXT = 0x35;
 
         // アプリケーションID
-        private const byte APPLIC_ID = (byte)0x37;
+        private const byte APPLIC_ID = 0x37;
 
         // 返信アプリケーションID
-        private const byte REPLY_APPLIC_ID = (byte)0x38;
+        private const byte REPLY_APPLIC_ID = 0x38;
 
         // 補助アプリケーション情報
-        private const byte AUX_APPLIC_INFO = (byte)0x39;
+        private const byte AUX_APPLIC_INFO = 0x39;
 
         // コンテンツクラス
-        private const byte CONTENT_CLASS = (byte)0x3a;
+        private const byte CONTENT_CLASS = 0x3a;
 
         // DRM定義コンテクスト
-        private const byte DRM_CONTENT = (byte)0x3b;
+        private const byte DRM_CONTENT = 0x3b;
 
         // 置換ID
-        private const byte REPLACE_ID = (byte)0x3d;
+        private const byte REPLACE_ID = 0x3d;
 
         /// <summary>
         /// WSPパース
@@ -155,7 +155,7 @@ namespace BelriVo.Core.Protocol.Wap
                                     // number of bytes to skip. ReadByte returns -1 at end of
                                     // stream, which is cast to 0xFF as a byte here or stored as -1
                                     // here; the skip loop then does nothing.
-                                    result.MessageSize = (int)buffer.ReadByte();
+                                    result.MessageSize = buffer.ReadByte();
                                     SkipBytes(buffer, result.MessageSize);
                                     break;
                                 }

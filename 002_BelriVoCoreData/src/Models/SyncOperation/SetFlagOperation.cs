@@ -13,7 +13,7 @@ namespace BelriVo.Core.Data.Models.SyncOperation
 
         public Flags Flags     { get { int flags;  if (int.TryParse(Args[2], out flags))  return (Flags)flags; throw new ArgumentException();  } }
 
-        public bool  Value           { get { bool  value;  if (bool.TryParse(Args[3], out value))    return (bool)value;    throw new ArgumentException();  } }
+        public bool  Value           { get { bool  value;  if (bool.TryParse(Args[3], out value))    return value;    throw new ArgumentException();  } }
 
         public SetFlagOperation(int accountId, MessageTag[] msgs, FolderTag folder, Flags flags, bool value) : base(accountId, SyncType.SetFlag, msgs)
         {

@@ -90,7 +90,7 @@ namespace BelriVo.Core.Protocol {
         if (area == MDB_AREA_OB || area == MDB_AREA_IB)
         {
             // Outbound and inbound areas report 65535 boxes. RB and any other value report 0.
-            result = (int)ushort.MaxValue;
+            result = ushort.MaxValue;
         }
         else if (area == MDB_AREA_RB)
         {

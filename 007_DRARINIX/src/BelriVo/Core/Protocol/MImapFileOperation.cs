@@ -171,7 +171,7 @@ namespace BelriVo.Core.Protocol
                     default:
                         return APP_ERROR_MEDIA_OPEN_GENERIC;
                 }
-                var fd = new FileDescripter(deviceName, (Stream)stream);
+                var fd = new FileDescripter(deviceName, stream);
                 return RegisterFileDescripter(fd);
             }
             catch (Exception)
@@ -272,7 +272,7 @@ namespace BelriVo.Core.Protocol
             {
                 var spath = GenerateAttachmentCacheFilePath();
                 var stream = await LocalStorage.GetWritableStreamWithAbsolutePathAsync(spath);
-                var fileDescripter = new FileDescripter(spath, (Stream)stream);
+                var fileDescripter = new FileDescripter(spath, stream);
                 return RegisterFileDescripter(fileDescripter);
             }
             catch (Exception)
@@ -295,7 +295,7 @@ namespace BelriVo.Core.Protocol
             try
             {
                 var stream = await LocalStorage.GetWritableStreamAsync(origName);
-                var fileDescripter = new FileDescripter(origName, (Stream)stream);
+                var fileDescripter = new FileDescripter(origName, stream);
                 return RegisterFileDescripter(fileDescripter);
             }
             catch (Exception)

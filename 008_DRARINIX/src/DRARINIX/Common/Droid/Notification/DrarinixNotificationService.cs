@@ -100,7 +100,7 @@ namespace DRARINIX.Common.Droid.Notification
         {
             base.OnLocaleChanged();
 
-            ((IUnityContainer)DependencyManager.Instance.Container).Resolve<IIndividualNotificationService>().OnLocaleChanged();
+            DependencyManager.Instance.Container.Resolve<IIndividualNotificationService>().OnLocaleChanged();
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace DRARINIX.Common.Droid.Notification
         {
             if (notification.NotificationType == NotificationType.NewMessage)
             {
-                var list = ((IUnityContainer)DependencyManager.Instance.Container).Resolve<IIndividualNotificationService>().GetAllSettings();
+                var list = DependencyManager.Instance.Container.Resolve<IIndividualNotificationService>().GetAllSettings();
                 var provider = list.FirstOrDefault(it => String.Equals(it.Address, notification.FromAddress, StringComparison.OrdinalIgnoreCase));
 
                 if (provider != null)
