@@ -1326,8 +1326,7 @@ namespace BelriVo.Core.Data
 
             // The result can be -1 after ClearLatestUid, so callers must treat negative values as
             // "no latest UID".
-            var uid = task.Execute();
-            return uid;
+            return task.Execute();
         }
 
         /// <summary>

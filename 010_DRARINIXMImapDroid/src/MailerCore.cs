@@ -616,8 +616,7 @@ namespace DRARINIX.MImap.Droid
 
         private bool GetMdbMailIsExisting(int msgId)
         {
-            var result = MImap.GetMdbMailIsExisting(msgId);
-            return result;
+            return MImap.GetMdbMailIsExisting(msgId);
         }
 
         private bool GetMdbMailIsHtmlMail(int msgId)
@@ -683,8 +682,7 @@ namespace DRARINIX.MImap.Droid
         private int GetMdbMailUid(int msgId)
         {
             // The store's uid is narrowed to the 32-bit int the engine expects.
-            var result = (int)(MImap.GetMdbMailUid(msgId));
-            return result;
+            return (int)MImap.GetMdbMailUid(msgId);
         }
 
         /// <summary>
@@ -721,14 +719,12 @@ namespace DRARINIX.MImap.Droid
 
         private int GetMdbFetchingUid(int account)
         {
-            var result = (int)(MImap.GetMdbFetchingUid(account));
-            return result;
+            return (int)MImap.GetMdbFetchingUid(account);
         }
 
         private int GetMdbLatestUid(int account)
         {
-            var result = (int)(MImap.GetMdbLatestUid(account));
-            return result;
+            return (int)MImap.GetMdbLatestUid(account);
         }
 
         private IntPtr GetMdbUnfetchedUid(int account, IntPtr outUidArrayNum)
@@ -748,8 +744,7 @@ namespace DRARINIX.MImap.Droid
 
         private bool GetMdbIsExistingUid(int account, int uid)
         {
-            var result = MImap.GetMdbIsExistingUid(account, uid);
-            return result;
+            return MImap.GetMdbIsExistingUid(account, uid);
         }
 
         private int GetMdbImCurrentCapacityStatus()
@@ -1031,8 +1026,7 @@ namespace DRARINIX.MImap.Droid
 
         private int GetMdbMailAttachmentDataSize(int msgId, int index)
         {
-            var result = MImap.GetMdbMailAttachmentDataSize(msgId, index);
-            return result;
+            return MImap.GetMdbMailAttachmentDataSize(msgId, index);
         }
 
         private int GetMdbMailAttachmentEstimateSize(int msgId, int index)

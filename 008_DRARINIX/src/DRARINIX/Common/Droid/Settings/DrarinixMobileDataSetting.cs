@@ -41,8 +41,7 @@ namespace DRARINIX.Common.Droid.Settings
         /// <returns>有効ならtrue、無効ならfalse</returns>
         public bool IsEnabled()
         {
-            var result = IsEnabledInternal();
-            return result;
+            return IsEnabledInternal();
         }
     }
 }

@@ -408,8 +408,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
                     return null;
                 }
 
-                var result = ConvertToBelriVoMailBody(folder, messages[0], cancellationToken);
-                return result;
+                return ConvertToBelriVoMailBody(folder, messages[0], cancellationToken);
             }
             catch (ImapProtocolException e)
             {
@@ -467,8 +466,7 @@ namespace BelriVo.Core.LibraryAdapter.Protocol.Imap4
         {
             var n_mailFolder = (IMailFolder)mailFolder.Native;
             var n_messageSummary = (IMessageSummary)messageSummary.Native;
-            var result = ConvertToBelriVoMailBody(n_mailFolder, n_messageSummary, cancellationToken);
-            return result;
+            return ConvertToBelriVoMailBody(n_mailFolder, n_messageSummary, cancellationToken);
         }
 
         internal IBelriVoMailBody ConvertToBelriVoMailBody(IMailFolder mailFolder, IMessageSummary messageSummary, System.Threading.CancellationToken cancellationToken)
