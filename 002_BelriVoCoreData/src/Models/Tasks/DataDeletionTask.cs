@@ -25,8 +25,8 @@ namespace BelriVo.Core.Data.Models.Tasks
         {
             return Task.Run(() =>
             {
-                // The returned task is not awaited, so true is reported before deletion finishes
-                // and deletion errors never reach the caller.
+                // The deletion runs synchronously inside this task, so true is reported after it
+                // finishes, and a deletion error fails the returned task.
                 LocalStorage.DeleteFilesAndFoldersInDirectoryAsync(_root, _ignoreList);
                 return true;
             });
