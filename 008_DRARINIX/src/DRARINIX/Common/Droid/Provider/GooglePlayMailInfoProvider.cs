@@ -19,22 +19,6 @@ namespace DRARINIX.Common.Droid.Provider
         public override string AUTHRITY => "com.drarinix.android.aumail.provider.mailinfo";
 
         /// <summary>
-        /// Process IDからPackage名を取得する
-        /// </summary>
-        /// <param name="context">コンテキスト</param>
-        /// <param name="pid">Process ID</param>
-        /// <returns>Package名</returns>
-        static string GetPackageNameFromPid(Context context, int pid)
-        {
-            // The matching process name is used as the package name; this matches only a process
-            // running under its default name.
-            var activityManager = (ActivityManager)context.GetSystemService(Context.ActivityService);
-            return activityManager.RunningAppProcesses.Where(info => info.Pid == pid)
-                                                      .Select(info => info.ProcessName)
-                                                      .FirstOrDefault();
-        }
-
-        /// <summary>
         /// 自分自身(同一SingnaureのApk)に定義されたパーミッションかどうか判定する.
         /// </summary>
         /// <param name="packageManager">パッケージマネージャー</param>
