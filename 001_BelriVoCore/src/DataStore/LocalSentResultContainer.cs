@@ -12,22 +12,22 @@ namespace BelriVo.Core.DataStore
         /// <summary>
         /// アカウントIDだよ。
         /// </summary>
-        public int AccountId { get; }
+        public int AccountId => SentResultContainer.AccountId;
 
         /// <summary>
         /// メッセージIDだよ。
         /// </summary>
-        public long MessageId { get; }
+        public long MessageId => SentResultContainer.MessageId;
 
         /// <summary>
         /// メッセージ種別だよ。
         /// </summary>
-        public int? MessageKind { get; }
+        public int? MessageKind => SentResultContainer.MessageKind;
 
         /// <summary>
         /// 送信エラーコードだよ。
         /// </summary>
-        public int? SentErrorCode { get; }
+        public int? SentErrorCode => SentResultContainer.SentErrorCode;
 
         /// <summary>
         /// コンストラクタだよ。
