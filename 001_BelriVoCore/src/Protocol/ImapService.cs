@@ -1573,7 +1573,7 @@ namespace BelriVo.Core.Protocol
 
                         tasks.Add(task);
                     },
-                    error => { source.SetResult(false); },
+                    error => { source.SetException(error); },
                     () => { source.SetResult(true); });
 
             // The completion source is waited on together with the per-batch update tasks, so the
@@ -1799,7 +1799,7 @@ namespace BelriVo.Core.Protocol
 
                         taskList.Add(Task.Run(() => dataStore.AddMessageRx(account, addedMessages, false).ToEnumerable().Select(arg => arg.MessageId).ToList()));
                     },
-                    error => { source.SetResult(false); },
+                    error => { source.SetException(error); },
                     () => { source.SetResult(true); });
 
             // Blocks until the header fetch signals completion or error.
@@ -2004,7 +2004,7 @@ namespace BelriVo.Core.Protocol
 
                         taskList.Add(task);
                     },
-                    error => { source.SetResult(false); },
+                    error => { source.SetException(error); },
                     () => { source.SetResult(true); });
 
             taskList.Add(source.Task);
