@@ -88,20 +88,23 @@ namespace DRARINIX.Common.DataStore
         /// <inheritdoc />
         public override IObservable<IMessage> UpdateMessageFlagsRx(IList<IFlagsContainer> flagsContainers, bool syncRemote = false)
         {
-            // The base call runs first so its observable is returned unchanged. The backup check
-            // below runs separately on the thread pool, and the caller never waits for it.
+            // The base call runs first, and its observable is returned held back until the stored
+            // read states below have been read. The backup check runs separately on the thread
+            // pool, and the caller never waits for it.
             var result = base.UpdateMessageFlagsRx(flagsContainers, syncRemote);
+            // Only containers that set Read count. Other flag changes never refresh the backup
+            // time.
+            var msgIds = flagsContainers
+                .Where(f => f.Read.HasValue)
+                .Select(f => f.MessageId).ToList();
+            // The returned update waits for this read, so it gets the read states from before the update.
+            var storedMessages = Task.Run(() => _localDataService.GetMessageRx(msgIds, null).ToEnumerable().ToList());
             // 非同期実行
             Task.Run(async () => {
-                // Only containers that set Read count. Other flag changes never refresh the backup
-                // time.
-                var msgIds = flagsContainers
-                    .Where(f => f.Read.HasValue)
-                    .Select(f => f.MessageId).ToList();
                 var flagContainers = flagsContainers.Where(f => f.Read.HasValue).ToList();
                 if (msgIds.Any())
                 {
-                    var messages = _localDataService.GetMessageRx(msgIds, null).ToEnumerable();
+                    var messages = await storedMessages;
 
                     // Only messages whose requested read state differs from the stored one count.
                     // For example, A (read true, folder 1, stored false) and B (read true, folder
@@ -122,7 +125,7 @@ namespace DRARINIX.Common.DataStore
                     }
                 }
             });
-            return result;
+            return Observable.FromAsync(() => storedMessages).SelectMany(_ => result);
         }
 
         public override async Task<IList<long>> DeleteMessagesAsync(
