@@ -86,12 +86,19 @@ namespace BelriVo.Core.Droid
 			base.OnResume();
 
 			// Runs on every resume. The storage check finishes before the message count check
-			// starts.
+			// starts. Only the count check's DatabaseFullStorageException is handled here.
 			await new Droid.StorageCapacityCheck().CheckStorageCapacityAsync(
 				new DataStore.CommonDataStore(), this.FragmentManager);
 
-			await new MessageCountCheck_Android(this).CheckMessageCountAsync(
-				new DataStore.CommonDataStore());
+			try
+				{
+				await new MessageCountCheck_Android(this).CheckMessageCountAsync(
+					new DataStore.CommonDataStore());
+				}
+			catch (Data.Models.DatabaseFullStorageException)
+				{
+				new Utility.FullStorageHandler(this).HandleFullStorage();
+				}
 			}
 
 		[SecuritySafeCritical]
