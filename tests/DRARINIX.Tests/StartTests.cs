@@ -121,6 +121,24 @@ namespace DRARINIX.Tests
             Assert.Null(await deviceUtil.CheckSimStateAsync(fragments)); // the app-close dialog, no setup
             Assert.Null(await deviceUtil.CheckSimStateAsync(fragments));
         });
+
+        [Fact]
+        public Task PhoneStateDenied_SmsAllowed_IsReportedAsDenied_ToTheBackgroundCheck() => _app.OnMainThread(async () =>
+        {
+            // As the phone's settings leave them when the user turns the phone permission off and keeps SMS on.
+            var answers = System.IO.Path.Combine(_app.Data, "runtime-permissions.txt");
+            var before = System.IO.File.Exists(answers) ? System.IO.File.ReadAllText(answers) : null;
+            System.IO.File.WriteAllText(answers, "android.permission.READ_SMS granted\n");
+            try
+            {
+                Assert.Equal(DRARINIX.Common.Droid.Utility.DrarinixSimState.DENIED_PERMISSION,
+                    await new DRARINIX.Common.Droid.Utility.DeviceUtil(_app.Activity).GetSimStateForBackgroundServiceAsync());
+            }
+            finally
+            {
+                if (before == null) System.IO.File.Delete(answers); else System.IO.File.WriteAllText(answers, before);
+            }
+        });
     }
 
     /// <summary>Job: a secondary IMAP account deleted from the settings (settings, account settings, the account, delete).</summary>

@@ -281,8 +281,8 @@ namespace DRARINIX.Common.Droid.Utility
 
         private bool IsPermissionDenied()
         {
-            // Both permissions must be denied for this to count as denied.
-            return _context.CheckSelfPermission(Manifest.Permission.ReadPhoneState) == Permission.Denied && 
+            // Either permission denied counts as denied, so the SIM reads run only with both granted.
+            return _context.CheckSelfPermission(Manifest.Permission.ReadPhoneState) == Permission.Denied || 
                 _context.CheckSelfPermission(Manifest.Permission.ReadSms) == Permission.Denied;
         }
 
