@@ -126,9 +126,9 @@ namespace BelriVo.Core.UI.Models.MailList
 
         public override bool IsSendingMessage(IEnumerable<long> messageIds)
         {
-            // Only the trash folder is checked against send-in-progress tasks; every other folder
-            // reports false without asking.
-            if (Folder.FolderType == FolderType.Trash)
+            // Only the outbox can hold messages being sent, so only it is checked against
+            // send-in-progress tasks; every other folder reports false without asking.
+            if (Folder.FolderType == FolderType.Drafts)
             {
                 if (ProtocolTaskManager.IsSendMessageInProgress(messageIds))
                 {
